@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no members and does nothing.
+/// </summary>
+public class RendererCleanup : MonoBehaviour {
+}

@@ -1,0 +1,44 @@
+using UnityEngine;
+using System.Collections;
+
+public class ArenaStartSR : PacketDef
+{
+	public ArenaStartSR()
+	{
+	}
+
+	public override PacketBehaviorOnConnectFailed packetBehaviorOnConnectFailed
+	{
+		get { return PacketBehaviorOnConnectFailed.Retry; }
+	}
+
+	public void RequestArenaStart(RecvCallBack recvCB, ReqEnemyData reqData)
+	{
+		StartCoroutine(Send(recvCB, reqData));
+	}
+
+	IEnumerator Send(RecvCallBack recvCB, ReqEnemyData reqData)
+	{
+		ReqInfoDefault info = new ReqInfoDefault();
+		info.recvCB = recvCB;
+
+		info.reqPacket.gubun = "arenaStart";
+
+		m_midetorJSON.MappingToJson(reqData);
+		info.reqPacket.reqData = m_midetorJSON.GetWriterString();
+		return SendPacket(info, true);
+	}
+
+	// 리턴 처리
+	protected override void checkResult(RecvDataDefault packet, RecvCallBack recvCB)
+	{
+		Receive(packet, recvCB);
+	}
+
+	protected override void Receive(RecvDataDefault packet, RecvCallBack recvCB)
+	{
+		// Assumes the data holds at least one entry whatever the result code.
+		ReceiveEnemyData data = m_midetorJSON.MappingToObject<ReceiveEnemyData[]>(packet.data)[0];
+		recvCB(data, packet.resultCode);
+	}
+}

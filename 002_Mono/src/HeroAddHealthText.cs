@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows the health bonus from equipment as "+N", cut to an int.
+/// </summary>
+public class HeroAddHealthText : PointText {
+
+    float m_addHealth = 0f;
+    EquipAddedParam m_addParam = null;
+
+    protected override void InitializeUI ()
+    {
+        base.InitializeUI ();
+
+        m_UI_Text.Text = "+ 0";
+
+        // Needs charInfo already set; holds the bonus object for later comparisons.
+        m_addParam = ((PcParameter)charInfo.parameter).equipAdded;
+        this.UpdateInterval = StatUpdateInterval.Moderate;
+    }
+
+    protected override void UpdateUI ()
+    {
+        if( null == charInfo )
+            return;
+
+        if( m_addHealth != m_addParam.m_health )
+        {
+            m_addHealth = m_addParam.m_health;
+            m_UI_Text.Text = "+" + ((int)m_addHealth).ToString();
+        }
+    }
+}

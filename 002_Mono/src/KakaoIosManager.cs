@@ -1,0 +1,12 @@
+using Kakao;
+using UnityEngine;
+
+/// <summary>
+/// Only a constructor; all behaviour comes from KakaoManager.
+/// </summary>
+public class KakaoIosManager : KakaoManager
+{
+	public KakaoIosManager()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses the pick input behaviour unchanged.
+/// </summary>
+public class MissionInputHandler : PickInputHandler
+{		
+}

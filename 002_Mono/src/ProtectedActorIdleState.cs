@@ -1,0 +1,20 @@
+using System;
+using Sollaria;
+using UnityEngine;
+
+//////////////////////////////////////////////////////////////////////////
+// Protected actor idle state
+//
+public class ProtectedActorIdleState : IdleState
+{
+	public	ProtectedActorIdleState( ActorFSMAgent ownerAgent )
+		: base( ownerAgent ){
+	}
+
+	////////////////////////////////////////////////////////////////////
+	//
+	public override void Action()
+	{
+
+	}
+}

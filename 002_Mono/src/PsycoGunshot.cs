@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// All behaviour comes from BulletSkill.
+/// </summary>
+public class PsycoGunshot : BulletSkill
+{
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class RangedFriendCombatAgent : RangedPcCombatAgent {
+
+	//------------------------------------------
+	public override void UpdateTarget( bool roateTarget){
+		
+		// Same as the other friend agents: update the target list only.
+		DoTargetListUpdate( ) ;
+	}
+}

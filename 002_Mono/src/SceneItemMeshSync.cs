@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class SceneItemMeshSync : BaseMeshSync {
+	protected override void Sync() {
+		var loader = SystemManager.Instance.bundleLoadSystem;
+		var fbxName = m_resourceName;
+		var targetFilter = GetComponent<MeshFilter>();
+		// Same instantiate-read-destroy pattern as the base, but takes the model from the scene
+		// item loader.
+		var fbx = GameObject.Instantiate(loader.sceneDataLoader.sceneItemLoader.GetFbx(fbxName)) as GameObject;
+		var filter = fbx.GetComponent<MeshFilter>();
+		targetFilter.sharedMesh = filter.sharedMesh;
+		GameObject.Destroy(fbx);
+	}
+}

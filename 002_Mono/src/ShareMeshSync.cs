@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ShareMeshSync : BaseMeshSync {
+	protected override void Sync() {
+		var loader = SystemManager.Instance.bundleLoadSystem;
+		var fbxName = m_resourceName;
+		var targetFilter = GetComponent<MeshFilter>();
+		// Takes the model from shared data instead of the pc pack.
+		var fbx = GameObject.Instantiate(loader.shareDataLoader.GetFbx(fbxName)) as GameObject;
+		var filter = fbx.GetComponent<MeshFilter>();
+		targetFilter.sharedMesh = filter.sharedMesh;
+		GameObject.Destroy(fbx);
+	}
+}
