@@ -47,6 +47,7 @@ public enum Currency
 	EUR,
 	Leaf,
 	Caramel,
+	WON = KRW, Gold = Caramel,
 }
 
 public struct AnimEventAdaptInfo
@@ -62,6 +63,7 @@ public enum AniEventType
 	Skill,
 	FootStep,
 	Max,
+	Action,
 }
 
 public delegate void AnimEventAdaptCallBack(object param);
@@ -104,4 +106,6 @@ public enum ENUM_DATA_TYPE
 	/// EDT__MAX is 101, one past LMAP, not a count of kinds.
 	/// </summary>
 	EDT__MAX = EDT_LMAP + 1,
+	E_TEXTURE_DATA = EDT_TEXTURE, TEXTURE = EDT_TEXTURE, texture = EDT_TEXTURE, E_MATERIAL_DATA = EDT_MAT, MATERIAL = EDT_MAT, material = EDT_MAT,
+	E_FBX_DATA = EDT_MODEL, fbx = EDT_MODEL, E_PREFAB_DATA = EDT_GO, PREFAB = EDT_GO, prefab = EDT_GO, E_MAX = EDT__MAX,
 };

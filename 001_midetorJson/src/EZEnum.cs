@@ -111,7 +111,8 @@ public enum Bone_ID
 	/// <summary>
 	/// Max is 10, the number of bones, usable as an array length.
 	/// </summary>
-	Max
+	Max,
+	CENTER = Bip001, ApproxBody_SPINE = Bip001_Spine, BONE_SPINETOP = Bip001_Spine1, HEAD = Bip001_Head, BONE_HAND_R = Bip001_R_Hand, rFingerA = Bip001_R_Hand, lFingerA = Bip001_L_Hand, R_B2_H = Bip001,
 };
 
 [ System.Serializable ]

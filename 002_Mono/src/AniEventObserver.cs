@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cyborg.GameData;
 
 public class AniEventObserver : Observer
 {

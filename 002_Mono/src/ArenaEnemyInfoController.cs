@@ -37,7 +37,7 @@ public class ArenaEnemyInfoController : MonoBehaviour
             // up.
             if(m_imgDownLoader == null)
             {
-                if(SystemManager.Instance.serviceMgr.currentSetting.snsType == ServiceInfo.SNS_TYPE.KAKAO)
+                if(SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
                 {
                     m_imgDownLoader = m_kakaoImgDownLoader;
                 }

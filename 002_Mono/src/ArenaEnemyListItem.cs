@@ -22,7 +22,7 @@ public class ArenaEnemyListItem : MonoBehaviour
         {
             if(m_imgDownLoader == null)
             {
-                if(SystemManager.Instance.serviceMgr.currentSetting.snsType == ServiceInfo.SNS_TYPE.KAKAO)
+                if(SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
                 {
                     m_imgDownLoader = m_kakaoImgDownLoader;
                 }
@@ -83,7 +83,7 @@ public class ArenaEnemyListItem : MonoBehaviour
         string url = info.m_imageURL;
         if(!String.IsNullOrEmpty(url))
         {
-            if(SystemManager.Instance.serviceMgr.currentSetting.snsType == ServiceInfo.SNS_TYPE.KAKAO)
+            if(SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
             {
                 // On Kakao the portrait is fetched from the URL with a negated user index as its
                 // id.

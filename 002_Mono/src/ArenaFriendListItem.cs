@@ -26,7 +26,7 @@ public class ArenaFriendListItem : MonoBehaviour
 			// The downloader is picked once from the SNS type and cached for the life of the row.
 			if(m_imgDownLoader == null)
 			{
-				if(SystemManager.Instance.serviceMgr.currentSetting.snsType == SystemSettingsManager.SnsType.KAKAO)
+				if(SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
 				{
 					m_imgDownLoader = m_kakaoImgDownLoader;
 				}
@@ -49,7 +49,7 @@ public class ArenaFriendListItem : MonoBehaviour
 		// from the numeric ID.
 		imgDownLoader.portraitID = snsID;
 		
-		if(SystemManager.Instance.serviceMgr.currentSetting.snsType == SystemSettingsManager.SnsType.KAKAO)
+		if(SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
 		{
 			imgDownLoader.ApplyPortrait(picURL);
 		}

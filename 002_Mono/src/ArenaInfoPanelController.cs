@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using P31RestKit;
-using SimpleJSON;
 
 public class ArenaInfoPanelController : BasePanelController
 {

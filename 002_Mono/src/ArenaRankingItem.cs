@@ -45,7 +45,7 @@ public class ArenaRankingItem : MonoBehaviour
         {
             if (m_imgDownLoader == null)
             {
-                if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SystemSettingsManager.SnsType.KAKAO)
+                if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
                 {
                     m_imgDownLoader = m_kakaoImgDownLoader;
                 }
@@ -130,7 +130,7 @@ public class ArenaRankingItem : MonoBehaviour
 
 					imgDownLoader.portraitID = fbID;
 
-					if(SystemManager.Instance.serviceMgr.currentSetting.snsType == SystemSettingsManager.SnsType.KAKAO)
+					if(SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
 					{
 						imgDownLoader.ApplyPortrait(fd.imageURL);
 					}
@@ -145,7 +145,7 @@ public class ArenaRankingItem : MonoBehaviour
 		}
 		else if(m_isUser)
 		{
-			if(imgDownLoader && !snsMngr.guestLogin && userInfo.userLoginType != UserInfoSystem.UserLoginType.Guest)
+			if(imgDownLoader && !snsMngr.guestLogin && userInfo.userLoginType != UserLoginType.Guest)
 			{
 				imgDownLoader.ApplyPortrait(snsMngr.userLongID);
 			}
@@ -189,7 +189,7 @@ public class ArenaRankingItem : MonoBehaviour
 		else
 		{
 			UpdateTicketReceiveBtn();
-			accountType = (userInfo.userLoginType == UserInfoSystem.UserLoginType.Guest) ? AccountType.Guest : AccountType.Kakao;
+			accountType = (userInfo.userLoginType == UserLoginType.Guest) ? AccountType.Guest : AccountType.Kakao;
 		}
 		
 		//name
@@ -197,7 +197,7 @@ public class ArenaRankingItem : MonoBehaviour
 		
 		if(m_isUser)
 		{
-			friendName = (userInfo.userLoginType == UserInfoSystem.UserLoginType.Guest) ? 
+			friendName = (userInfo.userLoginType == UserLoginType.Guest) ? 
 				string.Empty : snsMngr.userNickName;
 		}
 		else if(fd != null)
@@ -264,7 +264,7 @@ public class ArenaRankingItem : MonoBehaviour
 
     void SelectPortalButton(bool isUser, bool isKakao)
     {
-		bool	loginYN = SystemManager.Instance.userInfo.userLoginType != UserInfoSystem.UserLoginType.Guest;
+		bool	loginYN = SystemManager.Instance.userInfo.userLoginType != UserLoginType.Guest;
 		
 		if(!loginYN)
 			isKakao = false;

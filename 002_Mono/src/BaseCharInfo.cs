@@ -489,7 +489,7 @@ public class BaseCharInfo : RunTimeLoadable
 	public virtual void Initialize()
 	{
 		// The type is set before the load guard, so it is applied even on a repeated call.
-		m_GoType = GameObjType.CHAR;				//캐릭터 타입으로
+		m_GoType = GameObjType.Char;				//캐릭터 타입으로
 		
 		if(m_bLoad == true){
 			DebugUtil.Error("already init");
@@ -960,7 +960,7 @@ public class BaseCharInfo : RunTimeLoadable
 		
 		//공격 가능 범위(사거리 + 내 몸체+ 상대 몸체 크기 계산.)
 		//아이템, NPC를 상대로 할때 Char기반의 parameter를 건드리면 죽는다.
-		if(targetObj.m_GoType == GameObjType.CHAR){
+		if(targetObj.m_GoType == GameObjType.Char){
 			// The cast is guarded only by m_GoType, so any object marked CHAR must be a
 			// BaseCharInfo.
 			BaseCharInfo target = (BaseCharInfo)targetObj;

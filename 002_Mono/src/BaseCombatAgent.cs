@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using PublicDefine.AniEvent;
 
 //================================================
 // 전투 관련 기능 처리 클래스

@@ -66,7 +66,7 @@ public class BaseFriendInfoPanel : BaseFriendViewPanel
         {
             if(m_imgDownLoader == null)
             {
-                if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNS_Type.Kakao)
+                if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
                     m_imgDownLoader = m_kakaoImgDownLoader;
                 else
                     m_imgDownLoader = m_fbImgDownLoader;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using WcfRestServiceJalvizo.Common;
 
 /// <summary>
 /// One boss-rush dungeon row with a daily entry count of at most 1, a reset countdown updated every

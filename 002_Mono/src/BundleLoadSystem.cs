@@ -623,7 +623,7 @@ public class BundleLoadSystem : MonoBehaviour
 
     }
 
-    public UnityEngine.Object LoadResource< T >( SCENE_BUNDLE_INFO_PHASE phase, string path )
+    public T LoadResource< T >( SCENE_BUNDLE_INFO_PHASE phase, string path ) where T : UnityEngine.Object
     {
         UnityEngine.Object res = null;
 
@@ -642,7 +642,7 @@ public class BundleLoadSystem : MonoBehaviour
             res = null;
         }
 
-        return res;
+        return res as T;
 
     }
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityConstant;
 
 /// <summary>
 /// Points the button at the ChargePanel method Popup plus the tab name, then removes this

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityConstant;
 
 public class ButtonSwitch : MonoBehaviour
 {

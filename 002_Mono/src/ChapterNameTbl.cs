@@ -56,7 +56,7 @@ public class ChapterNameTbl : dbTbl<ChapterNameTblRow>
 		{
 			key = key,
 			chapterName = this.GetStringFromBigMouth(key, 1),
-			bgImagePath = m_dbRowDict[key].bgImagePath,
+			bgImagePath = ((ChapterNameTblRow)m_dbRowDict[key]).bgImagePath,
 		};
 	}
 }

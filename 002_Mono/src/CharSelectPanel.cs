@@ -89,7 +89,7 @@ public class CharSelectPanel : MonoBehaviour
 		
 		
 		SocialNetworkSystem socialNetworkSystem = sm.socialNetworkSystem;
-		bool isGuestLogin = (userInfo.userLoginType == LOGIN_TYPE.GUEST);
+		bool isGuestLogin = (userInfo.userLoginType == UserLoginType.Guest);
 		
 		//	Back버튼 처리
 		if(!isGuestLogin) {
@@ -404,7 +404,7 @@ public class CharSelectPanel : MonoBehaviour
 		
 		UserInfoSystem userInfo = SystemManager.Instance.userInfo;
 		SocialNetworkSystem socialNetworkSystem = SystemManager.Instance.socialNetworkSystem;
-		bool isGuestLogin = (userInfo.userLoginType == LOGIN_TYPE.GUEST);
+		bool isGuestLogin = (userInfo.userLoginType == UserLoginType.Guest);
 		bool SNSFrndListReady = socialNetworkSystem.updateSNSFrndIsReady;
 		if (isGuestLogin || SNSFrndListReady)
 		{
@@ -455,7 +455,7 @@ public class CharSelectPanel : MonoBehaviour
 
 			ReqTownJoinInfoData reqData;
 			// Only phone logins send the friend update list; other logins send an empty string.
-			if (uInfo.userLoginType == LOGIN_TYPE.HANDPHONE)
+			if (uInfo.userLoginType == UserLoginType.Kakao)
 			{
 				reqData.updateFrnd =
 				pd.MappingToJson(sm.socialNetworkSystem.updateSNSFrnd);

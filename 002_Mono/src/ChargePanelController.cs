@@ -178,7 +178,7 @@ public class ChargePanelController : BaseNetworkPanel
 		{
 			EndQueryState();
 
-			if (resultCode == (int)Packet_Result.Success)
+			if (resultCode == (int)Packet_result.result_success)
 			{
 				CashItemInfo[] cashItems = (CashItemInfo[])recvData;
 
@@ -608,7 +608,7 @@ public class ChargePanelController : BaseNetworkPanel
 			{
 				switch (resultCode)
 				{
-					case (int)Packet_Result.Err_NotEnough_Cash :
+					case (int)Packet_result.result_not_enough_cash :
 						{
 							msgBox.Popup(1501, MSG_BTN_STYLE.OK);
 							DebugUtil.Warning("CashShop Request failed : not enough cash");

@@ -28,7 +28,7 @@ public class CitizenNameCard : BubbleTextNameCard
         {
             if (m_imgDownLoader == null)
             {
-                if (SystemManager.Instance.serviceMgr.currentSetting.snsType == cServiceSetting.SnsType.Kakao)
+                if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
                 {
                     m_imgDownLoader = m_kakaoImgDownLoader;
                 }
@@ -77,7 +77,7 @@ public class CitizenNameCard : BubbleTextNameCard
             if (!string.IsNullOrEmpty(m_picURL))    // kakao면 caching을 한다.
             {
                 imgDownLoader.guestID = m_uIdx;
-                if (SystemManager.Instance.serviceMgr.currentSetting.snsType == cServiceSetting.SnsType.Kakao)
+                if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
                 {
                     imgDownLoader.ApplyPortrait(m_picURL);
                 }

@@ -382,7 +382,7 @@ public struct ReqDataDefault
 #endregion
 
 #region SetSessionData
-public struct RecvTownJoinInfoData
+public class RecvTownJoinInfoData
 {
 	public int			uIdx;
 	public string		nick;
@@ -661,7 +661,7 @@ public struct ReqMessageReward
 	public SNSMessageType		msgType;
 }
 
-public struct RecvMessageReward
+public class RecvMessageReward
 {
 	public int		postType;
 	public int		code;
@@ -876,6 +876,7 @@ public enum SendMsg_type
 	image_post,
 	friend_post,
 	request,
+	ACT_GIFT = request, TEXT_IMAGE = image_post,
 }
 #endregion
 

@@ -26,7 +26,7 @@ public class EvolutionFriendController : BaseNetworkPanel
 		get
 		{
 			if (m_imgDownLoader == null) {
-				if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.GamePot) {
+				if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk) {
 					m_imgDownLoader = m_kakaoImgDownLoader;
 				}
 				else {
@@ -151,7 +151,7 @@ public class EvolutionFriendController : BaseNetworkPanel
 		// The guest notice is hidden unless the user is a guest and the setting limits the list to
 		// SNS friends, matching the filter in ResetFriendList.
 		if (system.serviceMgr.currentSetting.allFriendsAvailableInEvolution
-			|| system.userInfo.userLoginType != LoginType.Guest) {
+			|| system.userInfo.userLoginType != UserLoginType.Guest) {
 			SystemUtil.SetLayerRecursively(m_guestNotice, TagLayerID.Invisible);
 		}
 

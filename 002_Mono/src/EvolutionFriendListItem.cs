@@ -32,7 +32,7 @@ public class EvolutionFriendListItem : MonoBehaviour
         {
             if (m_imgDownLoader == null)
             {
-                if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SystemSettingsManager.SnsType.KAKAO)
+                if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
                 {
                     m_imgDownLoader = m_kakaoImgDownLoader;
                 }

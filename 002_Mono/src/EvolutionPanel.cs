@@ -60,7 +60,7 @@ public class EvolutionPanel : BaseSlideCamMenu
 			// cached for the life of the panel.
 			if ( m_imgDownLoader == null )
 			{
-				if ( SystemManager.Instance.serviceMgr.currentSetting.snsType == eSnsType.kakao )
+				if ( SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk )
 					m_imgDownLoader = m_kakaoImgDownLoader;
 				else
 					m_imgDownLoader = m_fbImgDownLoader;

@@ -88,7 +88,7 @@ public class EvolutionResultController : BasePanelController {
 	}
 
 	private void SetButtonStatus(bool success) {
-		var isOffline = ( SystemManager.Instance.userInfo.userLoginType == NetCommonInfo.LoginType.OFFLINE );
+		var isOffline = ( SystemManager.Instance.userInfo.userLoginType == UserLoginType.Guest );
 
 		// Sharing needs an online login, so offline users and failures get only the OK button,
 		// moved to the centre.

@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using MiniJSON;
-using Kakao;
 
 using UnityEngine;
 
@@ -515,6 +514,12 @@ public class FacebookSNSiOSManager : FacebookSNSManager
 		
 			SendSNSMessage_Backup();
 		}
+	}
+
+	bool CheckPermissions(IEnumerable<string> permissions)
+	{
+		List<string> granted = new List<string>(permissions);
+		return Array.TrueForAll(m_reAuthorizePermissions, granted.Contains);
 	}
 
 	void SendSNSMessage_Backup()

@@ -21,7 +21,7 @@ public class FriendListItem : MonoBehaviour
 		{
 			if (m_imgDownLoader == null)
 			{
-				if(SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoFriend)
+				if(SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
 				{
 					m_imgDownLoader  = m_kakaoImgDownLoader;			
 				}

@@ -34,7 +34,7 @@ public class FriendMessageController : BaseNetworkPanel
 	/// </summary>
 	public void PopupToSelect(string message, string shortMsg, SNSMessageType msgType)
 	{
-		if (SystemManager.Instance.serviceMgr.currentSetting.snsType != SNSType.KAKAO)
+		if (SystemManager.Instance.serviceMgr.currentSetting.snsType != SNSType.KakaoTalk)
 		{
 			SendSnsMessage(message);
 		}

@@ -28,7 +28,7 @@ public class FriendMessageListItem : MonoBehaviour
 			// cached.
 			if(m_imgDownLoader == null)
 			{
-				if(SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KAKAO)
+				if(SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
 				{
 					m_imgDownLoader = m_kakaoImgDownLoader;
 				}

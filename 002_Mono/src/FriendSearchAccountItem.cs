@@ -22,7 +22,7 @@ public class FriendSearchAccountItem : MonoBehaviour
 		{
 			if (m_imgDownLoader == null)
 			{
-				if(SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoFriend)
+				if(SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
 				{
 					m_imgDownLoader  = m_kakaoImgDownLoader;			
 				}

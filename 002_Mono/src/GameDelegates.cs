@@ -9,13 +9,11 @@ public delegate void CompleteMessageSend(int resultCode, string message);
 /// Unlike the other callbacks, this one returns a value to the caller.
 /// </summary>
 public delegate bool DisappearCallBack(BaseCharInfo charInfo);
-public delegate void FriendEquipClickCB(ClientItemData itemData);
 public delegate void FriendInfoBtnCallBack(int cIdx, Friend friend);
 public delegate void GetFriendsCB();
 public delegate void IconDataLoadCompleatCB(UnityEngine.Object obj);
 public delegate void ItemTextBakerCallback(ItemTextBaker.Result result);
 public delegate void LazerGrowEndCB();
-public delegate void LoadPackageCompleatCB(WWW d);
 public delegate void LoadPackageFromFileCompleatCB(AssetBundle bundle);
 internal delegate void LoadSceneDataEndCB();
 public delegate void LoadingTipCB(string text);

@@ -37,12 +37,6 @@ public enum BUFF_Type {
 	Max = 2,
 }
 
-internal enum CAM_VIB_TYPE {
-	X_AXIS_ONLY = 0,
-	Y_AXIS_ONLY = 1,
-	Z_AXIS_ONLY = 2,
-}
-
 public enum CameraTriggerLookType {
 	center = 0,
 	target = 1,
@@ -210,12 +204,6 @@ public enum GameEffectType {
 	IMMUNE = 5,
 	BUFF = 6,
 	SIZE = 7,
-}
-
-public enum Helper_Effect_Type {
-	none = -1,
-	coin_magnet = 0,
-	max = 1,
 }
 
 public enum InfiniteDungeonColorType {

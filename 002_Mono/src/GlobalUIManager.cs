@@ -64,7 +64,7 @@ public class GlobalUIManager : MonoBehaviour
         
         DebugUtil.Log("globalUIManager instantiate");
         if (showSpinner) SystemUtil.StartSpinner();
-        GameObject go = Instantiate(prefab) as GameObject;
+        GameObject go = Object.Instantiate(prefab) as GameObject;
         // Runs before the link step below, so the new object is scanned while it is still freshly
         // instantiated.
         SystemManager.Instance.networkSRMgr.ScanPacketAdditive(go);

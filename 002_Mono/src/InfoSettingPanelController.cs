@@ -14,7 +14,7 @@ public class InfoSettingPanelController : BaseNetworkPanel
             // does not switch it.
             if (m_imgDownLoader == null)
             {
-                if (SystemManager.Instance.serviceMgr.currentSetting.snsType == P31SNSType.KAKAOTALK)
+                if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
                 {
                     m_imgDownLoader = m_kakaoImgDownLoader;
                 }

@@ -4,7 +4,7 @@ using UnityEngine;
 	/// <summary>
 	/// Stores the extra weight contributed by this piece of equipment.
 	/// </summary>
-	public class ItemBase : MonoBehaviour
+	public partial class ItemBase : MonoBehaviour
 	{		
 		/// 장비 착용에 의한 무게 증가량.
 		[SerializeField]

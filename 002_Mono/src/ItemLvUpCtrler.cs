@@ -2,11 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using SimpleJSON;
-using Holoville.HOTween;
-using Holoville.HOTween.Core;
-using Holoville.HOTween.Plugins.Core;
-using Holoville.HOTween.Plugins;
 
 /// <summary>
 /// Upgrade confirmation popup with three phases: Ask shows price or coupon, Process runs a timed

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using cItemEquipStyle;
+using static cItemEquipStyle;
 using cItemOptionPublic;
 
 

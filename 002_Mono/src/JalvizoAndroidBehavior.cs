@@ -94,14 +94,14 @@ public class JalvizoAndroidBehavior : BaseAndroidBehavior
 		AndroidMessageLayer indll = AndroidMessageLayer.instance;
 		// Static fields on the Java classes must be set before the activity call, because the Java
 		// side reads them when the purchase starts.
-		if(SystemManager.Instance.m_AndroidTargetType == (int)AndroidTargetStore.Google){
+		if(SystemManager.Instance.m_AndroidTargetType == SystemManager.TargetType.Google_Market){
 			indll.SetStatic<int>(c_storeClassName, "targetStore", c_storeCode_Google);
 			indll.CallStatic(c_googleStoreClassName, "SetPublicKey", googleStoreKeyForCurrentService);
 			
 			indll.SetStatic<string>(c_storeClassName, "productID", itemCode);
 			indll.MainActivityCall(c_method_inAppPurchase);
 		}
-		else if(SystemManager.Instance.m_AndroidTargetType == (int)AndroidTargetStore.TStore){
+		else if(SystemManager.Instance.m_AndroidTargetType == SystemManager.TargetType.A_Market){
 			indll.MainActivityCall("CallTstorePayment", itemCode);
 		}
 	}
@@ -109,7 +109,7 @@ public class JalvizoAndroidBehavior : BaseAndroidBehavior
 	public static void InApp_InAppPriceQuery(string[] pIdList)
 	{
 		AndroidMessageLayer indll = AndroidMessageLayer.instance;
-		if(SystemManager.Instance.m_AndroidTargetType == (int)AndroidTargetStore.Google){
+		if(SystemManager.Instance.m_AndroidTargetType == SystemManager.TargetType.Google_Market){
 			indll.SetStatic<int>(c_storeClassName, "targetStore", c_storeCode_Google);
 			indll.CallStatic(c_googleStoreClassName, "SetPublicKey", googleStoreKeyForCurrentService);
 			
@@ -118,14 +118,14 @@ public class JalvizoAndroidBehavior : BaseAndroidBehavior
 			indll.SetStatic<string>(c_storeClassName, "pidListToQuery", string.Join("/", pIdList));
 			indll.MainActivityCall(c_method_inAppPriceQury);
 		}
-		else if(SystemManager.Instance.m_AndroidTargetType == (int)AndroidTargetStore.TStore){
+		else if(SystemManager.Instance.m_AndroidTargetType == SystemManager.TargetType.A_Market){
 			((JalvizoAndroidBehavior)indll.AndroidBehavior).IAP_PriceQueryResult(String.Empty);
 		}
 	}
 	
 	public static void InApp_SetGoogleRawPriceMode(bool enable)
 	{
-		if(SystemManager.Instance.m_AndroidTargetType == (int)AndroidTargetStore.Google){
+		if(SystemManager.Instance.m_AndroidTargetType == SystemManager.TargetType.Google_Market){
 			AndroidMessageLayer.instance.SetStatic<bool>(c_googleStoreClassName, "rawPriceMode", enable);
 			s_rawPriceMode = enable;
 		}

@@ -13,7 +13,7 @@ public class KakaoAndroidManager : KakaoManager
 		SNSType snsType = SystemManager.Instance.serviceMgr.currentSetting.snsType;
 		
 		// Only a Kakao setting starts Kakao; with any other SNS type nothing is initialized.
-		if (snsType != SNSType.Kakao)
+		if (snsType != SNSType.KakaoTalk)
 		{
 			return;
 		}

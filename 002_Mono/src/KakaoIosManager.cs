@@ -1,4 +1,3 @@
-using Kakao;
 using UnityEngine;
 
 /// <summary>

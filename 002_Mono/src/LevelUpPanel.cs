@@ -27,7 +27,7 @@ public class LevelUpPanel : MonoBehaviour
 	
 	private void SetMessageBtn()
 	{
-		bool	bNotLogined = (SystemManager.Instance.userInfo.userLoginType == UserInfoSystem.UserLoginType.Guest);
+		bool	bNotLogined = (SystemManager.Instance.userInfo.userLoginType == UserLoginType.Guest);
 
         // Guests have no SNS account to post through, so the whole share button group is hidden
         // instead of wired.

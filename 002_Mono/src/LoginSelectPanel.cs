@@ -1,5 +1,4 @@
 using UnityEngine;
-using GFModuleAPI;
 
 public class LoginSelectPanel : BaseNetworkPanel
 {
@@ -44,7 +43,7 @@ public class LoginSelectPanel : BaseNetworkPanel
 
 		// 호환성문제.
 		if(Application.platform != RuntimePlatform.IPhonePlayer 
-		   || SystemManager.Instance.serviceMgr.currentSetting.snsType != ServiceType.KakaoTalk)
+		   || SystemManager.Instance.serviceMgr.currentSetting.snsType != SNSType.KakaoTalk)
 		{
 			DoGuestLogin(SystemManager.Instance.PUODID);
 		}

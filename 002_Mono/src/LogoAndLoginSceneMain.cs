@@ -1,7 +1,6 @@
 using System.Collections;
 using System;
 using LitJson;
-using GFModuleAPI;
 using UnityEngine;
 
 public class LogoAndLoginSceneMain : BaseSceneMain
@@ -111,7 +110,7 @@ public class LogoAndLoginSceneMain : BaseSceneMain
 			return;
 		}
 		
-		if(SystemManager.Instance.serviceMgr.currentSetting.snsType == ServiceType.KakaoTalk)
+		if(SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
 		{
 			m_loginSelectCtrler.recvSNSLogin();
 		}

@@ -56,7 +56,7 @@ public class MailListItem : MonoBehaviour
             if (this.m_imgDownLoader == null)
             {
                 // 카카오톡 버전
-                if (SystemManager.Instance.serviceMgr.currentSetting.snsType == ServiceSetting.SNS_TYPE.KAKAO)
+                if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
                 {
                     this.m_imgDownLoader = m_kakaoImgDownLoader;
                 }

@@ -145,7 +145,7 @@ public class MissionListPanelController : BaseNetworkPanel
             // service does not switch it.
             if (m_imgDownLoader == null)
             {
-                if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SERVICE.KAKAO)
+                if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
                 {
                     m_imgDownLoader = m_kakaoImgDownLoader;
                 }
@@ -530,7 +530,7 @@ public class MissionListPanelController : BaseNetworkPanel
         LocalCharacterInfo localInfo = lsm.CurrentCharInfo;
         int i_lastPlayedMissionCode = localInfo.mission_new_played;
 
-        Language srTbl = DefaultDBAccessor.Instance.UIStringTable;
+        ui_stringTbl srTbl = DefaultDBAccessor.Instance.UIStringTable;
         string descForm = srTbl.GetPreloadedRow(3203).text;
 
         int stageCount = currentChapter.Count;
@@ -1267,7 +1267,7 @@ public class MissionListPanelController : BaseNetworkPanel
                 {
                     long imageuid = (buddy.FacebookID != 0) ? buddy.FacebookID : buddy.uIdx;
                     imgDownLoader[i].portraitID = imageuid;
-                    if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SERVICE.KAKAO)
+                    if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
                     {
                         imgDownLoader[i].ApplyPortrait(buddy.imageURL);
                     }

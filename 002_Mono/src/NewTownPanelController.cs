@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-using cwebClient;
 using RecvPacketType;
 
 /// <summary>

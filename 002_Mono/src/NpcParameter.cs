@@ -136,7 +136,7 @@ public class NpcParameter : BaseActorParameter
 		NpcManager nMgr = SystemManager.Instance.characterSceneMain.npcMgr;
 		NpcParameterListXmlLoader loader = nMgr.m_parameterLoader;
 		
-		if (loader.loadState == NpcParameterListXmlLoader.eLoadState.NONE)
+		if (loader.loadState == XML_LOAD_STATE.NONE)
 		{
 			loader.Load();
 		}

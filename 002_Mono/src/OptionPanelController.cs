@@ -2,10 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using cwebClient;
 using RecvPacketType;
 
-using OptionData;
 
 /// <summary>
 /// Options screen with paged sub-panels (0 menu, 1 graphics and sound, 2 or 4 account, 3 game),
@@ -228,7 +226,7 @@ public class OptionPanelController : BaseNetworkPanel
 		// on the AppCenter SNS.
 		m_appCenterID.Text = uiStringTable.GetPreloadedRow(4901).text;
 
-		if((SystemManager.Instance.userInfo.userLoginType != 0) && (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.AppCenter))
+		if((SystemManager.Instance.userInfo.userLoginType != 0) && (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk))
 		{
 			m_appCenterID.Text += SystemManager.Instance.socialNetworkSystem.snsManager.userID;
 		}
@@ -340,7 +338,7 @@ public class OptionPanelController : BaseNetworkPanel
 	{
 		if(IsOkToRequest)
 		{
-			cwebClient.PacketDef packet;
+			PacketDef packet;
 			if(SystemManager.Instance.networkSRMgr.GetPacket(Packet_id.Unsubscribe, out packet))
 			{
 				BeginQueryState(true);

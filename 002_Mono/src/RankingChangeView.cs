@@ -45,7 +45,7 @@ public class RankingChangeView : MonoBehaviour
 		{
 			if (this.m_imgDownLoader == null)
 			{
-				if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.Kakao)
+				if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
 				{
 					this.m_imgDownLoader = this.m_kakaoImgDownLoader;
 				}
@@ -70,13 +70,13 @@ public class RankingChangeView : MonoBehaviour
 		long portraitID = 0L;
 		if (toShow.uIdx == userInfo.uIdx)
 		{
-			if (userInfo.userLoginType != LoginType.Guest)
+			if (userInfo.userLoginType != UserLoginType.Guest)
 			{
 				// The viewer's own signed-in account is always handled as KakaoNonfriend; on
 				// non-Kakao services it gets only a portraitID and no URL.
 				accountType = AccountType.KakaoNonfriend;
 				portraitID = snsManager.userLongID;
-				if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.Kakao)
+				if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
 				{
 					textureURL = snsManager.photoimage_url;
 				}
@@ -108,7 +108,7 @@ public class RankingChangeView : MonoBehaviour
 			if (!string.IsNullOrEmpty(textureURL))
 			{
 				this.imgDownLoader.guestID = toShow.uIdx;
-				if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.Kakao)
+				if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
 				{
 					this.imgDownLoader.ApplyPortrait(textureURL);
 				}

@@ -107,7 +107,7 @@ public class RankingchangePanelController : BaseNetworkPanel {
     /// hideMsgBtn : false일때는 유저 상태에 따라 알았어요 버튼 위치 조정됨
     /// </summary>
     private void SetButtonState(bool hideMsgBtn = false) {
-        bool isGuest = SystemManager.Instance.userInfo.userLoginType == USER_LOGIN_TYPE.GUEST;
+        bool isGuest = SystemManager.Instance.userInfo.userLoginType == UserLoginType.Guest;
         if (isGuest || hideMsgBtn) {
             m_sendMsgBtn.gameObject.SetActive(false);
             m_okBtn.transform.localPosition = m_okBtnCenterPos.localPosition;

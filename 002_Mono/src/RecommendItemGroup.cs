@@ -207,13 +207,13 @@ public class RecommendItemGroup : MonoBehaviour
             // On success the reply is read as an array, and only its first entry is used.
             RecvShopBuyData responseData = ((RecvShopBuyData[])recvData)[0];
             UserInfoSystem userInfo = SystemManager.Instance.userInfo;
-            switch ((RewardCashType)responseData.cashType)
+            switch ((PaymentType)responseData.cashType)
             {
-                case RewardCashType.Leaf:
+                case PaymentType.Leaf:
                     userInfo.leaf -= responseData.price;
                     break;
 
-                case RewardCashType.Caramel:
+                case PaymentType.Caramel:
                     userInfo.caramel -= responseData.price;
                     break;
 

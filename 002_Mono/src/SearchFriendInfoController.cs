@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using cwebClient;
 using RecvPacketType;
 
 /// <summary>

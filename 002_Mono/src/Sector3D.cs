@@ -2,22 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum SecterSearchingType
-{
-	block_9,
-	block_25,
-	block_49,
-	block_All,
-}
-
-public enum SectorState
-{
-	None = 0,
-	PC_Active,
-	Cam_Active,
-	Target_Have,
-}
-
 [Serializable]
 public class Sector3D : Box3D
 {

@@ -11,6 +11,8 @@ public enum ServiceType : int
 
 	KakaoTalk = 1,
 	GameForge = 2,
+	IxtaNo = 3,
+	Common = 4,
 }
 
 #endregion

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SimpleJSON;
 
 /// <summary>
 /// Plain data record for one shop entry; fields are filled by the caller.

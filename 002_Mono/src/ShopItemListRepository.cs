@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using cwebClient;
 using RecvPacketType;
 
 using ShopItemFilter = ItemShopController.Tap_Index;
@@ -42,7 +41,7 @@ public class ShopItemListRepository : MonoBehaviour
 	
 	public void DoRequestShopList(LoadCB callback)
 	{
-		cwebClient.PacketDef packet = null;
+		PacketDef packet = null;
 		
 		if( SystemManager.Instance.networkSRMgr.GetPacket(Packet_id.ShopList, out packet) )
 		{

@@ -1,5 +1,6 @@
 using UnityEngine;
 
+namespace PublicDefine.AniEvent {
 /// <summary>
 /// Selects which parts of an animation event are applied.
 /// </summary>
@@ -9,3 +10,4 @@ public enum SkillAniEvent_ActionType
 	damage_only,
 	effect_only,
 };
+}

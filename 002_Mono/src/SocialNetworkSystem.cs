@@ -64,7 +64,7 @@ public class SocialNetworkSystem : MonoBehaviour
         get
         {
             SNSType type = SystemManager.Instance.serviceMgr.currentSetting.snsType;
-            if (type == SNSType.Kakao)
+            if (type == SNSType.KakaoTalk)
             {
                 return kakaoManager;
             }

@@ -124,7 +124,7 @@ public class SuggestReviewPanelController : BaseNetworkPanel
 		{
 			case RuntimePlatform.Android:
 				// The Android store code depends on the build's target market.
-				if (SystemManager.Instance.m_AndroidTargetType == (int)AndroidTargetType.GoogleMarket) appCode = "R010A140";
+				if (SystemManager.Instance.m_AndroidTargetType == SystemManager.TargetType.Google_Market) appCode = "R010A140";
 				else appCode = "R010A100";
 				break;
 

@@ -33,7 +33,7 @@ public class TownInfoController : BaseNetworkPanel
 		{
 			if (m_imgDownLoader == null)
 			{
-				if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.kakao)
+				if (SystemManager.Instance.serviceMgr.currentSetting.snsType == SNSType.KakaoTalk)
 					m_imgDownLoader = m_kakaoImgDownLoader;
 				else
 					m_imgDownLoader = m_fbImgDownLoader;

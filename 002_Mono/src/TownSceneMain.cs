@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using P31RestKit;
 
 /// <summary>
 /// Town hub scene. Entry chains stamina check, then friend list, then friend bonus request, and

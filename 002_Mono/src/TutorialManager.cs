@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Debug = UnityEngine.Debug; //Debug.Log -> DebugUtil.Log Wrapping
 
-using Boomlagoon.JSON;
 using System.Collections;
 using System.Collections.Generic;
 

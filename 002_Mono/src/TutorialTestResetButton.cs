@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityConstant;
 
 /// <summary>
 /// Editor-only button that sets the server tutorial state to the start (0) or to the end (1006).

@@ -2,25 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-public enum WeaponType
-{
-	Melee,
-	Ranged,
-}
-
-public enum WeaponSoundType
-{
-	StartAttack,
-	Fire,
-	Hit,
-	Critical,
-	/// <summary>
-	/// Sound clips are indexed by this enum's value, so the order here must match the order of
-	/// m_SoundClips. WeaponSoundMax is only a count.
-	/// </summary>
-	WeaponSoundMax,
-}
-
 /// <summary>
 /// Weapon held by a character. InitWeapon spawns its swing effects and its damage zone under the
 /// owner, and OnDestroy removes them again.

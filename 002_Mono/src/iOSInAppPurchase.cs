@@ -136,7 +136,7 @@ public class iOSInAppPurchase : BaseInAppPurchase
 
 	public override void OnAfterBillingSuccess()
 	{
-		if (SystemManager.Instance.serviceMgr.currentSetting.snsType != SnsOptions.Kakao)
+		if (SystemManager.Instance.serviceMgr.currentSetting.snsType != SNSType.KakaoTalk)
 			return;
 
 		// The value sent is the table price passed to StartPurchaseProcess, always reported as

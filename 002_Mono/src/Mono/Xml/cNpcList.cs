@@ -21,7 +21,7 @@ public class NpcListLoader : BaseXmlLoader<NpcListXmlLoaderHandler>
     void Awake()
     {
         m_Handler = new NpcListXmlLoaderHandler();
-        if (m_loadAtInit && m_loadState == eLoadState.prepare)
+        if (m_loadAtInit && m_loadState == XML_LOAD_STATE.BEGIN)
             Load();
     }
 

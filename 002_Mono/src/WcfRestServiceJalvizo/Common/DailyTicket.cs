@@ -4,6 +4,9 @@ namespace WcfRestServiceJalvizo.Common
 
     public class DailyTicket
     {
+        public const int ONE_DAY_TIME_SECOND_UNIT = 86400;
+        public const int ONE_HOUR_TIME_SECOND_UNIT = 3600;
+        public const int ONE_MINUTE_TIME_SECOND = 60;
         public static DateTime FromUnixEpochTime(int unixTime)
         {
             // 1970-01-01 00:00:00 UTC

@@ -1,0 +1,25 @@
+// Error codes the Kakao SDK bridge reports as "<tag>,<code>,<message>" to the manager's OnKakaoError.
+public enum KakaoErrorCode
+{
+	SUCCESS = 0,
+	SUCCESS_NOT_VERIFIED = 1,
+	ERROR = -1,
+	INVALID_REQUEST = -2,
+	NOT_SUPPORTED_IN_GUEST_MODE = -3,
+	INSUFFICIENT_PERMISSION = -4,
+	UNREGISTERD_USER = -5,
+	DEACTIVATED_USER = -6,
+	NOT_FOUND = -7,
+	UNDER_MAINTENANCE = -8,
+	LOWER_AGE_LIMIT = -9,
+	INVALID_PUSH_TOKEN = -10,
+	UNSUPPORTED_DEVICE = -11,
+	CHAT_NOT_FOUND = -12,
+	MESSAGE_BLOCK_USER = -13,
+	INVITE_MESSAGE_BLOCKED = -14,
+	EXCEED_INVITE_CHAT_LIMIT = -15,
+	EXCEED_CHAT_LIMIT = -16,
+	EXCEED_CHAT_LIMIT_PER_DAY = -17,
+	KAServerErrorNotAuthorized = -18,
+	KAServerErrorInvaildGrant = -19,
+}

@@ -1,0 +1,9 @@
+namespace Mono.Xml
+{
+    /// <summary>
+    /// Handler base of the query loaders (XmlLoaderBase); parses as BaseXmlHandler does.
+    /// </summary>
+    public class XmlHandlerBaseCS : BaseXmlHandler
+    {
+    }
+}

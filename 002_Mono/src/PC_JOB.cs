@@ -1,0 +1,40 @@
+// The player jobs. 0 is no job (monsters, NPCs, "any job" limits); 1..3 the creatable jobs, 4 the extra one.
+public enum PC_JOB
+{
+	NONE = 0,
+	NP = NONE,
+	ALL = NONE,
+	MONSTER = NONE,
+	SHIELD = NONE,
+	KEEPER = NONE,
+
+	FIGHTER = 1,
+	SWORD = FIGHTER,
+	SWORDMAN = FIGHTER,
+	SWORD_MAN = FIGHTER,
+	WARRIOR = FIGHTER,
+	KNIGHT = FIGHTER,
+	GLADIATOR = FIGHTER,
+	CAT = FIGHTER,
+	DOCCI = FIGHTER,
+
+	HUNTER = 2,
+	GUNNER = HUNTER,
+	MAGICIAN = HUNTER,
+	GUARDIAN = HUNTER,
+	CHIPMUNK = HUNTER,
+	JAKO = HUNTER,
+
+	MAGE = 3,
+	ASSASSIN = MAGE,
+	BEAR = MAGE,
+	GOMGOM = MAGE,
+
+	BEE = 4,
+	DASHER = BEE,
+
+	COUNT = 5,
+	END = COUNT,
+	MAX = COUNT,
+	SOULBINDER = COUNT,
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// TODO
+public class UIIconSlot : MonoBehaviour
+{
+}

@@ -1,0 +1,3 @@
+namespace _MissionSystemData {}
+namespace cItemOptionPublic {}
+namespace Effect {}

@@ -1,0 +1,35 @@
+// Stand-in for the sprite UI plug-in (EZ GUI style): its interfaces and small value types.
+using UnityEngine;
+
+public interface IUIObject
+{
+	GameObject gameObject { get; }
+	Transform transform { get; }
+	string name { get; set; }
+}
+
+public interface IUIListObject : IUIObject
+{
+	object Data { get; set; }
+	bool selected { get; set; }
+	void UpdateCamera();
+}
+
+public interface IKeyFocusable { }
+
+public delegate void UITextBankLoadCB(string text);
+
+public interface IUITextBank { }
+
+public interface IUIFontBank { }
+
+public interface IUISoundBank { }
+
+public interface ITextLoadable
+{
+	void InitTextFromTable(IUITextBank textbank);
+}
+
+public struct POINTER_INFO { }
+
+public struct EZDragDropParams { }

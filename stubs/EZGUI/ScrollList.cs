@@ -1,0 +1,165 @@
+// Stand-in for the sprite UI plug-in (EZ GUI style): the scroll list and its list items.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIScrollList : MonoBehaviour, IUIObject
+{
+	public MonoBehaviour scriptWithMethodToInvoke;
+	public string methodToInvokeOnSelect = "";
+	public bool clipContents = true;
+	public bool scrollLock;
+	public Vector2 viewableArea;
+	public float itemSpacing;
+	readonly List<IUIListObject> m_items = new List<IUIListObject>();
+	IUIListObject m_selected;
+	float m_scrollPos;
+	int m_batch;
+
+	public int Count { get { return m_items.Count; } }
+
+	public IUIListObject SelectedItem
+	{
+		get { return m_selected; }
+		set
+		{
+			if (m_selected != null && m_selected != value) m_selected.selected = false;
+			m_selected = value;
+			if (value != null) value.selected = true;
+		}
+	}
+
+	// 0 = top, 1 = bottom
+	public float ScrollPosition
+	{
+		get { return m_scrollPos; }
+		set { ScrollListTo(value); }
+	}
+
+	public void ScrollListTo(float pos) { m_scrollPos = Mathf.Clamp01(pos); }
+
+	public void ScrollToItem(int index, float scrollTime)
+	{
+		ScrollListTo(m_items.Count > 1 ? (float)Mathf.Clamp(index, 0, m_items.Count - 1) / (m_items.Count - 1) : 0f);
+	}
+
+	public IUIListObject GetItem(int index)
+	{
+		return index >= 0 && index < m_items.Count ? m_items[index] : null;
+	}
+
+	// instantiates the prefab as the list's last item
+	public UIListItemContainer CreateItem(GameObject prefab)
+	{
+		GameObject go = (GameObject)Object.Instantiate(prefab);
+		go.SetActive(true);
+		UIListItemContainer item = go.GetComponent<UIListItemContainer>();
+		if (item == null) item = go.AddComponent<UIListItemContainer>();
+		AddItem(item);
+		return item;
+	}
+
+	public void AddItem(IUIListObject item) { InsertItem(item, m_items.Count); }
+
+	public void InsertItem(IUIListObject item, int position)
+	{
+		item.transform.parent = transform;
+		UIListItemContainer c = item as UIListItemContainer;
+		if (c != null) c.list = this;
+		m_items.Insert(Mathf.Clamp(position, 0, m_items.Count), item);
+		PositionItems();
+	}
+
+	public void RemoveItem(int index, bool destroy)
+	{
+		if (index < 0 || index >= m_items.Count) return;
+		IUIListObject item = m_items[index];
+		m_items.RemoveAt(index);
+		if (m_selected == item) m_selected = null;
+		UIListItemContainer c = item as UIListItemContainer;
+		if (c != null) c.list = null;
+		if (destroy) Object.Destroy(item.gameObject);
+		else item.transform.parent = null;
+		PositionItems();
+	}
+
+	public void RemoveItem(IUIListObject item, bool destroy) { RemoveItem(m_items.IndexOf(item), destroy); }
+
+	public void ClearList(bool destroy)
+	{
+		BeginBatch();
+		while (m_items.Count > 0) RemoveItem(m_items.Count - 1, destroy);
+		EndBatch();
+		m_scrollPos = 0f;
+	}
+
+	public void SetSelectedItem(int index) { SelectedItem = GetItem(index); }
+
+	// an item tapped: it becomes the selection and methodToInvokeOnSelect is called
+	public void DidSelect(IUIListObject item)
+	{
+		SelectedItem = item;
+		if (scriptWithMethodToInvoke != null && !string.IsNullOrEmpty(methodToInvokeOnSelect))
+			scriptWithMethodToInvoke.SendMessage(methodToInvokeOnSelect, SendMessageOptions.DontRequireReceiver);
+	}
+
+	public void BeginBatch() { m_batch++; }
+
+	public void EndBatch()
+	{
+		if (m_batch > 0) m_batch--;
+		PositionItems();
+	}
+
+	// lays the items out top to bottom, itemSpacing apart
+	public void PositionItems()
+	{
+		if (m_batch > 0) return;
+		for (int i = 0; i < m_items.Count; i++)
+			if (m_items[i] != null && m_items[i].transform != null)
+				m_items[i].transform.localPosition = new Vector3(0f, -i * itemSpacing, 0f);
+	}
+
+	public void RepositionItems() { PositionItems(); }
+
+	public void SetupCameraAndSizes() { PositionItems(); }
+}
+
+public class UIListItemContainer : MonoBehaviour, IUIListObject
+{
+	public UIScrollList list;
+	public bool m_useSelect;
+	public bool selected { get; set; }
+	object m_data;
+	SpriteText m_spriteText;
+
+	public object Data { get { return m_data; } set { m_data = value; } }
+
+	public SpriteText spriteText
+	{
+		get
+		{
+			if (m_spriteText == null) m_spriteText = GetComponentInChildren<SpriteText>();
+			return m_spriteText;
+		}
+	}
+
+	public string Text
+	{
+		get { return spriteText != null ? spriteText.Text : ""; }
+		set { if (spriteText != null) spriteText.Text = value; }
+	}
+
+	// the controls the item holds
+	public int GetItemCount() { return GetComponentsInChildren<AutoSpriteControlBase>(true).Length; }
+
+	public AutoSpriteControlBase GetItem(int index)
+	{
+		AutoSpriteControlBase[] all = GetComponentsInChildren<AutoSpriteControlBase>(true);
+		return index >= 0 && index < all.Length ? all[index] : null;
+	}
+
+	public void UpdateCamera() { }
+
+	// stand-in entry point: a tap on the item selects it in its list (when m_useSelect)
+	public void Press() { if (list != null && m_useSelect) list.DidSelect(this); }
+}

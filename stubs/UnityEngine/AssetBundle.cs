@@ -1,0 +1,123 @@
+// Stand-in for UnityEngine.AssetBundle. Bundle file format of the stand-in: a zip archive whose entries are the assets, named by asset path (e.g. "Assets/Resources/Xml/Text/a.txt"); any entry asked as a TextAsset (or a .txt .xml .bytes .csv .json entry asked untyped) is a TextAsset of its bytes; every other name answers a blank placeholder of the asked type.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+
+namespace UnityEngine
+{
+	public sealed class AssetBundle : Object
+	{
+		Dictionary<string, byte[]> m_entries = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
+		readonly Dictionary<string, Object> m_loaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+
+		AssetBundle() { }
+
+		// Reads a zip archive; null (with an error logged) when the bytes are not one.
+		internal static AssetBundle FromBytes(byte[] data, string bundleName)
+		{
+			if (data == null || data.Length == 0)
+				return null;
+			AssetBundle bundle = new AssetBundle();
+			bundle.name = bundleName ?? string.Empty;
+			try
+			{
+				using (ZipArchive zip = new ZipArchive(new MemoryStream(data), ZipArchiveMode.Read))
+				{
+					foreach (ZipArchiveEntry entry in zip.Entries)
+					{
+						if (entry.FullName.EndsWith("/"))
+							continue;
+						using (Stream s = entry.Open())
+						using (MemoryStream ms = new MemoryStream())
+						{
+							s.CopyTo(ms);
+							bundle.m_entries[entry.FullName.Replace('\\', '/')] = ms.ToArray();
+						}
+					}
+				}
+			}
+			catch (InvalidDataException)
+			{
+				Debug.LogError("The asset bundle '" + bundle.name + "' can't be loaded: it is not a bundle.");
+				return null;
+			}
+			return bundle;
+		}
+
+		public Object Load(string name)
+		{
+			return Load(name, typeof(Object));
+		}
+
+		public Object Load(string name, Type type)
+		{
+			if (m_entries == null || name == null)
+				return null;
+			if (type == null)
+				type = typeof(Object);
+			string key = type.FullName + ":" + name;
+			Object found;
+			if (m_loaded.TryGetValue(key, out found) && found != null)
+				return found;
+
+			found = null;
+			string entry = FindEntry(name);
+			if (entry != null && (type == typeof(TextAsset) || (type.IsAssignableFrom(typeof(TextAsset)) && IsText(entry))))
+				found = new TextAsset(AssetPlaceholder.NameOf(entry), m_entries[entry]);
+			if (found == null)
+				found = AssetPlaceholder.Create(type, AssetPlaceholder.NameOf(name));
+			if (found != null)
+				m_loaded[key] = found;
+			return found;
+		}
+
+		public Object[] LoadAll()
+		{
+			if (m_entries == null)
+				return new Object[0];
+			List<Object> all = new List<Object>();
+			foreach (string entry in m_entries.Keys)
+				all.Add(Load(entry));
+			return all.ToArray();
+		}
+
+		public void Unload(bool unloadAllLoadedObjects)
+		{
+			if (unloadAllLoadedObjects)
+			{
+				foreach (Object o in m_loaded.Values)
+				{
+					if (o != null)
+						DestroyImmediate(o);
+				}
+			}
+			m_loaded.Clear();
+			m_entries = null;
+		}
+
+		// The exact entry name, else the entry whose path without extension, or whose file name without extension, matches.
+		string FindEntry(string name)
+		{
+			name = name.Replace('\\', '/');
+			if (m_entries.ContainsKey(name))
+				return name;
+			string bare = AssetPlaceholder.NameOf(name);
+			string byPath = null, byName = null;
+			foreach (string entry in m_entries.Keys)
+			{
+				string ext = Path.GetExtension(entry);
+				if (byPath == null && string.Equals(entry.Substring(0, entry.Length - ext.Length), name, StringComparison.OrdinalIgnoreCase))
+					byPath = entry;
+				if (byName == null && string.Equals(AssetPlaceholder.NameOf(entry), bare, StringComparison.OrdinalIgnoreCase))
+					byName = entry;
+			}
+			return byPath ?? byName;
+		}
+
+		static bool IsText(string entry)
+		{
+			return Array.IndexOf(Resources.TextExtensions, Path.GetExtension(entry).ToLowerInvariant()) >= 0;
+		}
+	}
+}

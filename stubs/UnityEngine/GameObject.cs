@@ -1,0 +1,190 @@
+// Stand-in for UnityEngine.GameObject: components, activation, tags and layers, messages, scene look-ups.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+namespace UnityEngine
+{
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> m_components = new List<Component>();
+		internal Transform m_transform;
+		internal bool m_activeSelf = true, m_inScene, m_keepOnLoad;
+		string m_tag = "Untagged";
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name) : this(name, true) { }
+		public GameObject(string name, params Type[] components) : this(name, true)
+		{
+			foreach (Type t in components) AddComponent(t);
+		}
+		// A GameObject outside the scene (a prefab or loaded asset): no life cycle until it is instantiated.
+		internal GameObject(string name, bool inScene)
+		{
+			this.name = name;
+			m_transform = new Transform();
+			m_transform.m_gameObject = this;
+			m_components.Add(m_transform);
+			m_inScene = inScene;
+			if (inScene) EngineLoop.Register(this);
+		}
+
+		internal static GameObject CreateAsset(string name) { return new GameObject(name, false); }
+
+		public GameObject gameObject { get { return this; } }
+		public Transform transform { get { return m_transform; } }
+		public int layer { get; set; }
+		public bool isStatic { get; set; }
+		public string tag { get { return m_tag; } set { m_tag = value ?? "Untagged"; } }
+		public bool CompareTag(string tag) { return m_tag == tag; }
+
+		public bool activeSelf { get { return m_activeSelf; } }
+		public bool activeInHierarchy
+		{
+			get { return m_activeSelf && (m_transform.m_parent == null || m_transform.m_parent.m_gameObject.activeInHierarchy); }
+		}
+		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+		public void SetActive(bool value)
+		{
+			if (m_activeSelf == value) return;
+			m_activeSelf = value;
+			EngineLoop.RefreshTree(this);
+		}
+		public void SetActiveRecursively(bool state)
+		{
+			foreach (Transform child in m_transform.m_children.ToArray()) child.m_gameObject.SetActiveRecursively(state);
+			SetActive(state);
+		}
+
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public Light light { get { return GetComponent<Light>(); } }
+		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
+
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		public Component AddComponent(string className)
+		{
+			Type t = EngineLoop.FindType(className);
+			if (t == null) { Debug.LogError("AddComponent: script '" + className + "' not found"); return null; }
+			return AddComponent(t);
+		}
+		public Component AddComponent(Type componentType)
+		{
+			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (Type t in req.types) if (t != null && GetComponent(t) == null) AddComponent(t);
+			if (componentType == typeof(Transform)) return m_transform;
+			Component c = (Component)Activator.CreateInstance(componentType, true);
+			c.m_gameObject = this;
+			m_components.Add(c);
+			if (c is Behaviour) EngineLoop.Refresh((Behaviour)c);
+			return c;
+		}
+
+		public T GetComponent<T>() { foreach (Component c in m_components) if (c is T) return (T)(object)c; return default(T); }
+		public Component GetComponent(Type type) { foreach (Component c in m_components) if (type.IsInstanceOfType(c)) return c; return null; }
+		public Component GetComponent(string type)
+		{
+			foreach (Component c in m_components) if (c.GetType().Name == type) return c;
+			return null;
+		}
+		public T[] GetComponents<T>() { return Collect<T>(false, false); }
+		public Component[] GetComponents(Type type) { return ToComponents(Collect<object>(false, false), type); }
+		public T GetComponentInChildren<T>() { T[] all = Collect<T>(true, false); return all.Length > 0 ? all[0] : default(T); }
+		public Component GetComponentInChildren(Type type) { Component[] all = GetComponentsInChildren(type, false); return all.Length > 0 ? all[0] : null; }
+		public T[] GetComponentsInChildren<T>() { return Collect<T>(true, false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect<T>(true, includeInactive); }
+		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return ToComponents(Collect<object>(true, includeInactive), type); }
+		public T GetComponentInParent<T>()
+		{
+			for (Transform t = m_transform; t != null; t = t.m_parent)
+				if (t.m_gameObject.activeInHierarchy) { T c = t.m_gameObject.GetComponent<T>(); if (c != null) return c; }
+			return default(T);
+		}
+
+		static Component[] ToComponents(object[] all, Type type)
+		{
+			List<Component> list = new List<Component>();
+			foreach (object o in all) if (type.IsInstanceOfType(o)) list.Add((Component)o);
+			return list.ToArray();
+		}
+		T[] Collect<T>(bool children, bool includeInactive)
+		{
+			List<T> list = new List<T>();
+			Collect(list, children, includeInactive);
+			return list.ToArray();
+		}
+		void Collect<T>(List<T> list, bool children, bool includeInactive)
+		{
+			if (children && !includeInactive && !activeInHierarchy) return;
+			foreach (Component c in m_components) if (c is T) list.Add((T)(object)c);
+			if (children) foreach (Transform child in m_transform.m_children) child.m_gameObject.Collect(list, true, includeInactive);
+		}
+
+		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		{
+			if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+		{
+			bool any = false;
+			foreach (Transform t in Collect<Transform>(true, false)) any |= t.m_gameObject.Deliver(methodName, parameter);
+			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+		}
+		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
+		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
+		{
+			bool any = false;
+			for (Transform t = m_transform; t != null; t = t.m_parent) any |= t.m_gameObject.Deliver(methodName, value);
+			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
+		}
+		bool Deliver(string methodName, object value)
+		{
+			if (m_destroyed || !activeInHierarchy) return false;
+			bool any = false;
+			foreach (Component c in m_components.ToArray())
+				if (c is MonoBehaviour && !c.m_destroyed && EngineLoop.FindMethod(c.GetType(), methodName) != null)
+				{
+					any = true;
+					EngineLoop.CallMethod(c, methodName, value, false);
+				}
+			return any;
+		}
+
+		public static GameObject Find(string name)
+		{
+			bool rooted = name.StartsWith("/");
+			string[] parts = name.Trim('/').Split(new char[] { '/' }, 2);
+			foreach (GameObject go in EngineLoop.SceneObjects())
+			{
+				if (go.name != parts[0] || !go.activeInHierarchy || (rooted && go.m_transform.m_parent != null)) continue;
+				Transform t = parts.Length == 1 ? go.m_transform : go.m_transform.Find(parts[1]);
+				if (t != null && t.m_gameObject.activeInHierarchy) return t.m_gameObject;
+			}
+			return null;
+		}
+		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+		public static GameObject FindGameObjectWithTag(string tag)
+		{
+			GameObject[] all = FindGameObjectsWithTag(tag);
+			return all.Length > 0 ? all[0] : null;
+		}
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			List<GameObject> list = new List<GameObject>();
+			foreach (GameObject go in EngineLoop.SceneObjects()) if (go.m_tag == tag && go.activeInHierarchy) list.Add(go);
+			return list.ToArray();
+		}
+	}
+}
