@@ -9,6 +9,7 @@ public enum BtnState
 	down,
 	press,
 	up,
+	push = down, normal = press,
 }
 
 public enum COLOR_GRADUAL_TYPE

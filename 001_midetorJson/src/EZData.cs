@@ -36,6 +36,7 @@ public enum AranaBonusIndex
 	LEVEL_40_UNDER = 0 + 476,
 	LEVEL_45_UNDER = 5335,
 	LEVEL_999_UNDER = 9864878,
+	First = LEVEL_5_UNDER, Second = LEVEL_10_UNDER, Third = LEVEL_15_UNDER, Fourth = LEVEL_20_UNDER, Fifth = LEVEL_25_UNDER, Sixth = LEVEL_30_UNDER, Seventh = LEVEL_35_UNDER, Eighth = LEVEL_40_UNDER, Ninth = LEVEL_45_UNDER, Tenth = LEVEL_999_UNDER,
 }
 
 public enum Currency
@@ -84,6 +85,7 @@ public enum ArenaEndType
 	Success,
 	Fail,
 	Timeout,
+	GivenUP,
 }
 
 public enum ENUM_DATA_TYPE

@@ -7,7 +7,10 @@ public enum ActorStateID : int
 	Move,
 	ActionMove,
 	Combat,
-	Dead
+	Dead,
+	NullStateID = NullState, INVALID = NullState, IDLE = Idle, IdleState = Idle, idle = Idle, MOVE = Move, MoveState = Move, move = Move, ASTATE_MOVE = Move, Run = Move,
+	ACTION_MOVE = ActionMove, ActionMoveState = ActionMove, Follow = ActionMove, COMBAT = Combat, CombatState = Combat, ASTATE_ATTACK = Combat, ATTACK = Combat, DEAD = Dead, Die = Dead, ASTATE_DIE = Dead,
+	MoveSkillState, Skill = MoveSkillState, CASTING = MoveSkillState, ROAM, DASH, RANGE_MOB_RUNAWAY,
 }
 
 public enum ActorTransition
@@ -20,7 +23,11 @@ public enum ActorTransition
 	Ondamage,
 	TargetLost,
 	Die,
-	Resurrection
+	Resurrection,
+	GoIdleState = Stand, GotoIdle = Stand, GoMoveState = Move, GotoMove = Move, ON_MOVE = Move, OnMove = Move, ON_ARRIVE = Arrive, OnArrive = Arrive, ArriveToIdle = Arrive,
+	GoActionMoveState = Action, GotoAction = Action, ON_ACTION = Action, OnAction = Action, OnDamaged = Ondamage, ON_LOST_TARGET = TargetLost, OnTargetLost = TargetLost,
+	GoDeadState = Die, GotoDead = Die, ON_DYING = Die, OnDead = Die, ResurrectToIdle = Resurrection, Revival = Resurrection, OnRespawn = Resurrection, ON_ENABLE = Resurrection,
+	Command, GoCombatState = Command, GotoCombat = Command, OnCommand = Command, ON_FIND_TARGET = Command, GoMoveSkillState, GotoSufferCombat, StopToIdle, ON_NONTARGET_ACTIONREACTION, READY,
 }
 
 public enum GameMsgType
@@ -37,6 +44,10 @@ public enum GameMsgType
 	RequestMenu,
 	RequestAction,
 	Max,
+	Idle = Stand, MOVE = Move, MSG_MOVE = Move, ON_MOVE = Move, ON_ARRIVE = Arrive, ON_ACTION = Action, MSG_ACTION = Action, REQUEST_ACTION = RequestAction, Talk = RequestMenu,
+	ON_DMG = OnDamage, Damage = OnDamage, MSG_DAMAGED = OnDamage, OnHit = OnDamage, ON_DYING = OnDead, Die = OnDead, B_MSG_COMBAT_DEAD = OnDead,
+	TargetLost = OnTargetLost, ON_LOST_TARGET = OnTargetLost, MSG_TARGET_LOST = OnTargetLost, Revival = DoResurrection,
+	ON_REACTION = Max + 1, CheckBattle, OnTargetDie, Inspect, OpenedDoor, ON_CLICKMOUSE, MSG_GROGGY, End, B_MSG_RESET_FSM, StopPathMove, Msg_StopImmediate,
 }
 
 
@@ -92,6 +103,15 @@ public enum CHAR_ANI_INDEX
 	/// Max is 8001, one past Generate; it is a sentinel, not the number of clips.
 	/// </summary>
 	Max = 8001,
+	Unknown = 0, Attack_1 = ATTACK01, Attack_2 = ATTACK02, Attack_1_1 = ATTACK01_01, Attack_1_2 = ATTACK01_02, Attack_1_3 = ATTACK01_03, Attack_1_4 = ATTACK01_04,
+	Attack_2_1 = ATTACK02_01, Attack_2_2 = ATTACK02_02, Attack_2_3 = ATTACK02_03, Attack_2_4 = ATTACK02_04, ATTACK_00 = ATTACK01_01, ATTACK_01 = ATTACK01_02, ATTACK_02 = ATTACK01_03, ATTACK_03 = ATTACK01_04,
+	AN_ATK_01 = ATTACK01, AN_W_01_ATK_SP = ATTACK01_01, AN_W_01_ATK_SP3 = ATTACK01_02, AN_ATK_03 = ATTACK01_03, AN_ATK_04 = ATTACK01_04,
+	AN_ATK_02 = ATTACK02, AN_ATK_06 = ATTACK02_01, AN_ATK_07 = ATTACK02_02, AN_ATK_08 = ATTACK02_03, AN_ATK_09 = ATTACK02_04,
+	Die_1 = DIE01, Die_2 = DIE02, AN_DIE_01 = DIE01, AN_DIE_02 = DIE02, Idle_1 = BATTLE_STAND, AN_IDLE_BATTLESTAND = BATTLE_STAND, ANI_STAND = BATTLE_STAND, STAND = BATTLE_STAND,
+	Idle_2 = IDLE01, Idle_3 = IDLE02, IDLE_A = IDLE01, IDLE_B = IDLE02, ANI_IDLE = IDLE01, Skill_1 = SKILL01, Skill_2 = SKILL02, Skill_3 = SKILL03, AN_SKILL_01 = SKILL01, AN_SKILL_02 = SKILL02, AN_SKILL_03 = SKILL03,
+	JA_SKILL_HARDBATTER = SKILL01, JA_SKILL_POWERSWING = SKILL02, JA_SKILL_RUSHDOWN = SKILL03, Event_1 = Event01, Event_2 = Event02, Event_3 = Event03,
+	Damage = DAMAGE, AN_D_ENERGY = DAMAGE, HIT = DAMAGE, H1 = DAMAGE, Hold_Rise_Damage = Rise, AN_RISE = Rise, GETUP = Rise, Run = RUN, Hold_Stun_Stan = Stun, AN_STUN = Stun, GROGGY = Stun, AN_GENERATE = Generate,
+	RA_SKILL_THUNDERATTACK = 4100, RA_SKILL_SKYPIERCE, RA_SKILL_PAINSHOT, RA_DODGE_BACKWARD, VICTORY = 9000, LEVEL_UP_START,
 };
 
 [ System.Serializable ]
@@ -125,5 +145,6 @@ public enum Char_Identity
 	/// <summary>
 	/// Max is 4 and marks the end; it is not a valid identity.
 	/// </summary>
-	Max
+	Max,
+	RECOGNIZE_PEOPLE = Pc, NPC_NORMAL = Pc, USER = Pc, User = Pc, OWN_PC = Pc, Player = Pc, UNRECOGNIZE_PEOPLE = Npc, NPC_RARE = Npc, MONSTER = Mob, MOB = Mob, Guard = Mob,
 }

@@ -36,7 +36,6 @@ public class AnimationHandler
 	{
 		if (state == null)
 			return;
-		m_aniHandle.Stop();
 		m_aniHandle.Play(state.name);
 		m_currentState = state;
 	}

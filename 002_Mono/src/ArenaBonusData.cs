@@ -5,6 +5,7 @@ public class ArenaBonusData
 {
     public DESInteger   m_maxLevel  = new DESInteger();
     public DESFloat     m_rate      = new DESFloat();
+    public int          m_level     { get { return m_maxLevel.value; } }
 
 
     public ArenaBonusData( int maxLevel, float rate )

@@ -1,6 +1,7 @@
-using UnityEngine;
-
-// TODO
+// A band of combo counts (min..max, both included) sharing one combo bonus.
+[System.Serializable]
 public class ArenaComboBound
 {
+	public int min;
+	public int max;
 }

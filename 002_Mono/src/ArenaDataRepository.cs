@@ -1,4 +1,5 @@
 using UnityEngine;
+using midetorJson;
 using System.Collections.Generic;
 
 /// <summary>

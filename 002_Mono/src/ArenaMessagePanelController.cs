@@ -9,6 +9,8 @@ public class ArenaMessagePanelController : BasePanelController
 
     const float c_forceDismissTime = 3.6f;
 
+    public enum ArenaSignalType { EnemySpown = 4, TimeBonus = 5 }
+
     [SerializeField]
     UIStateToggleBtn m_message;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 
 using UnityEngine;
+using midetorJson;
 
 using WcfRestServiceJalvizo.Common;
 

@@ -593,7 +593,7 @@ public class Arena_Rule : BaseRule
         DebugUtil.Warning("Current MissionSuccessState : " + missionRuleMgr.missionSuccess, false);
         
         //이미 미션 달성시 타임아웃 처리 안하기.
-        if (missionState != MissionState.Running || missionRuleMgr.missionSuccess != MissionSceneMain.MissionSuccessState.none)
+        if (missionState != MissionState.Running || missionRuleMgr.missionSuccess != MissionRuleManager.MissionSuccessState.none)
             return;
 
         EnablePauseButton(false);

@@ -423,7 +423,7 @@ public class BaseCharInfo : RunTimeLoadable
 	/// </summary>
 	/// <returns>The weapon Instance.</returns>
 	/// <param name="id">Identifier.</param>
-	public virtual Weapon GetWeapon(int id)
+	public virtual Weapon GetWeapon(int id = 0)
 	{	
 		// The base has no weapons and returns null. Look and GetDamagePoint dereference
 		// GetWeapon(0), so characters that reach them override this.

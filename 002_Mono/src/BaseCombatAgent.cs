@@ -141,7 +141,7 @@ public class BaseCombatAgent : MonoBehaviour
 		//  안쪽 타겟 리스트에서 입력과 같은 타입이 있는지 찾는다.		
 		//	싱글인지 멀티인지 타입을 리턴 받는다.
 		
-		if (skill.rangeType == Weapon.TYPE_RANGE.MELEE) 
+		if (skill.rangeType == SkillRangeType.Melee) 
 		{
 			DoMeleeSkill(attackType, weapon, skill);
 			
@@ -439,7 +439,7 @@ public class BaseCombatAgent : MonoBehaviour
 	//=================================
 	// 함징에 의한 Damage
 	//=================================
-	public virtual void OnTrap( int nDamage, int nTrapType ) {
+	public virtual void OnTrap( int nDamage, int nTrapType = 0 ) {
 		DebugUtil.Log( "BaseCombatAgent:OnTrap" );
 	}
 	

@@ -689,7 +689,7 @@ public class BaseSkill : MonoBehaviour
         target.m_CharInfo.geReceiver.ApplyStun(target, stunTime);
     }
 
-    protected void ApplyKnockback(BaseCombatAgent target, int damage, bool ownerDirectionMode)
+    protected void ApplyKnockback(BaseCombatAgent target, int damage, bool ownerDirectionMode = true)
     {                
         if (target.barrierUse == true)
         {
@@ -704,7 +704,7 @@ public class BaseSkill : MonoBehaviour
         target.m_CharInfo.geReceiver.ApplyKnockback(target, damage, ownerDirectionMode, ownerChar);
     }
 
-    protected void ApplyKnockback(BaseCombatAgent target, float forceValue, float forceTime, bool ownerDirectionMode)
+    protected void ApplyKnockback(BaseCombatAgent target, float forceValue, float forceTime, bool ownerDirectionMode = true)
     {
         if (target.barrierUse == true)
         {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using midetorJson;
 using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
@@ -183,7 +184,7 @@ public class CharSelectPanel : MonoBehaviour
 		else
 		{
 			var msgBox = GlobalUIManager.instance.MessageBox;
-			msgBox.PopupGlobalError(resultCode, block : true);
+			msgBox.PopupGlobalError(resultCode);
 		}
 	}
 
@@ -485,7 +486,7 @@ public class CharSelectPanel : MonoBehaviour
 		if (resultCode != 0)
 		{
 			DebugUtil.Warning("CharSelectPanel:OnReceiveTownJoin error code : " + resultCode);
-			ctrler.PopupGlobalError(resultCode, block : true);
+			ctrler.PopupGlobalError(resultCode);
 		}
 		else
 		{
@@ -569,7 +570,7 @@ public class CharSelectPanel : MonoBehaviour
 		else
 		{
 			DebugUtil.Warning("Tutorial skip failed - resultCode : " + resultCode);
-			GlobalUIManager.instance.MessageBox.PopupGlobalError(resultCode, block : true);
+			GlobalUIManager.instance.MessageBox.PopupGlobalError(resultCode);
 		}
 	}
 
@@ -609,7 +610,7 @@ public class CharSelectPanel : MonoBehaviour
 			nextSceneID = SCENE_ID.Loading;
 		}
 
-		globalUIManager.SpinnerPanel.StartSpinner(modal: false);
+		globalUIManager.SpinnerPanel.StartSpinner(useTimeout: false);
 		spinInst.GotoScene(nextSceneID);
 	}
 
@@ -640,7 +641,7 @@ public class CharSelectPanel : MonoBehaviour
 
 
 		var globalUIManager = GlobalUIManager.instance;
-		globalUIManager.SpinnerPanel.StartSpinner(modal: false);
+		globalUIManager.SpinnerPanel.StartSpinner(useTimeout: false);
 		{
 			if (sm.bundleLoadSystem.packageMode)
 			{
@@ -702,7 +703,7 @@ public class CharSelectPanel : MonoBehaviour
 			gm.MessageBox.Popup(6005, MSG_BTN_STYLE.OK);
 			break;
 		default:
-			gm.MessageBox.PopupGlobalError(resultCode, block : true);
+			gm.MessageBox.PopupGlobalError(resultCode);
 			break;
 		}
 		if (resultCode != 0)
@@ -713,7 +714,7 @@ public class CharSelectPanel : MonoBehaviour
 
 	static void StartSpinner()
 	{
-		GlobalUIManager.instance.SpinnerPanel.StartSpinner(modal:true);
+		GlobalUIManager.instance.SpinnerPanel.StartSpinner(useTimeout: true);
 	}
 
 	static void StopSpinner()

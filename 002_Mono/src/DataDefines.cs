@@ -274,6 +274,7 @@ public enum StageMissionState
 	Open,
 	Cleared,
 	Max,
+	Doing = Open,
 }
 
 /// <summary>
@@ -792,6 +793,8 @@ public enum TutorialNotifyInfoType
 	StateUpdate,
 	StateCommitted,
 	Unknown = -1,
+	NEW_CHUNK = StateUpdate, InChunk = StateUpdate, CHUNK_ENTER = StateUpdate, OnInState = StateUpdate, Enable = StateUpdate, Tutorial = StateUpdate, Bubble = StateUpdate,
+	BUTTON_CLICK = StateUpdate, Begin_Request_Packet = StateUpdate, DESTINATION_POINTING = StateUpdate, TextCommitted = StateCommitted,
 }
 
 public struct ReqTutorialStatus

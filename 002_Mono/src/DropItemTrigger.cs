@@ -123,7 +123,7 @@ public class DropItemTrigger : BaseContectTrigger
 
 	public void ReceiveDropItemPacket(object recvData, int resultCode)
 	{
-		if (resultCode != PACKET_RESULT.RESULT_SUCCESS)
+		if (resultCode != (int)Packet_result.result_success)
 		{
 			GlobalUIManager.instance.MessageBox.PopupGlobalError(resultCode, true, true);
 		}

@@ -3,6 +3,7 @@ using System.Collections;
 
 public class DynamicUISystem : MonoBehaviour
 {
+	public enum LoadVal { ArenaDungeonDetailPopup = DynamicPanels.Arena, TreasureBoxInfo = DynamicPanels.TreasureQuick, RecommendItemDetailPopup = DynamicPanels.RecommendItemPanel }
 	[SerializeField] private BasePanelController[] m_panels;
 
 	[SerializeField] private string m_inventoryPanelPackPath;
@@ -34,7 +35,7 @@ public class DynamicUISystem : MonoBehaviour
 	/// param1..param3 are boxed and unboxed per panel type in InitializeUI, so callers must pass
 	/// the exact types the matching Response method casts to.
 	/// </summary>
-	public void DoLoadUI(int index, object caller, object param1, object param2, object param3)
+	public void DoLoadUI(int index, object caller, object param1 = null, object param2 = null, object param3 = null)
 	{
 		// A negative id is ignored without warning.
 		if(index < 0) return;

@@ -83,7 +83,7 @@ public class EvolutionConfirmController :
     ///         with timer
     /// </param>
     public void Popup(ClientItemData origItem, Dictionary<int, int> ingredientDict,
-        int failCount, EvolutionPanel.State curState, bool hasUnlockCoupon, bool useStatPush)
+        int failCount, EvolutionPanel.State curState, bool hasUnlockCoupon, bool useStatPush = false)
     {
         // Resets the offset that earlier states may have moved off-screen.
         m_hideOnProgress.transform.localPosition = Vector3.zero;
@@ -272,7 +272,7 @@ public class EvolutionConfirmController :
     {
         TutorialInputBlockController blocker = GlobalUIManager.instance.TutorialInputBlocker;
 
-        if (info.Type == TutorialNotifyInfo.TYPE.DESTINATION_POINTING)
+        if (info.Type == TutorialNotifyInfoType.DESTINATION_POINTING)
         {
             switch (info.UserDefinedChunkID)
             {

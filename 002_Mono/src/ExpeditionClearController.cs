@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using _MissionSystemData;
 
 /// <summary>
 /// Expedition result panel: shows the leaf gained and XP growth, lists the drops and writes the new
@@ -54,7 +53,7 @@ public class ExpeditionClearController : BaseMissionResultController
 
 		UserInfoSystem userInfo    = SystemManager.Instance.userInfo;
 		PcInfo pcInfo              = userInfo.user;
-		PcParameter parameter      = pcInfo.parameter;
+		PcParameter parameter      = (PcParameter)pcInfo.parameter;
 
 		pcInfo.Level               = result.cLevel;
 		parameter.minXP            = 0;

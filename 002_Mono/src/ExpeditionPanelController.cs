@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
-using _MissionSystemData;
 
 /// <summary>
 /// Animates an expedition run: a progress bar advances once per drop, with the character running

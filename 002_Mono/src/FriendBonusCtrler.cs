@@ -146,7 +146,7 @@ public class FriendBonusCtrler : BaseNetworkPanel
 	void ApplyExpBonus() 
 	{
 		PcInfo     pcInfo		   = SystemManager.Instance.userInfo.user;	
-		PcParameter parameter	   = pcInfo.parameter;
+		PcParameter parameter	   = (PcParameter)pcInfo.parameter;
 
 		// The server's values replace the local level and experience directly rather than being
 		// added to them.

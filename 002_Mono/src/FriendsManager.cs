@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using midetorJson;
 
 public class LocalUserInfo
 {

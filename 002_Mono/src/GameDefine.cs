@@ -70,6 +70,7 @@ public enum TagLayerID
 	UI_3dLayer			= 24,
 	UI_UpperLayer		= 25,
 	Invisible			= 31,
+	UI3D = UI_3dLayer, NGUI_3D = UI_3dLayer, h3DBottomObject = UI_3dLayer, h3DBoard = UI_UpperLayer, AD = UI_UpperLayer, FrameAnimation = UI, UI_Loaded = UI, UI_NotLoaded = Invisible, Default_UI = Default, INVISIBLELAYER = Invisible,
 }
 #endregion
 
@@ -149,6 +150,7 @@ public enum npcScanState
 	ready,
 	scanning,
 	scanned,
+	none = ready,
 }
 #endregion
 

@@ -16,6 +16,7 @@ public enum ActorControllType {
 	target = 0,
 	hero = 1,
 	friend = 2,
+	custom = 3,
 }
 
 public enum ActorControlledBy {
@@ -115,6 +116,7 @@ public enum DynamicPanels {
 	CitizenMenu = 18,
 	CitizenMenu_01 = 99,
 	Max = 100,
+	PlayerInfoTooltip = ArenaFriendInfo,
 }
 
 public enum ENUM_TRIGGER_TYPE {
@@ -150,6 +152,7 @@ public enum EnumCharSoundType {
 	Die = 1,
 	LastAttackShout = 2,
 	Max = 3,
+	Footstep = FootStep, Total = Max,
 }
 
 /// <summary>
@@ -297,6 +300,7 @@ public enum MENU_TYPE {
 	Evolution = 7,
 	CitizenMenu_01 = 100,
 	Max = 101,
+	Nothing = None,
 }
 
 /// <summary>
@@ -327,6 +331,7 @@ public enum MissionEndError {
 	None = 0,
 	UIDX_Error = 100,
 	MCODE_ERROR = 200,
+	Invalid_mCode = MCODE_ERROR,
 }
 
 /// <summary>

@@ -201,7 +201,7 @@ public class GameUIManager : MonoBehaviour
 	/// when the queue is empty. A true call with an empty queue throws from Dequeue. Entries are
 	/// popped in order, not matched to the caller.
 	/// </summary>
-	public void SetInvisiblePanelForMenu(bool bValue, MonoBehaviour caller)
+	public void SetInvisiblePanelForMenu(bool bValue, MonoBehaviour caller = null)
 	{
 		bool newvisible = false;
 

@@ -22,7 +22,7 @@ public abstract class IPathAgent : MonoBehaviour
     }
 
     //------------
-    public abstract void MoveToPoint(Vector3 pos, float stopDistance,bool needTargetClear);
+    public abstract void MoveToPoint(Vector3 pos, float stopDistance = 0f,bool needTargetClear = false);
     public abstract void MoveToGameObject(RunTimeLoadable targetObj, float stopDistance);
 
     public abstract bool ProcessDestObject(RunTimeLoadable targetObj);

@@ -141,7 +141,7 @@ public class IdleState : CharFSMState
 
         // Damage is ignored once the mission has a result, so no fight starts after it ends.
         MissionRuleManager rule = SystemManager.Instance.sceneMain.GetComponent<MissionRuleManager>();
-        if (rule.missionSuccess != MissionRuleManager.MissionResult.none)
+        if (rule.missionSuccess != MissionRuleManager.MissionSuccessState.none)
             return;
 
         // The cast assumes the damage source is a BaseCharInfo.

@@ -98,7 +98,7 @@ public class ImgDownLoader : MonoBehaviour
 			portID = guestID;
 		
 		Texture loadedTexture = null;
-		string reDirectUrl = SystemManager.Instance.socialNetworkSystem.localPortraitMgr.GetPortrait ( out loadedTexture, portID, fileName );
+		string reDirectUrl = SystemManager.Instance.socialNetworkSystem.localPortraitMgr.GetPortrait ( ref loadedTexture, portID, fileName );
 		
 		if ( loadedTexture != null )
 		{

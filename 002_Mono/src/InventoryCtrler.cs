@@ -210,7 +210,7 @@ public class InventoryCtrler : BaseSlideCamMenu, IItemToolTipCaller
 	}
 	public override void OnTutorialNotify(TutorialNotifyInfo info)
 	{
-		if (info.Type == TutorialNotifyInfo.NotifyType.Bubble)
+		if (info.Type == TutorialNotifyInfoType.Bubble)
 		{
 			if (null == info.UserDefinedChunkID) return;
 			Debug.LogWarning(info.UserDefinedChunkID);

@@ -22,6 +22,8 @@ public class ItemManager
 	private			 int 			m_quickSlotMax	= 3;		
 	private			ItemContainer  	m_inventory		= new ItemContainer();
 	private			ItemContainer	m_equip			= new ItemContainer();
+	public enum EquipPosType { Weapon, Armor, Earring, Necklace, Bracelet, Ring, QuickSlotA, QuickSlotB, QuickSlotC, Wing }
+	public enum SlotType { HERO_ITEM_SLOT = 0 }
 
 	private			IEnumerator<ClientItemData>		m_invenEnum;	// 보유리스트
 	private			IEnumerator<ClientItemData>		m_equipEnum;	// 장착리스트

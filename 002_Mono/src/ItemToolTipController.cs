@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
+using midetorJson;
 using static cItemEquipStyle;
-using cItemOptionPublic;
 
 
 public class ItemToolTipController : BaseNetworkPanel, ITextLoadable
@@ -366,7 +366,7 @@ public class ItemToolTipController : BaseNetworkPanel, ITextLoadable
 
         switch (info.Type)
         {
-            case TutorialNotifyInfo.notifyType.CHUNK_ENTER:
+            case TutorialNotifyInfoType.CHUNK_ENTER:
                 switch (info.UserDefinedChunkID)
                 {
                     case "3-Equip":

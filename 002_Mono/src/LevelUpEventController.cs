@@ -30,7 +30,7 @@ public class LevelUpEventController : MonoBehaviour
             return;
 
         // The effect ends as soon as the animator leaves LEVEL_UP_START.
-        if (m_pcInfo.actorCtrler.aniStateController.curstate != (int)CHAR_ANI_INDEX.LEVEL_UP_START)
+        if (m_pcInfo.actorCtrler.aniStateController.curstate != CHAR_ANI_INDEX.LEVEL_UP_START)
         {
             StopByEnd();
             return;

@@ -2,6 +2,7 @@ using System.Collections;
 using System;
 using LitJson;
 using UnityEngine;
+using midetorJson;
 
 public class LogoAndLoginSceneMain : BaseSceneMain
 {

@@ -16,7 +16,8 @@ public class MessageController : MonoBehaviour
         EvolUnlock,
         ItemLevel4,
         ItemLimitBreak,
-        Coin
+        Coin,
+        Silver = SilverKey, Gold = GoldenKey,
     }
     public struct BuiltText
     {

@@ -1,10 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using PROTOCOL;
-using PROTOCOL.GAME;
-using PROTOCOL.GAME.REQ;
-using PROTOCOL.GAME.RES;
 
 /// <summary>
 /// 인게임에서 유저가 사용할 소모성 아이템의 아이콘 매니저

@@ -79,7 +79,7 @@ public class NoticeIconController : MonoBehaviour
             // The loop index is cast to the enum, so the array order must match the enum values.
             if (this.m_showingIcons.Contains((TownNoticeIcon)loop))
             {
-                icon.gameObject.layer = TagLayerID.UI;
+                icon.gameObject.layer = (int)TagLayerID.UI;
                 icon.transform.localPosition = new Vector3(startX, startY);
 
                 startX += offsetX;
@@ -88,7 +88,7 @@ public class NoticeIconController : MonoBehaviour
             else
             {
                 // Hidden icons keep their last position and are only moved to the invisible layer.
-                icon.gameObject.layer = TagLayerID.Invisible;
+                icon.gameObject.layer = (int)TagLayerID.Invisible;
             }
         }
     }

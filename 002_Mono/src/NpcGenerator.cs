@@ -316,7 +316,7 @@ public class NpcGenerator : MonoBehaviour
 			// 패키지 모드인 경우 Asset Bundle로부터 머테리얼을 Setting. 
 			if(bundleSys.packageMode)
 			{				
-				AnimationCtrler ctrl = info.actorCtrler.aniStateController.aniHandler;
+				AnimationHandler ctrl = info.actorCtrler.aniStateController.aniHandler;
 				Animation aniHandle = ctrl.aniHandle;
 				SkinnedMeshRenderer[] rendererList = aniHandle.GetComponentsInChildren<SkinnedMeshRenderer>();
 							

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 //
 using Random = UnityEngine.Random;
-using XmlParser;
 
 public class NpcManager : MonoBehaviour
 {

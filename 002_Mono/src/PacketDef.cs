@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Text;
 using UnityEngine;
+using midetorJson;
 
 public class PacketDef : MonoBehaviour
 {

@@ -118,7 +118,7 @@ public class PickInputHandler : PointInputHandler
 		BaseContectTrigger activeTrigger = SystemManager.Instance.activeTrigger;
 		if (activeTrigger != null)
 		{
-			bool ret = activeTrigger.CheckTriggerEventsEndClick();
+			activeTrigger.CheckTriggerEventsEndClick();
 			
 			// Any release over an active trigger clears every follower's following flag, whatever
 			// the check returned.

@@ -98,7 +98,7 @@ public class SkillBullet : BaseBullet
         return skill.skillBound;
     }
 
-    public virtual void OnHitAffectVisualEffect(BaseCombatAgent target, int damage, bool intersect)
+    public virtual void OnHitAffectVisualEffect(BaseCombatAgent target, int damage, bool intersect = true)
     {
         // effect pos, rotate 설정하기
         if (target && intersect)

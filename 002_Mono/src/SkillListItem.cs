@@ -163,7 +163,7 @@ public class SkillListItem : MonoBehaviour
     /// <param name="lockitem">잠금 처리 여부</param>
     private void LockItem(bool lockitem)
     {
-        int switchLayer = lockitem ? TagLayerID.UI : TagLayerID.Invisible;
+        int switchLayer = (int)(lockitem ? TagLayerID.UI : TagLayerID.Invisible);
         bool isEnableInput = lockitem ? true : false;
 
         this.m_lockIcon.gameObject.layer = switchLayer;

@@ -106,7 +106,7 @@ public class SoundManager : MonoBehaviour
     /// <param name="volume">볼륨 0~1 .</param>
     /// <param name="delay">재생 딜레이[s]. </param>
     /// <param name="randomPitchRange">Pitch +/- 무작위 범위</param>
-	public AudioSource PlayAudioClip(AudioClip clip, Vector3 position, float volume, float delay = 0.0f, float randomPitchRange = 0.0f)
+	public AudioSource PlayAudioClip(AudioClip clip, Vector3 position, float volume = 1.0f, float delay = 0.0f, float randomPitchRange = 0.0f)
 	{
 		GameObject one;
 		AudioSource source;

@@ -27,7 +27,7 @@ public class StatUpdate : MonoBehaviour
                 if (SystemManager.Instance.userInfo.user != null)
                     m_Char = SystemManager.Instance.userInfo.user;
                     else
-                m_Char = SystemManager.Instance.characterSceneMain.mainPC;
+                m_Char = (PcInfo)SystemManager.Instance.characterSceneMain.mainPC;
             }
             return m_Char;
         }

@@ -20,7 +20,7 @@ public static class SystemUtil
 	static bool isAndroid { get { return Application.platform == RuntimePlatform.Android; } }
 
 	#region layer
-	public static void SetLayerRecursively(GameObject obj, int layer)
+	public static void SetLayerRecursively(this GameObject obj, int layer)
 	{
 		if (obj == null) return;
 		obj.layer = layer;
@@ -28,18 +28,18 @@ public static class SystemUtil
 			SetLayerRecursively(child.gameObject, layer);
 	}
 
-	public static void SetLayerRecursively(GameObject obj, TagLayerID layer)
+	public static void SetLayerRecursively(this GameObject obj, TagLayerID layer)
 	{
 		SetLayerRecursively(obj, (int)layer);
 	}
 
-	public static void SetLayerRecursively(Component comp, int layer)
+	public static void SetLayerRecursively(this Component comp, int layer)
 	{
 		if (comp == null) return;
 		SetLayerRecursively(comp.gameObject, layer);
 	}
 
-	public static void SetLayerRecursively(Component comp, TagLayerID layer)
+	public static void SetLayerRecursively(this Component comp, TagLayerID layer)
 	{
 		SetLayerRecursively(comp, (int)layer);
 	}

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// TODO
-public class ThrowTracer : MonoBehaviour
+// A thrown object's flight: the parabolic lob as it is.
+public class ThrowTracer : ParabolicTracer
 {
 }

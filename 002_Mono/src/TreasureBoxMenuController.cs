@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using midetorJson;
 
 /// <summary>
 /// Panel for listing treasure boxes and opening one. After a successful open it refreshes the

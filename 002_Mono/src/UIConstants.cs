@@ -34,6 +34,7 @@ public enum UITownSceneSound
 	LevelUp,
 	EnchantSuccess,
 	EnchantFailed,
+	inventorySell = invnetoryItemSell,
 };
 
 public enum UIArenaSceneSound

@@ -15,6 +15,8 @@ using UnityEngine;
 [RequireComponent(typeof(AudioSource))]
 public class UISoundManager : MonoBehaviour, IUISoundBank
 {
+	public static class UIAdditionalSoundType { public const int UI_Result_WindowOpening_ItemShop = (int)UITownSceneSound.ShopOpen, UI_Item_Buy = (int)UITownSceneSound.shopItemBuy; }
+
 	#region -Member variables
 	private static UISoundManager s_instance = null;
 

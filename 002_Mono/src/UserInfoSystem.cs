@@ -1,4 +1,5 @@
 using UnityEngine;
+using midetorJson;
 using System;
 using System.Collections.Generic;
 

@@ -58,6 +58,14 @@ public class UIScrollList : MonoBehaviour, IUIObject
 		return item;
 	}
 
+	// the same, with the item's text set
+	public UIListItemContainer CreateItem(GameObject prefab, string text)
+	{
+		UIListItemContainer item = CreateItem(prefab);
+		item.Text = text;
+		return item;
+	}
+
 	public void AddItem(IUIListObject item) { InsertItem(item, m_items.Count); }
 
 	public void InsertItem(IUIListObject item, int position)

@@ -31,16 +31,12 @@ public static class FB
 {
 	const string c_notLoggedIn = "{\"error\":{\"message\":\"An active access token must be used to query information about the current user.\",\"type\":\"OAuthException\",\"code\":2500}}";
 
-	static bool s_initialized;
-
 	public static string AppId { get { return string.Empty; } }
 	public static bool IsLoggedIn { get { return false; } }
 	public static string AccessToken { get { return string.Empty; } }
-	public static bool IsInitialized { get { return s_initialized; } }
 
 	public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null)
 	{
-		s_initialized = true;
 		if (onInitComplete != null)
 			onInitComplete();
 	}

@@ -61,14 +61,6 @@ namespace Prime31
 	}
 }
 
-public enum FacebookSessionDefaultAudience
-{
-	NONE,
-	ONLY_ME,
-	FRIENDS,
-	EVERYONE,
-}
-
 public static class FacebookManager
 {
 	public static event Action sessionOpenedEvent;
@@ -116,7 +108,8 @@ public static class FacebookAndroid
 		FacebookManager.LoginFailed("User canceled log in operation");
 	}
 
-	public static void reauthorizeWithPublishPermissions(string[] permissions, FacebookSessionDefaultAudience defaultAudience)
+	// The audience is the project's own FacebookSessionDefaultAudience.
+	public static void reauthorizeWithPublishPermissions(string[] permissions, Enum defaultAudience)
 	{
 		FacebookManager.ReauthorizationFailed("Session is not open");
 	}

@@ -3,11 +3,11 @@ using UnityEngine;
 
 public class TapjoyPlugin : MonoBehaviour
 {
-	public static bool LoggingEnabled { get; private set; }
+	static bool s_logging;
 
 	public static void EnableLogging(bool enable)
 	{
-		LoggingEnabled = enable;
+		s_logging = enable;
 	}
 
 	public static void RequestTapjoyConnect(string appID, string secretKey)

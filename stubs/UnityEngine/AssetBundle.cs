@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AssetBundle. Bundle file format of the stand-in: a zip archive whose entries are the assets, named by asset path (e.g. "Assets/Resources/Xml/Text/a.txt"); any entry asked as a TextAsset (or a .txt .xml .bytes .csv .json entry asked untyped) is a TextAsset of its bytes; every other name answers a blank placeholder of the asked type.
+// Stand-in for UnityEngine.AssetBundle. Bundle file format of the stand-in: a zip archive whose entries are the assets, named by asset path (e.g. "Assets/Resources/Xml/Text/a.txt"; art entries may be empty files, they only mark that the bundle holds the asset); any entry asked as a TextAsset (or a .txt .xml .bytes .csv .json entry asked untyped) is a TextAsset of its bytes; every other name answers a blank placeholder of the asked type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -62,7 +62,7 @@ namespace UnityEngine
 				return found;
 
 			found = null;
-			string entry = FindEntry(name);
+			string entry = FindEntry(name, true);
 			if (entry != null && (type == typeof(TextAsset) || (type.IsAssignableFrom(typeof(TextAsset)) && IsText(entry))))
 				found = new TextAsset(AssetPlaceholder.NameOf(entry), m_entries[entry]);
 			if (found == null)
@@ -70,6 +70,11 @@ namespace UnityEngine
 			if (found != null)
 				m_loaded[key] = found;
 			return found;
+		}
+
+		public bool Contains(string name)
+		{
+			return m_entries != null && name != null && FindEntry(name, false) != null;
 		}
 
 		public Object[] LoadAll()
@@ -96,8 +101,8 @@ namespace UnityEngine
 			m_entries = null;
 		}
 
-		// The exact entry name, else the entry whose path without extension, or whose file name without extension, matches.
-		string FindEntry(string name)
+		// The exact entry name, else the entry whose path without extension matches, else (byFileName) the entry whose file name without extension matches.
+		string FindEntry(string name, bool byFileName)
 		{
 			name = name.Replace('\\', '/');
 			if (m_entries.ContainsKey(name))
@@ -109,7 +114,7 @@ namespace UnityEngine
 				string ext = Path.GetExtension(entry);
 				if (byPath == null && string.Equals(entry.Substring(0, entry.Length - ext.Length), name, StringComparison.OrdinalIgnoreCase))
 					byPath = entry;
-				if (byName == null && string.Equals(AssetPlaceholder.NameOf(entry), bare, StringComparison.OrdinalIgnoreCase))
+				if (byFileName && byName == null && string.Equals(AssetPlaceholder.NameOf(entry), bare, StringComparison.OrdinalIgnoreCase))
 					byName = entry;
 			}
 			return byPath ?? byName;

@@ -77,6 +77,7 @@ namespace UnityEngine
 			if (componentType == typeof(Transform)) return m_transform;
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.m_gameObject = this;
+			Instantiator.FillSerialized(c, componentType);
 			m_components.Add(c);
 			if (c is Behaviour) EngineLoop.Refresh((Behaviour)c);
 			return c;

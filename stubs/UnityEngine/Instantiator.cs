@@ -72,6 +72,24 @@ namespace UnityEngine
 			}
 		}
 
+		// As the engine's serializer does for a new script: serialized strings, arrays, lists and [Serializable] classes are never null.
+		internal static void FillSerialized(object obj, Type type, int depth = 0)
+		{
+			if (type.Assembly == typeof(Object).Assembly || depth > 7) return;
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(Fields))
+				{
+					Type ft = f.FieldType;
+					if (f.IsInitOnly || f.IsLiteral || f.GetValue(obj) != null || typeof(Object).IsAssignableFrom(ft) || ft.IsValueType) continue;
+					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(NonSerializedAttribute), false) || !Serializable(ft)) continue;
+					object v = ft == typeof(string) ? "" : ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0)
+						: ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(ft, true)
+						: System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(ft);
+					f.SetValue(obj, v);
+					if (!ft.IsArray && !ft.IsGenericType && ft != typeof(string)) FillSerialized(v, ft, depth + 1);
+				}
+		}
+
 		static bool Serializable(Type t)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;

@@ -260,6 +260,12 @@ namespace UnityEngine
 		public static void Vertex3(float x, float y, float z) { }
 	}
 
+	// Static batching merges meshes for drawing; nothing is drawn here.
+	public static class StaticBatchingUtility
+	{
+		public static void Combine(GameObject staticBatchRoot) { }
+	}
+
 	// Editor gizmos: calls are accepted and nothing is drawn.
 	public static class Gizmos
 	{

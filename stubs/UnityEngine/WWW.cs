@@ -14,6 +14,7 @@ namespace UnityEngine
 		static readonly HttpClient s_client = new HttpClient();
 
 		readonly object m_lock = new object();
+		readonly ManualResetEventSlim m_finished = new ManualResetEventSlim(false);
 		readonly CancellationTokenSource m_cancel = new CancellationTokenSource();
 		readonly string m_url;
 		bool m_done;
@@ -42,7 +43,16 @@ namespace UnityEngine
 
 		public string url { get { return m_url; } }
 
-		public bool isDone { get { lock (m_lock) return m_done; } }
+		// Asked while the request runs, this waits up to one frame's time for it, so frames that poll a pending request keep pace with real time.
+		public bool isDone
+		{
+			get
+			{
+				if (!m_finished.IsSet)
+					m_finished.Wait(TimeSpan.FromSeconds(EngineLoop.FrameTime));
+				lock (m_lock) return m_done;
+			}
+		}
 
 		public override bool keepWaiting { get { return !isDone; } }
 
@@ -70,7 +80,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (!m_assetBundleMade && isDone)
+				if (!m_assetBundleMade && m_finished.IsSet)
 				{
 					m_assetBundleMade = true;
 					m_assetBundle = AssetBundle.FromBytes(bytes, Path.GetFileName(m_url));
@@ -91,6 +101,7 @@ namespace UnityEngine
 					m_done = true;
 				}
 			}
+			m_finished.Set();
 		}
 
 		static IEnumerable<KeyValuePair<string, string>> ToPairs(Hashtable headers)
@@ -173,6 +184,7 @@ namespace UnityEngine
 				m_error = error;
 				m_done = true;
 			}
+			m_finished.Set();
 		}
 	}
 }

@@ -1,0 +1,2 @@
+// The name the arena panel gives the dynamic panel ids.
+global using DynamicUITarget = DynamicPanels;

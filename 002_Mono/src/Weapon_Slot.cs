@@ -1,0 +1,5 @@
+// Which of a character's weapons: the one its skills use.
+public enum Weapon_Slot
+{
+	SKILL_SLOT = 1,
+}

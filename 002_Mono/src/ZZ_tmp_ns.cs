@@ -1,3 +1,0 @@
-namespace _MissionSystemData {}
-namespace cItemOptionPublic {}
-namespace Effect {}
