@@ -1,0 +1,13 @@
+// Starts the game as the Unity player would and runs its frame loop for the frames given (default 300).
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		int frames = args.Length > 0 ? int.Parse(args[0]) : 300;
+		PlayerBoot.Boot();
+		EngineLoop.Run(frames);
+		return 0;
+	}
+}

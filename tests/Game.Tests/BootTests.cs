@@ -1,0 +1,19 @@
+using UnityEngine;
+using Xunit;
+
+// Job 1: the boot objects the start creates hand out the live sub-systems.
+public class BootTests
+{
+	[Fact]
+	public void SystemManagerHandsOutItsLiveSubSystems()
+	{
+		SystemManager manager = PlayerBoot.Boot();
+		EngineLoop.Run(1);
+		Assert.Same(manager, SystemManager.Instance);
+		Assert.NotNull(manager.userInfo);
+		Assert.Same(manager.gameObject, manager.networkSRMgr.gameObject);
+		Assert.NotNull(manager.bundleLoadSystem);
+		Assert.NotNull(manager.serviceMgr);
+		Assert.Same(SceneController.Instance, manager.GetComponent<SceneController>());
+	}
+}
