@@ -144,10 +144,9 @@ public class LocalUserInfoSystem : MonoBehaviour
 				m_recentFriendList = new List<int>(recentFriendArray);
 
 				// Runs only when saved JSON parsed. CurrentCharInfo creates an entry for the
-				// current cIdx when none was saved, so this line adds it to the dictionary. It
-				// returns null when the current cIdx is zero or negative, and then this
-				// dereference throws.
-				m_lastChapterForEvent = CurrentCharInfo.select_chapter;
+				// current cIdx when none was saved, so this line adds it to the dictionary.
+				if (CurrentCharInfo != null)
+					m_lastChapterForEvent = CurrentCharInfo.select_chapter;
 			}
 		}
 		else

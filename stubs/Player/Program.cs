@@ -1,4 +1,4 @@
-// Starts the game as the Unity player would and runs its frame loop for the frames given (default 300).
+// Starts the game as the Unity player would and runs its frame loop for the frames given (default 300), or until the game quits.
 using UnityEngine;
 
 public static class Program
@@ -7,7 +7,8 @@ public static class Program
 	{
 		int frames = args.Length > 0 ? int.Parse(args[0]) : 300;
 		PlayerBoot.Boot();
-		EngineLoop.Run(frames);
+		for (int i = 0; i < frames && !Application.isQuitting; i++)
+			EngineLoop.Frame();
 		return 0;
 	}
 }

@@ -1,0 +1,176 @@
+// The game server's stand-in: its in-memory state (accounts, characters, items, mail, shop ...), seeded plainly, no persistence.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServer
+{
+	public class ServerState
+	{
+		// Item codes of Resources/Xml/ItemTable.xml: code -> { sell leaf, stack size, evolution result code, evolution rate }.
+		public static readonly Dictionary<int, int[]> Catalog = new Dictionary<int, int[]>
+		{
+			{ 1001, new[] { 10, 1, 1003, 50 } }, { 1002, new[] { 8, 1, 0, 0 } }, { 1003, new[] { 50, 1, 0, 0 } }, { 2001, new[] { 2, 99, 0, 0 } },
+		};
+		// Mission codes of Resources/DB/MissionDescTBL.csv and their drops (Resources/Xml/MissionDropInfo.xml): code -> { chapter, stage, stage drops..., explore drop }.
+		public static readonly Dictionary<int, int[]> Missions = new Dictionary<int, int[]>
+		{
+			{ 1, new[] { 1, 1, 1001, 2001, 1002 } }, { 2, new[] { 1, 2, 2001, 1003 } },
+		};
+		public static readonly int[] SkillCodes = { 101, 102 };
+
+		// The constants the "Where" answer hands the client, used by the handlers too.
+		public int TicketMax = 5, SearchTickets = 1, ArenaTickets = 1, MissionStamina = 5, StaminaMax = 30, MaxLevel = 30;
+		public int ResurrectCaramel = 1, ItemResetCaramel = 3, EvolUnlockCaramel = 3, EvolEndCaramel = 5, EvolHelpCaramel = 2, TownChangeCaramel = 5;
+		public int InvenExpandCaramel = 5, InvenExpandStep = 4, WingBoxCaramel = 5, SkillUpLeaf = 100, SkillUpCaramel = 2;
+
+		public bool Maintenance;
+		public List<Account> Accounts = new List<Account>();
+		public List<ShopEntry> Shop = new List<ShopEntry>();
+		public List<CashEntry> CashShop = new List<CashEntry>();
+		public List<string> ErrorLogs = new List<string>();
+		public List<int> Funnels = new List<int>();
+		public int NextUIdx = 1, NextCIdx = 1, NextIid = 1, NextMail = 1, NextLog = 1, NextOrder = 1, NextEvol = 1;
+
+		public ServerState()
+		{
+			Shop.Add(new ShopEntry { ShopIdx = 1, ItemCode = 1001, Category = 0, Pcs = 1, CashType = 0, Price = 100 });
+			Shop.Add(new ShopEntry { ShopIdx = 2, ItemCode = 1002, Category = 1, Pcs = 1, CashType = 0, Price = 80 });
+			Shop.Add(new ShopEntry { ShopIdx = 3, ItemCode = 1003, Category = 0, Pcs = 1, CashType = 1, Price = 10, Level = 5, Recommended = true });
+			Shop.Add(new ShopEntry { ShopIdx = 4, ItemCode = 2001, Category = 2, Pcs = 5, CashType = 0, Price = 100 });
+			// shopCode (the charge panel's scheme: 1xx caramel, 2xx leaf, 3xx stamina, 4xx ticket, 5xx key), what it charges (ChargeType), pieces, how it is paid (PaymentType), product id, price.
+			CashShop.Add(new CashEntry { ShopCode = 101, Type = ChargeType.Caramel, Pcs = 10, CashType = PaymentType.Cash, Pid = "caramel_10", Price = 1 });
+			CashShop.Add(new CashEntry { ShopCode = 201, Type = ChargeType.Leaf, Pcs = 500, CashType = PaymentType.Caramel, Price = 5 });
+			CashShop.Add(new CashEntry { ShopCode = 301, Type = ChargeType.Stamina, Pcs = 30, CashType = PaymentType.Caramel, Price = 3 });
+			CashShop.Add(new CashEntry { ShopCode = 401, Type = ChargeType.Ticket, Pcs = 5, CashType = PaymentType.Caramel, Price = 3 });
+			CashShop.Add(new CashEntry { ShopCode = 501, Type = ChargeType.Key, Pcs = 1, CashType = PaymentType.Leaf, Price = 300 });
+			// Two other players, so friends, rankings and arena enemies have someone to show.
+			Character mina = NewAccount("seed-mina", 0).AddChar(this, "Mina", 1, 5);
+			Character joon = NewAccount("seed-joon", 0).AddChar(this, "Joon", 2, 3);
+			AddItem(Account(mina.UIdx), 1001, 1).EquipCIdx = mina.CIdx;
+			AddItem(Account(joon.UIdx), 1002, 1).EquipCIdx = joon.CIdx;
+			Account(mina.UIdx).ArenaPoint = 120;
+			Account(joon.UIdx).ArenaPoint = 80;
+		}
+
+		// A plain starting account: a little caramel and leaf, a few items, the two other players as friends, two mails.
+		public Account NewAccount(string uid, int now)
+		{
+			Account a = new Account { UIdx = NextUIdx++, Uid = uid, Caramel = 10, Leaf = 500, InvenMax = 12, Ticket = TicketMax, LastTicketCheck = now, ArenaKey = 1, RegDate = now };
+			Accounts.Add(a);
+			if (uid.StartsWith("seed-"))
+				return a;
+			AddItem(a, 1001, 1);
+			AddItem(a, 1002, 1);
+			AddItem(a, 2001, 5);
+			foreach (Account other in Accounts.Where(o => o.Uid.StartsWith("seed-")))
+			{
+				a.Friends.Add(other.UIdx);
+				a.FriendBonus.Add(new int[] { other.UIdx, 10 });
+			}
+			if (a.Friends.Count > 0)
+			{
+				Account from = Account(a.Friends[0]);
+				a.Mails.Add(new Mail { Idx = NextMail++, FromIdx = from.UIdx, Type = RecvMailType.Item, Name = from.Name, Code = 2001, Pcs = 3, RegDate = now });
+				a.Mails.Add(new Mail { Idx = NextMail++, FromIdx = from.UIdx, Type = RecvMailType.Ticket, Name = from.Name, Pcs = 1, RegDate = now });
+			}
+			return a;
+		}
+
+		public Account Account(int uIdx) { return Accounts.FirstOrDefault(a => a.UIdx == uIdx); }
+		public Account AccountByUid(string uid) { return Accounts.FirstOrDefault(a => a.Uid == uid); }
+		public Character Char(int cIdx) { return Accounts.SelectMany(a => a.Chars).FirstOrDefault(c => c.CIdx == cIdx); }
+
+		// Adds pieces to a free stack of the code when it stacks, else a new item; null when the bag is full.
+		public Item AddItem(Account a, int code, int pcs)
+		{
+			Item stack = Catalog[code][1] > 1 ? a.Items.FirstOrDefault(i => i.Code == code && i.EquipCIdx == 0 && i.Pcs + pcs <= Catalog[code][1]) : null;
+			if (stack != null)
+			{
+				stack.Pcs += pcs;
+				return stack;
+			}
+			if (a.Bag.Count() >= a.InvenMax)
+				return null;
+			Item item = new Item { Iid = NextIid++, Code = code, Pcs = pcs, Order = a.Items.Count };
+			a.Items.Add(item);
+			return item;
+		}
+
+		// Exp needed to reach a level (exp counts up over the levels).
+		public static int ExpFor(int level) { return 50 * level * (level - 1); }
+	}
+
+	public class Account
+	{
+		public int UIdx, Caramel, Leaf, InvenMax, Ticket, LastTicketCheck, TicketYN = 1, ArenaKey, ArenaPoint, ArenaScore, TownCode, RegDate, CurrentCIdx, DailyVisits = 1;
+		public string Uid, Name = string.Empty, Msg = string.Empty, Img = string.Empty;
+		public long SessionKey;
+		public bool ReviewRewarded, Left;
+		public List<Character> Chars = new List<Character>();
+		public List<Item> Items = new List<Item>();
+		public List<int> Friends = new List<int>();
+		public List<int[]> FriendBonus = new List<int[]>();      // { from uIdx, exp }
+		public List<Mail> Mails = new List<Mail>();
+		public List<Evolution> Evolutions = new List<Evolution>();
+		public List<int> TicketsSentTo = new List<int>();
+		public List<string> Invited = new List<string>();
+		public List<string> Rewarded = new List<string>();      // SNS message / invitation rewards already given
+		public List<int> ArenaRewardsTaken = new List<int>();
+		public Dictionary<int, int> Orders = new Dictionary<int, int>();   // billing order -> shopCode, never paid here
+		public int BoxesOpened, LastBoxTime;
+
+		public IEnumerable<Item> Bag { get { return Items.Where(i => i.EquipCIdx == 0); } }
+
+		public Character AddChar(ServerState s, string nick, int job, int level)
+		{
+			Character c = new Character { CIdx = s.NextCIdx++, UIdx = UIdx, Nick = nick, Job = job, Level = level, Exp = ServerState.ExpFor(level), Stamina = s.StaminaMax, RegDate = RegDate };
+			foreach (int code in ServerState.SkillCodes)
+				c.Skills[code] = code == ServerState.SkillCodes[0] ? 1 : 0;
+			c.Missions[1] = StageMissionState.Open;
+			Chars.Add(c);
+			if (string.IsNullOrEmpty(Name))
+				Name = nick;
+			return c;
+		}
+	}
+
+	public class Character
+	{
+		public int CIdx, UIdx, Job, Level, Exp, Stamina, LastStaminaCheck, Location, Tut, Die, RegDate, LogIdx, LogMission, ArenaLog;
+		public string Nick;
+		public Dictionary<int, int> Skills = new Dictionary<int, int>();   // code -> level
+		public Dictionary<int, StageMissionState> Missions = new Dictionary<int, StageMissionState>();
+	}
+
+	public class Item
+	{
+		public int Iid, Code, Order, Pcs, Level, LvUpCount, Vested, EquipCIdx;
+	}
+
+	public class Mail
+	{
+		public int Idx, FromIdx, Code, Pcs, Lv, RegDate, EvolIdx;
+		public RecvMailType Type;
+		public string Name;
+	}
+
+	public class Evolution
+	{
+		public int Idx, Iid, Status, Rate, StartTime;
+		public List<string> Helpers = new List<string>();
+	}
+
+	public class ShopEntry
+	{
+		public int ShopIdx, ItemCode, Category, Pcs, CashType, Price, Level;
+		public bool Recommended;
+	}
+
+	public class CashEntry
+	{
+		public int ShopCode, Pcs, Price;
+		public ChargeType Type;
+		public PaymentType CashType;
+		public string Pid = string.Empty;
+	}
+}
