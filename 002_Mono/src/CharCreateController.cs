@@ -221,7 +221,7 @@ public class CharCreateController : MonoBehaviour
 			{
 			case -1:
 				{
-					msgView.Popup( 6001, MSG_BTN_STYLE.OK, null );	
+					msgView.Popup( 6001, MSG_BTN_STYLE.OK );	
 				}
 				break;
 			case -2:

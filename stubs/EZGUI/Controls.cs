@@ -46,6 +46,9 @@ public abstract class AutoSpriteControlBase : AutoSprite, IUIObject
 		if (m_spriteText != null) m_spriteText.Hide(tf);
 	}
 
+	// as the plug-in does: a control without a collider gets one when it starts
+	protected virtual void Start() { if (collider == null) gameObject.AddComponent<Collider>(); }
+
 	// true when a press would reach the control: enabled, shown and active
 	protected bool Pressable
 	{

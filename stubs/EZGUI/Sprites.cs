@@ -1,6 +1,7 @@
 // Stand-in for the sprite UI plug-in (EZ GUI style): sprites keep their size, texture, uv and colour.
 using UnityEngine;
 
+[RequireComponent(typeof(MeshRenderer))]	// a sprite draws through its own mesh renderer
 public abstract class SpriteRoot : MonoBehaviour
 {
 	public float width;

@@ -17,6 +17,8 @@ namespace GameServer
 			bool isNew = a == null;
 			if (isNew)
 				a = State.NewAccount(req.uid, c.Now);
+			if (req.userType == UserLoginType.Kakao)
+				a.SnsId = req.uid;
 			a.SessionKey = m_random.NextInt64(1L << 40, 1L << 52);
 			c.User = a;
 			c.Char = a.Chars.Find(ch => ch.CIdx == a.CurrentCIdx) ?? a.Chars.FirstOrDefault();
@@ -26,7 +28,7 @@ namespace GameServer
 			{
 				uIdx = a.UIdx, sessionKey = a.SessionKey, name = a.Name, caramel = a.Caramel, leaf = a.Leaf, invenMax = a.InvenMax,
 				ticket = a.Ticket, lastTicketCheck = a.LastTicketCheck, ticketYN = a.TicketYN, arenaKey = a.ArenaKey,
-				charList = J(CharList(a)), equip = J(Equips(a)), snsFrnd = string.Empty, dailyVisits = a.DailyVisits, dailyRwd = 0,
+				charList = J(CharList(a)), equip = J(Equips(a)), snsFrnd = string.Join(",", a.SnsFriends), dailyVisits = a.DailyVisits, dailyRwd = 0,
 				img = a.Img, msg = a.Msg, isNew = a.TownCode, ap = a.ArenaPoint, newUser = isNew ? 1 : 0,
 				rwdAll = a.ArenaRewardsTaken.Contains(0) ? 0 : rwd, rwdFrnd = a.ArenaRewardsTaken.Contains(1) ? 0 : rwd,
 			} };
@@ -105,10 +107,12 @@ namespace GameServer
 
 		private object LoadChar(Call c)
 		{
-			c.Data<ReqTownJoinInfoData>();
+			string updateFrnd = c.Data<ReqTownJoinInfoData>().updateFrnd;
 			Character ch = c.User.Chars.Find(o => o.CIdx == c.Req.cIdx);
 			if (ch == null)
 				return Fail(NoChar);
+			if (!string.IsNullOrEmpty(updateFrnd))
+				UpdateSnsFriends(c.User, c.Parse<reqUpdateSNSFriend>(updateFrnd));
 			c.Char = ch;
 			c.User.CurrentCIdx = ch.CIdx;
 			Refill(c.User, c.Now);
@@ -119,6 +123,26 @@ namespace GameServer
 				status = J(new ReqTutorialStatus { tut = ch.Tut, die = ch.Die }), regDate = ch.RegDate, lastLogTime = c.Now,
 				items = J(new[] { Inven(c.User, ch) }), skills = J(Skills(ch)),
 			} };
+		}
+
+		// The client's SNS friend changes since the login's snsFrnd: new SNS friends who have an account become friends, dropped ones stop being friends.
+		private void UpdateSnsFriends(Account a, reqUpdateSNSFriend update)
+		{
+			foreach (string id in (update.add ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries))
+			{
+				Account other = State.Accounts.FirstOrDefault(o => o.SnsId == id && o != a && !o.Left);
+				if (other == null || a.SnsFriends.Contains(id))
+					continue;
+				a.SnsFriends.Add(id);
+				if (!a.Friends.Contains(other.UIdx))
+					a.Friends.Add(other.UIdx);
+			}
+			foreach (string id in (update.del ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries))
+			{
+				Account other = State.Accounts.FirstOrDefault(o => o.SnsId == id);
+				if (a.SnsFriends.Remove(id) && other != null)
+					a.Friends.Remove(other.UIdx);
+			}
 		}
 
 		private object GetStamina(Call c)

@@ -9,7 +9,7 @@ namespace GameServer
 	{
 		private object GetFriend(Call c)
 		{
-			return FriendList(c.User.Friends.Select(State.Account));
+			return FriendList(c.User.Friends.Select(State.Account), c.User);
 		}
 
 		private object FriendRandom(Call c)
@@ -280,10 +280,12 @@ namespace GameServer
 				.Select(i => new FriendItemData { cIdx = ch.CIdx, d1 = i.Iid, d2 = i.Code, d3 = i.Order, d4 = (i.Pcs << 24) | (i.Level << 16) | (i.LvUpCount << 8) | i.Vested })).ToArray();
 		}
 
-		private RecvFriendList[] FriendList(IEnumerable<Account> accounts)
+		// A friend linked as the viewer's SNS friend comes with fType 1 and its SNS id as fbCode.
+		private RecvFriendList[] FriendList(IEnumerable<Account> accounts, Account viewer = null)
 		{
 			Character[] chars = accounts.Where(a => a != null && !a.Left).SelectMany(a => a.Chars).ToArray();
-			RecvFriend[] friends = chars.Select(ch => new RecvFriend { cIdx = ch.CIdx, uIdx = ch.UIdx, name = ch.Nick, job = (PC_JOB)ch.Job, level = ch.Level, fbCode = string.Empty, img = State.Account(ch.UIdx).Img, location = ch.Location }).ToArray();
+			Func<Character, bool> sns = ch => viewer != null && viewer.SnsFriends.Contains(State.Account(ch.UIdx).SnsId);
+			RecvFriend[] friends = chars.Select(ch => new RecvFriend { cIdx = ch.CIdx, uIdx = ch.UIdx, name = ch.Nick, job = (PC_JOB)ch.Job, level = ch.Level, fType = sns(ch) ? 1 : 0, fbCode = sns(ch) ? State.Account(ch.UIdx).SnsId : string.Empty, img = State.Account(ch.UIdx).Img, location = ch.Location }).ToArray();
 			return new[] { new RecvFriendList { friend = J(friends), equip = J(FriendEquips(chars)) } };
 		}
 	}

@@ -103,12 +103,13 @@ namespace GameServer
 	public class Account
 	{
 		public int UIdx, Caramel, Leaf, InvenMax, Ticket, LastTicketCheck, TicketYN = 1, ArenaKey, ArenaPoint, ArenaScore, TownCode, RegDate, CurrentCIdx, DailyVisits = 1;
-		public string Uid, Name = string.Empty, Msg = string.Empty, Img = string.Empty;
+		public string Uid, Name = string.Empty, Msg = string.Empty, Img = string.Empty, SnsId = string.Empty;
 		public long SessionKey;
 		public bool ReviewRewarded, Left;
 		public List<Character> Chars = new List<Character>();
 		public List<Item> Items = new List<Item>();
 		public List<int> Friends = new List<int>();
+		public List<string> SnsFriends = new List<string>();     // SNS ids of the SNS friends linked as friends
 		public List<int[]> FriendBonus = new List<int[]>();      // { from uIdx, exp }
 		public List<Mail> Mails = new List<Mail>();
 		public List<Evolution> Evolutions = new List<Evolution>();

@@ -1,8 +1,10 @@
-// Stand-in for the Android Java bridge (AndroidMessageLayer / BaseAndroidBehavior): the main activity's Kakao SDK, Google Play billing, web view, push and tracker calls. Kakao sign-in answers as cancelled, every purchase answers failed (unpaid) unless a test sets PurchasesPaid.
+// Stand-in for the Android Java bridge (AndroidMessageLayer / BaseAndroidBehavior): the main activity's Kakao SDK, Google Play billing, web view, push and tracker calls. Kakao sign-in signs in a local stand-in user (KakaoUserId) whose friends are KakaoFriends, every purchase answers failed (unpaid) unless a test sets PurchasesPaid.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Json;
 using UnityEngine;
 
 public class BaseAndroidBehavior : MonoBehaviour
@@ -31,11 +33,16 @@ public class AndroidMessageLayer
 	// Only a test's own call may set this; by default every purchase answers "Failed".
 	public static bool PurchasesPaid = false;
 
+	// The local stand-in Kakao user, and its Kakao friends (none by default; appUser: the friend uses this app).
+	public static long KakaoUserId = 10001;
+	public static readonly List<(long userId, string nickname, bool appUser)> KakaoFriends = new List<(long, string, bool)>();
+
 	public BaseAndroidBehavior AndroidBehavior;
 
 	readonly HashSet<string> m_javaClasses = new HashSet<string>();
 	readonly Dictionary<string, object> m_statics = new Dictionary<string, object>();
 	string m_kakaoReceiver;
+	bool m_kakaoSignedIn;
 
 	// The Kakao SDK's generic error code, as the bridge reports it in "method,code,message" answers.
 	const int c_kakaoError = -1;
@@ -76,16 +83,32 @@ public class AndroidMessageLayer
 			break;
 		case "KakaoInit":
 			m_kakaoReceiver = args.Length > 0 ? args[0] : null;
+			m_kakaoSignedIn = false;
 			AnswerKakao("OnKakaoCompleatInit", string.Empty);
 			break;
 		case "KakaoLogin":
-			AnswerKakao("OnKakaoError", methodName + "," + c_kakaoError + ",Cancel by User");
+			m_kakaoSignedIn = true;
+			AnswerKakao("OnKakaoReceiveToken", string.Empty);
+			AnswerKakao("OnKakaoReceiveLocalUser", JsonSerializer.Serialize(new { user_id = KakaoUserId, nickname = "Kakao" + KakaoUserId,
+				hashed_talk_user_id = "talk" + KakaoUserId, profile_image_url = string.Empty, country_iso = "KR", status = 0, verified = true, message_blocked = false }));
 			break;
 		case "KakaoLogout":
 		case "KakaoUnregister":
 		case "KakaoRequestFriends":
 		case "KakaoSendMessage":
-			AnswerKakao("OnKakaoError", methodName + "," + c_kakaoError + ",not logged in");
+			if (!m_kakaoSignedIn)
+				AnswerKakao("OnKakaoError", methodName + "," + c_kakaoError + ",not logged in");
+			else if (methodName == "KakaoRequestFriends")
+				AnswerKakao("OnKakaoReceiveFriends", JsonSerializer.Serialize(new {
+					app_friends_info = KakaoFriends.Where(f => f.appUser).Select(f => Friend(f.userId, f.nickname)).ToArray(),
+					friends_info = KakaoFriends.Where(f => !f.appUser).Select(f => Friend(f.userId, f.nickname)).ToArray() }));
+			else if (methodName == "KakaoSendMessage")
+				AnswerKakao("OnKakaoCompleteMessageSend", methodName + ",0,sent");
+			else
+			{
+				m_kakaoSignedIn = false;
+				AnswerKakao(methodName == "KakaoLogout" ? "OnKakaoCompleatLogOut" : "OnKakaoCompleatUnregist", string.Empty);
+			}
 			break;
 		}
 	}
@@ -100,13 +123,23 @@ public class AndroidMessageLayer
 			return "1.0.0";
 		case "getCountry":
 			return "KR";
+		case "getAccessToken":
+		case "getRefreshToken":
+			return m_kakaoSignedIn ? methodName.Substring(3) + "-" + KakaoUserId : string.Empty;
 		}
 		return string.Empty;
 	}
 
 	public bool MainActivityCallBool(string methodName, params string[] args)
 	{
-		return false;
+		return methodName == "hasKakaoTokens" && m_kakaoSignedIn;
+	}
+
+	// One friend as the Kakao SDK lists it (supported_device is read only from friends_info).
+	static Dictionary<string, object> Friend(long userId, string nickname)
+	{
+		return new Dictionary<string, object> { { "user_id", userId }, { "nickname", nickname }, { "friend_nickname", nickname },
+			{ "hashed_talk_user_id", "talk" + userId }, { "profile_image_url", string.Empty }, { "message_blocked", false }, { "supported_device", true } };
 	}
 
 	string GetStatic(string key)

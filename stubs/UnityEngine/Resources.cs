@@ -68,7 +68,7 @@ namespace UnityEngine
 					found = new TextAsset(Path.GetFileNameWithoutExtension(file), File.ReadAllBytes(file));
 			}
 			if (found == null)
-				found = AssetPlaceholder.Create(type, AssetPlaceholder.NameOf(path));
+				found = AssetPlaceholder.Create(type == typeof(Object) ? AssetPlaceholder.TypeOf(path) : type, AssetPlaceholder.NameOf(path));
 			if (found != null)
 				s_loaded[key] = found;
 			return found;
@@ -136,6 +136,17 @@ namespace UnityEngine
 			string fileName = path.Substring(path.LastIndexOf('/') + 1);
 			int dot = fileName.LastIndexOf('.');
 			return dot > 0 ? fileName.Substring(0, dot) : fileName;
+		}
+
+		// An untyped load of art with no file: the asset database would know its type; the path's folders tell it here.
+		internal static Type TypeOf(string path)
+		{
+			string p = path.ToLowerInvariant();
+			if (p.Contains("prefab")) return typeof(GameObject);
+			if (p.Contains("sound") || p.Contains("bgm") || p.Contains("audio")) return typeof(AudioClip);
+			if (p.Contains("texture") || p.Contains("image") || p.Contains("icon") || p.Contains("logo")) return typeof(Texture2D);
+			if (p.Contains("material")) return typeof(Material);
+			return typeof(GameObject);
 		}
 
 		internal static Object Create(Type type, string assetName)

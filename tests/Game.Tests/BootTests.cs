@@ -1,11 +1,11 @@
 using UnityEngine;
 using Xunit;
 
-// Job 1: the boot objects the start creates hand out the live sub-systems.
+// Job 1: the boot objects the start creates hand out the live sub-systems; the intro shows its logo and moves on to login.
 public class BootTests
 {
 	[Fact]
-	public void SystemManagerHandsOutItsLiveSubSystems()
+	public void SystemManagerHandsOutItsLiveSubSystemsAndTheIntroMovesOnToLogin()
 	{
 		SystemManager manager = PlayerBoot.Boot();
 		EngineLoop.Run(1);
@@ -15,5 +15,7 @@ public class BootTests
 		Assert.NotNull(manager.bundleLoadSystem);
 		Assert.NotNull(manager.serviceMgr);
 		Assert.Same(SceneController.Instance, manager.GetComponent<SceneController>());
+		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is LogoAndLoginSceneMain, 300));
+		Assert.Equal("01_LogoAndLogin", Application.loadedLevelName);
 	}
 }

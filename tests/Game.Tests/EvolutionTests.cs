@@ -1,0 +1,54 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Job 12: evolution, with friends' help — the evolution panel's list (EvolutionPanel), start, ask friends, finish for caramel.
+public class EvolutionTests
+{
+	static EvolutionListData List()
+	{
+		var list = ItemSession.Call<EvolutionListSR>(Packet_id.EvolutionList, (sr, cb) => sr.RequestEvolutionList(cb));
+		Assert.Equal(0, list.code);
+		return (EvolutionListData)list.data;
+	}
+
+	[Fact]
+	public void AnEvolutionStartedOnAnItemEndsWithTheEvolvedItemAndFriendsGetAHelpMail()
+	{
+		TownTests.InTown("evol-start", "Evolva");
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("evol-start"));
+		UIPanelManager.instance.GetComponent<DynamicUISystem>().DoLoadUI((int)MENU_TYPE.Evolution - 1, null, false, 0, 0);	// as the evolution NPC's menu opens it
+		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "EvolutionPanel"; }, 600));
+		EvolutionPanel panel = Object.FindObjectOfType<EvolutionPanel>();
+		UIIconSlot slot = Assert.Single(panel.GetComponentsInChildren<UIIconSlot>(), s => s.icon is ItemIcon);	// the weapons page: the sword
+		Assert.Equal(1001, ((ItemIcon)slot.icon).item_code);
+		int sword = ItemSession.Server(s => me.Items.Single(i => i.Code == 1001).Iid);
+		int shield = ItemSession.Server(s => me.Items.Single(i => i.Code == 1002).Iid);
+		Assert.Equal(-201, ItemSession.Call<EvolutionStartSR>(Packet_id.EvolutionStart, (sr, cb) => sr.RequestEvolutionStart(cb, shield)).code);	// 1002 has no evolution
+		slot.Press();																// the sword, the confirm popup's evolve, the panel's start
+		EvolutionConfirmController confirm = Object.FindObjectOfType<EvolutionConfirmController>();
+		Assert.True(EngineLoop.RunUntil(() => confirm.PanelActivated, 60));
+		TownTests.Press(confirm, "m_evolveBtn");
+		EngineLoop.Run(5);
+		TownTests.Press(panel, "m_startBtn");
+		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => me.Evolutions.Count) == 1; }, 300));
+
+		EvolutionListData list = List();
+		Assert.Equal(0, list.evDataIndex);			// the one in progress
+		EvolutionStatusData evol = list.evolve[list.evDataIndex];
+		Assert.Equal(sword, evol.baseItem);
+		ItemManager bag = new ItemSystem().itemMgr;
+		bag.InitializeInvenFromEvolutionData(list);
+		Assert.Equal(3, bag.GetInvenFromItemCode(2001).nps);		// two of the five potions spent
+
+		int[] friends = ItemSession.Server(s => me.Friends.ToArray());
+		Assert.Equal(0, ItemSession.Call<EvolutionReqHelpSR>(Packet_id.EvolutionHelp, (sr, cb) => sr.RequestEvolutionHelp(cb, friends, evol.idx)).code);
+		Assert.All(friends, f => Assert.Equal(1, ItemSession.Server(s => s.Account(f).Mails.Count(m => m.Type == RecvMailType.Help && m.EvolIdx == evol.idx))));
+
+		var end = ItemSession.Call<EvolutionCashEndSR>(Packet_id.EvolCashEnd, (sr, cb) => sr.RequestEvolutionCashEnd(cb, evol.idx));
+		Assert.Equal(0, end.code);
+		Assert.Equal(10 - 5, ((RecvEvolCashEndData[])end.data)[0].dbCash);
+		Assert.Equal(-1, List().evDataIndex);
+		Assert.Equal(1003, ItemSession.Server(s => me.Items.Single(i => i.Iid == sword).Code));
+	}
+}

@@ -1,0 +1,179 @@
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// Job 16: friends — list, search, add / delete, detail and profile, bonus, invitations, random list, Kakao friends.
+public class FriendTests
+{
+	static FriendsManager Friends { get { return SystemManager.Instance.userInfo.charInfoSystem.friendsManager; } }
+
+	// As TownSceneMain does on joining: the server's friend list handed to FriendsManager.
+	static void LoadFriendList()
+	{
+		var list = SocialSession.Call<FriendListSR>(Packet_id.FriendList, (sr, cb) => sr.RequestFriendList(cb));
+		Friends.OnReceiveFriendList(list.data, list.code);
+	}
+
+	static UserFriendList[] Search(string name)
+	{
+		var found = SocialSession.Call<FriendSearchSR>(Packet_id.FriendSearch, (sr, cb) => sr.RequestFriendSearch(cb, name));
+		Assert.Equal(0, found.code);
+		return UserFriendList.BuildFromRecvPacket(((RecvFriendList[])found.data)[0], true);
+	}
+
+	static int AddDelete(ReqFriendAddDeleteType type, int uIdx)
+	{
+		return SocialSession.Call<FriendAddDeleteSR>(Packet_id.FriendAddDelete, (sr, cb) => sr.RequestFriendAdd(cb, type, uIdx)).code;
+	}
+
+	[Fact]
+	public void ServerFriendsReachFriendsManagerAndFollowAndUnfollowChangeThem()
+	{
+		SocialSession.Join("Friend");
+		LoadFriendList();
+		UserFriendList mina = Search("Mina").Single(u => u.UserNickname == "Mina");
+		Assert.True(mina.FollowedByCurrentUser);
+		Friend friend;
+		Assert.True(Friends.GetFriend(mina.cIdxList.First(), out friend));
+		Assert.Equal(5, friend.level);
+		Assert.Equal(2, Friends.UserIdxList.Length);
+
+		Assert.Equal(0, AddDelete(ReqFriendAddDeleteType.Delete, mina.uIdx));
+		Friends.GetAccount(mina.uIdx).UnFollowLocal();
+		Assert.False(mina.FollowedByCurrentUser);
+		Assert.NotEqual(0, AddDelete(ReqFriendAddDeleteType.Delete, mina.uIdx));
+		LoadFriendList();
+		Assert.False(Friends.HasAccount(mina.uIdx));
+
+		Assert.Equal(0, AddDelete(ReqFriendAddDeleteType.Add, mina.uIdx));
+		mina.FollowLocal();
+		Assert.NotEqual(0, AddDelete(ReqFriendAddDeleteType.Add, mina.uIdx));
+		LoadFriendList();
+		Assert.True(Friends.HasAccount(mina.uIdx));
+	}
+
+	[Fact]
+	public void RandomListDetailAndProfileShowOtherPlayers()
+	{
+		GameServer.Account me = SocialSession.Join("FriendRnd");
+		var random = SocialSession.Call<FriendRandomListSR>(Packet_id.FriendRandom, (sr, cb) => sr.RequestFriendRandomList(cb));
+		UserFriendList[] others = UserFriendList.BuildFromRecvPacket(((RecvFriendList[])random.data)[0], true);
+		Assert.DoesNotContain(others, u => u.uIdx == me.UIdx || me.Friends.Contains(u.uIdx));
+		Assert.Empty(Search("NoSuchPlayerName"));
+
+		int cIdx = Search("Joon").Single().cIdxList.First();
+		var detail = SocialSession.Call<FriendDetailSR>(Packet_id.FriendDetail, (sr, cb) => sr.RequestFriendDetail(cb, cIdx));
+		Assert.Equal(2, ((FriendProfileSkill[])detail.data).Length);
+		var profile = SocialSession.Call<FriendProfileSR>(Packet_id.FriendProfile, (sr, cb) => sr.RequestFriendProfile(cb, new[] { cIdx }));
+		Assert.Equal(cIdx, ((FriendProfileData)profile.data).fProfile.Single().cIdx);
+	}
+
+	[Fact]
+	public void FriendBonusExpIsPaidOnce()
+	{
+		SocialSession.Join("Bonus");
+		var list = SocialSession.Call<FriendBonusListSR>(Packet_id.FriendBonusList, (sr, cb) => sr.RequestFriendBonus(cb));
+		int bonus = ((RecvFriendBonusList[])list.data).Sum(b => b.fExp);
+		Assert.True(bonus > 0);
+		var exp = SocialSession.Call<FriendBonusExpSR>(Packet_id.FriendBonusExp, (sr, cb) => sr.RequestFriendExp(cb));
+		Assert.Equal(bonus, ((RecvFriendBonusExp[])exp.data)[0].newExp);
+		Assert.Empty((RecvFriendBonusList[])SocialSession.Call<FriendBonusListSR>(Packet_id.FriendBonusList, (sr, cb) => sr.RequestFriendBonus(cb)).data);
+	}
+
+	[Fact]
+	public void InvitationIsListedAndRewardedOnceWhenComplete()
+	{
+		SocialSession.Join("Invite");
+		Assert.NotEqual(0, SocialSession.Call<KakaoInviteCompleteSR>(Packet_id.InviteComplete, (sr, cb) => sr.RequestInviteComplete(cb, 9001)).code);
+		Assert.Equal(0, SocialSession.Call<KakaoInviteFriendSR>(Packet_id.InviteFriend, (sr, cb) => sr.RequestInvite(cb, 9001)).code);
+		var sent = SocialSession.Call<KakaoInvitationSentListSR>(Packet_id.InvitationList, (sr, cb) => sr.RequestInviteList(cb));
+		Assert.Equal("9001", ((RecvInvitationSentList[])sent.data).Single().toIdx);
+		var done = SocialSession.Call<KakaoInviteCompleteSR>(Packet_id.InviteComplete, (sr, cb) => sr.RequestInviteComplete(cb, 9001));
+		Assert.Equal(0, done.code);
+		Assert.True(((RecvInviteComplete)done.data).pcs > 0);
+		Assert.NotEqual(0, SocialSession.Call<KakaoInviteCompleteSR>(Packet_id.InviteComplete, (sr, cb) => sr.RequestInviteComplete(cb, 9001)).code);
+	}
+
+	// Two Kakao accounts with a character each (a device's Kakao login, then its character): after the Kakao button's login the
+	// bridge lists the other as an app friend, character select's town join links it, and it reaches FriendsManager as a Kakao friend.
+	[Fact]
+	public void KakaoFriendWithAnAccountIsLinkedAtTownJoinAndReachesFriendsManager()
+	{
+		SystemManager manager = PlayerBoot.Boot();
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<LoginSelectPanel>() != null, 300));
+		EngineLoop.Run(30);
+		long me = 700000000 + System.Environment.TickCount % 100000000, pal = me + 1;
+		foreach (long id in new[] { pal, me })
+		{
+			Assert.Equal(0, SocialSession.Call<LoginSR>(Packet_id.Login, (sr, cb) => sr.RequestLogin(cb, new ReqLoginData { uid = id.ToString(), userType = UserLoginType.Kakao, snsImgURL = "" })).code);
+			Assert.Equal(0, SocialSession.Call<CharCreateSR>(Packet_id.CharCreate, (sr, cb) => sr.RequestCharCreate(cb, new ReqMakeCharData { nick = "K" + id, job = 2 })).code);
+		}
+		AndroidMessageLayer.KakaoUserId = me;
+		AndroidMessageLayer.KakaoFriends.Clear();
+		AndroidMessageLayer.KakaoFriends.Add((pal, "Pal", true));
+
+		Object.FindObjectOfType<LoginSelectPanel>().SendMessage("OnFacebookLoginBtn");
+		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is CharSelectAndCreateSceneMain && manager.socialNetworkSystem.updateSNSFrndIsReady, 600));
+		EngineLoop.Run(10);
+		Assert.True(manager.socialNetworkSystem.snsManager.appFriends.Contain(pal));
+		CharSelectPanel select = Object.FindObjectOfType<CharSelectPanel>();
+		select.PickLastCharacter();
+		select.OnSelectBtn();
+		Assert.True(EngineLoop.RunUntil(() => manager.userInfo.selectedChar != null && manager.userInfo.selectedChar.nick == "K" + me, 600));
+
+		LoadFriendList();
+		GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
+		int palUIdx;
+		lock (state) palUIdx = state.AccountByUid(pal.ToString()).UIdx;
+		Assert.True(Friends.HasAccount(palUIdx));
+		Assert.Equal(AccountType.Kakao, Friends.GetAccount(palUIdx).accountType);
+		Assert.Equal(pal, Friends.GetAccount(palUIdx).FacebookID);
+		AndroidMessageLayer.KakaoFriends.Clear();
+	}
+}
+
+// Logs in as a new guest, creates a character and joins town, as loginPanel / CharCreateController / CharSelectPanel do.
+static class SocialSession
+{
+	static int s_count;
+
+	public static GameServer.Account Join(string prefix)
+	{
+		PlayerBoot.Boot();
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is LogoAndLoginSceneMain; }, 3000));
+		string nick = prefix + (++s_count) + System.Environment.TickCount % 100000;
+		ReqLoginData login = new ReqLoginData { uid = "guest-" + nick, snsImgURL = "" };
+		Assert.Equal(0, Call<LoginSR>(Packet_id.Login, (sr, cb) => sr.RequestLogin(cb, login)).code);
+		Assert.Equal(0, Call<CharCreateSR>(Packet_id.CharCreate, (sr, cb) => sr.RequestCharCreate(cb, new ReqMakeCharData { nick = nick, job = 1 })).code);
+		CharListData list = (CharListData)Call<CharListSR>(Packet_id.CharList, (sr, cb) => sr.RequestCharList(cb)).data;
+		UserInfoSystem user = SystemManager.Instance.userInfo;
+		user.cIdx = list.data[0].cIdx;
+		var join = Call<TownJoinSR>(Packet_id.TownJoin, (sr, cb) => sr.RequestTownJoin(cb, user.cIdx, new ReqTownJoinInfoData { updateFrnd = "" }));
+		Assert.Equal(0, join.code);
+		user.selectedChar = ((RecvTownJoinInfoData[])join.data)[0];
+		GameServer.LocalGameServer server = GameServer.LocalGameServer.EnsureStarted();
+		lock (server.State) return server.State.Account(user.uIdx);
+	}
+
+	// A panel's controller as a scene holds it: a child of its UIPanel.
+	public static T Panel<T>() where T : Component
+	{
+		GameObject panel = new GameObject(typeof(T).Name + "Panel", typeof(UIPanel));
+		GameObject go = new GameObject(typeof(T).Name);
+		go.transform.parent = panel.transform;
+		return go.AddComponent<T>();
+	}
+
+	// Sends one request as the panels do and runs frames until its callback.
+	public static (object data, int code) Call<T>(Packet_id id, System.Action<T, RecvCallBack> send) where T : PacketDef
+	{
+		PacketDef pd;
+		Assert.True(SystemManager.Instance.networkSRMgr.GetPacket(id, out pd));
+		object data = null;
+		int code = int.MinValue;
+		send((T)pd, (d, c) => { data = d; code = c; });
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return code != int.MinValue; }, 5000));
+		return (data, code);
+	}
+}

@@ -1,0 +1,123 @@
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// Job 10: inventory — items, equip / unequip, sell, lock, expand, tooltips.
+public class InventoryTests
+{
+	static (object data, int code) Act(int iid, InvenActionType type, int seq)
+	{
+		return ItemSession.Call<ItemSR>(Packet_id.InvenAction, (sr, cb) => sr.RequestItemAction(cb, new ReqInvenActionData { invenIdx = iid, reqType = type, seq = seq }));
+	}
+
+	// Taps the bag's icon of the item, then the tooltip's button.
+	internal static void Tap(InventoryCtrler inven, int iid, string button)
+	{
+		foreach (UIIconSlot slot in inven.inven.GetComponentsInChildren<UIIconSlot>())
+			if (slot.icon is ItemIcon && ((ItemIcon)slot.icon).item_gu_id == iid) slot.Press();
+		ItemToolTipController tip = Object.FindObjectOfType<ItemToolTipController>();
+		Assert.True(EngineLoop.RunUntil(() => tip.PanelActivated && UIPanelManager.instance.CurrentPanel.name == "ItemTooltip", 300));
+		TownTests.Press(tip, button);
+	}
+
+	[Fact]
+	public void EquippedAndSoldItemsLeaveTheBagAndTheSalePaysLeaf()
+	{
+		UserInfoSystem user = TownTests.InTown("inven-sell", "Ivana");
+		InventoryCtrler inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
+		ItemManager bag = user.user.reactor.itemMgr;
+		Assert.Equal(3, bag.GetInvenCount());
+		int sword = bag.GetInvenFromItemCode(1001).iid, shield = bag.GetInvenFromItemCode(1002).iid, leaf = user.leaf;
+
+		Tap(inven, sword, "m_equipBtn");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return bag.GetInvenCount() == 2; }, 300));
+		EngineLoop.Run(10);
+		Tap(inven, shield, "m_sellBtn");
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");		// the price prompt: OK
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return bag.GetInvenCount() == 1; }, 300));
+		Assert.Equal(leaf + 8, user.leaf);								// 1002 sells for 8
+		Assert.Null(bag.GetInvenFromItemCode(1002));
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("inven-sell"));
+		Assert.Equal((leaf + 8, 2), ItemSession.Server(s => (me.Leaf, me.Items.Count)));
+		Assert.Equal(-201, Act(sword, InvenActionType.sell, 1).code);		// a worn item is not for sale
+		Assert.Equal(-200, Act(shield, InvenActionType.sell, 1).code);		// a sold item is gone
+	}
+
+	[Fact]
+	public void TheBagHoldsInvenMaxItemsAndAStackGoesWithItsLastPiece()
+	{
+		PlayerBoot.Boot();
+		SystemManager.Instance.userInfo.invenMax = 2;
+		ItemManager bag = new ItemSystem().itemMgr;
+		ServerItemData Item(int iid, int code, int pcs) => new ServerItemData { d1 = iid, d2 = code, d3 = iid, d4 = pcs << 24 };
+		Assert.True(bag.TryPushInvenFromServer(Item(1, 2001, 5)));
+		Assert.False(bag.TryPushInvenFromServer(Item(1, 1001, 1)));		// one key, one item
+		Assert.True(bag.TryPushInvenFromServer(Item(2, 1001, 1)));
+		Assert.True(bag.isInvenFull());
+		Assert.False(bag.TryPushInvenFromServer(Item(3, 1002, 1)));
+		Assert.True(bag.RemoveItemInvenCount(1, 4));
+		Assert.Equal(1, bag.GetInvenFromGUID(1).nps);
+		Assert.True(bag.RemoveItemInvenCount(1, 1));
+		Assert.Null(bag.GetInvenFromGUID(1));
+		Assert.False(bag.isInvenFull());
+	}
+
+	[Fact]
+	public void ExpandingTheBagCostsCaramelUntilItRunsOut()
+	{
+		GameServer.Account me = ItemSession.Join("Expand");
+		var first = ItemSession.Call<InventoryExpandSR>(Packet_id.InvenExpand, (sr, cb) => sr.RequestInvenExpand(cb));
+		Assert.Equal(0, first.code);
+		RecvInventoryExpand paid = (RecvInventoryExpand)first.data;
+		Assert.Equal(1, paid.costType);
+		Assert.Equal(5, paid.invenResult);		// 10 caramel less the 5 it costs
+		Assert.Equal(16, ItemSession.Server(s => me.InvenMax));
+		Assert.Equal(0, ItemSession.Call<InventoryExpandSR>(Packet_id.InvenExpand, (sr, cb) => sr.RequestInvenExpand(cb)).code);
+		Assert.Equal(-4, ItemSession.Call<InventoryExpandSR>(Packet_id.InvenExpand, (sr, cb) => sr.RequestInvenExpand(cb)).code);	// the charge prompt's code
+		Assert.Equal((0, 20), ItemSession.Server(s => (me.Caramel, me.InvenMax)));
+	}
+}
+
+// Logs a new guest in, makes a character and joins town as the login and char-select panels do; answers come from the server stand-in.
+static class ItemSession
+{
+	static int s_count;
+
+	public static GameServer.Account Join(string prefix)
+	{
+		SystemManager sm = PlayerBoot.Boot();
+		Assert.True(EngineLoop.RunUntil(() => sm.sceneMain is LogoAndLoginSceneMain && DefaultDBAccessor.Instance.PopupTable.HasPreloaded
+			&& sm.itemTbl.loadState == XML_LOAD_STATE.LOADED && sm.SkillList.loadState == XML_LOAD_STATE.LOADED, 3000));
+		string nick = prefix + (++s_count) + System.Environment.TickCount % 100000;
+		Assert.Equal(0, Call<LoginSR>(Packet_id.Login, (sr, cb) => sr.RequestLogin(cb, new ReqLoginData { uid = "guest-" + nick, snsImgURL = "" })).code);
+		Assert.Equal(0, Call<CharCreateSR>(Packet_id.CharCreate, (sr, cb) => sr.RequestCharCreate(cb, new ReqMakeCharData { nick = nick, job = 1 })).code);
+		UserInfoSystem user = sm.userInfo;
+		user.cIdx = ((CharListData)Call<CharListSR>(Packet_id.CharList, (sr, cb) => sr.RequestCharList(cb)).data).data[0].cIdx;
+		var join = Call<TownJoinSR>(Packet_id.TownJoin, (sr, cb) => sr.RequestTownJoin(cb, user.cIdx, new ReqTownJoinInfoData { updateFrnd = "" }));
+		Assert.Equal(0, join.code);
+		user.selectedChar = ((RecvTownJoinInfoData[])join.data)[0];
+		ReceiveInvenList[] items = midetorJson.midetorJSON.MapToObject<ReceiveInvenList[]>(user.selectedChar.items);
+		user.SetupInvenItemsWithRecvPacket(items);
+		user.SetupEquipItemsWithRecvPacket(items);
+		return Server(s => s.Account(user.uIdx));
+	}
+
+	// Reads the server stand-in's state under its lock.
+	public static T Server<T>(System.Func<GameServer.ServerState, T> read)
+	{
+		GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
+		lock (state) return read(state);
+	}
+
+	// Sends one request as the panels do and runs frames until its callback.
+	public static (object data, int code) Call<T>(Packet_id id, System.Action<T, RecvCallBack> send) where T : PacketDef
+	{
+		PacketDef pd;
+		Assert.True(SystemManager.Instance.networkSRMgr.GetPacket(id, out pd));
+		object data = null;
+		int code = int.MinValue;
+		send((T)pd, (d, c) => { data = d; code = c; });
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return code != int.MinValue; }, 5000));
+		return (data, code);
+	}
+}

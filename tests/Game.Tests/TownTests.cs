@@ -1,0 +1,51 @@
+using UnityEngine;
+using Xunit;
+
+// Job 5: town — join (the selected character's town data), change town for caramel.
+public class TownTests
+{
+	// The start as far as the town: a first character, the tutorial prompt skipped, the town's main PC ready.
+	internal static UserInfoSystem InTown(string uid, string nick)
+	{
+		UserInfoSystem user = CharacterTests.FirstCharacter(uid, nick);
+		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 300));
+		Press(GlobalUIManager.instance.MessageBox, "m_btns1");
+		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain && ((TownSceneMain)SystemManager.Instance.sceneMain).ready, 600));
+		EngineLoop.Run(30);
+		return user;
+	}
+
+	// A tap on the control of that name under the object given (the scene's names: a field's name, or a town button's).
+	internal static void Press(Component under, string name)
+	{
+		Transform control = under == null ? GameObject.Find(name).transform : under.transform.Find(name);
+		control.GetComponent<AutoSpriteControlBase>().Press();
+	}
+
+	// Presses a town quick-menu button and waits for the panel it opens to be current.
+	internal static T Open<T>(string button, string panel) where T : Component
+	{
+		Press(null, button);
+		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == panel; }, 600), "current: " + UIPanelManager.instance.CurrentPanel);
+		return Object.FindObjectOfType<T>();
+	}
+
+	[Fact]
+	public void ChangingTownPaysTheMigrationPriceAndReloads()
+	{
+		UserInfoSystem user = CharacterTests.FirstCharacter("town-change", "Tomo");
+		Assert.Equal(30, user.selectedChar.staminaMax);
+		int caramel = user.caramel;
+		NewTownPanelController panel = OptionTests.Panel<NewTownPanelController>("NewTownPanel");
+		EngineLoop.Run(1);
+		panel.SendMessage("OnMigrateBtn");
+		Assert.True(EngineLoop.RunUntil(() => user.caramel != caramel, 300));
+
+		Assert.Equal(caramel - SystemConstants.ItemPrice.townMigration, user.caramel);
+		Assert.Equal(1, user.townCode);
+		GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
+		lock (state)
+			Assert.Equal(user.caramel, state.AccountByUid("town-change").Caramel);
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "03_Loading", 300));
+	}
+}

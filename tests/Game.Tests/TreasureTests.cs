@@ -1,0 +1,47 @@
+using UnityEngine;
+using Xunit;
+
+// Job 15: treasure boxes — the town menu (bag and notice through TreasureBoxMenuController), open (with a key), wing open for caramel.
+public class TreasureTests
+{
+	static RecvTreasureOpen Open(int box, int code, bool key)
+	{
+		var open = ItemSession.Call<TreasureOpenSR>(Packet_id.TreasureOpen, (sr, cb) => sr.RequestTreasureOpen(cb, new ReqTreasureOpen { boxIdx = box, bCode = code, jobCode = 1, cLevel = 1, isKey = key ? 1 : 0 }));
+		Assert.Equal(0, open.code);
+		return (RecvTreasureOpen)open.data;
+	}
+
+	[Fact]
+	public void OpeningABoxSpendsItAndAKeyAndTheNoticeCountsIt()
+	{
+		TownTests.InTown("box-open", "Boxer");
+		TownTests.Press(null, "TreasureBtn");									// the town's treasure menu: the bag and the notice from the server
+		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "TreasureBoxMenuPanel"; }, 600));
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<TreasureBoxMenuView>() != null, 60));
+		Assert.Equal("x5", Object.FindObjectOfType<TreasureBoxMenuView>().transform.Find("m_boxCountText").GetComponent<SpriteText>().Text);	// the box's view counts the bag's five
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("box-open"));
+		int box = ItemSession.Server(s => me.Items.Find(i => i.Code == 2001).Iid);
+		RecvTreasureOpen first = Open(box, 2001, true);
+		Assert.Equal(0, first.ErrorNumber);
+		Assert.Equal(0, first.arenaKey);			// the one key is spent
+		Assert.Equal(first.rwItem, ItemSession.Server(s => me.Items.Find(i => i.Iid == first.itemIdx).Code));
+		Assert.Equal(4, ItemSession.Server(s => me.Items.Find(i => i.Iid == box).Pcs));
+		Assert.Equal((int)TreasureOpenError.NOT_ENOUGH_KEY, Open(box, 2001, true).ErrorNumber);
+		Assert.Equal(first.cnt, ItemSession.Server(s => me.BoxesOpened));
+	}
+
+	[Fact]
+	public void AWingBoxCostsCaramelUntilTheUserRunsShort()
+	{
+		GameServer.Account me = ItemSession.Join("Wing");
+		for (int caramel = 5; caramel >= 0; caramel -= 5)
+		{
+			var wing = ItemSession.Call<TreasureWingOpenSR>(Packet_id.BoxWingOpen, (sr, cb) => sr.RequestTreasureWingOpen(cb, 7));
+			Assert.Equal(0, wing.code);
+			RecvTreasureWingOpen got = (RecvTreasureWingOpen)wing.data;
+			Assert.Equal(caramel, got.dbCash);
+			Assert.Equal(got.rwItem, ItemSession.Server(s => me.Items.Find(i => i.Iid == got.itemIdx).Code));
+		}
+		Assert.Equal((int)Packet_result.result_not_enough_cash, ItemSession.Call<TreasureWingOpenSR>(Packet_id.BoxWingOpen, (sr, cb) => sr.RequestTreasureWingOpen(cb, 7)).code);
+	}
+}

@@ -1,0 +1,102 @@
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// Job 19: tutorial: sequences and bubble texts from their XML, input blocking, status to the server.
+public class TutorialTests
+{
+	static SystemManager Loaded()
+	{
+		SystemManager manager = PlayerBoot.Boot();
+		Assert.True(EngineLoop.RunUntil(() => manager.tutorialSequenceList.loadState == XML_LOAD_STATE.LOADED
+			&& manager.tutorialBubbleTextList.loadState == XML_LOAD_STATE.LOADED && GlobalUIManager.Exists, 600));
+		return manager;
+	}
+
+	[Fact]
+	public void TheFirstTownStateIsLoadedAsItsStepsInOrderWithItsBubbleText()
+	{
+		SystemManager manager = Loaded();
+		TutorialSequence seq = manager.tutorialSequenceList.GetTutorialSequence(201);
+		seq.ReadyForEnumeration();
+		Assert.Equal("tut_01", ((TutorialDialog)seq.Next()).DialogID);
+		Assert.Equal(MENU_TYPE.MissionList, ((TutorialNpcMenuLock)seq.Next()).MenuNotToLock);
+		int set = ((TutorialBubbleText)seq.Next()).TextSet;
+		Assert.Equal("Tap here to open the mission list.", manager.tutorialBubbleTextList.GetBubbleText(MENU_TYPE.MissionList, set));
+		Assert.Equal("2-MissionList", ((TutorialUserDefined)seq.Next()).ID);
+		Assert.Equal(TutorialSeqChunkType.UnlockNpcMenu, seq.Next().Type);
+		Assert.Null(seq.Next());
+
+		Assert.Null(manager.tutorialSequenceList.GetTutorialSequence(999));
+		Assert.False(manager.tutorialBubbleTextList.CheckAlreadyAdded(MENU_TYPE.MailBox, 1));
+		Assert.False(manager.tutorialManager.InTutorialMode);
+	}
+
+	[Fact]
+	public void TheInputBlockerFramesTheTargetAndPointsTheArrowIn()
+	{
+		Loaded();
+		TutorialInputBlockController blocker = GlobalUIManager.instance.TutorialInputBlocker;
+		blocker.BlockAllOtherArea(new Bounds(Vector3.zero, new Vector3(4f, 2f, 0f)), InputBlockerArrowDirection.UpLeft);
+		EngineLoop.Run(2);
+		UIStateToggleBtn top = Field<UIStateToggleBtn>(blocker, "m_blockerTop");
+		UIStateToggleBtn left = Field<UIStateToggleBtn>(blocker, "m_blockerLeft");
+		Assert.Equal(1f, top.transform.position.y, 4);
+		Assert.Equal(-2f, left.transform.position.x, 4);
+		Assert.True(top.collider.enabled);
+		Vector3 arrow = Field<UIStateToggleBtn>(blocker, "m_arrow").transform.position;
+		Assert.Equal(1.6f, arrow.x, 4);
+		Assert.Equal(-0.8f, arrow.y, 4);
+		Assert.True(Field<XYScaleBouncing>(blocker, "m_arrowBouncing").Running);
+		blocker.UnBlock();
+		Assert.False(Field<XYScaleBouncing>(blocker, "m_arrowBouncing").Running);
+	}
+
+	// The commit the tutorial makes when a state ends (or a panel forces it): the server stores the state and answers the wallet.
+	[Fact]
+	public void AStateIsCommittedToTheServerAndARefusalLeavesTheWallet()
+	{
+		SystemManager manager = Loaded();
+		TutorialManager tutorial = manager.tutorialManager;
+		// No session yet: the server refuses, and the wallet is not touched.
+		manager.userInfo.caramel = -1;
+		tutorial.ForceSendStateToServer(202);
+		EngineLoop.RunUntil(() => { Thread.Sleep(2); return false; }, 60);
+		Assert.Equal(-1, manager.userInfo.caramel);
+
+		string uid = "guest-tut" + System.Environment.TickCount;
+		Call<LoginSR>(Packet_id.Login, (sr, cb) => sr.RequestLogin(cb, new ReqLoginData { uid = uid, snsImgURL = "" }));
+		Call<CharCreateSR>(Packet_id.CharCreate, (sr, cb) => sr.RequestCharCreate(cb, new ReqMakeCharData { nick = "T" + uid.GetHashCode() % 100000, job = 1 }));
+		manager.userInfo.cIdx = ((CharListData)Call<CharListSR>(Packet_id.CharList, (sr, cb) => sr.RequestCharList(cb))).data[0].cIdx;
+		manager.userInfo.caramel = -1;
+		tutorial.ForceSendStateToServer(202);
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return manager.userInfo.caramel != -1; }, 3000));
+
+		Assert.Equal(202, manager.userInfo.tutorialStateFromServer);
+		GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
+		lock (state)
+		{
+			Assert.Equal(202, state.Char(manager.userInfo.cIdx).Tut);
+			Assert.Equal(state.AccountByUid(uid).Caramel, manager.userInfo.caramel);
+		}
+	}
+
+	// Sends one request as the panels do and runs frames until the server's answer.
+	static object Call<T>(Packet_id id, System.Action<T, RecvCallBack> send) where T : PacketDef
+	{
+		PacketDef pd;
+		Assert.True(SystemManager.Instance.networkSRMgr.GetPacket(id, out pd));
+		object data = null;
+		int code = int.MinValue;
+		send((T)pd, (d, c) => { data = d; code = c; });
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return code != int.MinValue; }, 3000));
+		Assert.Equal(0, code);
+		return data;
+	}
+
+	static T Field<T>(object target, string name)
+	{
+		return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+	}
+}
