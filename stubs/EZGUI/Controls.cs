@@ -40,19 +40,13 @@ public abstract class AutoSpriteControlBase : AutoSprite, IUIObject
 		set { spriteText.Text = value; }
 	}
 
-	public override void Hide(bool tf)
-	{
-		base.Hide(tf);
-		if (m_spriteText != null) m_spriteText.Hide(tf);
-	}
-
 	// as the plug-in does: a control without a collider gets one when it starts
 	protected virtual void Start() { if (collider == null) gameObject.AddComponent<Collider>(); }
 
 	// true when a press would reach the control: enabled, shown and active
 	protected bool Pressable
 	{
-		get { return controlIsEnabled && !IsHidden() && gameObject.activeInHierarchy; }
+		get { return controlIsEnabled && gameObject.activeInHierarchy; }
 	}
 
 	// calls scriptWithMethodToInvoke.methodToInvoke (no argument, or this control) by reflection
@@ -73,7 +67,7 @@ public abstract class AutoSpriteControlBase : AutoSprite, IUIObject
 		Debug.LogError("methodToInvoke not found: " + script.GetType().Name + "." + method);
 	}
 
-	// stand-in entry point: a tap on the control (does nothing while disabled or hidden)
+	// stand-in entry point: a tap on the control (does nothing while disabled or inactive)
 	public virtual void Press()
 	{
 		if (!Pressable) return;
@@ -206,9 +200,6 @@ public class UISlider : AutoSpriteControlBase
 		return m_knob;
 	}
 
-	// stand-in entry point: dragging the knob to a value
-	public void Drag(float value) { if (Pressable) Value = value; }
-
 	public override void Press() { }
 }
 
@@ -217,8 +208,6 @@ public class UITextField : AutoSpriteControlBase, IKeyFocusable
 	public delegate void FocusDelegate(UITextField field);
 	public delegate string ValidationDelegate(UITextField field, string text, ref int insertionPoint);
 	public delegate void CommitDelegate(IKeyFocusable control);
-
-	public int maxLength;
 
 	public string text { get { return Text; } set { Text = value; } }
 	FocusDelegate m_focus;
@@ -231,28 +220,10 @@ public class UITextField : AutoSpriteControlBase, IKeyFocusable
 	public void AddValidationDelegate(ValidationDelegate del) { m_validation += del; }
 	public void AddCommitDelegate(CommitDelegate del) { m_commit += del; }
 
-	// stand-in entry points: the keyboard focusing the field, typing into it, and committing
+	// stand-in entry point: the keyboard focusing the field
 	public void Focus()
 	{
 		if (Pressable && m_focus != null) m_focus(this);
-	}
-
-	public void Type(string input)
-	{
-		if (!Pressable) return;
-		string text = Text + input;
-		if (maxLength > 0 && text.Length > maxLength) text = text.Substring(0, maxLength);
-		int insertionPoint = text.Length;
-		if (m_validation != null)
-			foreach (ValidationDelegate v in m_validation.GetInvocationList()) text = v(this, text, ref insertionPoint);
-		Text = text;
-	}
-
-	public void Commit()
-	{
-		if (!Pressable) return;
-		if (m_commit != null) m_commit(this);
-		InvokeMethod(scriptWithMethodToInvoke, methodToInvoke);
 	}
 
 	public override void Press() { Focus(); }

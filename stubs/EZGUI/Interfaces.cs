@@ -5,7 +5,6 @@ public interface IUIObject
 {
 	GameObject gameObject { get; }
 	Transform transform { get; }
-	string name { get; set; }
 }
 
 public interface IUIListObject : IUIObject

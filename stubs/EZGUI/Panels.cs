@@ -3,15 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-// a panel transition: holds its target and mode; "plays" for one frame and shows nothing
+// a panel transition: "plays" for one frame and shows nothing
 public class EZTransition
 {
-	public string name;
-	public UIPanelBase target;
-	public UIPanelManager.SHOW_MODE mode;
 	public bool running;
-
-	public EZTransition(string name) { this.name = name; }
 }
 
 public class UIPanelBase : MonoBehaviour, IUIObject
@@ -22,12 +17,8 @@ public class UIPanelBase : MonoBehaviour, IUIObject
 
 	EZTransition m_transition;
 	TransitionCompleteDelegate m_tempDelegates;
-	bool m_brokenIn;
 
 	public bool IsTransitioning { get { return m_transition != null && m_transition.running; } }
-
-	// true after a BringIn, false after a Dismiss
-	public bool IsShowing { get { return m_brokenIn; } }
 
 	// called once when the current (or next) transition ends, then forgotten
 	public void AddTempTransitionDelegate(TransitionCompleteDelegate del) { m_tempDelegates += del; }
@@ -36,16 +27,13 @@ public class UIPanelBase : MonoBehaviour, IUIObject
 	{
 		if (m_transition != null && m_transition.running) EndTransition();
 		bool show = mode == UIPanelManager.SHOW_MODE.BringInForward || mode == UIPanelManager.SHOW_MODE.BringInBack;
-		m_brokenIn = show;
 		if (show) gameObject.SetActive(true);
-		m_transition = new EZTransition(mode.ToString()) { target = this, mode = mode, running = true };
+		m_transition = new EZTransition { running = true };
 		if (mode == UIPanelManager.SHOW_MODE.INSTANTLY_NOT_PLING || !gameObject.activeInHierarchy) EndTransition();
 	}
 
 	public virtual void BringIn() { StartTransition(UIPanelManager.SHOW_MODE.BringInForward); }
 	public virtual void Dismiss() { StartTransition(UIPanelManager.SHOW_MODE.DismissForward); }
-	public void BringInImmediate() { BringIn(); EndTransition(); }
-	public void DismissImmediate() { Dismiss(); EndTransition(); }
 
 	protected virtual void Update()
 	{
@@ -147,7 +135,6 @@ public class UIPanelManager : MonoBehaviour
 	public void BringIn(string panelName) { Show(Find(panelName), true, false, true); }
 	public void BringIn(int index) { Show(Find(index), true, false, true); }
 	public void BringInImmediate(UIPanelBase panel) { Show(panel, true, true, true); }
-	public void BringInImmediate(string panelName) { Show(Find(panelName), true, true, true); }
 	public void BringInImmediate(int index) { Show(Find(index), true, true, true); }
 
 	public void Dismiss() { Dismiss(false); }

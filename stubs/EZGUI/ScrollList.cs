@@ -71,8 +71,6 @@ public class UIScrollList : MonoBehaviour, IUIObject
 	public void InsertItem(IUIListObject item, int position)
 	{
 		item.transform.parent = transform;
-		UIListItemContainer c = item as UIListItemContainer;
-		if (c != null) c.list = this;
 		m_items.Insert(Mathf.Clamp(position, 0, m_items.Count), item);
 		PositionItems();
 	}
@@ -83,8 +81,6 @@ public class UIScrollList : MonoBehaviour, IUIObject
 		IUIListObject item = m_items[index];
 		m_items.RemoveAt(index);
 		if (m_selected == item) m_selected = null;
-		UIListItemContainer c = item as UIListItemContainer;
-		if (c != null) c.list = null;
 		if (destroy) Object.Destroy(item.gameObject);
 		else item.transform.parent = null;
 		PositionItems();
@@ -101,14 +97,6 @@ public class UIScrollList : MonoBehaviour, IUIObject
 	}
 
 	public void SetSelectedItem(int index) { SelectedItem = GetItem(index); }
-
-	// an item tapped: it becomes the selection and methodToInvokeOnSelect is called
-	public void DidSelect(IUIListObject item)
-	{
-		SelectedItem = item;
-		if (scriptWithMethodToInvoke != null && !string.IsNullOrEmpty(methodToInvokeOnSelect))
-			scriptWithMethodToInvoke.SendMessage(methodToInvokeOnSelect, SendMessageOptions.DontRequireReceiver);
-	}
 
 	public void BeginBatch() { m_batch++; }
 
@@ -134,7 +122,6 @@ public class UIScrollList : MonoBehaviour, IUIObject
 
 public class UIListItemContainer : MonoBehaviour, IUIListObject
 {
-	public UIScrollList list;
 	public bool m_useSelect;
 	public bool selected { get; set; }
 	object m_data;
@@ -157,17 +144,5 @@ public class UIListItemContainer : MonoBehaviour, IUIListObject
 		set { if (spriteText != null) spriteText.Text = value; }
 	}
 
-	// the controls the item holds
-	public int GetItemCount() { return GetComponentsInChildren<AutoSpriteControlBase>(true).Length; }
-
-	public AutoSpriteControlBase GetItem(int index)
-	{
-		AutoSpriteControlBase[] all = GetComponentsInChildren<AutoSpriteControlBase>(true);
-		return index >= 0 && index < all.Length ? all[index] : null;
-	}
-
 	public void UpdateCamera() { }
-
-	// stand-in entry point: a tap on the item selects it in its list (when m_useSelect)
-	public void Press() { if (list != null && m_useSelect) list.DidSelect(this); }
 }

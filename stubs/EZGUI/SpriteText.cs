@@ -14,7 +14,6 @@ public class SpriteText : MonoBehaviour
 	public Material m_glowMaterial;
 	public TextAsset font;
 	public Material fontMaterial;
-	bool m_hidden;
 
 	public string Text
 	{
@@ -61,9 +60,7 @@ public class SpriteText : MonoBehaviour
 
 	public void Hide(bool tf)
 	{
-		m_hidden = tf;
 		if (renderer != null) renderer.enabled = !tf;
 	}
 
-	public bool IsHidden() { return m_hidden; }
 }

@@ -12,7 +12,6 @@ public abstract class SpriteRoot : MonoBehaviour
 	public Vector2 lowerLeftPixel;
 	public Vector2 pixelDimensions;
 	public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
-	protected bool m_hidden;
 	Texture2D m_texture;
 
 	public Color Color { get { return color; } set { SetColor(value); } }
@@ -21,22 +20,10 @@ public abstract class SpriteRoot : MonoBehaviour
 
 	public void SetSize(float w, float h) { width = w; height = h; }
 
-	public virtual void Hide(bool tf)
-	{
-		m_hidden = tf;
-		if (renderer != null) renderer.enabled = !tf;
-	}
-
-	public bool IsHidden() { return m_hidden; }
-
 	public void SetTexture(Texture2D tex) { m_texture = tex; UpdateUVs(); }
 
-	public Texture2D GetTexture() { return m_texture; }
-
-	public void SetLowerLeftPixel(Vector2 lowerLeft) { lowerLeftPixel = lowerLeft; }
 	public void SetLowerLeftPixel(int x, int y) { lowerLeftPixel = new Vector2(x, y); }
 
-	public void SetPixelDimensions(Vector2 size) { pixelDimensions = size; }
 	public void SetPixelDimensions(int x, int y) { pixelDimensions = new Vector2(x, y); }
 
 	// uv rect from the pixel coordinates (lower-left pixel, top-left origin as the callers give it)

@@ -147,14 +147,15 @@ namespace GameServer
 			return Fail(Unpaid, new[] { new RecvBillingEnd { caramel = c.User.Caramel, leaf = c.User.Leaf } });
 		}
 
-		// The box is the bag item boxIdx (of code bCode), spent on opening; isKey spends an arena key too.
+		// The box is the bag item boxIdx (the tooltip), or with boxIdx 0 (the box menu) a bag box of code bCode; opening spends it and
+		// an arena key, unless a key coupon pays (isKey).
 		private object BoxOpen(Call c)
 		{
 			ReqTreasureOpen req = c.Data<ReqTreasureOpen>();
-			Item box = c.NeedItem(req.boxIdx);
+			Item box = req.boxIdx > 0 ? c.NeedItem(req.boxIdx) : c.User.Items.Find(i => i.Code == req.bCode && i.EquipCIdx == 0) ?? throw new Refused(NotExistItem, null);
 			if (box.Code != req.bCode || box.EquipCIdx != 0)
 				return Fail(ItemDiff);
-			if (req.isKey != 0 && c.User.ArenaKey < 1)
+			if (req.isKey == 0 && c.User.ArenaKey < 1)
 				return new[] { new RecvTreasureOpen { ErrorNumber = NotEnoughKey, arenaKey = c.User.ArenaKey } };
 			int code = ServerState.Catalog.Keys.ElementAt((req.bCode + c.User.BoxesOpened) % ServerState.Catalog.Count);
 			Take(c.User, box, 1);
@@ -164,7 +165,7 @@ namespace GameServer
 				State.AddItem(c.User, box.Code, 1);
 				return new[] { new RecvTreasureOpen { ErrorNumber = (int)MissionEndError.Inven_Full, arenaKey = c.User.ArenaKey } };
 			}
-			c.User.ArenaKey -= req.isKey != 0 ? 1 : 0;
+			c.User.ArenaKey -= req.isKey == 0 ? 1 : 0;
 			c.User.BoxesOpened++;
 			c.User.LastBoxTime = c.Now;
 			return new[] { new RecvTreasureOpen { arenaKey = c.User.ArenaKey, itemIdx = item.Iid, rwItem = code, rwPcs = 1, cnt = c.User.BoxesOpened, lastTime = c.Now } };
@@ -183,12 +184,13 @@ namespace GameServer
 			return new[] { new RecvTreasureWingOpen { dbCash = c.User.Caramel, rwItem = code, itemIdx = item.Iid } };
 		}
 
+		// baseItem is the evolving item's code (the panel shows it and reads its table row by it).
 		private object GetEvolve(Call c)
 		{
 			ReceiveInvenList inven = Inven(c.User, c.Char);
 			EvolutionStatusData[] evolve = c.User.Evolutions.Select(e => new EvolutionStatusData
 			{
-				idx = e.Idx, baseItem = e.Iid, status = EvolDone(e, c.Now) ? 1 : 0, rate = e.Rate, startTime = e.StartTime,
+				idx = e.Idx, baseItem = c.User.Items.Find(i => i.Iid == e.Iid).Code, status = EvolDone(e, c.Now) ? 1 : 0, rate = e.Rate, startTime = e.StartTime,
 				frndHelp = J(e.Helpers.Select(h => new ReceivefrndHelp { name = h, img = string.Empty }).ToArray()),
 			}).ToArray();
 			return new[] { new ReceiveEvolveList { inven = inven.inven, slots = inven.slots, evolve = evolve } };

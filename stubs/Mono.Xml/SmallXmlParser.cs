@@ -21,7 +21,6 @@ namespace Mono.Xml
 		public interface IAttrList
 		{
 			int Length { get; }
-			bool IsEmpty { get; }
 			string GetName(int i);
 			string GetValue(int i);
 			string GetValue(string name);
@@ -35,7 +34,6 @@ namespace Mono.Xml
 			List<string> m_values = new List<string>();
 
 			public int Length { get { return m_names.Count; } }
-			public bool IsEmpty { get { return m_names.Count == 0; } }
 			public string GetName(int i) { return m_names[i]; }
 			public string GetValue(int i) { return m_values[i]; }
 			public string GetValue(string name)

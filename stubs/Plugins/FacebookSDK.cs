@@ -7,7 +7,6 @@ namespace Facebook
 	{
 		GET,
 		POST,
-		DELETE,
 	}
 }
 

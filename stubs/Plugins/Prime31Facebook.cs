@@ -9,9 +9,6 @@ namespace Prime31
 	public enum HTTPVerb
 	{
 		GET,
-		POST,
-		PUT,
-		DELETE,
 	}
 
 	public static class Utils

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
+		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11
 	}
 
 	public static class Application
@@ -24,8 +24,6 @@ namespace UnityEngine
 		static string Dir(string sub) { string p = Path.Combine(rootPath, sub); Directory.CreateDirectory(p); return p; }
 		public static string dataPath { get { return Dir("Data"); } }
 		public static string persistentDataPath { get { return Dir("persistent"); } }
-		public static string temporaryCachePath { get { return Dir("cache"); } }
-		public static string streamingAssetsPath { get { return Dir(Path.Combine("Data", "StreamingAssets")); } }
 
 		// No browser here: the address is logged.
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
@@ -35,7 +33,6 @@ namespace UnityEngine
 
 		public static int loadedLevel { get; private set; }
 		public static string loadedLevelName { get; private set; } = "";
-		public static bool isLoadingLevel { get { return s_pending != null; } }
 
 		static string s_pending;
 		static int s_pendingIndex;
@@ -44,7 +41,6 @@ namespace UnityEngine
 		public static void LoadLevel(int index) { Queue(index, index >= 0 && index < levelNames.Length ? levelNames[index] : index.ToString()); }
 		public static void LoadLevel(string name) { Queue(Array.IndexOf(levelNames, name), name); }
 		public static AsyncOperation LoadLevelAsync(int index) { LoadLevel(index); return s_pendingOp = new AsyncOperation(); }
-		public static AsyncOperation LoadLevelAsync(string name) { LoadLevel(name); return s_pendingOp = new AsyncOperation(); }
 
 		static void Queue(int index, string name) { s_pendingIndex = index; s_pending = name; s_pendingOp = null; }
 

@@ -6,7 +6,6 @@ namespace UnityEngine
 	public sealed class AudioClip : Object
 	{
 		public AudioClip() { }
-		internal AudioClip(string clipName) { name = clipName; }
 		public float length { get { return 1f; } }
 	}
 

@@ -1,7 +1,7 @@
 // Stand-in for the engine's Camera and GeometryUtility: plain projections from the camera's transform, nothing is drawn.
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, Depth = 3 }
 
 	public sealed class Camera : Behaviour
 	{

@@ -10,41 +10,24 @@ namespace UnityEngine
 		public Transform transform { get { return ReferenceEquals(m_gameObject, null) ? null : m_gameObject.m_transform; } }
 		public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
 		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
-		public bool CompareTag(string tag) { return m_gameObject.CompareTag(tag); }
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return m_gameObject.GetComponents(type); }
 		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
 		public Component GetComponentInChildren(Type type) { return m_gameObject.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public Component[] GetComponentsInChildren(Type type) { return m_gameObject.GetComponentsInChildren(type, false); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return m_gameObject.GetComponentsInChildren(type, includeInactive); }
-		public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
 
 		public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, null, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { m_gameObject.BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { m_gameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, parameter, options); }
-		public void SendMessageUpwards(string methodName) { m_gameObject.SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { m_gameObject.SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { m_gameObject.SendMessageUpwards(methodName, null, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessageUpwards(methodName, value, options); }
 	}
 
 	public class Behaviour : Component
@@ -70,17 +53,11 @@ namespace UnityEngine
 			return EngineLoop.StartCoroutine(this, (IEnumerator)r, methodName);
 		}
 		public void StopCoroutine(string methodName) { EngineLoop.StopCoroutines(this, c => c.m_method == methodName); }
-		public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutines(this, c => c.m_root == routine); }
-		public void StopCoroutine(Coroutine routine) { EngineLoop.StopCoroutines(this, c => c == routine); }
 		public void StopAllCoroutines() { EngineLoop.StopCoroutines(this, c => true); }
 
-		public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.AddInvoke(this, methodName, time, repeatRate); }
 		public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return EngineLoop.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

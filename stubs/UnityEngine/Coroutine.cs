@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		internal enum Wait { Frame, Seconds, EndOfFrame, Fixed }
 		internal readonly MonoBehaviour m_owner;
-		internal readonly IEnumerator m_root;
 		internal readonly string m_method;
 		internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		internal Wait m_wait;
@@ -17,7 +16,7 @@ namespace UnityEngine
 		internal float m_resumeTime;
 		internal int m_frame;
 		internal bool m_done;
-		internal Coroutine(MonoBehaviour owner, IEnumerator root, string method) { m_owner = owner; m_root = root; m_method = method; m_stack.Push(root); }
+		internal Coroutine(MonoBehaviour owner, IEnumerator root, string method) { m_owner = owner; m_method = method; m_stack.Push(root); }
 	}
 
 	public sealed class WaitForSeconds : YieldInstruction
@@ -41,9 +40,6 @@ namespace UnityEngine
 	{
 		internal bool m_isDone;
 		public virtual bool isDone { get { return m_isDone; } }
-		public virtual float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 		public override bool keepWaiting { get { return !isDone; } }
 	}
 }

@@ -6,18 +6,10 @@ namespace UnityEngine
 	{
 		public static bool isDebugBuild { get; set; } = true;
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 		public static void Break() { }
 		public static void DebugBreak() { }
 	}

@@ -16,12 +16,8 @@ namespace UnityEngine
 		static readonly List<Invocation> s_invokes = new List<Invocation>();
 		static readonly List<KeyValuePair<Object, float>> s_destroyQueue = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<(Type, string), MethodInfo[]> s_methods = new Dictionary<(Type, string), MethodInfo[]>();
-		static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
 		static bool s_inFrame;
-		static int s_outsideWork;
 
-		// Other stand-ins count work running off the loop (a download) with +1 / -1; frames sleep a little while any runs.
-		internal static void OutsideWork(int delta) { System.Threading.Interlocked.Add(ref s_outsideWork, delta); }
 
 		sealed class Invocation { public MonoBehaviour owner; public string method; public float time, rate; public bool cancelled; }
 
@@ -59,7 +55,7 @@ namespace UnityEngine
 				ProcessDestroyQueue();
 				Application.ProcessLevelLoad();
 				s_coroutines.RemoveAll(c => c.m_done);
-				if ((ioWait || System.Threading.Volatile.Read(ref s_outsideWork) > 0) && ioWaitSleepMs > 0) System.Threading.Thread.Sleep(ioWaitSleepMs);
+				if (ioWait && ioWaitSleepMs > 0) System.Threading.Thread.Sleep(ioWaitSleepMs);
 			}
 			finally { s_inFrame = false; }
 		}
@@ -76,8 +72,6 @@ namespace UnityEngine
 			Application.ResetLevel();
 		}
 
-		// Sends OnApplicationPause / OnApplicationQuit to every object, as the player does.
-		public static void Pause(bool paused) { foreach (GameObject go in SceneObjects()) go.SendMessage("OnApplicationPause", paused, SendMessageOptions.DontRequireReceiver); }
 		public static void Quit() { foreach (GameObject go in SceneObjects()) go.SendMessage("OnApplicationQuit", SendMessageOptions.DontRequireReceiver); }
 
 		static void ForEachBehaviour(Action<MonoBehaviour> action)
@@ -224,22 +218,6 @@ namespace UnityEngine
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return null; }
 		}
 
-		internal static Type FindType(string name)
-		{
-			Type t;
-			if (s_types.TryGetValue(name, out t)) return t;
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type[] types;
-				try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
-				foreach (Type x in types)
-					if (x != null && (x.Name == name || x.FullName == name) && typeof(Component).IsAssignableFrom(x)) { t = x; break; }
-				if (t != null) break;
-			}
-			s_types[name] = t;
-			return t;
-		}
-
 		// ---- coroutines ----
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
 		{
@@ -319,10 +297,6 @@ namespace UnityEngine
 		{
 			foreach (Invocation i in s_invokes) if (i.owner == (object)owner && (method == null || i.method == method)) i.cancelled = true;
 			s_invokes.RemoveAll(i => i.cancelled);
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return s_invokes.Exists(i => !i.cancelled && i.owner == (object)owner && (method == null || i.method == method));
 		}
 		static void RunInvokes()
 		{

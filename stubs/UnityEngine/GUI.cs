@@ -1,7 +1,7 @@
 // Stand-in for the immediate-mode GUI: nothing is drawn here (OnGUI is never called), buttons are not pressed.
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft = 0, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { MiddleCenter = 4 }
 
 	public class GUIStyleState
 	{

@@ -35,41 +35,24 @@ namespace UnityEngine
 		public int layer { get; set; }
 		public bool isStatic { get; set; }
 		public string tag { get { return m_tag; } set { m_tag = value ?? "Untagged"; } }
-		public bool CompareTag(string tag) { return m_tag == tag; }
 
-		public bool activeSelf { get { return m_activeSelf; } }
 		public bool activeInHierarchy
 		{
 			get { return m_activeSelf && (m_transform.m_parent == null || m_transform.m_parent.m_gameObject.activeInHierarchy); }
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public void SetActive(bool value)
 		{
 			if (m_activeSelf == value) return;
 			m_activeSelf = value;
 			EngineLoop.RefreshTree(this);
 		}
-		public void SetActiveRecursively(bool state)
-		{
-			foreach (Transform child in m_transform.m_children.ToArray()) child.m_gameObject.SetActiveRecursively(state);
-			SetActive(state);
-		}
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Light light { get { return GetComponent<Light>(); } }
-		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(string className)
-		{
-			Type t = EngineLoop.FindType(className);
-			if (t == null) { Debug.LogError("AddComponent: script '" + className + "' not found"); return null; }
-			return AddComponent(t);
-		}
 		public Component AddComponent(Type componentType)
 		{
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
@@ -85,25 +68,12 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { foreach (Component c in m_components) if (c is T) return (T)(object)c; return default(T); }
 		public Component GetComponent(Type type) { foreach (Component c in m_components) if (type.IsInstanceOfType(c)) return c; return null; }
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_components) if (c.GetType().Name == type) return c;
-			return null;
-		}
 		public T[] GetComponents<T>() { return Collect<T>(false, false); }
-		public Component[] GetComponents(Type type) { return ToComponents(Collect<object>(false, false), type); }
 		public T GetComponentInChildren<T>() { T[] all = Collect<T>(true, false); return all.Length > 0 ? all[0] : default(T); }
 		public Component GetComponentInChildren(Type type) { Component[] all = GetComponentsInChildren(type, false); return all.Length > 0 ? all[0] : null; }
 		public T[] GetComponentsInChildren<T>() { return Collect<T>(true, false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect<T>(true, includeInactive); }
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return ToComponents(Collect<object>(true, includeInactive), type); }
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = m_transform; t != null; t = t.m_parent)
-				if (t.m_gameObject.activeInHierarchy) { T c = t.m_gameObject.GetComponent<T>(); if (c != null) return c; }
-			return default(T);
-		}
 
 		static Component[] ToComponents(object[] all, Type type)
 		{
@@ -124,31 +94,12 @@ namespace UnityEngine
 			if (children) foreach (Transform child in m_transform.m_children) child.m_gameObject.Collect(list, true, includeInactive);
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool any = false;
-			foreach (Transform t in Collect<Transform>(true, false)) any |= t.m_gameObject.Deliver(methodName, parameter);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool any = false;
-			for (Transform t = m_transform; t != null; t = t.m_parent) any |= t.m_gameObject.Deliver(methodName, value);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
 		}
 		bool Deliver(string methodName, object value)
 		{

@@ -17,7 +17,6 @@ namespace UnityEngine
 		float m_Distance;
 		public Plane(Vector3 inNormal, Vector3 inPoint) { m_Normal = inNormal.normalized; m_Distance = -Vector3.Dot(m_Normal, inPoint); }
 		public Vector3 normal { get { return m_Normal; } }
-		public float distance { get { return m_Distance; } }
 		public float GetDistanceToPoint(Vector3 inPt) { return Vector3.Dot(m_Normal, inPt) + m_Distance; }
 	}
 }

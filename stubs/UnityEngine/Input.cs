@@ -9,14 +9,13 @@ namespace UnityEngine
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
 		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
 	public enum KeyCode
 	{
-		None = 0, Escape = 27, BackQuote = 96, A = 97, D = 100, S = 115, W = 119,
+		Escape = 27, BackQuote = 96, A = 97, D = 100, S = 115, W = 119,
 		Keypad1 = 257, Keypad2 = 258, Keypad3 = 259,
 		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
 		RightControl = 305, LeftControl = 306

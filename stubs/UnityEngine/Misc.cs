@@ -8,7 +8,7 @@ namespace UnityEngine
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
 	[Flags]
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+	public enum HideFlags { DontSave = 4, HideAndDontSave = 13 }
 
 	public static class Screen
 	{
@@ -27,9 +27,6 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		static readonly List<string> s_names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
-		public int value;
-		public static implicit operator int(LayerMask mask) { return mask.value; }
-		public static implicit operator LayerMask(int intVal) { LayerMask m; m.value = intVal; return m; }
 		public static int NameToLayer(string layerName)
 		{
 			if (string.IsNullOrEmpty(layerName)) return -1;
@@ -42,8 +39,8 @@ namespace UnityEngine
 		public static string LayerToName(int layer) { return layer >= 0 && layer < s_names.Count ? s_names[layer] : ""; }
 	}
 
-	public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }
-	public enum FullScreenMovieScalingMode { None = 0, AspectFit = 1, AspectFill = 2, Fill = 3 }
+	public enum FullScreenMovieControlMode { CancelOnInput = 2 }
+	public enum FullScreenMovieScalingMode { AspectFill = 2 }
 
 	public static class Handheld
 	{
@@ -76,7 +73,6 @@ namespace UnityEngine
 			File.WriteAllLines(FilePath, lines);
 		}
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue)
 		{
 			string v;
@@ -84,7 +80,6 @@ namespace UnityEngine
 			return Values().TryGetValue(key, out v) && int.TryParse(v, out i) ? i : defaultValue;
 		}
 		public static void SetInt(string key, int value) { Values()[key] = value.ToString(); Save(); }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static float GetFloat(string key, float defaultValue)
 		{
 			string v;
@@ -92,7 +87,6 @@ namespace UnityEngine
 			return Values().TryGetValue(key, out v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : defaultValue;
 		}
 		public static void SetFloat(string key, float value) { Values()[key] = value.ToString("R", CultureInfo.InvariantCulture); Save(); }
-		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { string v; return Values().TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetString(string key, string value) { Values()[key] = value ?? ""; Save(); }
 	}

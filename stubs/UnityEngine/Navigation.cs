@@ -2,7 +2,7 @@
 using System.Collections.Generic;
 namespace UnityEngine
 {
-	public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
+	public enum NavMeshPathStatus { PathComplete = 0, PathInvalid = 2 }
 
 	public struct NavMeshHit
 	{
@@ -91,8 +91,6 @@ namespace UnityEngine
 		}
 		bool hasPath { get { return m_path != null && m_hasPath; } }
 		public void Stop() { m_stopped = true; }
-		public void Stop(bool stopUpdates) { Stop(); }
-		public void Resume() { m_stopped = false; }
 		public void ResetPath() { m_hasPath = false; m_path.ClearCorners(); }
 
 		void ITickable.Tick(float dt)

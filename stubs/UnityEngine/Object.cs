@@ -29,9 +29,7 @@ namespace UnityEngine
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (!IsNull(obj)) EngineLoop.ScheduleDestroy(obj, t); }
 		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) EngineLoop.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	[System.Flags]
-	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+	public enum CollisionFlags { None = 0 }
 
 	public struct RaycastHit
 	{

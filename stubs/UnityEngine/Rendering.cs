@@ -2,7 +2,7 @@
 using System.Collections.Generic;
 namespace UnityEngine
 {
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+	public enum FilterMode { Bilinear = 1 }
 
 	public sealed class Shader : Object
 	{
@@ -26,7 +26,6 @@ namespace UnityEngine
 	public sealed class Material : Object
 	{
 		readonly Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
-		readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
 		readonly Dictionary<string, Vector4> m_vectors = new Dictionary<string, Vector4>();
 		readonly Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
 		readonly Dictionary<string, Vector2> m_offsets = new Dictionary<string, Vector2>();
@@ -38,7 +37,6 @@ namespace UnityEngine
 			name = source.name;
 			shader = source.shader;
 			foreach (var kv in source.m_colors) m_colors[kv.Key] = kv.Value;
-			foreach (var kv in source.m_floats) m_floats[kv.Key] = kv.Value;
 			foreach (var kv in source.m_vectors) m_vectors[kv.Key] = kv.Value;
 			foreach (var kv in source.m_textures) m_textures[kv.Key] = kv.Value;
 			foreach (var kv in source.m_offsets) m_offsets[kv.Key] = kv.Value;
@@ -54,8 +52,6 @@ namespace UnityEngine
 
 		public void SetColor(string propertyName, Color value) { m_colors[propertyName] = value; }
 		public Color GetColor(string propertyName) { Color c; return m_colors.TryGetValue(propertyName, out c) ? c : Color.white; }
-		public void SetFloat(string propertyName, float value) { m_floats[propertyName] = value; }
-		public float GetFloat(string propertyName) { float f; return m_floats.TryGetValue(propertyName, out f) ? f : 0f; }
 		public void SetVector(string propertyName, Vector4 value) { m_vectors[propertyName] = value; }
 		public void SetTexture(string propertyName, Texture value) { m_textures[propertyName] = value; }
 		public Texture GetTexture(string propertyName) { Texture t; return m_textures.TryGetValue(propertyName, out t) ? t : null; }

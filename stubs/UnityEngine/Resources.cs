@@ -44,11 +44,6 @@ namespace UnityEngine
 			return Load(path, typeof(Object));
 		}
 
-		public static T Load<T>(string path) where T : Object
-		{
-			return Load(path, typeof(T)) as T;
-		}
-
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (path == null)

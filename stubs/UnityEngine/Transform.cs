@@ -33,7 +33,6 @@ namespace UnityEngine
 		public Vector3 lossyScale { get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); } }
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
 		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
 
 		public Vector3 TransformPoint(Vector3 p)
@@ -41,7 +40,6 @@ namespace UnityEngine
 			Vector3 local = m_localPosition + m_localRotation * Vector3.Scale(m_localScale, p);
 			return m_parent == null ? local : m_parent.TransformPoint(local);
 		}
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			if (m_parent != null) p = m_parent.InverseTransformPoint(p);
@@ -50,19 +48,13 @@ namespace UnityEngine
 		}
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 		public void Translate(Vector3 translation, Space relativeTo) { position += relativeTo == Space.World ? translation : TransformDirection(translation); }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-		public void Translate(Vector3 translation, Transform relativeTo) { position += relativeTo == null ? translation : relativeTo.TransformDirection(translation); }
 
-		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
 		public void Rotate(Vector3 eulerAngles, Space relativeTo) { Turn(Quaternion.Euler(eulerAngles), relativeTo); }
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
 		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
 		public void Rotate(Vector3 axis, float angle, Space relativeTo) { Turn(Quaternion.AngleAxis(angle, axis), relativeTo); }
 		void Turn(Quaternion q, Space relativeTo)
@@ -70,15 +62,8 @@ namespace UnityEngine
 			if (relativeTo == Space.Self) m_localRotation = m_localRotation * q;
 			else rotation = q * rotation;
 		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
 
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
@@ -91,7 +76,6 @@ namespace UnityEngine
 			get { return m_parent; }
 			set { SetParent(value, true); }
 		}
-		public void SetParent(Transform newParent) { SetParent(newParent, true); }
 		public void SetParent(Transform newParent, bool worldPositionStays)
 		{
 			if (newParent == m_parent) return;
@@ -114,8 +98,6 @@ namespace UnityEngine
 		public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
 		public int childCount { get { return m_children.Count; } }
 		public Transform GetChild(int index) { return m_children[index]; }
-		public bool IsChildOf(Transform parent) { for (Transform t = this; t != null; t = t.m_parent) if (t == parent) return true; return false; }
-		public void DetachChildren() { foreach (Transform c in m_children.ToArray()) c.parent = null; }
 		public Transform FindChild(string name) { return Find(name); }
 		public Transform Find(string name)
 		{

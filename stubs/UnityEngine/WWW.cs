@@ -27,11 +27,8 @@ namespace UnityEngine
 
 		public WWW(string url) : this(url, null, (IEnumerable<KeyValuePair<string, string>>)null) { }
 
-		public WWW(string url, byte[] postData) : this(url, postData, (IEnumerable<KeyValuePair<string, string>>)null) { }
-
 		public WWW(string url, byte[] postData, Hashtable headers) : this(url, postData, ToPairs(headers)) { }
 
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, postData, (IEnumerable<KeyValuePair<string, string>>)headers) { }
 
 		WWW(string url, byte[] postData, IEnumerable<KeyValuePair<string, string>> headers)
 		{
@@ -41,7 +38,6 @@ namespace UnityEngine
 			Task.Run(() => Fetch(url, postData, headerList, token));
 		}
 
-		public string url { get { return m_url; } }
 
 		// Asked while the request runs, this waits up to one frame's time for it, so frames that poll a pending request keep pace with real time.
 		public bool isDone

@@ -18,9 +18,6 @@ public class DialogueTests
 		StoryDialogPanelController panel = GlobalUIManager.instance.StoryDialoguePanel;
 		UIStateToggleBtn box = Field<UIStateToggleBtn>(panel, "m_dialogueBox");
 		SimpleSprite portrait = Field<SimpleSprite>(panel, "m_portrait");
-		// The prefab's dialogue box: a tap moves on to the next line.
-		box.scriptWithMethodToInvoke = panel;
-		box.methodToInvoke = "Process";
 		bool ended = false;
 
 		panel.ShowDialogue(manager.dialogueSequenceList.GetDialogueSequence("tut_01"), () => ended = true);

@@ -36,7 +36,7 @@ public class EvolutionTests
 		EvolutionListData list = List();
 		Assert.Equal(0, list.evDataIndex);			// the one in progress
 		EvolutionStatusData evol = list.evolve[list.evDataIndex];
-		Assert.Equal(sword, evol.baseItem);
+		Assert.Equal(1001, evol.baseItem);			// the evolving item's code
 		ItemManager bag = new ItemSystem().itemMgr;
 		bag.InitializeInvenFromEvolutionData(list);
 		Assert.Equal(3, bag.GetInvenFromItemCode(2001).nps);		// two of the five potions spent

@@ -96,7 +96,8 @@ public class FriendTests
 	}
 
 	// Two Kakao accounts with a character each (a device's Kakao login, then its character): after the Kakao button's login the
-	// bridge lists the other as an app friend, character select's town join links it, and it reaches FriendsManager as a Kakao friend.
+	// bridge lists the other as an app friend, character select's town join links it, the town's friend list reaches FriendsManager
+	// with it as a Kakao friend, and the friend list panel's Kakao tab lists it.
 	[Fact]
 	public void KakaoFriendWithAnAccountIsLinkedAtTownJoinAndReachesFriendsManager()
 	{
@@ -121,14 +122,26 @@ public class FriendTests
 		select.PickLastCharacter();
 		select.OnSelectBtn();
 		Assert.True(EngineLoop.RunUntil(() => manager.userInfo.selectedChar != null && manager.userInfo.selectedChar.nick == "K" + me, 600));
-
-		LoadFriendList();
+		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 300));
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns1");		// the tutorial prompt: skip
 		GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
 		int palUIdx;
 		lock (state) palUIdx = state.AccountByUid(pal.ToString()).UIdx;
-		Assert.True(Friends.HasAccount(palUIdx));
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return manager.sceneMain is TownSceneMain && ((TownSceneMain)manager.sceneMain).ready && Friends.HasAccount(palUIdx); }, 600));
 		Assert.Equal(AccountType.Kakao, Friends.GetAccount(palUIdx).accountType);
 		Assert.Equal(pal, Friends.GetAccount(palUIdx).FacebookID);
+
+		// The town's friend NPC opens the friend list; its Kakao tab lists the friend's character alone.
+		UIPanelManager.instance.GetComponent<DynamicUISystem>().DoLoadUI((int)MENU_TYPE.FriendList - 1, null, false, 0, 0);
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "FriendsPanel"; }, 600));
+		EngineLoop.Run(5);
+		FriendListController panel = Object.FindObjectOfType<FriendListController>();
+		Assert.Equal(3, panel.GetComponentsInChildren<FriendListItem>().Length);		// Pal and the two friends every account starts with
+		TownTests.Press(panel, "FacebookFriendsBtn");
+		EngineLoop.Run(2);
+		FriendListItem row = Assert.Single(panel.GetComponentsInChildren<FriendListItem>());
+		Assert.Equal("K" + pal + " (Hunter)", row.transform.Find("m_nameText").GetComponent<SpriteText>().Text);
+		Assert.Equal(AccountType.Kakao, ((FriendIdPair)row.GetComponent<UIListItemContainer>().Data).data.m_accountType);
 		AndroidMessageLayer.KakaoFriends.Clear();
 	}
 }

@@ -4,18 +4,11 @@ using Xunit;
 // Job 26: sound — the scene's BGM fades in through SoundManager, one-shots and character sounds reach a playing AudioSource.
 public class SoundTests
 {
-	// The scene's sound object: the BGM source and SoundManager beside it (in place of the boot's intro scene, so no level load follows).
+	// The scene's sound object, as the start reaches it: the intro's logos over, 01_LogoAndLogin loaded with its SoundManager.
 	static SoundManager SceneSound()
 	{
-		Object.DestroyImmediate(GameObject.Find("IntroSceneMain"));
-		GameObject go = new GameObject("SoundManager");
-		go.SetActive(false);
-		AudioSource bgm = go.AddComponent<AudioSource>();
-		bgm.clip = new AudioClip();
-		bgm.loop = true;
-		SoundManager sound = go.AddComponent<SoundManager>();
-		go.SetActive(true);
-		return sound;
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<SoundManager>() != null, 600));
+		return Object.FindObjectOfType<SoundManager>();
 	}
 
 	[Fact]

@@ -4,11 +4,12 @@ using Xunit;
 // Job 15: treasure boxes — the town menu (bag and notice through TreasureBoxMenuController), open (with a key), wing open for caramel.
 public class TreasureTests
 {
-	static RecvTreasureOpen Open(int box, int code, bool key)
+	// A tap on the box view's open button, until what the opening shows (the result panel, or the key charge prompt); the menu's answer.
+	static RecvTreasureOpen Open(TreasureBoxMenuView view, System.Func<bool> shown)
 	{
-		var open = ItemSession.Call<TreasureOpenSR>(Packet_id.TreasureOpen, (sr, cb) => sr.RequestTreasureOpen(cb, new ReqTreasureOpen { boxIdx = box, bCode = code, jobCode = 1, cLevel = 1, isKey = key ? 1 : 0 }));
-		Assert.Equal(0, open.code);
-		return (RecvTreasureOpen)open.data;
+		TownTests.Press(view, "m_openBtn");
+		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return shown(); }, 600));
+		return (RecvTreasureOpen)typeof(TreasureBoxMenuController).GetField("m_recvData", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Object.FindObjectOfType<TreasureBoxMenuController>());
 	}
 
 	[Fact]
@@ -18,15 +19,16 @@ public class TreasureTests
 		TownTests.Press(null, "TreasureBtn");									// the town's treasure menu: the bag and the notice from the server
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "TreasureBoxMenuPanel"; }, 600));
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<TreasureBoxMenuView>() != null, 60));
-		Assert.Equal("x5", Object.FindObjectOfType<TreasureBoxMenuView>().transform.Find("m_boxCountText").GetComponent<SpriteText>().Text);	// the box's view counts the bag's five
+		TreasureBoxMenuView view = Object.FindObjectOfType<TreasureBoxMenuView>();
+		Assert.Equal("x5", view.transform.Find("m_boxCountText").GetComponent<SpriteText>().Text);	// the box's view counts the bag's five
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("box-open"));
 		int box = ItemSession.Server(s => me.Items.Find(i => i.Code == 2001).Iid);
-		RecvTreasureOpen first = Open(box, 2001, true);
+		RecvTreasureOpen first = Open(view, () => UIPanelManager.instance.CurrentPanel.name == "TreasureResultPanel");	// the opening shown, then its result
 		Assert.Equal(0, first.ErrorNumber);
 		Assert.Equal(0, first.arenaKey);			// the one key is spent
 		Assert.Equal(first.rwItem, ItemSession.Server(s => me.Items.Find(i => i.Iid == first.itemIdx).Code));
 		Assert.Equal(4, ItemSession.Server(s => me.Items.Find(i => i.Iid == box).Pcs));
-		Assert.Equal((int)TreasureOpenError.NOT_ENOUGH_KEY, Open(box, 2001, true).ErrorNumber);
+		Assert.Equal((int)TreasureOpenError.NOT_ENOUGH_KEY, Open(view, () => GlobalUIManager.instance.MessageBox.isShown).ErrorNumber);
 		Assert.Equal(first.cnt, ItemSession.Server(s => me.BoxesOpened));
 	}
 
