@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Counts the watched characters still alive: each death lowers remainCount, and the last one
 /// fires the trigger.

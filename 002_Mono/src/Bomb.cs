@@ -9,8 +9,6 @@ public class Bomb : MonoBehaviour
 	private float m_lobHeight = 2.0f;
 
 	private BombSkill m_ownerSkill;
-	private float m_range;
-	private Char_Identity m_ownerIdentity;
 
 	private bool m_flying = false;
 	private float m_flyStart;
@@ -25,8 +23,6 @@ public class Bomb : MonoBehaviour
 
 	public void Initialize(float range, Char_Identity ownerIdentity)
 	{
-		m_range = range;
-		m_ownerIdentity = ownerIdentity;
 		m_flying = false;
 	}
 

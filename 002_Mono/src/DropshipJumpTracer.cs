@@ -1,5 +1,3 @@
-using UnityEngine;
-
 // Drops a character out of a dropship to its landing point.
 public class DropshipJumpTracer : JumpTracer
 {

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The player's graphics choices; Quality values are also the option panel's radio indices.
 /// </summary>

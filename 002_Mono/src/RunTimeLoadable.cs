@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// An object set up at run time that others can target and observe: m_GoType says what it is,
 /// and ready turns true once its set-up (m_bLoad) is done.

@@ -1,13 +1,12 @@
 using UnityEngine;
 
-// Drops a summoned character onto the ground; m_destructionTime seconds after landing it destroys itself.
+// Drops a summoned character onto the ground; once it lands, a SelfDestructor kills it m_destructionTime
+// seconds later and the owner skill's explosion hits everything within m_explodeRange.
 public class SelfDestructorFallingTracer : JumpTracer
 {
 	public BaseSkill m_ownerSkill;
 	public float m_destructionTime;
 	public float m_explodeRange;
-
-	private float m_landTime = -1.0f;
 
 	public void StartFly(Vector3 targetPosition, BaseCharInfo charInfo)
 	{
@@ -24,15 +23,7 @@ public class SelfDestructorFallingTracer : JumpTracer
 	protected override void OnEndFly()
 	{
 		base.OnEndFly();
-		m_landTime = Time.time;
-	}
-
-	void Update()
-	{
-		if (m_landTime < 0.0f || Time.time - m_landTime < m_destructionTime)
-			return;
-		m_landTime = -1.0f;
-		if (m_charInfo != null && m_charInfo.alive)
-			m_charInfo.DoSuicide();
+		if (m_charInfo != null)
+			gameObject.AddComponent<SelfDestructor>().Connect(m_ownerSkill, m_charInfo, m_destructionTime, m_explodeRange);
 	}
 }

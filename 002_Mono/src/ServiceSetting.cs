@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// What one service (publisher) uses: its social network and its store identity.
 /// </summary>

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The service this build runs for and its settings.
 /// </summary>

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The player's volumes, each 0 to 1, and whether music plays.
 /// </summary>

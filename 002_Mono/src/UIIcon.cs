@@ -1,5 +1,3 @@
-using UnityEngine;
-
 // An icon (item, skill, portrait) that sits in a UIIconSlot; its label is the control's text.
 public class UIIcon : AutoSpriteControlBase
 {

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Application: platform, data paths under a temp folder, level loading that swaps the scene's objects.
 using System;
-using System.Collections.Generic;
 using System.IO;
 namespace UnityEngine
 {

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.GameObject: components, activation, tags and layers, messages, scene look-ups.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 namespace UnityEngine
 {
 	public sealed class GameObject : Object

@@ -62,8 +62,16 @@ namespace UnityEngine
 				if (file != null)
 					found = new TextAsset(Path.GetFileNameWithoutExtension(file), File.ReadAllBytes(file));
 			}
+			if (found == null && type == typeof(Object))
+			{
+				// One asset a path: an untyped load answers the placeholder a typed load of the same path gets.
+				type = AssetPlaceholder.TypeOf(path);
+				key = type.FullName + ":" + path;
+				if (s_loaded.TryGetValue(key, out found) && found != null)
+					return found;
+			}
 			if (found == null)
-				found = AssetPlaceholder.Create(type == typeof(Object) ? AssetPlaceholder.TypeOf(path) : type, AssetPlaceholder.NameOf(path));
+				found = AssetPlaceholder.Create(type, AssetPlaceholder.NameOf(path));
 			if (found != null)
 				s_loaded[key] = found;
 			return found;

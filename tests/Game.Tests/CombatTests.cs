@@ -4,33 +4,17 @@ using Xunit;
 // Job 7: combat — a skill's damage and mana by its formulas, the combat rolls, the HP / MP rules.
 public class CombatTests
 {
-	// A skill object as its prefab holds it: formula types and their parameters, at the owner's skill level.
-	static BaseSkill Skill(SkillDamageFormulaType formula, float dmg1, float dmg2, float mp1, float mp2, int level)
-	{
-		GameObject go = new GameObject("Skill");
-		go.SetActive(false);
-		BaseSkill skill = go.AddComponent<BaseSkill>();
-		PlayerBoot.Set(skill, "m_damageFormulaType", formula);
-		PlayerBoot.Set(skill, "m_Damage_Param1", dmg1);
-		PlayerBoot.Set(skill, "m_Damage_Param2", dmg2);
-		PlayerBoot.Set(skill, "m_MP_Consume_Param1", mp1);
-		PlayerBoot.Set(skill, "m_MP_Consume_Param2", mp2);
-		skill.level = level;
-		go.SetActive(true);
-		return skill;
-	}
-
 	[Fact]
 	public void SkillHitDealsItsFormulaDamageAndCostsItsMana()
 	{
-		PlayerBoot.Boot();
-		EngineLoop.Run(1);
+		PcInfo pc = EffectTests.Mission("Skill");							// the main PC's skills, loaded from their prefabs by the skill system
 		float hit = CombatManager.CalcDamage(100f, 100f, 50f);	// attack 100 on defence 50: 100 * (100 / 50 * 25)%
 		Assert.Equal(50f, hit);
-		BaseSkill strike = Skill(SkillDamageFormulaType.Default, 1.5f, 0.25f, 20f, 0.5f, 3);
-		Assert.Equal(112, strike.CalcDamage(hit));				// 50 * (1.5 + 3 * 0.25) = 112.5, cut to 112
-		Assert.Equal(50, strike.GetMP_Consumption());			// 20 * (1 + 3 * 0.5)
-		BaseSkill heal = Skill(SkillDamageFormulaType.Default_Heal, 2f, 5f, 15f, 1f, 2);
+		BaseSkill strike = pc.reactor.activeSkilManager.FindSkill(0);	// 101 at level 1, its parameters from the active skill table
+		Assert.Equal(75, strike.CalcDamage(hit));				// 50 * (1.5 + 1 * 0)
+		Assert.Equal(10, strike.GetMP_Consumption());			// 10 * (1 + 1 * 0)
+		BaseSkill heal = pc.reactor.activeSkilManager.LoadSkill(pc, 1, 102);
+		heal.level = 2;										// as the skill system sets the level the server gave
 		Assert.Equal(600, heal.CalcDamage(50f));				// 50 * (2 + 2 * 5)
 		Assert.Equal(45, heal.GetMP_Consumption());				// 15 * (1 + 2 * 1)
 	}
@@ -52,8 +36,7 @@ public class CombatTests
 	[Fact]
 	public void ManaIsRefusedWhenShortAndAHitToZeroKills()
 	{
-		PlayerBoot.Boot();
-		PcInfo pc = new GameObject("PC").AddComponent<PcInfo>();
+		PcInfo pc = EffectTests.Mission("Mana");
 		pc.parameter.curMP = 10f;
 		Assert.False(pc.DecreaseMP(11));		// short: refused, mana kept
 		Assert.Equal(10f, pc.parameter.curMP);

@@ -35,14 +35,12 @@ public class DialogueTests
 		Assert.False(panel.PanelActivated);
 	}
 
-	// A cutscene's camera slide, as ScenematicTrigger starts it on the main camera: linear, then the end callback after its delay.
+	// A cutscene's camera slide, as ScenematicTrigger starts it on a mission level's main camera: linear, then the end callback after its delay.
 	[Fact]
 	public void TheCutsceneCameraSlidesThenCallsBackWithItsDestination()
 	{
-		PlayerBoot.Boot();
-		Camera cam = new GameObject("Main Camera").AddComponent<Camera>();
-		cam.tag = "MainCamera";
-		BaseScenemaCamCtrler slide = Camera.main.gameObject.AddComponent<BaseScenemaCamCtrler>();
+		EffectTests.Mission("Slide");
+		BaseScenemaCamCtrler slide = Camera.main.GetComponent<BaseScenemaCamCtrler>();
 		float ended = -1f;
 		slide.RegistCB(dest => ended = dest);
 		slide.SlideTo(0f, 1f, 1f, 0.5f);

@@ -40,7 +40,7 @@ public class DownloadTests
 		string pack = BundleLoadSystem.bundleRoot + "Icon/" + name + "_t.bin";
 		using (ZipArchive zip = ZipFile.Open(pack, ZipArchiveMode.Create))
 			zip.CreateEntry("Icon/" + name + ".png");
-		IconPackLoader loader = new GameObject("IconPackLoader").AddComponent<IconPackLoader>();
+		BundleLoadSystem loader = manager.bundleLoadSystem;		// hands the load to its IconPackLoader, as the icon users call it
 
 		Object loaded = null, again = null;
 		loader.LoadIconData("Icon/" + name + ".png", obj => loaded = obj);

@@ -11,26 +11,26 @@ public class FriendTests
 	// As TownSceneMain does on joining: the server's friend list handed to FriendsManager.
 	static void LoadFriendList()
 	{
-		var list = SocialSession.Call<FriendListSR>(Packet_id.FriendList, (sr, cb) => sr.RequestFriendList(cb));
+		var list = ItemSession.Call<FriendListSR>(Packet_id.FriendList, (sr, cb) => sr.RequestFriendList(cb));
 		Friends.OnReceiveFriendList(list.data, list.code);
 	}
 
 	static UserFriendList[] Search(string name)
 	{
-		var found = SocialSession.Call<FriendSearchSR>(Packet_id.FriendSearch, (sr, cb) => sr.RequestFriendSearch(cb, name));
+		var found = ItemSession.Call<FriendSearchSR>(Packet_id.FriendSearch, (sr, cb) => sr.RequestFriendSearch(cb, name));
 		Assert.Equal(0, found.code);
 		return UserFriendList.BuildFromRecvPacket(((RecvFriendList[])found.data)[0], true);
 	}
 
 	static int AddDelete(ReqFriendAddDeleteType type, int uIdx)
 	{
-		return SocialSession.Call<FriendAddDeleteSR>(Packet_id.FriendAddDelete, (sr, cb) => sr.RequestFriendAdd(cb, type, uIdx)).code;
+		return ItemSession.Call<FriendAddDeleteSR>(Packet_id.FriendAddDelete, (sr, cb) => sr.RequestFriendAdd(cb, type, uIdx)).code;
 	}
 
 	[Fact]
 	public void ServerFriendsReachFriendsManagerAndFollowAndUnfollowChangeThem()
 	{
-		SocialSession.Join("Friend");
+		ItemSession.Join("Friend");
 		LoadFriendList();
 		UserFriendList mina = Search("Mina").Single(u => u.UserNickname == "Mina");
 		Assert.True(mina.FollowedByCurrentUser);
@@ -56,43 +56,43 @@ public class FriendTests
 	[Fact]
 	public void RandomListDetailAndProfileShowOtherPlayers()
 	{
-		GameServer.Account me = SocialSession.Join("FriendRnd");
-		var random = SocialSession.Call<FriendRandomListSR>(Packet_id.FriendRandom, (sr, cb) => sr.RequestFriendRandomList(cb));
+		GameServer.Account me = ItemSession.Join("FriendRnd");
+		var random = ItemSession.Call<FriendRandomListSR>(Packet_id.FriendRandom, (sr, cb) => sr.RequestFriendRandomList(cb));
 		UserFriendList[] others = UserFriendList.BuildFromRecvPacket(((RecvFriendList[])random.data)[0], true);
 		Assert.DoesNotContain(others, u => u.uIdx == me.UIdx || me.Friends.Contains(u.uIdx));
 		Assert.Empty(Search("NoSuchPlayerName"));
 
 		int cIdx = Search("Joon").Single().cIdxList.First();
-		var detail = SocialSession.Call<FriendDetailSR>(Packet_id.FriendDetail, (sr, cb) => sr.RequestFriendDetail(cb, cIdx));
+		var detail = ItemSession.Call<FriendDetailSR>(Packet_id.FriendDetail, (sr, cb) => sr.RequestFriendDetail(cb, cIdx));
 		Assert.Equal(2, ((FriendProfileSkill[])detail.data).Length);
-		var profile = SocialSession.Call<FriendProfileSR>(Packet_id.FriendProfile, (sr, cb) => sr.RequestFriendProfile(cb, new[] { cIdx }));
+		var profile = ItemSession.Call<FriendProfileSR>(Packet_id.FriendProfile, (sr, cb) => sr.RequestFriendProfile(cb, new[] { cIdx }));
 		Assert.Equal(cIdx, ((FriendProfileData)profile.data).fProfile.Single().cIdx);
 	}
 
 	[Fact]
 	public void FriendBonusExpIsPaidOnce()
 	{
-		SocialSession.Join("Bonus");
-		var list = SocialSession.Call<FriendBonusListSR>(Packet_id.FriendBonusList, (sr, cb) => sr.RequestFriendBonus(cb));
+		ItemSession.Join("Bonus");
+		var list = ItemSession.Call<FriendBonusListSR>(Packet_id.FriendBonusList, (sr, cb) => sr.RequestFriendBonus(cb));
 		int bonus = ((RecvFriendBonusList[])list.data).Sum(b => b.fExp);
 		Assert.True(bonus > 0);
-		var exp = SocialSession.Call<FriendBonusExpSR>(Packet_id.FriendBonusExp, (sr, cb) => sr.RequestFriendExp(cb));
+		var exp = ItemSession.Call<FriendBonusExpSR>(Packet_id.FriendBonusExp, (sr, cb) => sr.RequestFriendExp(cb));
 		Assert.Equal(bonus, ((RecvFriendBonusExp[])exp.data)[0].newExp);
-		Assert.Empty((RecvFriendBonusList[])SocialSession.Call<FriendBonusListSR>(Packet_id.FriendBonusList, (sr, cb) => sr.RequestFriendBonus(cb)).data);
+		Assert.Empty((RecvFriendBonusList[])ItemSession.Call<FriendBonusListSR>(Packet_id.FriendBonusList, (sr, cb) => sr.RequestFriendBonus(cb)).data);
 	}
 
 	[Fact]
 	public void InvitationIsListedAndRewardedOnceWhenComplete()
 	{
-		SocialSession.Join("Invite");
-		Assert.NotEqual(0, SocialSession.Call<KakaoInviteCompleteSR>(Packet_id.InviteComplete, (sr, cb) => sr.RequestInviteComplete(cb, 9001)).code);
-		Assert.Equal(0, SocialSession.Call<KakaoInviteFriendSR>(Packet_id.InviteFriend, (sr, cb) => sr.RequestInvite(cb, 9001)).code);
-		var sent = SocialSession.Call<KakaoInvitationSentListSR>(Packet_id.InvitationList, (sr, cb) => sr.RequestInviteList(cb));
+		ItemSession.Join("Invite");
+		Assert.NotEqual(0, ItemSession.Call<KakaoInviteCompleteSR>(Packet_id.InviteComplete, (sr, cb) => sr.RequestInviteComplete(cb, 9001)).code);
+		Assert.Equal(0, ItemSession.Call<KakaoInviteFriendSR>(Packet_id.InviteFriend, (sr, cb) => sr.RequestInvite(cb, 9001)).code);
+		var sent = ItemSession.Call<KakaoInvitationSentListSR>(Packet_id.InvitationList, (sr, cb) => sr.RequestInviteList(cb));
 		Assert.Equal("9001", ((RecvInvitationSentList[])sent.data).Single().toIdx);
-		var done = SocialSession.Call<KakaoInviteCompleteSR>(Packet_id.InviteComplete, (sr, cb) => sr.RequestInviteComplete(cb, 9001));
+		var done = ItemSession.Call<KakaoInviteCompleteSR>(Packet_id.InviteComplete, (sr, cb) => sr.RequestInviteComplete(cb, 9001));
 		Assert.Equal(0, done.code);
 		Assert.True(((RecvInviteComplete)done.data).pcs > 0);
-		Assert.NotEqual(0, SocialSession.Call<KakaoInviteCompleteSR>(Packet_id.InviteComplete, (sr, cb) => sr.RequestInviteComplete(cb, 9001)).code);
+		Assert.NotEqual(0, ItemSession.Call<KakaoInviteCompleteSR>(Packet_id.InviteComplete, (sr, cb) => sr.RequestInviteComplete(cb, 9001)).code);
 	}
 
 	// Two Kakao accounts with a character each (a device's Kakao login, then its character): after the Kakao button's login the
@@ -107,8 +107,8 @@ public class FriendTests
 		long me = 700000000 + System.Environment.TickCount % 100000000, pal = me + 1;
 		foreach (long id in new[] { pal, me })
 		{
-			Assert.Equal(0, SocialSession.Call<LoginSR>(Packet_id.Login, (sr, cb) => sr.RequestLogin(cb, new ReqLoginData { uid = id.ToString(), userType = UserLoginType.Kakao, snsImgURL = "" })).code);
-			Assert.Equal(0, SocialSession.Call<CharCreateSR>(Packet_id.CharCreate, (sr, cb) => sr.RequestCharCreate(cb, new ReqMakeCharData { nick = "K" + id, job = 2 })).code);
+			Assert.Equal(0, ItemSession.Call<LoginSR>(Packet_id.Login, (sr, cb) => sr.RequestLogin(cb, new ReqLoginData { uid = id.ToString(), userType = UserLoginType.Kakao, snsImgURL = "" })).code);
+			Assert.Equal(0, ItemSession.Call<CharCreateSR>(Packet_id.CharCreate, (sr, cb) => sr.RequestCharCreate(cb, new ReqMakeCharData { nick = "K" + id, job = 2 })).code);
 		}
 		AndroidMessageLayer.KakaoUserId = me;
 		AndroidMessageLayer.KakaoFriends.Clear();
@@ -143,50 +143,5 @@ public class FriendTests
 		Assert.Equal("K" + pal + " (Hunter)", row.transform.Find("m_nameText").GetComponent<SpriteText>().Text);
 		Assert.Equal(AccountType.Kakao, ((FriendIdPair)row.GetComponent<UIListItemContainer>().Data).data.m_accountType);
 		AndroidMessageLayer.KakaoFriends.Clear();
-	}
-}
-
-// Logs in as a new guest, creates a character and joins town, as loginPanel / CharCreateController / CharSelectPanel do.
-static class SocialSession
-{
-	static int s_count;
-
-	public static GameServer.Account Join(string prefix)
-	{
-		PlayerBoot.Boot();
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is LogoAndLoginSceneMain; }, 3000));
-		string nick = prefix + (++s_count) + System.Environment.TickCount % 100000;
-		ReqLoginData login = new ReqLoginData { uid = "guest-" + nick, snsImgURL = "" };
-		Assert.Equal(0, Call<LoginSR>(Packet_id.Login, (sr, cb) => sr.RequestLogin(cb, login)).code);
-		Assert.Equal(0, Call<CharCreateSR>(Packet_id.CharCreate, (sr, cb) => sr.RequestCharCreate(cb, new ReqMakeCharData { nick = nick, job = 1 })).code);
-		CharListData list = (CharListData)Call<CharListSR>(Packet_id.CharList, (sr, cb) => sr.RequestCharList(cb)).data;
-		UserInfoSystem user = SystemManager.Instance.userInfo;
-		user.cIdx = list.data[0].cIdx;
-		var join = Call<TownJoinSR>(Packet_id.TownJoin, (sr, cb) => sr.RequestTownJoin(cb, user.cIdx, new ReqTownJoinInfoData { updateFrnd = "" }));
-		Assert.Equal(0, join.code);
-		user.selectedChar = ((RecvTownJoinInfoData[])join.data)[0];
-		GameServer.LocalGameServer server = GameServer.LocalGameServer.EnsureStarted();
-		lock (server.State) return server.State.Account(user.uIdx);
-	}
-
-	// A panel's controller as a scene holds it: a child of its UIPanel.
-	public static T Panel<T>() where T : Component
-	{
-		GameObject panel = new GameObject(typeof(T).Name + "Panel", typeof(UIPanel));
-		GameObject go = new GameObject(typeof(T).Name);
-		go.transform.parent = panel.transform;
-		return go.AddComponent<T>();
-	}
-
-	// Sends one request as the panels do and runs frames until its callback.
-	public static (object data, int code) Call<T>(Packet_id id, System.Action<T, RecvCallBack> send) where T : PacketDef
-	{
-		PacketDef pd;
-		Assert.True(SystemManager.Instance.networkSRMgr.GetPacket(id, out pd));
-		object data = null;
-		int code = int.MinValue;
-		send((T)pd, (d, c) => { data = d; code = c; });
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return code != int.MinValue; }, 5000));
-		return (data, code);
 	}
 }

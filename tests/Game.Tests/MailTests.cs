@@ -6,7 +6,7 @@ public class MailTests
 {
 	static RecvMailData[] List()
 	{
-		var list = SocialSession.Call<MailListSR>(Packet_id.MailList, (sr, cb) => sr.RequestMailList(cb));
+		var list = ItemSession.Call<MailListSR>(Packet_id.MailList, (sr, cb) => sr.RequestMailList(cb));
 		Assert.Equal(0, list.code);
 		return (RecvMailData[])list.data;
 	}
@@ -14,7 +14,7 @@ public class MailTests
 	[Fact]
 	public void ReceivedMailGoesToTheBagAndTicketsAndLeavesTheList()
 	{
-		GameServer.Account me = SocialSession.Join("Mail");
+		GameServer.Account me = ItemSession.Join("Mail");
 		RecvMailData[] mails = List();
 		Assert.Equal(2, mails.Length);
 		RecvMailData item = mails.Single(m => m.type == RecvMailType.Item);
@@ -26,8 +26,8 @@ public class MailTests
 			piecesBefore = me.Items.Where(i => i.Code == item.code).Sum(i => i.Pcs);
 		}
 
-		Assert.Equal(0, SocialSession.Call<MailReceiveItemSR>(Packet_id.MailItemRecv, (sr, cb) => sr.RequestMailReceiveItem(cb, item.idx)).code);
-		Assert.Equal(0, SocialSession.Call<MailAcceptHelpSR>(Packet_id.MailAcceptHelp, (sr, cb) => sr.RequestMailAcceptHelp(cb, ticket.idx)).code);
+		Assert.Equal(0, ItemSession.Call<MailReceiveItemSR>(Packet_id.MailItemRecv, (sr, cb) => sr.RequestMailReceiveItem(cb, item.idx)).code);
+		Assert.Equal(0, ItemSession.Call<MailAcceptHelpSR>(Packet_id.MailAcceptHelp, (sr, cb) => sr.RequestMailAcceptHelp(cb, ticket.idx)).code);
 
 		Assert.Empty(List());
 		lock (GameServer.LocalGameServer.EnsureStarted().State)
@@ -40,11 +40,11 @@ public class MailTests
 	[Fact]
 	public void DeletedMailIsGoneAndCannotBeTakenOrDeletedAgain()
 	{
-		SocialSession.Join("MailDel");
+		ItemSession.Join("MailDel");
 		int idx = List()[0].idx;
-		Assert.Equal(0, SocialSession.Call<MailDeleteSR>(Packet_id.MailDelete, (sr, cb) => sr.RequestDelete(cb, idx)).code);
+		Assert.Equal(0, ItemSession.Call<MailDeleteSR>(Packet_id.MailDelete, (sr, cb) => sr.RequestDelete(cb, idx)).code);
 		Assert.DoesNotContain(List(), m => m.idx == idx);
-		Assert.NotEqual(0, SocialSession.Call<MailDeleteSR>(Packet_id.MailDelete, (sr, cb) => sr.RequestDelete(cb, idx)).code);
-		Assert.NotEqual(0, SocialSession.Call<MailReceiveItemSR>(Packet_id.MailItemRecv, (sr, cb) => sr.RequestMailReceiveItem(cb, idx)).code);
+		Assert.NotEqual(0, ItemSession.Call<MailDeleteSR>(Packet_id.MailDelete, (sr, cb) => sr.RequestDelete(cb, idx)).code);
+		Assert.NotEqual(0, ItemSession.Call<MailReceiveItemSR>(Packet_id.MailItemRecv, (sr, cb) => sr.RequestMailReceiveItem(cb, idx)).code);
 	}
 }

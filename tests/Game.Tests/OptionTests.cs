@@ -4,26 +4,15 @@ using Xunit;
 // Job 20: options and language — the profile message saved at the server (user settings), unsubscribe, language select.
 public class OptionTests
 {
-	// A panel's controller as the scene holds it: a child of its UIPanel.
-	internal static T Panel<T>(string name) where T : Component
-	{
-		GameObject panel = new GameObject(name, typeof(UIPanel));
-		GameObject ctrl = new GameObject(typeof(T).Name);
-		ctrl.transform.parent = panel.transform;
-		return ctrl.AddComponent<T>();
-	}
-
 	[Fact]
 	public void ProfileMessageIsSavedAtTheServer()
 	{
-		CharacterTests.CharSelect("option-profile");
-		InfoSettingPanelController info = Panel<InfoSettingPanelController>("InfoSettingPanel");
-		UITextField message = new GameObject("Message").AddComponent<UITextField>();
-		PlayerBoot.Set(info, "m_message", message);
-		PlayerBoot.Set(info, "m_picToPublic", new GameObject("PicToPublic").AddComponent<UIStateToggleBtn>());
+		TownTests.InTown("option-profile", "Profi");
+		TownTests.Press(null, "UserInfoBtn");							// the town's portrait: the profile panel
+		InfoSettingPanelController info = Object.FindObjectOfType<InfoSettingPanelController>();
 		EngineLoop.Run(1);
-		message.Text = "hello town";
-		info.SendMessage("OnOKBtn");
+		info.transform.Find("m_message").GetComponent<UITextField>().Text = "hello town";
+		TownTests.Press(info, "OKBtn");
 		GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
 		Assert.True(EngineLoop.RunUntil(() => { lock (state) return state.AccountByUid("option-profile").Msg == "hello town"; }, 300));
 		Assert.Equal("hello town", SystemManager.Instance.userInfo.userMessage);
@@ -32,11 +21,12 @@ public class OptionTests
 	[Fact]
 	public void UnsubscribeLeavesTheAccountAndReturnsToLogin()
 	{
-		CharacterTests.CharSelect("option-leave");
+		TownTests.InTown("option-leave", "Leavy");
 		int uIdx = SystemManager.Instance.userInfo.uIdx;
-		OptionPanelController option = Panel<OptionPanelController>("OptionPanel");
-		EngineLoop.Run(1);
-		option.SendMessage("OnUnsubscribeConfirmed");
+		OptionPanelController option = TownTests.Open<OptionPanelController>("OptionBtn", "OptionPanel");
+		TownTests.Press(option, "Pages/Menu/AccountBtn");				// account page, unsubscribe, its confirm
+		TownTests.Press(option, "Pages/Account/UnsubscribeBtn");
+		TownTests.Press(null, "UnsubscribePanel/OKBtn");
 		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is LogoAndLoginSceneMain, 300));
 		GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
 		lock (state)
@@ -69,26 +59,20 @@ public class OptionTests
 	[Fact]
 	public void BGMVolumeStepIsSavedWhenThePageCloses()
 	{
-		SystemManager manager = PlayerBoot.Boot();
-		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is LogoAndLoginSceneMain, 300));
-		OptionPanelController option = Panel<OptionPanelController>("OptionPanel");
-		UIPanelManager pages = new GameObject("Pages").AddComponent<UIPanelManager>();
-		new GameObject("Menu", typeof(UIPanel)).transform.parent = pages.transform;
-		new GameObject("GraphicsAndSound", typeof(UIPanel)).transform.parent = pages.transform;
-		PlayerBoot.Set(option, "m_pageManager", pages);
-		PlayerBoot.Set(option, "m_radioTextureOption", new[] { new GameObject("Low").AddComponent<UIRadioBtn>(), new GameObject("Mid").AddComponent<UIRadioBtn>(), new GameObject("High").AddComponent<UIRadioBtn>() });
-		PlayerBoot.Set(option, "m_sliderSFXVolume", new GameObject("SFX").AddComponent<UISlider>());
-		PlayerBoot.Set(option, "m_sliderBGMVolune", new GameObject("BGM").AddComponent<UISlider>());
+		TownTests.InTown("option-bgm", "Bgmy");
+		SystemManager manager = SystemManager.Instance;
+		OptionPanelController option = TownTests.Open<OptionPanelController>("OptionBtn", "OptionPanel");
+		UIPanelManager pages = option.transform.Find("Pages").GetComponent<UIPanelManager>();
 		SoundOption sound = manager.optionManager.SoundOption;
 		EngineLoop.Run(3);
 		float before = sound.BGMVolume;
 		try
 		{
-			option.OnGraphicsAndSoundOptionButton();
-			option.OnDecBGMVolume();
+			TownTests.Press(option, "Pages/Menu/GraphicsAndSoundBtn");
+			TownTests.Press(option, "Pages/GraphicsAndSound/BGMDecBtn");
 			float expected = Mathf.Max(0, Mathf.RoundToInt(before * 10) - 1) / 10f;
 			Assert.Equal(expected, sound.BGMVolume, 3);
-			option.OnCloseButton();
+			TownTests.Press(option, "CloseBtn");
 			Assert.Equal(0, pages.CurrentPanel.index);
 			OptionManager saved = new OptionManager();
 			saved.Load();

@@ -9,7 +9,7 @@ public class RewardTests
 	[Fact]
 	public void DailyRewardsComeFromTheServersAnswerAtLogin()
 	{
-		SocialSession.Join("Daily");
+		ItemSession.Join("Daily");
 		DailyRewardXmlLoader daily = SystemManager.Instance.dailyRewardList;
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return daily.dailyRewardOverriden; }, 3000));
 		Assert.Equal(100, daily.GetDailyRewardData(1).leaf);
@@ -21,17 +21,19 @@ public class RewardTests
 	[Fact]
 	public void ReviewRewardIsPaidOnceAndThePromptStopsEitherWay()
 	{
-		GameServer.Account me = SocialSession.Join("Review");
+		TownTests.InTown("review-reward", "Revi");
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("review-reward"));
 		object state = GameServer.LocalGameServer.EnsureStarted().State;
 		int caramel;
 		lock (state) caramel = me.Caramel;
-		SuggestReviewPanelController review = SocialSession.Panel<SuggestReviewPanelController>();
+		SuggestReviewPanelController review = Object.FindObjectOfType<SuggestReviewPanelController>();
 		LocalUserInfo local = SystemManager.Instance.localUserInfo.Info;
 		for (int i = 0; i < 2; i++)
 		{
 			Assert.True(EngineLoop.RunUntil(() => review.IsOkToRequest, 300));
 			local.lastReviewClientVer = string.Empty;
-			review.SendMessage("DoRequestReward");
+			review.CheckAndPopup();							// as the arena panel asks after a match
+			TownTests.Press(review, "OKBtn");
 			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return local.lastReviewClientVer == "r88509_140221"; }, 3000));
 			lock (state) Assert.Equal(caramel + 3, me.Caramel);
 		}
@@ -40,13 +42,13 @@ public class RewardTests
 	[Fact]
 	public void MessageRewardMailsAnItemOncePerFriendAndMessage()
 	{
-		SocialSession.Join("MsgRwd");
-		var first = SocialSession.Call<KakaoMessageRewardSR>(Packet_id.MessageReward, (sr, cb) => sr.RequestMsgReward(cb, 77, SNSMessageType.ArenaRankUp));
+		ItemSession.Join("MsgRwd");
+		var first = ItemSession.Call<KakaoMessageRewardSR>(Packet_id.MessageReward, (sr, cb) => sr.RequestMsgReward(cb, 77, SNSMessageType.ArenaRankUp));
 		Assert.Equal(0, first.code);
 		RecvMessageReward reward = (RecvMessageReward)first.data;
-		RecvMailData[] mails = (RecvMailData[])SocialSession.Call<MailListSR>(Packet_id.MailList, (sr, cb) => sr.RequestMailList(cb)).data;
+		RecvMailData[] mails = (RecvMailData[])ItemSession.Call<MailListSR>(Packet_id.MailList, (sr, cb) => sr.RequestMailList(cb)).data;
 		Assert.Contains(mails, m => m.code == reward.code && m.pcs == reward.pcs && m.type == RecvMailType.Item);
-		Assert.NotEqual(0, SocialSession.Call<KakaoMessageRewardSR>(Packet_id.MessageReward, (sr, cb) => sr.RequestMsgReward(cb, 77, SNSMessageType.ArenaRankUp)).code);
-		Assert.Equal(0, SocialSession.Call<KakaoMessageRewardSR>(Packet_id.MessageReward, (sr, cb) => sr.RequestMsgReward(cb, 77, SNSMessageType.EvolSuccess)).code);
+		Assert.NotEqual(0, ItemSession.Call<KakaoMessageRewardSR>(Packet_id.MessageReward, (sr, cb) => sr.RequestMsgReward(cb, 77, SNSMessageType.ArenaRankUp)).code);
+		Assert.Equal(0, ItemSession.Call<KakaoMessageRewardSR>(Packet_id.MessageReward, (sr, cb) => sr.RequestMsgReward(cb, 77, SNSMessageType.EvolSuccess)).code);
 	}
 }

@@ -33,12 +33,11 @@ public class TownTests
 	[Fact]
 	public void ChangingTownPaysTheMigrationPriceAndReloads()
 	{
-		UserInfoSystem user = CharacterTests.FirstCharacter("town-change", "Tomo");
+		UserInfoSystem user = InTown("town-change", "Tomo");
 		Assert.Equal(30, user.selectedChar.staminaMax);
 		int caramel = user.caramel;
-		NewTownPanelController panel = OptionTests.Panel<NewTownPanelController>("NewTownPanel");
-		EngineLoop.Run(1);
-		panel.SendMessage("OnMigrateBtn");
+		Press(Object.FindObjectOfType<TownInfoController>(), "m_newTownBtn");		// the new town button, then its panel's migrate
+		Press(Object.FindObjectOfType<NewTownPanelController>(), "MigrateBtn");
 		Assert.True(EngineLoop.RunUntil(() => user.caramel != caramel, 300));
 
 		Assert.Equal(caramel - SystemConstants.ItemPrice.townMigration, user.caramel);

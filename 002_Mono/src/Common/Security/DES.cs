@@ -1,6 +1,5 @@
 // DES-CBC (PKCS7) of UTF-8 text to Base64 and back, with the 8-character key and vector PacketDef gives.
 using System;
-using System.Security.Cryptography;
 using System.Text;
 
 namespace Common.Security
