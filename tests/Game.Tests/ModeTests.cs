@@ -87,4 +87,63 @@ public class ModeTests
 		SystemManager.Instance.sceneMain.pause = false;
 		Assert.Equal(MissionState.Fail, rule.missionState);
 	}
+
+	[Fact]
+	public void DoorMissionRunsItsWavesFromTheDoorAndClearsOnlyWhenItsOneTargetFalls()
+	{
+		ItemSession.Join("Door");
+		Application.LoadLevel("302");
+		EngineLoop.Run(2);
+		Defeat_Door_Rule rule = Object.FindObjectOfType<Defeat_Door_Rule>();
+		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
+		Assert.True(EngineLoop.RunUntil(() => rule.missionState == MissionState.Running, 300));	// the PC, at the start, stands on the start trigger
+		rule.DoWaveOnOff(true);													// a turret's beam opens the door: the wave comes in
+		Assert.True(EngineLoop.RunUntil(() => Mobs().Length == 3, 300));		// the boss and the wave's two
+		ArenaTests.Kill(Mobs().First(n => n.name != "Boss"));
+		Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);
+		ArenaTests.Kill(GameObject.Find("Boss").GetComponent<NpcInfo>());
+		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
+		EngineLoop.Run(1);
+		Assert.False(((GameTimer)typeof(Defeat_Door_Rule).GetField("m_gameTimer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(rule)).IsRunning);
+	}
+
+	[Fact]
+	public void BossEventListsTheBossRushBossesAndClearsWhenTheyFallNotItsMinions()
+	{
+		ItemSession.Join("Event");
+		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.bossRushData.loadState == XML_LOAD_STATE.LOADED, 300));
+		SceneController.Instance.m_select_mCode = 1;							// the boss rush dungeon entered (its boss 2, its minion 1)
+		Application.LoadLevel("07_BossEvent");
+		EngineLoop.Run(2);
+		Defeat_List_Rule rule = Object.FindObjectOfType<Defeat_List_Rule>();
+		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
+		System.Collections.IDictionary field = (System.Collections.IDictionary)typeof(BossEventSceneMain).GetField("m_fieldSubordinates", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(SystemManager.Instance.missionSceneMain);
+		Assert.True(EngineLoop.RunUntil(() => rule.GetTargetHP(0) > 0 && field.Count == 2, 600));	// the boss, and two of the minions' pool dropped on the field
+		NpcInfo boss = Object.FindObjectsOfType<NpcInfo>().Single(n => rule.CheckValid(n));
+		ArenaTests.Kill(Object.FindObjectsOfType<NpcInfo>().First(n => n.name.StartsWith("Mob_Pig")));
+		Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);
+		ArenaTests.Kill(boss);
+		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
+	}
+
+	[Fact]
+	public void InfiniteDungeonDressesTheSharedGroundInItsColourAndGivesItBackOnLeaving()
+	{
+		ItemSession.Join("Deep");
+		Application.LoadLevel("08_InfiniteDungeon");
+		EngineLoop.Run(2);
+		InfiniteDungeonSceneMain main = Object.FindObjectOfType<InfiniteDungeonSceneMain>();
+		Assert.True(EngineLoop.RunUntil(() => main.isInitialized, 300));
+		System.Reflection.BindingFlags own = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+		Material tile = (Material)typeof(InfiniteDungeonSceneMain).GetField("m_tileMaterial", own).GetValue(main);
+		InfiniteDungeonEnvData green = ((InfiniteDungeonEnvData[])typeof(InfiniteDungeonSceneMain).GetField("m_environmentData", own).GetValue(main))[(int)InfiniteDungeonColorType.Green];
+		Assert.Equal(Color.green, RenderSettings.fogColor);
+		Assert.Same(green.m_textures[1], tile.GetTexture("_MainTex1"));
+		Assert.Same(green.m_lightMap, tile.GetTexture("_LightMap"));
+		Assert.Equal("Tile_MainTex2", tile.GetTexture("_MainTex2").name);		// the slot the tile keeps
+		Application.LoadLevel("03_Loading");
+		EngineLoop.Run(2);
+		Assert.Equal("Tile_MainTex1", tile.GetTexture("_MainTex1").name);		// the shared material has its own textures back
+		Assert.Equal("Tile_LightMap", tile.GetTexture("_LightMap").name);
+	}
 }

@@ -82,6 +82,36 @@ public class TutorialTests
 		}
 	}
 
+	// A new character's first town entry runs state 201: its dialogue tapped through, only the mission list NPC open, its first mission picked; 201 is committed and 202 runs.
+	[Fact]
+	public void TheFirstTownEntryRunsTheFirstStateAndCommitsIt()
+	{
+		UserInfoSystem user = CharacterTests.FirstCharacter("tut-town", "Tutti");
+		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 300));
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");		// Start: the tutorial mission level (not held here), whose rule at its end sends the player to town
+		SystemManager.Instance.Prepare2Town();
+		SceneController.Instance.GotoScene(SCENE_ID.Loading);
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "FriendBonusPanel"; }, 900));
+		Object.FindObjectOfType<FriendBonusCtrler>().OnClose();				// the friends' bonus box closed: the town's tutorial check follows
+		TutorialManager tutorial = SystemManager.Instance.tutorialManager;
+		Assert.True(EngineLoop.RunUntil(() => tutorial.MajorState == 201, 300));
+		UIStateToggleBtn box = Field<UIStateToggleBtn>(GlobalUIManager.instance.StoryDialoguePanel, "m_dialogueBox");
+		for (int i = 0; i < 2; i++) { EngineLoop.Run(5); box.Press(); }
+		Assert.True(EngineLoop.RunUntil(() => tutorial.UserDefinedChunkID == "2-MissionList", 120));
+		Assert.Equal(MENU_TYPE.MissionList, tutorial.availableNpcMenu);
+
+		System.Array.Find(Object.FindObjectsOfType<NpcInfo>(), n => n.menuable != null && n.menuable.menuType == MENU_TYPE.MissionList).RequestMenu();	// the NPC reached
+		MissionListPanelController missions = Object.FindObjectOfType<MissionListPanelController>();
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return Field<UIStateToggleBtn>(missions, "m_firstMissionBtn") != null; }, 600));
+		Field<UIStateToggleBtn>(missions, "m_firstMissionBtn").Press();
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return tutorial.MajorState == 202; }, 600));
+		Assert.Equal(MENU_TYPE.None, tutorial.availableNpcMenu);
+		Assert.Equal(201, user.tutorialStateFromServer);
+		GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
+		lock (state)
+			Assert.Equal(201, state.Char(user.cIdx).Tut);
+	}
+
 	// Sends one request as the panels do and runs frames until the server's answer.
 	static object Call<T>(Packet_id id, System.Action<T, RecvCallBack> send) where T : PacketDef
 	{
