@@ -4,7 +4,7 @@ using Xunit;
 // Job 2 (issue 5, network): a request through PacketDef → WWW → the game server's stand-in → Receive, and the connect-failed branch.
 public class NetworkTests
 {
-	static T Packet<T>(Packet_id id) where T : PacketDef
+	internal static T Packet<T>(Packet_id id) where T : PacketDef
 	{
 		PacketDef packet;
 		Assert.True(SystemManager.Instance.networkSRMgr.GetPacket(id, out packet));

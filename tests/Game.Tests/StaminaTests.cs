@@ -4,20 +4,13 @@ using Xunit;
 // Job 21: stamina, tickets and server time — stamina check, server clock, resurrect refused without a mission.
 public class StaminaTests
 {
-	static T Packet<T>(Packet_id id) where T : PacketDef
-	{
-		PacketDef packet;
-		Assert.True(SystemManager.Instance.networkSRMgr.GetPacket(id, out packet));
-		return (T)packet;
-	}
-
 	[Fact]
 	public void StaminaCheckAnswersTheServersStaminaOnTheServersClock()
 	{
 		UserInfoSystem user = CharacterTests.FirstCharacter("stamina-check", "Sora");
 		RecvCheckStamina stamina = new RecvCheckStamina();
 		int code = 1;
-		Packet<CheckStaminaSR>(Packet_id.CheckStamina).RequestStamina((data, rc) => { stamina = (RecvCheckStamina)data; code = rc; });
+		NetworkTests.Packet<CheckStaminaSR>(Packet_id.CheckStamina).RequestStamina((data, rc) => { stamina = (RecvCheckStamina)data; code = rc; });
 		Assert.True(EngineLoop.RunUntil(() => code != 1, 300));
 
 		Assert.Equal(0, code);
@@ -41,12 +34,12 @@ public class StaminaTests
 		int code = 1;
 		ReqEnemyData enemy = new ReqEnemyData();
 		enemy.level = 1;
-		Packet<ArenaStartSR>(Packet_id.Arena_Start).RequestArenaStart((data, rc) => code = rc, enemy);
+		NetworkTests.Packet<ArenaStartSR>(Packet_id.Arena_Start).RequestArenaStart((data, rc) => code = rc, enemy);
 		Assert.True(EngineLoop.RunUntil(() => code != 1, 300));
 		ReqLoginData login = new ReqLoginData();
 		login.uid = "stamina-ticket";
 		code = 1;
-		Packet<LoginSR>(Packet_id.Login).RequestLogin((data, rc) => code = rc, login);
+		NetworkTests.Packet<LoginSR>(Packet_id.Login).RequestLogin((data, rc) => code = rc, login);
 		Assert.True(EngineLoop.RunUntil(() => code != 1, 300));
 		Assert.Equal(TicketRechargeSyncTimer.c_ticketMax - 1, user.ticket);
 		TicketRechargeSyncTimer timer = SystemManager.Instance.ticketRechargeTimer;
@@ -66,7 +59,7 @@ public class StaminaTests
 		int code = 0;
 		ReqResurrectData req = new ReqResurrectData();
 		req.logIdx = 12345;
-		Packet<ResurrectSR>(Packet_id.Resurrect).RequestResurrectOpen((data, rc) => code = rc, req);
+		NetworkTests.Packet<ResurrectSR>(Packet_id.Resurrect).RequestResurrectOpen((data, rc) => code = rc, req);
 		Assert.True(EngineLoop.RunUntil(() => code != 0, 300));
 		Assert.NotEqual(PacketDef.c_resultCodeConnectFailed, code);
 		GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
