@@ -227,4 +227,21 @@ public class UITextField : AutoSpriteControlBase, IKeyFocusable
 	}
 
 	public override void Press() { Focus(); }
+
+	// stand-in entry point: the keyboard replacing the field's text, a character at a time through the validation delegate, then committing it
+	public void Type(string typed)
+	{
+		if (!Pressable) return;
+		Focus();
+		string value = "";
+		int insert = 0;
+		foreach (char ch in typed)
+		{
+			value = value.Insert(insert++, ch.ToString());
+			if (m_validation != null) value = m_validation(this, value, ref insert);
+			insert = Mathf.Clamp(insert, 0, value.Length);
+			Text = value;
+		}
+		if (m_commit != null) m_commit(this);
+	}
 }

@@ -20,6 +20,9 @@ public class UIPanelBase : MonoBehaviour, IUIObject
 
 	public bool IsTransitioning { get { return m_transition != null && m_transition.running; } }
 
+	// stand-in entry point: true from a bring-in until the next dismissal (what the start's screen shows)
+	public bool Shown { get; private set; }
+
 	// called once when the current (or next) transition ends, then forgotten
 	public void AddTempTransitionDelegate(TransitionCompleteDelegate del) { m_tempDelegates += del; }
 
@@ -28,6 +31,7 @@ public class UIPanelBase : MonoBehaviour, IUIObject
 		if (m_transition != null && m_transition.running) EndTransition();
 		bool show = mode == UIPanelManager.SHOW_MODE.BringInForward || mode == UIPanelManager.SHOW_MODE.BringInBack;
 		if (show) gameObject.SetActive(true);
+		Shown = show;
 		m_transition = new EZTransition { running = true };
 		if (mode == UIPanelManager.SHOW_MODE.INSTANTLY_NOT_PLING || !gameObject.activeInHierarchy) EndTransition();
 	}

@@ -145,4 +145,13 @@ public class UIListItemContainer : MonoBehaviour, IUIListObject
 	}
 
 	public void UpdateCamera() { }
+
+	// stand-in entry point: a tap on the item selects it in its list, which calls its methodToInvokeOnSelect
+	public void Press()
+	{
+		UIScrollList list = transform.parent != null ? transform.parent.GetComponent<UIScrollList>() : null;
+		if (list == null || !gameObject.activeInHierarchy) return;
+		list.SelectedItem = this;
+		if (list.scriptWithMethodToInvoke != null && list.methodToInvokeOnSelect != "") list.scriptWithMethodToInvoke.SendMessage(list.methodToInvokeOnSelect);
+	}
 }

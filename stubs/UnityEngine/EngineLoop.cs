@@ -53,6 +53,7 @@ namespace UnityEngine
 				ForEachBehaviour(mb => { if (mb.m_started) CallMethod(mb, "LateUpdate", null, false); });
 				ResumeCoroutines(Coroutine.Wait.EndOfFrame);
 				ProcessDestroyQueue();
+				Input.EndFrame();
 				Application.ProcessLevelLoad();
 				s_coroutines.RemoveAll(c => c.m_done);
 				if (ioWait && ioWaitSleepMs > 0) System.Threading.Thread.Sleep(ioWaitSleepMs);
@@ -69,6 +70,7 @@ namespace UnityEngine
 			s_invokes.Clear();
 			s_destroyQueue.Clear();
 			Time.ResetClock();
+			Input.Reset();
 			Application.ResetLevel();
 		}
 
