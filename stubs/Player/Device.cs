@@ -96,7 +96,10 @@ public static class Device
 			if (one.Key == null) { text.AppendLine(group = "panel " + Group(one.Value)); continue; }
 			if (group == null) text.AppendLine(group = "outside panels");
 			SpriteText label = one.Value as SpriteText ?? one.Value.GetComponentInChildren<SpriteText>();
-			text.AppendLine("  " + one.Key + "  " + one.Value.GetType().Name + (label != null && label.Text != "" ? "  \"" + label.Text.Replace("\n", "\\n") + "\"" : ""));
+			AutoSpriteControlBase control = one.Value as AutoSpriteControlBase;
+			string state = control is UIStateToggleBtn ? " state " + ((UIStateToggleBtn)control).StateNum : control is UIRadioBtn ? " " + ((UIRadioBtn)control).Value : "";
+			text.AppendLine("  " + one.Key + "  " + one.Value.GetType().Name + state + (control != null && !control.controlIsEnabled ? " (disabled)" : "")
+				+ (label != null && label.Text != "" ? "  \"" + label.Text.Replace("\n", "\\n") + "\"" : ""));
 		}
 		return text.Length > 0 ? text.ToString().TrimEnd() : "nothing on screen";
 	}
@@ -158,8 +161,14 @@ public static class Device
 		return null;
 	}
 
+	// Names from the root down; the second child of a parent with the same name is "name#2", and so on.
 	static string Path(Transform t)
 	{
-		return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+		if (t.parent == null) return t.name;
+		int same = 0;
+		foreach (Transform sibling in t.parent)
+			if (sibling == t) break;
+			else if (sibling.name == t.name) same++;
+		return Path(t.parent) + "/" + t.name + (same > 0 ? "#" + (same + 1) : "");
 	}
 }

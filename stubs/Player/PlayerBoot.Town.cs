@@ -1,0 +1,244 @@
+// The start's town scene (04_Town) and the panel packs it loads: their boot objects and prefab parts, as the scene and prefab files held them.
+using UnityEngine;
+
+public static partial class PlayerBoot
+{
+	// 04_Town and 04_Town_2: camera, sound, the UI with its quick menus, and TownSceneMain with what it looks up; the main PC comes from CharFactory.
+	static void Town()
+	{
+		Sound();
+		UIPanelManager panels = Scene(SCENE_ID.Town);
+		TownSceneMain main = Object.FindObjectOfType<TownSceneMain>();
+		Set(main, "m_loadingScreen", Child<GUITexture>(main.gameObject, "LoadingScreen").gameObject.AddComponent<LoadingScreen>());
+		Set(main, "m_friendBonusBox", Panel<FriendBonusCtrler>(Child<UIPanel>(panels.gameObject, "FriendBonusPanel"), 2));	// the friends' bonus box, a panel of the scene
+		Link(main, 3);
+		for (int i = 0; i < 10; i++) Child<Transform>(main.citizenPosProvider.gameObject, "CitizenPos" + i);
+		Set(Get(main, "m_friendBonusBox"), "m_listItemPath", Prefab("Prefabs/UI/Town/FriendBonusListItem", typeof(FriendBonusListItem)));
+		TownInfoController info = (TownInfoController)Get(main, "m_townInfoController");
+		foreach (string menu in new string[] { "OnInvenQuickBtn", "OnTreasureBtn", "OnMissionQuickBtn", "OnBossRushBtn", "OnOptionBtn", "OnUserInfoBtn" })
+			Button(Child<UIButton>(info.gameObject, menu.Substring(2)), info, menu);
+		InfoSettingPanelController userInfo = (InfoSettingPanelController)Get(info, "m_userInfoPanel");
+		Buttons(userInfo.gameObject, userInfo, "OKBtn:OnOKBtn");
+		NewTownPanelController newTown = (NewTownPanelController)Get(info, "m_newTownPanel");
+		Buttons(newTown.gameObject, newTown, "MigrateBtn:OnMigrateBtn");
+		ItemIcons();
+		GameObject levelUp = Resources.Load("EffectPrefab/LevelUp") as GameObject;
+		if (levelUp.GetComponent<LevelUpEventController>() == null) levelUp.AddComponent<LevelUpEventController>();
+		DynamicUISystem dynamic = panels.gameObject.AddComponent<DynamicUISystem>();
+		BasePanelController[] scenePanels = new BasePanelController[(int)DynamicPanels.Max];
+		TreasureBoxMenuController boxes = Panel<TreasureBoxMenuController>(Child<UIPanel>(panels.gameObject, "TreasureBoxMenuPanel"), 2);
+		Set(boxes, "m_viewListItemPath", Prefab("Prefabs/UI/Scene/04/TreasureBoxMenuItem", typeof(TreasureBoxMenuView)));
+		TreasureBoxMenuView.Data box = new TreasureBoxMenuView.Data();
+		box.code = 2001;
+		Set(boxes, "m_boxData", new TreasureBoxMenuView.Data[] { box });	// the box the bag holds, opened with a key
+		scenePanels[(int)DynamicPanels.TreasureQuick] = boxes;
+		// the boss rush list (its row prefab, its info popup), the options with their pages, the arena's review prompt: panels of the scene
+		Panel<BossRushInfoPanelController>(Child<UIPanel>(panels.gameObject, "BossRushInfoPanel"), 1);
+		scenePanels[(int)DynamicPanels.BossRushPanel] = Panel<BossRushPanelController>(Child<UIPanel>(panels.gameObject, "BossRushPanel"), 2);
+		BossRushListItem rush = (Resources.Load(Prefab("Prefabs/UI/Scene/04/BossRushListItem", typeof(BossRushListItem))) as GameObject).GetComponent<BossRushListItem>();
+		if (((System.Array)Get(rush, "m_difficulties")).Length == 0)
+		{
+			Fill(rush, "m_difficulties", 3, true);
+			Link((Component)Get(rush, "m_bossRushImg"), 1, true);	// the boss picture's sprite
+		}
+		OptionPanelController option = Child<OptionPanelController>(Child<UIPanel>(panels.gameObject, "OptionPanel").gameObject, "OptionPanelController");
+		UIPanelManager pages = Child<UIPanelManager>(option.gameObject, "Pages");
+		string[] pageNames = { "Menu", "GraphicsAndSound", "Account", "Game", "Account_IxtaNo" };
+		for (int i = 0; i < pageNames.Length; i++) Child<UIPanel>(pages.gameObject, pageNames[i]).index = i;
+		Set(option, "m_mainPanel", option.transform.parent.GetComponent<UIPanel>());
+		Set(option, "m_pageManager", pages);
+		Set(option, "m_unsubscribePanel", Child<UIPanel>(panels.gameObject, "UnsubscribePanel"));
+		Fill(option, "m_radioTextureOption", 3);
+		scenePanels[(int)DynamicPanels.Option] = Link(option, 1);
+		Buttons(option.gameObject, option, "CloseBtn:OnCloseButton");
+		Buttons(pages.transform.Find("Menu").gameObject, option, "GraphicsAndSoundBtn:OnGraphicsAndSoundOptionButton", "AccountBtn:OnAccountOptionButton");
+		Buttons(pages.transform.Find("GraphicsAndSound").gameObject, option, "BGMDecBtn:OnDecBGMVolume");
+		Buttons(pages.transform.Find("Account").gameObject, option, "UnsubscribeBtn:OnUnsubscribeBtn");
+		Buttons(((UIPanel)Get(option, "m_unsubscribePanel")).gameObject, option, "OKBtn:OnUnsubscribeConfirmed");
+		SuggestReviewPanelController review = Panel<SuggestReviewPanelController>(Child<UIPanel>(panels.gameObject, "SuggestReviewPanel"), 1);
+		Buttons(review.gameObject, review, "OKBtn:OnOKBtn", "CancelBtn:OnCancelBtn");
+		// the mission list NPC (the menu the first tutorial state leaves open) and the mission list it opens, a panel of the scene
+		GameObject missionNpc = new GameObject("MissionListNpc");
+		missionNpc.SetActive(false);
+		missionNpc.transform.parent = main.npcMgr.transform;
+		Set(main.npcMgr, "m_useSectorCollide", false);	// sectors without a ground test (the stand-in's physics finds no ground)
+		Set(Npc<NpcInfo>(missionNpc, 1, Char_Identity.Npc).gameObject.AddComponent<Manuable>(), "m_menuType", MENU_TYPE.MissionList);
+		missionNpc.SetActive(true);
+		Object.FindObjectOfType<GameUIManager>().gameObject.AddComponent<TutorialNotifyer>();	// the tutorial's notices to the panels
+		MissionListPanelController missions = Panel<MissionListPanelController>(Child<UIPanel>(panels.gameObject, "MissionListPanel"), 2);
+		foreach (string slots in new string[] { "m_kakaoImgDownLoader", "m_fbImgDownLoader", "m_friendNames", "m_expeditionInfos" }) Fill(missions, slots, 3);
+		Fill(missions, "m_itemIconHolder", 5);
+		foreach (string slots in new string[] { "m_kakaoImgDownLoader", "m_fbImgDownLoader" })
+			foreach (Component loader in (System.Array)Get(missions, slots)) Link(loader.gameObject.AddComponent<PortraitLoader>(), 1);	// a friend's picture on each
+		foreach (string table in new string[] { "m_DescTbl", "m_ChapterTbl" })	// the stage and chapter names' tables, preloaded as the scene's tables were
+		{
+			Set(Get(missions, table), "m_preload", true);
+			((IdbTbl)Get(missions, table)).RePreload();
+		}
+		GameObject row = Resources.Load("Prefabs/UI/Town/MissionListItem") as GameObject;	// the list's row: a mission button with its marks (the list sets its controller)
+		if (row.GetComponent<MissionInfo>() == null)
+		{
+			row.AddComponent<UIListItemContainer>();
+			MissionInfo stage = row.AddComponent<MissionInfo>();
+			foreach (string part in new string[] { "m_stateButton", "m_clearMark", "m_newMark", "m_lockImg", "m_cover" }) Set(stage, part, Child(row, part, typeof(UIStateToggleBtn), true));
+			foreach (string part in new string[] { "m_missionNumber", "m_subDesc" }) Set(stage, part, Child(row, part, typeof(SpriteText), true));
+			Set(stage, "m_isListItem", true);
+		}
+		Set(missions, "m_missionListItemPath", "Prefabs/UI/Town/MissionListItem");
+		scenePanels[(int)DynamicPanels.MissionList] = missions;
+		Set(dynamic, "m_panels", scenePanels);
+		Set(dynamic, "m_inventoryPanelPackPath", Pack("Prefabs/UI/Packs/InventoryPack", "InventoryPanel", typeof(InventoryCtrler), "ItemTooltip", typeof(ItemToolTipController), "TreasureOpenPanel", typeof(TreasureOpenPanelController)));
+		Set(dynamic, "m_itemShopPanelPackPath", Pack("Prefabs/UI/Packs/ItemShopPack", "ItemShopPanel", typeof(ItemShopController), "ItemShopTooltip", typeof(ItemShopTooltipController)));
+		Set(dynamic, "m_evolutionPanelPackPath", Pack("Prefabs/UI/Packs/EvolutionPack", "EvolutionPanel", typeof(EvolutionPanel)));
+		Set(dynamic, "m_skillPanelPackPath", Pack("Prefabs/UI/Packs/SkillPack", "SkillPanel", typeof(SkillPanelController)));
+		Set(dynamic, "m_friendListPanelPackPath", Pack("Prefabs/UI/Packs/FriendListPack", "FriendsPanel", typeof(FriendListController), "FriendSearchPanel", typeof(FriendSearchController),
+			"SearchFriendInfoPanel", typeof(SearchFriendInfoController), "TownFriendInfoPanel", typeof(TownFriendInfoController), "ArenaFriendInfoPanel", typeof(OtherFriendsPanelController)));
+		// the friend view: the main camera's temp view and the plane a friend's model stands on
+		Link(Camera.main.gameObject.AddComponent<TempViewCamCtrler>(), 1);
+		new GameObject("FriendModelPlane").tag = "FriendModelPlane";
+	}
+
+	// The skill list's row prefab: the skill's row with its icon sprite and its leaf and caramel buy buttons (each a button with its price).
+	static string SkillItem()
+	{
+		string path = Prefab("Prefabs/UI/Town/SkillListItem", typeof(SkillListItem));
+		SkillListItem row = (Resources.Load(path) as GameObject).GetComponent<SkillListItem>();
+		BuyButton leaf = (BuyButton)Get(row, "m_leafBuyButton"), caramel = (BuyButton)Get(row, "m_caramelBuyButton");
+		if (leaf.GetComponent<UIButton>() != null) return path;
+		((Component)Get(row, "m_skillIcon")).gameObject.AddComponent<SimpleSprite>();
+		foreach (BuyButton buy in new BuyButton[] { leaf, caramel })
+		{
+			buy.gameObject.AddComponent<UIButton>();
+			Child(buy.gameObject, "Price", typeof(SpriteText), true);
+		}
+		leaf.Type = BuyButton.PurchaseType.Leaf;
+		caramel.Type = BuyButton.PurchaseType.Caramel;
+		return path;
+	}
+
+	// The friend list's row prefab: its state panels (one per play status) and its back's toggle.
+	static string FriendItem()
+	{
+		string path = Prefab("Prefabs/UI/Town/FriendListItem", typeof(FriendListItem));
+		FriendListItem row = (Resources.Load(path) as GameObject).GetComponent<FriendListItem>();
+		if (((System.Array)Get(row, "m_statePanels")).Length > 0) return path;
+		Fill(row, "m_statePanels", 3, true);
+		Link((Component)Get(row, "m_back"), 1, true);
+		return path;
+	}
+
+	// A panel pack prefab DynamicUISystem loads: its panels (name, controller type), each controller on a child of its panel, linked.
+	static string Pack(string path, params object[] panels)
+	{
+		GameObject prefab = Resources.Load(path) as GameObject;
+		if (prefab.GetComponent<PanelPackPrefab>() != null) return path;
+		UIPanel[] packed = new UIPanel[panels.Length / 2];
+		Component[] ctrls = new Component[packed.Length];
+		for (int i = 0; i < packed.Length; i++)
+		{
+			packed[i] = (UIPanel)Child(prefab, (string)panels[2 * i], typeof(UIPanel), true);
+			ctrls[i] = Child(packed[i].gameObject, ((System.Type)panels[2 * i + 1]).Name, (System.Type)panels[2 * i + 1], true);
+			Set(ctrls[i], "m_mainPanel", packed[i]);
+			Parts(ctrls[i]);
+		}
+		Set(prefab.AddComponent<PanelPackPrefab>(), "m_panels", packed);
+		foreach (Component ctrl in ctrls) Link(ctrl, 4, true);
+		foreach (EvolutionConfirmController confirm in prefab.GetComponentsInChildren<EvolutionConfirmController>(true))
+		{
+			Link(confirm.transform.parent.parent.gameObject.AddComponent<DialogComponentAlign>(), 1, true);
+			foreach (string press in new string[] { "Evolve:OnEvStartBtn", "Cancel:OnEvCancelBtn", "Unlock:OnEvUnlockBtn" })
+				Button((UIButton)Get(confirm, "m_" + press.Split(':')[0].ToLower() + "Btn"), confirm, press.Split(':')[1]);
+		}
+		Hidden(prefab);
+		return path;
+	}
+
+	// What a pack panel holds beyond its links: icon grids, slot rows, its list row prefab, a button wired by another name.
+	static void Parts(Component ctrl)
+	{
+		if (ctrl is InventoryCtrler)
+		{
+			Set(ctrl, "m_inven", Grid<InventoryItemIconMananger>(ctrl, "Inven", 4, 5, "OnInvenIconClick_", typeof(ItemStatCompIcon)));
+			Set(ctrl, "m_equip", Grid<HeroItemIconManager>(ctrl, "Equip", 1, 6, null));
+			foreach (InventoryLockItem row in Fill(ctrl, "m_invenLocks", 5, true))
+				row.gameObject.AddComponent<MeshRenderer>().gameObject.AddComponent<Collider>();
+		}
+		if (ctrl is EvolutionPanel)
+		{
+			Set(ctrl, "m_inven", Grid<EvolutionItemIconManager>(ctrl, "Inven", 4, 4, "OnInvenIconClick_"));
+			Fill(ctrl, "m_ingredientView", 2, true);
+			foreach (string slots in new string[] { "m_friendPortraits", "m_kakaoImgDownLoader", "m_fbImgDownLoader", "m_addFriendButtons" }) Fill(ctrl, slots, 3, true);
+			UIButton start = (UIButton)Child(ctrl.gameObject, "m_startBtn", typeof(UIButton), true);
+			Set(ctrl, "m_startBtn", start);
+			Button(start, (MonoBehaviour)ctrl, "OnEvStartBtn");
+		}
+		if (ctrl is SkillPanelController) Set(ctrl, "m_listItemPath", SkillItem());
+		if (ctrl is ItemShopController) Set(ctrl, "m_shopItems", Grid<ShopItemIconManager>(ctrl, "ShopItems", 4, 4, "OnInvenIconClick_"));
+		if (ctrl is TreasureOpenPanelController)
+		{
+			// the box model (one for every box code) on the panel's placer, lit by its light, both found by tag
+			System.Array models = System.Array.CreateInstance(Field(ctrl, "m_treasureBoxPath").FieldType.GetElementType(), 1);
+			models.SetValue(System.Activator.CreateInstance(models.GetType().GetElementType(), true), 0);
+			Set(models.GetValue(0), "path", "Prefabs/UI/Scene/04/TreasureBoxModel");
+			Set(ctrl, "m_treasureBoxPath", models);
+			Child(ctrl.gameObject, "TreasureBoxModelPlacer", typeof(Transform), true).tag = "TreasureBoxModelPlacer";
+			Child(ctrl.gameObject, "TreasureBoxLight", typeof(Light), true).tag = "TreasureBoxLight";
+			UIPanel result = (UIPanel)Child(ctrl.gameObject, "TreasureResultPanel", typeof(UIPanel), true);	// the result dialog, its controller on a child
+			Link(result.gameObject.AddComponent<DialogComponentAlign>(), 1, true);
+			Component shown = Child(result.gameObject, "TreasureResultPanelController", typeof(TreasureResultPanelController), true);
+			Set(shown, "m_mainPanel", result);
+			Set(ctrl, "m_resultPanel", Link(shown, 4, true));
+		}
+		if (ctrl is BaseFriendViewPanel) Set(ctrl, "m_charModels_Path", new string[] { "Prefabs/Char/Friend/PC_1", "Prefabs/Char/Friend/PC_2", "Prefabs/Char/Friend/PC_3", "Prefabs/Char/Friend/PC_4" });
+		if (ctrl is BaseFriendInfoPanel)
+		{
+			Set(ctrl, "m_equipIconManager", Grid<FriendInfoEquipIconManager>(ctrl, "Equip", 1, 7, null));
+			TownSkillIconManager skills = (TownSkillIconManager)Child(ctrl.gameObject, "Skills", typeof(TownSkillIconManager), true);
+			for (int i = 0; i < 9; i++)	// three by three, each slot with its level text
+			{
+				UIIconSlot slot = Link((UIIconSlot)Child(skills.gameObject, "Slot" + i, typeof(UIIconSlot), true), 2, true);
+				Button(slot, skills, "OnIcon" + (i / 3 + 1) + (i % 3 + 1));
+				Child(slot.gameObject, "Level", typeof(SpriteText), true);
+			}
+			Set(ctrl, "m_skillIconManager", skills);
+		}
+		if (ctrl is FriendListController)
+		{
+			for (int job = 1; job <= 4; job++) Model("Prefabs/Char/Friend/PC/PC_" + job);	// the view loads the model from the path's PC folder
+			Set(ctrl, "m_friendlistItem_Path", FriendItem());
+			ButtonSwitch follow = (ButtonSwitch)Child(ctrl.gameObject, "m_followBtnSwitch", typeof(ButtonSwitch), true);
+			Set(ctrl, "m_followBtnSwitch", follow);
+			Fill(follow, "m_buttons", 2, true);
+			Fill(ctrl, "m_buttonsDisabledOnEmptyList", 1, true);
+			foreach (string tab in new string[] { "OnFollowingFriendsBtn", "OnNormalFriendsBtn", "OnFacebookFriendsBtn", "OnRandomFriendsBtn" })
+				Button((UIButton)Child(ctrl.gameObject, tab.Substring(2), typeof(UIButton), true), (MonoBehaviour)ctrl, tab);
+		}
+	}
+
+	// The items' art the item table names: a blank ItemIcon prefab for each icon, a blank Weapon for each arm model.
+	static void ItemIcons()
+	{
+		foreach (ItemTableData item in ((System.Collections.IDictionary)Get(SystemManager.Instance.itemTbl, "m_itemDict")).Values)
+		{
+			GameObject icon = Resources.Load(FileSystemUtil.itemIconPath + item.m_iconDataPath) as GameObject;
+			if (icon.GetComponent<ItemIcon>() == null) Link(icon.AddComponent<ItemIcon>(), 1, true);
+			GameObject arm = item.m_equip_slot == cItemEquipStyle.ItemEquipStyle.arm ? Resources.Load("Data/Common/Prefabs/Char/Item/" + item.m_graphicDataPath) as GameObject : null;
+			if (arm != null && arm.GetComponent<Weapon>() == null) arm.AddComponent<Weapon>();
+		}
+	}
+
+	// An item icon grid of a panel prefab: rows x columns of linked icon slots (each with the parts given, a press calling click + row + column).
+	static T Grid<T>(Component panel, string name, int rows, int cols, string click, params System.Type[] parts) where T : TownItemIconManager
+	{
+		T grid = (T)Child(panel.gameObject, name, typeof(T), true);
+		Set(grid, "m_rowCount", rows);
+		Set(grid, "m_colCount", cols);
+		for (int i = 0; i < rows * cols; i++)
+		{
+			UIIconSlot slot = Link((UIIconSlot)Child(grid.gameObject, "Slot" + i, typeof(UIIconSlot), true), 2, true);
+			if (click != null) Button(slot, grid, click + (i / cols + 1) + (i % cols + 1));
+			foreach (System.Type part in parts) Link(Child(slot.gameObject, part.Name, part, true), 1, true);
+		}
+		return Link(grid, 2, true);
+	}
+}
