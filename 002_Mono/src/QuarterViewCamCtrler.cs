@@ -87,6 +87,7 @@ public	void UpdateFrustumPlanes()
 	
 public	bool TestFrustumInside( Bounds bound )
 {
+	if( m_planes == null ) m_planes = GeometryUtility.CalculateFrustumPlanes( camera );
 	return GeometryUtility.TestPlanesAABB( m_planes, bound );
 }
 }

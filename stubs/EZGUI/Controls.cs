@@ -155,7 +155,18 @@ public class UIRadioBtn : AutoSpriteControlBase
 	protected override void OnPressed() { Value = true; }
 }
 
-public class UIPanelTab : UIRadioBtn { }
+// a tab: a press brings in its panel in its panel manager
+public class UIPanelTab : UIRadioBtn
+{
+	public UIPanelManager panelManager;
+	public UIPanelBase panel;
+
+	protected override void OnPressed()
+	{
+		base.OnPressed();
+		if (panelManager != null) panelManager.BringIn(panel);
+	}
+}
 
 public class UIProgressBar : AutoSpriteControlBase
 {

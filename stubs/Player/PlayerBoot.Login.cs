@@ -51,6 +51,11 @@ public static partial class PlayerBoot
 		NameInputPanelCtrler name = Child<NameInputPanelCtrler>(Child<UIPanel>(panels.gameObject, "CharCreateNameInputPanel").gameObject, "NameInputPanelCtrler");
 		CharCreateController create = Child<CharCreateController>(Child<UIPanel>(panels.gameObject, "CharCreatePanel").gameObject, "CharCreateController");
 		CharDeleteConfirmPanelCtrler delete = Child<CharDeleteConfirmPanelCtrler>(Child<UIPanel>(panels.gameObject, "CharDeleteConfirmPanel").gameObject, "CharDeleteConfirmPanelCtrler");
+		// the daily reward panels (a view for each day of the reward table, the day's reward), which the select panel links
+		Presses(Panel<DailyEventRewardController>(Child<UIPanel>(panels.gameObject, "DailyEventRewardPanel"), 2), false, "OnOKBtn");
+		DailyEventController daily = Panel<DailyEventController>(Child<UIPanel>(panels.gameObject, "DailyEventPanel"), 2);
+		Fill(daily, "m_rewardViews", 3);
+		Presses(daily, false, "OnOKBtn");
 		CharSelectPanel list = Link(Child<CharSelectPanel>(select.gameObject, "CharSelectCtrler"), 3);
 		Link(name, 2);
 		Link(create, 2);

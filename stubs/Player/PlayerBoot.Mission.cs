@@ -265,7 +265,7 @@ public static partial class PlayerBoot
 			pc.m_combatAgent = go.AddComponent<PcCombatAgent>();
 			go.AddComponent<CombatObserver>();
 			go.AddComponent<AniEventObserver>();
-			Character<CitizenCharInfo, ActorController, CitizenFSMAgent>(Resources.Load("Data/Common/Prefabs/Char/PC/Citizen/Citizen_" + job) as GameObject, job).gameObject.AddComponent<Manuable>();
+			Set(Character<CitizenCharInfo, ActorController, CitizenFSMAgent>(Resources.Load("Data/Common/Prefabs/Char/PC/Citizen/Citizen_" + job) as GameObject, job).gameObject.AddComponent<Manuable>(), "m_menuType", MENU_TYPE.CitizenMenu_01);
 		}
 	}
 

@@ -11,16 +11,18 @@ public static partial class PlayerBoot
 		TownSceneMain main = Object.FindObjectOfType<TownSceneMain>();
 		Set(main, "m_loadingScreen", Child<GUITexture>(main.gameObject, "LoadingScreen").gameObject.AddComponent<LoadingScreen>());
 		Set(main, "m_friendBonusBox", Panel<FriendBonusCtrler>(Child<UIPanel>(panels.gameObject, "FriendBonusPanel"), 2));	// the friends' bonus box, a panel of the scene
+		Set(main, "m_NpcMgr", main.npcMgr);	// the scene's own: its NPC manager, the main camera's vibration and fog (what the getters find)
+		Set(main, "m_CamVib", main.CamVib);
+		Set(main, "m_fogImpact", main.fogImpact);
 		Link(main, 3);
 		for (int i = 0; i < 10; i++) Child<Transform>(main.citizenPosProvider.gameObject, "CitizenPos" + i);
-		Set(Get(main, "m_friendBonusBox"), "m_listItemPath", Prefab("Prefabs/UI/Town/FriendBonusListItem", typeof(FriendBonusListItem)));
+		FriendBonusCtrler bonus = (FriendBonusCtrler)Get(main, "m_friendBonusBox");
+		Set(bonus, "m_listItemPath", Prefab("Prefabs/UI/Town/FriendBonusListItem", typeof(FriendBonusListItem)));
+		Presses(bonus, false, "OnReceiveExpBonus");
 		TownInfoController info = (TownInfoController)Get(main, "m_townInfoController");
-		foreach (string menu in new string[] { "OnInvenQuickBtn", "OnTreasureBtn", "OnMissionQuickBtn", "OnBossRushBtn", "OnOptionBtn", "OnUserInfoBtn" })
-			Button(Child<UIButton>(info.gameObject, menu.Substring(2)), info, menu);
-		InfoSettingPanelController userInfo = (InfoSettingPanelController)Get(info, "m_userInfoPanel");
-		Buttons(userInfo.gameObject, userInfo, "OKBtn:OnOKBtn");
-		NewTownPanelController newTown = (NewTownPanelController)Get(info, "m_newTownPanel");
-		Buttons(newTown.gameObject, newTown, "MigrateBtn:OnMigrateBtn");
+		Presses(info, false, "OnInvenQuickBtn", "OnTreasureBtn", "OnMissionQuickBtn", "OnBossRushBtn", "OnOptionBtn", "OnUserInfoBtn");
+		Presses((InfoSettingPanelController)Get(info, "m_userInfoPanel"), false, "OnOKBtn", "OnCloseBtn");
+		Presses((NewTownPanelController)Get(info, "m_newTownPanel"), false, "OnMigrateBtn", "OnCloseBtn");
 		ItemIcons();
 		GameObject levelUp = Resources.Load("EffectPrefab/LevelUp") as GameObject;
 		if (levelUp.GetComponent<LevelUpEventController>() == null) levelUp.AddComponent<LevelUpEventController>();
@@ -32,9 +34,11 @@ public static partial class PlayerBoot
 		box.code = 2001;
 		Set(boxes, "m_boxData", new TreasureBoxMenuView.Data[] { box });	// the box the bag holds, opened with a key
 		scenePanels[(int)DynamicPanels.TreasureQuick] = boxes;
+		Presses(boxes, false, "OnCloseBtn");
 		// the boss rush list (its row prefab, its info popup), the options with their pages, the arena's review prompt: panels of the scene
-		Panel<BossRushInfoPanelController>(Child<UIPanel>(panels.gameObject, "BossRushInfoPanel"), 1);
+		Presses(Panel<BossRushInfoPanelController>(Child<UIPanel>(panels.gameObject, "BossRushInfoPanel"), 1), false, "OnCloseBtn");
 		scenePanels[(int)DynamicPanels.BossRushPanel] = Panel<BossRushPanelController>(Child<UIPanel>(panels.gameObject, "BossRushPanel"), 2);
+		Presses(scenePanels[(int)DynamicPanels.BossRushPanel], false, "OnCloseBtn");
 		BossRushListItem rush = (Resources.Load(Prefab("Prefabs/UI/Scene/04/BossRushListItem", typeof(BossRushListItem))) as GameObject).GetComponent<BossRushListItem>();
 		if (((System.Array)Get(rush, "m_difficulties")).Length == 0)
 		{
@@ -48,13 +52,20 @@ public static partial class PlayerBoot
 		Set(option, "m_mainPanel", option.transform.parent.GetComponent<UIPanel>());
 		Set(option, "m_pageManager", pages);
 		Set(option, "m_unsubscribePanel", Child<UIPanel>(panels.gameObject, "UnsubscribePanel"));
-		Fill(option, "m_radioTextureOption", 3);
+		GameObject sound = pages.transform.Find("GraphicsAndSound").gameObject;
+		foreach (UIRadioBtn radio in Fill(option, "m_radioTextureOption", 3))	// the texture sizes, a group of their own on the graphics page
+		{
+			radio.transform.parent = sound.transform;
+			radio.radioGroup = 1;
+			Button(radio, option, "OnTextureOptionChanged");
+		}
 		scenePanels[(int)DynamicPanels.Option] = Link(option, 1);
 		Buttons(option.gameObject, option, "CloseBtn:OnCloseButton");
-		Buttons(pages.transform.Find("Menu").gameObject, option, "GraphicsAndSoundBtn:OnGraphicsAndSoundOptionButton", "AccountBtn:OnAccountOptionButton");
-		Buttons(pages.transform.Find("GraphicsAndSound").gameObject, option, "BGMDecBtn:OnDecBGMVolume");
-		Buttons(pages.transform.Find("Account").gameObject, option, "UnsubscribeBtn:OnUnsubscribeBtn");
-		Buttons(((UIPanel)Get(option, "m_unsubscribePanel")).gameObject, option, "OKBtn:OnUnsubscribeConfirmed");
+		Buttons(pages.transform.Find("Menu").gameObject, option, "GraphicsAndSoundBtn:OnGraphicsAndSoundOptionButton", "AccountBtn:OnAccountOptionButton",
+			"GameBtn:OnGameOptionButton", "LanguageSelectBtn:OnLanguageSelectBtn");
+		Buttons(sound, option, "BGMDecBtn:OnDecBGMVolume", "BGMIncBtn:OnIncBGMVolume", "SFXDecBtn:OnDecSFXVolume", "SFXIncBtn:OnIncSFXVolume");
+		Buttons(pages.transform.Find("Account").gameObject, option, "UnsubscribeBtn:OnUnsubscribeBtn", "QuitBtn:OnQuitButton", "SNSLogoutBtn:OnSNSLogoutBtn");
+		Buttons(((UIPanel)Get(option, "m_unsubscribePanel")).gameObject, option, "OKBtn:OnUnsubscribeConfirmed", "CloseBtn:OnUnsubCloseBtn");
 		SuggestReviewPanelController review = Panel<SuggestReviewPanelController>(Child<UIPanel>(panels.gameObject, "SuggestReviewPanel"), 1);
 		Buttons(review.gameObject, review, "OKBtn:OnOKBtn", "CancelBtn:OnCancelBtn");
 		// the mission list NPC (the menu the first tutorial state leaves open) and the mission list it opens, a panel of the scene
@@ -65,7 +76,24 @@ public static partial class PlayerBoot
 		Set(Npc<NpcInfo>(missionNpc, 1, Char_Identity.Npc).gameObject.AddComponent<Manuable>(), "m_menuType", MENU_TYPE.MissionList);
 		missionNpc.SetActive(true);
 		Object.FindObjectOfType<GameUIManager>().gameObject.AddComponent<TutorialNotifyer>();	// the tutorial's notices to the panels
+		// the expedition's run and its clear (its drops' row prefab), panels of the scene the mission list links
+		ExpeditionClearController clear = Panel<ExpeditionClearController>(Child<UIPanel>(panels.gameObject, "ExpeditionClearPanel"), 1);
+		Relink(clear, "m_townInfoPanel", info);
+		Set(clear, "m_listItem_Path", Prefab("Prefabs/UI/Town/ExpeditionDropItem", typeof(ItemStatCompIcon)));
+		Presses(clear, false, "OnOk");
+		Set(Panel<ExpeditionPanelController>(Child<UIPanel>(panels.gameObject, "ExpeditionPanel"), 1), "m_charModels_Path", FriendModels());
 		MissionListPanelController missions = Panel<MissionListPanelController>(Child<UIPanel>(panels.gameObject, "MissionListPanel"), 2);
+		Relink((Component)Get(missions, "m_DescTbl"), "m_missionDescScript", null);	// the town's description table writes no mission's running description
+		string[] page = { "MissionPage", "ExpeditionPage" };
+		for (int i = 0; i < page.Length; i++)	// the mission and expedition pages, each brought in by its tab
+		{
+			UIPanelTab tab = (UIPanelTab)Get(missions, i == 0 ? "m_missionTab" : "m_expeditionTab");
+			tab.panelManager = (UIPanelManager)Get(missions, "m_pageManager");
+			tab.panel = Child<UIPanel>(tab.panelManager.gameObject, page[i]);
+			tab.panel.index = i;
+			Button(tab, missions, i == 0 ? "OnMissionTab" : "OnExpeditionTab");
+		}
+		Presses(missions, false, "OnPrevChapter", "OnNextChapter", "OnCloseBtn", "OnExpeditionDrop_1", "OnExpeditionDrop_2", "OnExpeditionDrop_3", "OnExpeditionDrop_4", "OnExpeditionDrop_5");
 		foreach (string slots in new string[] { "m_kakaoImgDownLoader", "m_fbImgDownLoader", "m_friendNames", "m_expeditionInfos" }) Fill(missions, slots, 3);
 		Fill(missions, "m_itemIconHolder", 5);
 		foreach (string slots in new string[] { "m_kakaoImgDownLoader", "m_fbImgDownLoader" })
@@ -127,7 +155,7 @@ public static partial class PlayerBoot
 		return path;
 	}
 
-	// A panel pack prefab DynamicUISystem loads: its panels (name, controller type), each controller on a child of its panel, linked.
+	// A panel pack prefab DynamicUISystem loads: its panels (name, controller type), each controller on a child of its panel, with its parts, linked.
 	static string Pack(string path, params object[] panels)
 	{
 		GameObject prefab = Resources.Load(path) as GameObject;
@@ -139,41 +167,55 @@ public static partial class PlayerBoot
 			packed[i] = (UIPanel)Child(prefab, (string)panels[2 * i], typeof(UIPanel), true);
 			ctrls[i] = Child(packed[i].gameObject, ((System.Type)panels[2 * i + 1]).Name, (System.Type)panels[2 * i + 1], true);
 			Set(ctrls[i], "m_mainPanel", packed[i]);
-			Parts(ctrls[i]);
 		}
 		Set(prefab.AddComponent<PanelPackPrefab>(), "m_panels", packed);
-		foreach (Component ctrl in ctrls) Link(ctrl, 4, true);
-		foreach (EvolutionConfirmController confirm in prefab.GetComponentsInChildren<EvolutionConfirmController>(true))
-		{
-			Link(confirm.transform.parent.parent.gameObject.AddComponent<DialogComponentAlign>(), 1, true);
-			foreach (string press in new string[] { "Evolve:OnEvStartBtn", "Cancel:OnEvCancelBtn", "Unlock:OnEvUnlockBtn" })
-				Button((UIButton)Get(confirm, "m_" + press.Split(':')[0].ToLower() + "Btn"), confirm, press.Split(':')[1]);
-		}
+		foreach (Component ctrl in ctrls) Parts(ctrl, prefab);
 		Hidden(prefab);
 		return path;
 	}
 
-	// What a pack panel holds beyond its links: icon grids, slot rows, its list row prefab, a button wired by another name.
-	static void Parts(Component ctrl)
+	// What a pack panel holds beyond its links: icon grids, slot rows, its dialogs (linked after it), list row prefabs, buttons pressing handlers
+	// of other names, button switches.
+	static void Parts(Component ctrl, GameObject pack)
 	{
+		MonoBehaviour script = (MonoBehaviour)ctrl;
+		System.Collections.Generic.List<Component> dialogs = new System.Collections.Generic.List<Component>();
 		if (ctrl is InventoryCtrler)
 		{
 			Set(ctrl, "m_inven", Grid<InventoryItemIconMananger>(ctrl, "Inven", 4, 5, "OnInvenIconClick_", typeof(ItemStatCompIcon)));
-			Set(ctrl, "m_equip", Grid<HeroItemIconManager>(ctrl, "Equip", 1, 6, null));
+			EquipItemIconmanager equip = Grid<EquipItemIconmanager>(ctrl, "Equip", 10, 1, null);	// the worn items' column, a slot for each place
+			UIIconSlot[] worn = equip.GetComponentsInChildren<UIIconSlot>(true);
+			for (int i = 0; i < worn.Length; i++) Button(worn[i], equip, "OnInvenIconClick_" + (i + 1));
+			Set(ctrl, "m_equip", equip);
 			foreach (InventoryLockItem row in Fill(ctrl, "m_invenLocks", 5, true))
 				row.gameObject.AddComponent<MeshRenderer>().gameObject.AddComponent<Collider>();
+			Presses(script, true, "OnCloseBtn", "OnPrevPageBtn", "OnNextPageBtn");
+			dialogs.Add(Dialog<ItemLvUpCtrler>(pack, ctrl, "m_levelUpCtrler", "ItemLvUpPanel", 0));
+			Presses((MonoBehaviour)dialogs[0], true, "OnNoBtn");
+			dialogs.Add(Dialog<ItemSellQuantityPanel>(pack, ctrl, "m_sellQtyCtrler", "ItemSellPanel", 0));
+			Presses((MonoBehaviour)dialogs[1], true, "OnDecreaseBtn", "OnIncreaseBtn", "OnMinBtn", "OnMaxBtn", "OnConfirmBtn");
 		}
+		if (ctrl is ItemToolTipController) Presses(script, true, "OnCloseBtn", "OnTreasureOpenBtn", "OnBreakLimitBtn", "OnLvUpTo4Btn");
 		if (ctrl is EvolutionPanel)
 		{
 			Set(ctrl, "m_inven", Grid<EvolutionItemIconManager>(ctrl, "Inven", 4, 4, "OnInvenIconClick_"));
 			Fill(ctrl, "m_ingredientView", 2, true);
-			foreach (string slots in new string[] { "m_friendPortraits", "m_kakaoImgDownLoader", "m_fbImgDownLoader", "m_addFriendButtons" }) Fill(ctrl, slots, 3, true);
+			foreach (string slots in new string[] { "m_friendPortraits", "m_kakaoImgDownLoader", "m_fbImgDownLoader" }) Fill(ctrl, slots, 3, true);
+			foreach (UIButton ask in Fill(ctrl, "m_addFriendButtons", 3, true)) Button(ask, script, "OnFriendBtn");
 			UIButton start = (UIButton)Child(ctrl.gameObject, "m_startBtn", typeof(UIButton), true);
 			Set(ctrl, "m_startBtn", start);
-			Button(start, (MonoBehaviour)ctrl, "OnEvStartBtn");
+			Button(start, script, "OnEvStartBtn");
+			Presses(script, true, "OnCloseBtn", "OnPrevPageBtn", "OnNextPageBtn", "OnWeaponTab", "OnArmorTab", "OnIngredientTab");
+			dialogs.Add(Dialog<EvolutionFriendController>(pack, ctrl, "m_friendPopup", "EvolutionFriendPanel", 0));
+			Set(dialogs[0], "m_listItemPath", Prefab("Prefabs/UI/Scene/04/EvolutionFriendListItem", typeof(EvolutionFriendListItem)));
+			dialogs.Add(Dialog<EvolutionResultController>(pack, ctrl, "m_resultPopup", "EvolutionResultPanel", 0));
 		}
 		if (ctrl is SkillPanelController) Set(ctrl, "m_listItemPath", SkillItem());
-		if (ctrl is ItemShopController) Set(ctrl, "m_shopItems", Grid<ShopItemIconManager>(ctrl, "ShopItems", 4, 4, "OnInvenIconClick_"));
+		if (ctrl is ItemShopController)
+		{
+			Set(ctrl, "m_shopItems", Grid<ShopItemIconManager>(ctrl, "ShopItems", 4, 4, "OnInvenIconClick_"));
+			Presses(script, true, "OnCloseBtn", "OnPrevPageBtn", "OnNextPageBtn", "OnTapAll", "OnTapWeapon", "OnTapArmor", "OnTapPotion", "OnTapEtc");
+		}
 		if (ctrl is TreasureOpenPanelController)
 		{
 			// the box model (one for every box code) on the panel's placer, lit by its light, both found by tag
@@ -183,13 +225,9 @@ public static partial class PlayerBoot
 			Set(ctrl, "m_treasureBoxPath", models);
 			Child(ctrl.gameObject, "TreasureBoxModelPlacer", typeof(Transform), true).tag = "TreasureBoxModelPlacer";
 			Child(ctrl.gameObject, "TreasureBoxLight", typeof(Light), true).tag = "TreasureBoxLight";
-			UIPanel result = (UIPanel)Child(ctrl.gameObject, "TreasureResultPanel", typeof(UIPanel), true);	// the result dialog, its controller on a child
-			Link(result.gameObject.AddComponent<DialogComponentAlign>(), 1, true);
-			Component shown = Child(result.gameObject, "TreasureResultPanelController", typeof(TreasureResultPanelController), true);
-			Set(shown, "m_mainPanel", result);
-			Set(ctrl, "m_resultPanel", Link(shown, 4, true));
+			dialogs.Add(Dialog<TreasureResultPanelController>(pack, ctrl, "m_resultPanel", "TreasureResultPanel", 0));
 		}
-		if (ctrl is BaseFriendViewPanel) Set(ctrl, "m_charModels_Path", new string[] { "Prefabs/Char/Friend/PC_1", "Prefabs/Char/Friend/PC_2", "Prefabs/Char/Friend/PC_3", "Prefabs/Char/Friend/PC_4" });
+		if (ctrl is BaseFriendViewPanel) Set(ctrl, "m_charModels_Path", FriendModels());
 		if (ctrl is BaseFriendInfoPanel)
 		{
 			Set(ctrl, "m_equipIconManager", Grid<FriendInfoEquipIconManager>(ctrl, "Equip", 1, 7, null));
@@ -201,18 +239,71 @@ public static partial class PlayerBoot
 				Child(slot.gameObject, "Level", typeof(SpriteText), true);
 			}
 			Set(ctrl, "m_skillIconManager", skills);
+			GameObject icon = Resources.Load("Data/Common/Prefabs/UI/Icons/EmptySkillIcon") as GameObject;	// a learned skill's icon: its sprite, the skill's picture loaded on it
+			if (icon.GetComponent<SkillIconLoader>() == null) icon.AddComponent<SimpleSprite>().gameObject.AddComponent<SkillIconLoader>();
 		}
+		if (ctrl is BaseFriendSearchPanel)
+		{
+			FriendSearchAccountItem account = (Resources.Load(Prefab((string)Get(ctrl, "m_accountListItemPath"), typeof(FriendSearchAccountItem))) as GameObject).GetComponent<FriendSearchAccountItem>();
+			Switch(account, "m_followBtnSwitch", "m_followBtn", "m_unfollowBtn");
+			Prefab((string)Get(ctrl, "m_characterListItemPath"), typeof(FriendSearchCharacterItem));
+			Presses(script, true, "OnCloseBtn");
+		}
+		if (ctrl is FriendSearchController) Presses(script, true, "OnSearchBtn");
 		if (ctrl is FriendListController)
 		{
-			for (int job = 1; job <= 4; job++) Model("Prefabs/Char/Friend/PC/PC_" + job);	// the view loads the model from the path's PC folder
 			Set(ctrl, "m_friendlistItem_Path", FriendItem());
-			ButtonSwitch follow = (ButtonSwitch)Child(ctrl.gameObject, "m_followBtnSwitch", typeof(ButtonSwitch), true);
-			Set(ctrl, "m_followBtnSwitch", follow);
-			Fill(follow, "m_buttons", 2, true);
-			Fill(ctrl, "m_buttonsDisabledOnEmptyList", 1, true);
-			foreach (string tab in new string[] { "OnFollowingFriendsBtn", "OnNormalFriendsBtn", "OnFacebookFriendsBtn", "OnRandomFriendsBtn" })
-				Button((UIButton)Child(ctrl.gameObject, tab.Substring(2), typeof(UIButton), true), (MonoBehaviour)ctrl, tab);
+			Presses(script, true, "OnFollowingFriendsBtn", "OnNormalFriendsBtn", "OnFacebookFriendsBtn", "OnRandomFriendsBtn", "OnSearchBtn", "OnInfoBtn", "OnFollowBtn", "OnCloseBtn");
+			Set(ctrl, "m_buttonsDisabledOnEmptyList", new UIButton[] { Control(ctrl, "InfoBtn") });
 		}
+		Link(ctrl, 4, true);
+		foreach (Component dialog in dialogs)
+		{
+			Link(dialog, 3, true);
+			if (dialog is EvolutionFriendController) Button(Control(dialog, "m_addCashFriendBtn"), (MonoBehaviour)dialog, "OnImmediateFriend");
+			if (dialog is EvolutionResultController || dialog is BaseTreasureResultController) Button(Control(dialog, "m_okBtn"), (MonoBehaviour)dialog, "OnCloseBtn");
+		}
+		if (ctrl is ItemToolTipController)	// each place on the tooltip shows one of its buttons at a time
+		{
+			Switch(ctrl, "m_equipBtnSwitch", "m_equipBtn", "m_unEquipBtn", "TreasureOpenBtn");
+			Switch(ctrl, "m_lvUpBtnSwitch", "m_lvUpBtn", "BreakLimitBtn");
+			Switch(ctrl, "m_resetBtnSwitch", "m_ResetBtn", "LvUpTo4Btn");
+			Button(Control(ctrl, "m_ResetBtn"), script, "OnLvResetBtn");
+		}
+		if (ctrl is FriendListController) Switch(ctrl, "m_followBtnSwitch", "FollowBtn", "m_unfollowBtn");
+		if (ctrl is EvolutionPanel)
+		{
+			Switch(ctrl, "m_completeBtnSwitch", "m_evImmediateBtn", "m_evCompleteBtn");
+			EvolutionConfirmController confirm = (EvolutionConfirmController)Get(ctrl, "m_confirmPopup");
+			Link(confirm.transform.parent.parent.gameObject.AddComponent<DialogComponentAlign>(), 1, true);
+			foreach (string press in new string[] { "Evolve:OnEvStartBtn", "Cancel:OnEvCancelBtn", "Unlock:OnEvUnlockBtn" })
+				Button(Control(confirm, "m_" + press.Split(':')[0].ToLower() + "Btn"), confirm, press.Split(':')[1]);
+			Switch(confirm, "m_confirmBtnSwitch", "m_evolveBtn", "m_cancelBtn", "m_unlockBtn");
+		}
+	}
+
+	// A button of a script: its field (m_...) or its child of that name.
+	static UIButton Control(Component script, string name)
+	{
+		return name.StartsWith("m_") ? (UIButton)Get(script, name) : script.transform.Find(name).GetComponent<UIButton>();
+	}
+
+	// A ButtonSwitch of a script as the prefab held it: the buttons it shows one at a time, in order.
+	static void Switch(Component script, string field, params string[] buttons)
+	{
+		Set(Get(script, field), "m_buttons", System.Array.ConvertAll(buttons, b => Control(script, b)));
+	}
+
+	// The friends' model paths a view indexes by job (the view loads each from the path's PC folder: a blank model with its animation and costume changer).
+	static string[] FriendModels()
+	{
+		string[] paths = new string[4];
+		for (int job = 1; job <= 4; job++)
+		{
+			Model("Prefabs/Char/Friend/PC/PC_" + job);
+			paths[job - 1] = "Prefabs/Char/Friend/PC_" + job;
+		}
+		return paths;
 	}
 
 	// The items' art the item table names: a blank ItemIcon prefab for each icon, a blank Weapon for each arm model.

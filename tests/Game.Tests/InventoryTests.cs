@@ -5,42 +5,63 @@ using Xunit;
 // Job 10: inventory — items, equip / unequip, sell, lock, expand, tooltips.
 public class InventoryTests
 {
-	static (object data, int code) Act(int iid, InvenActionType type, int seq)
-	{
-		return ItemSession.Call<ItemSR>(Packet_id.InvenAction, (sr, cb) => sr.RequestItemAction(cb, new ReqInvenActionData { invenIdx = iid, reqType = type, seq = seq }));
-	}
-
 	// Taps the bag's icon of the item, then the tooltip's button.
 	internal static void Tap(InventoryCtrler inven, int iid, string button)
 	{
-		foreach (UIIconSlot slot in inven.inven.GetComponentsInChildren<UIIconSlot>())
+		Tap(inven.inven, iid);
+		TownTests.Press(Object.FindObjectOfType<ItemToolTipController>(), button);
+	}
+
+	// Taps the icon of the item in a column of the bag (its items or the worn ones) and waits for the tooltip.
+	static void Tap(HeroItemIconManager column, int iid)
+	{
+		foreach (UIIconSlot slot in column.GetComponentsInChildren<UIIconSlot>())
 			if (slot.icon is ItemIcon && ((ItemIcon)slot.icon).item_gu_id == iid) slot.Press();
 		ItemToolTipController tip = Object.FindObjectOfType<ItemToolTipController>();
 		Assert.True(EngineLoop.RunUntil(() => tip.PanelActivated && UIPanelManager.instance.CurrentPanel.name == "ItemTooltip", 300));
-		TownTests.Press(tip, button);
+	}
+
+	// Answers the message box's prompt (m_btns0: OK / yes) and runs until the server's answer is in.
+	static void Answer(System.Func<bool> done)
+	{
+		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 60));
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return done(); }, 300));
+		EngineLoop.Run(10);
 	}
 
 	[Fact]
-	public void EquippedAndSoldItemsLeaveTheBagAndTheSalePaysLeaf()
+	public void WornAndSoldItemsLeaveTheBagAndTheSalePaysLeaf()
 	{
 		UserInfoSystem user = TownTests.InTown("inven-sell", "Ivana");
 		InventoryCtrler inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
 		ItemManager bag = user.user.reactor.itemMgr;
 		Assert.Equal(3, bag.GetInvenCount());
-		int sword = bag.GetInvenFromItemCode(1001).iid, shield = bag.GetInvenFromItemCode(1002).iid, leaf = user.leaf;
+		int sword = bag.GetInvenFromItemCode(1001).iid, shield = bag.GetInvenFromItemCode(1002).iid, potion = bag.GetInvenFromItemCode(2001).iid, leaf = user.leaf;
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("inven-sell"));
 
 		Tap(inven, sword, "m_equipBtn");
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return bag.GetInvenCount() == 2; }, 300));
 		EngineLoop.Run(10);
+		Assert.NotEqual(0, ItemSession.Server(s => me.Items.Find(i => i.Iid == sword).EquipCIdx));	// worn at the server
 		Tap(inven, shield, "m_sellBtn");
-		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");		// the price prompt: OK
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return bag.GetInvenCount() == 1; }, 300));
+		Answer(() => bag.GetInvenCount() == 1);								// the price prompt: OK
 		Assert.Equal(leaf + 8, user.leaf);								// 1002 sells for 8
-		Assert.Null(bag.GetInvenFromItemCode(1002));
-		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("inven-sell"));
-		Assert.Equal((leaf + 8, 2), ItemSession.Server(s => (me.Leaf, me.Items.Count)));
-		Assert.Equal(-201, Act(sword, InvenActionType.sell, 1).code);		// a worn item is not for sale
-		Assert.Equal(-200, Act(shield, InvenActionType.sell, 1).code);		// a sold item is gone
+		Tap(inven, potion, "m_sellBtn");								// a stack of five: two less than all, then the price prompt
+		ItemSellQuantityPanel quantity = Object.FindObjectOfType<ItemSellQuantityPanel>();
+		Assert.True(EngineLoop.RunUntil(() => quantity.PanelActivated, 60));
+		TownTests.Press(quantity, "DecreaseBtn");
+		TownTests.Press(quantity, "DecreaseBtn");
+		TownTests.Press(quantity, "ConfirmBtn");
+		Answer(() => bag.GetInvenFromGUID(potion).nps == 2);
+		Assert.Equal(leaf + 8 + 3 * 2, user.leaf);							// 2001 sells for 2 a piece
+		Assert.Equal((leaf + 14, 2, 2), ItemSession.Server(s => (me.Leaf, me.Items.Count, me.Items.Find(i => i.Iid == potion).Pcs)));
+
+		Tap(inven.equip, sword);										// the worn sword, taken off
+		TownTests.Press(Object.FindObjectOfType<ItemToolTipController>(), "m_unEquipBtn");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return bag.GetInvenCount() == 2; }, 300));
+		Assert.NotNull(bag.GetInvenFromGUID(sword));
+		Assert.Equal(0, ItemSession.Server(s => me.Items.Find(i => i.Iid == sword).EquipCIdx));
 	}
 
 	[Fact]
@@ -62,18 +83,29 @@ public class InventoryTests
 		Assert.False(bag.isInvenFull());
 	}
 
-	[Fact]
-	public void ExpandingTheBagCostsCaramelUntilItRunsOut()
+	// A tap on the bag's locked row that can be bought, then yes on the price prompt.
+	static void Expand(InventoryCtrler inven, System.Func<bool> done)
 	{
-		GameServer.Account me = ItemSession.Join("Expand");
-		var first = ItemSession.Call<InventoryExpandSR>(Packet_id.InvenExpand, (sr, cb) => sr.RequestInvenExpand(cb));
-		Assert.Equal(0, first.code);
-		RecvInventoryExpand paid = (RecvInventoryExpand)first.data;
-		Assert.Equal(1, paid.costType);
-		Assert.Equal(5, paid.invenResult);		// 10 caramel less the 5 it costs
+		foreach (InventoryLockItem row in inven.GetComponentsInChildren<InventoryLockItem>()) TownTests.Press(row, "m_blocker");
+		Answer(done);
+	}
+
+	[Fact]
+	public void ExpandingTheBagCostsCaramelUntilItRunsOutAndThenOffersTheChargePanel()
+	{
+		UserInfoSystem user = TownTests.InTown("inven-expand", "Expa");
+		InventoryCtrler inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("inven-expand"));
+		Expand(inven, () => user.invenMax == 16);
+		Assert.Equal(5, user.caramel);								// 10 caramel less the 5 it costs
 		Assert.Equal(16, ItemSession.Server(s => me.InvenMax));
-		Assert.Equal(0, ItemSession.Call<InventoryExpandSR>(Packet_id.InvenExpand, (sr, cb) => sr.RequestInvenExpand(cb)).code);
-		Assert.Equal(-4, ItemSession.Call<InventoryExpandSR>(Packet_id.InvenExpand, (sr, cb) => sr.RequestInvenExpand(cb)).code);	// the charge prompt's code
+		Expand(inven, () => user.invenMax == 20);
+		TownTests.Press(inven, "NextPageBtn");							// the next row to buy is on the bag's second page
+		Expand(inven, () => GlobalUIManager.instance.MessageBox.isShown);		// refused: the charge prompt
 		Assert.Equal((0, 20), ItemSession.Server(s => (me.Caramel, me.InvenMax)));
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return GlobalUIManager.instance.ChargePanel.PanelActivated; }, 300));
+		TownTests.Press(inven, "CloseBtn");
+		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel.name != "InventoryPanel", 60));
 	}
 }

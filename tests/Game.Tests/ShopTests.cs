@@ -19,7 +19,7 @@ public class ShopTests
 
 		panel.PopupCaramel();
 		Assert.True(EngineLoop.RunUntil(() => panel.PanelActivated, 300));
-		TownTests.Press(panel, "m_chargeCaramelButtons0/m_button");			// the first caramel button's pay button
+		TownTests.Press(panel, "m_chargePanelMgr/Caramel/m_chargeCaramelButtons0/m_button");			// the first caramel button's pay button
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return state.GetValue(iap).ToString() == "Failed"; }, 3000));	// the store answered: not paid
 		Assert.Equal(1, ItemSession.Server(s => me.Orders.Values.Count(code => code == 101)));	// the order for shop code 101 was opened
 		EngineLoop.Run(30);
