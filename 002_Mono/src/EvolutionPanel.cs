@@ -130,7 +130,7 @@ public class EvolutionPanel : BaseSlideCamMenu
 	Dictionary<int, int>						m_itemIdToIndex;
 
 	// state setup
-	public enum State { NoItem, Ingredients, WaitingForFriends, None = -1, Start = Ingredients }
+	public enum State { NoItem, Ingredients, WaitingForFriends, None = -1, Start = NoItem }
 	State										m_currentState;
 
 	// /////////////////////////////////////////////////////////////////////////

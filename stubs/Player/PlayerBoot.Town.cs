@@ -209,6 +209,8 @@ public static partial class PlayerBoot
 			dialogs.Add(Dialog<EvolutionFriendController>(pack, ctrl, "m_friendPopup", "EvolutionFriendPanel", 0));
 			Set(dialogs[0], "m_listItemPath", Prefab("Prefabs/UI/Scene/04/EvolutionFriendListItem", typeof(EvolutionFriendListItem)));
 			dialogs.Add(Dialog<EvolutionResultController>(pack, ctrl, "m_resultPopup", "EvolutionResultPanel", 0));
+			dialogs.Add(Dialog<EvolutionConfirmController>(pack, ctrl, "m_confirmPopup", "EvolutionConfirmPanel", 0));
+			dialogs[2].transform.parent = Child(dialogs[2].transform.parent.gameObject, "Dialog", typeof(Transform), true).transform;	// its layout two levels up
 		}
 		if (ctrl is SkillPanelController) Set(ctrl, "m_listItemPath", SkillItem());
 		if (ctrl is ItemShopController)
@@ -250,6 +252,7 @@ public static partial class PlayerBoot
 			Presses(script, true, "OnCloseBtn");
 		}
 		if (ctrl is FriendSearchController) Presses(script, true, "OnSearchBtn");
+		if (ctrl is SearchFriendInfoController) Set(ctrl, "m_mainPanel", Child(ctrl.transform.parent.gameObject, "InfoPanel", typeof(UIPanel), true));	// within the panel the manager brings in
 		if (ctrl is FriendListController)
 		{
 			Set(ctrl, "m_friendlistItem_Path", FriendItem());
@@ -259,6 +262,8 @@ public static partial class PlayerBoot
 		Link(ctrl, 4, true);
 		foreach (Component dialog in dialogs)
 		{
+			if (dialog is EvolutionConfirmController) Own(dialog, "m_itemFrom", "m_itemTo", "m_ingredientView");
+			if (dialog is EvolutionResultController) Own(dialog, "m_itemView", "m_ingredients");
 			Link(dialog, 3, true);
 			if (dialog is EvolutionFriendController) Button(Control(dialog, "m_addCashFriendBtn"), (MonoBehaviour)dialog, "OnImmediateFriend");
 			if (dialog is EvolutionResultController || dialog is BaseTreasureResultController) Button(Control(dialog, "m_okBtn"), (MonoBehaviour)dialog, "OnCloseBtn");
@@ -275,11 +280,18 @@ public static partial class PlayerBoot
 		{
 			Switch(ctrl, "m_completeBtnSwitch", "m_evImmediateBtn", "m_evCompleteBtn");
 			EvolutionConfirmController confirm = (EvolutionConfirmController)Get(ctrl, "m_confirmPopup");
-			Link(confirm.transform.parent.parent.gameObject.AddComponent<DialogComponentAlign>(), 1, true);
 			foreach (string press in new string[] { "Evolve:OnEvStartBtn", "Cancel:OnEvCancelBtn", "Unlock:OnEvUnlockBtn" })
 				Button(Control(confirm, "m_" + press.Split(':')[0].ToLower() + "Btn"), confirm, press.Split(':')[1]);
 			Switch(confirm, "m_confirmBtnSwitch", "m_evolveBtn", "m_cancelBtn", "m_unlockBtn");
 		}
+	}
+
+	// Views a dialog holds of its own (where Link would link the panel's of the same type): each a linked child, two of an array.
+	static void Own(Component dialog, params string[] fields)
+	{
+		foreach (string field in fields)
+			if (Field(dialog, field).FieldType.IsArray) Fill(dialog, field, 2, true);
+			else Set(dialog, field, Link(Child(dialog.gameObject, field, Field(dialog, field).FieldType, true), 1, true));
 	}
 
 	// A button of a script: its field (m_...) or its child of that name.

@@ -45,10 +45,21 @@ public class EvolutionTests
 		Assert.Equal(0, ItemSession.Call<EvolutionReqHelpSR>(Packet_id.EvolutionHelp, (sr, cb) => sr.RequestEvolutionHelp(cb, friends, evol.idx)).code);
 		Assert.All(friends, f => Assert.Equal(1, ItemSession.Server(s => s.Account(f).Mails.Count(m => m.Type == RecvMailType.Help && m.EvolIdx == evol.idx))));
 
-		var end = ItemSession.Call<EvolutionCashEndSR>(Packet_id.EvolCashEnd, (sr, cb) => sr.RequestEvolutionCashEnd(cb, evol.idx));
-		Assert.Equal(0, end.code);
-		Assert.Equal(10 - 5, ((RecvEvolCashEndData[])end.data)[0].dbCash);
-		Assert.Equal(-1, List().evDataIndex);
+		UIStateToggleBtn time = panel.transform.Find("m_remainingTime").GetComponent<UIStateToggleBtn>();
+		Assert.True(EngineLoop.RunUntil(() => time.Text != "", 300));			// the panel shows the evolution in progress
+		TownTests.Press(panel, "m_addFriendButtons0");					// a friend's place: the caramel friend, yes
+		EvolutionFriendController help = Object.FindObjectOfType<EvolutionFriendController>();
+		Assert.True(EngineLoop.RunUntil(() => help.PanelActivated, 60));
+		TownTests.Press(help, "m_addCashFriendBtn");
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => me.Caramel) == 10 - 2; }, 300));
+		EngineLoop.Run(5);
+		TownTests.Press(help, "m_closeBtn");								// then the finish now for caramel, OK
+		EngineLoop.Run(5);
+		TownTests.Press(panel, "m_evImmediateBtn");
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => me.Evolutions.Count) == 0; }, 300));
+		Assert.Equal(10 - 2 - 5, ItemSession.Server(s => me.Caramel));
 		Assert.Equal(1003, ItemSession.Server(s => me.Items.Single(i => i.Iid == sword).Code));
 	}
 }

@@ -8,13 +8,6 @@ public class FriendTests
 {
 	static FriendsManager Friends { get { return SystemManager.Instance.userInfo.charInfoSystem.friendsManager; } }
 
-	// As TownSceneMain does on joining: the server's friend list handed to FriendsManager.
-	static void LoadFriendList()
-	{
-		var list = ItemSession.Call<FriendListSR>(Packet_id.FriendList, (sr, cb) => sr.RequestFriendList(cb));
-		Friends.OnReceiveFriendList(list.data, list.code);
-	}
-
 	static UserFriendList[] Search(string name)
 	{
 		var found = ItemSession.Call<FriendSearchSR>(Packet_id.FriendSearch, (sr, cb) => sr.RequestFriendSearch(cb, name));
@@ -22,35 +15,60 @@ public class FriendTests
 		return UserFriendList.BuildFromRecvPacket(((RecvFriendList[])found.data)[0], true);
 	}
 
-	static int AddDelete(ReqFriendAddDeleteType type, int uIdx)
+	// The town's friend NPC opens the friend list.
+	static FriendListController OpenFriendList()
 	{
-		return ItemSession.Call<FriendAddDeleteSR>(Packet_id.FriendAddDelete, (sr, cb) => sr.RequestFriendAdd(cb, type, uIdx)).code;
+		UIPanelManager.instance.GetComponent<DynamicUISystem>().DoLoadUI((int)MENU_TYPE.FriendList - 1, null, false, 0, 0);
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "FriendsPanel"; }, 600));
+		EngineLoop.Run(5);
+		return Object.FindObjectOfType<FriendListController>();
 	}
 
+	// Yes on the message box's prompt, then frames until the server's answer is in.
+	static void Yes(System.Func<bool> done)
+	{
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return done(); }, 300));
+		EngineLoop.Run(5);
+	}
+
+	// The town's friends reach FriendsManager; the list's unfollow, then the search's follow change them at the server, and the
+	// search's character info shows the friend's profile.
 	[Fact]
 	public void ServerFriendsReachFriendsManagerAndFollowAndUnfollowChangeThem()
 	{
-		ItemSession.Join("Friend");
-		LoadFriendList();
-		UserFriendList mina = Search("Mina").Single(u => u.UserNickname == "Mina");
-		Assert.True(mina.FollowedByCurrentUser);
-		Friend friend;
-		Assert.True(Friends.GetFriend(mina.cIdxList.First(), out friend));
-		Assert.Equal(5, friend.level);
+		TownTests.InTown("friend-follow", "Frieda");
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("friend-follow"));
+		int mina = ItemSession.Server(s => s.Accounts.Single(a => a.Name == "Mina").UIdx);
+		Assert.True(EngineLoop.RunUntil(() => Friends.HasAccount(mina), 300));
 		Assert.Equal(2, Friends.UserIdxList.Length);
+		Friend friend;
+		Assert.True(Friends.GetFriend(Friends.GetAccount(mina).cIdxList.First(), out friend));
+		Assert.Equal(5, friend.level);
 
-		Assert.Equal(0, AddDelete(ReqFriendAddDeleteType.Delete, mina.uIdx));
-		Friends.GetAccount(mina.uIdx).UnFollowLocal();
-		Assert.False(mina.FollowedByCurrentUser);
-		Assert.NotEqual(0, AddDelete(ReqFriendAddDeleteType.Delete, mina.uIdx));
-		LoadFriendList();
-		Assert.False(Friends.HasAccount(mina.uIdx));
+		FriendListController list = OpenFriendList();
+		UIListItemContainer row = list.GetComponentsInChildren<UIListItemContainer>().Single(r => ((FriendIdPair)r.Data).data.m_uIdx == mina);
+		row.Press();												// Mina's row, the unfollow button, yes
+		TownTests.Press(list, "m_unfollowBtn");
+		Yes(() => !ItemSession.Server(s => me.Friends.Contains(mina)));
+		Assert.False(Friends.HasAccount(mina));
 
-		Assert.Equal(0, AddDelete(ReqFriendAddDeleteType.Add, mina.uIdx));
-		mina.FollowLocal();
-		Assert.NotEqual(0, AddDelete(ReqFriendAddDeleteType.Add, mina.uIdx));
-		LoadFriendList();
-		Assert.True(Friends.HasAccount(mina.uIdx));
+		TownTests.Press(list, "SearchBtn");							// the search: Mina's name, her account's follow button, yes
+		FriendSearchController search = Object.FindObjectOfType<FriendSearchController>();
+		Assert.True(EngineLoop.RunUntil(() => search.PanelActivated, 60));
+		search.transform.Find("m_searchText").GetComponent<UITextField>().Type("Mina");
+		TownTests.Press(search, "SearchBtn");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return search.GetComponentInChildren<FriendSearchAccountItem>() != null; }, 300));
+		TownTests.Press(search.GetComponentInChildren<FriendSearchAccountItem>(), "m_followBtn");
+		Yes(() => ItemSession.Server(s => me.Friends.Contains(mina)));
+		Assert.True(Friends.GetAccount(mina).FollowedByCurrentUser);
+
+		TownTests.Press(search.GetComponentInChildren<FriendSearchCharacterItem>(), "m_infoBtn");	// her character's info: profile and skills
+		SearchFriendInfoController info = Object.FindObjectOfType<SearchFriendInfoController>();
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return info.PanelActivated; }, 300));
+		Assert.Equal("Mina", info.transform.Find("m_friendName").GetComponent<SpriteText>().Text);
+		TownTests.Press(info, "m_closeBtn");							// back to the search
+		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel.name == "FriendSearchPanel", 60));
 	}
 
 	[Fact]
@@ -114,13 +132,13 @@ public class FriendTests
 		AndroidMessageLayer.KakaoFriends.Clear();
 		AndroidMessageLayer.KakaoFriends.Add((pal, "Pal", true));
 
-		Object.FindObjectOfType<LoginSelectPanel>().SendMessage("OnFacebookLoginBtn");
+		TownTests.Press(Object.FindObjectOfType<LoginSelectPanel>(), "m_buttonGroupNormal/SNSLoginBtn");
 		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is CharSelectAndCreateSceneMain && manager.socialNetworkSystem.updateSNSFrndIsReady, 600));
 		EngineLoop.Run(10);
 		Assert.True(manager.socialNetworkSystem.snsManager.appFriends.Contain(pal));
 		CharSelectPanel select = Object.FindObjectOfType<CharSelectPanel>();
-		select.PickLastCharacter();
-		select.OnSelectBtn();
+		select.GetComponentInChildren<UIListItemContainer>().Press();		// the character, then join
+		TownTests.Press(select, "m_joinBtn");
 		Assert.True(EngineLoop.RunUntil(() => manager.userInfo.selectedChar != null && manager.userInfo.selectedChar.nick == "K" + me, 600));
 		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 300));
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns1");		// the tutorial prompt: skip
@@ -131,11 +149,8 @@ public class FriendTests
 		Assert.Equal(AccountType.Kakao, Friends.GetAccount(palUIdx).accountType);
 		Assert.Equal(pal, Friends.GetAccount(palUIdx).FacebookID);
 
-		// The town's friend NPC opens the friend list; its Kakao tab lists the friend's character alone.
-		UIPanelManager.instance.GetComponent<DynamicUISystem>().DoLoadUI((int)MENU_TYPE.FriendList - 1, null, false, 0, 0);
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "FriendsPanel"; }, 600));
-		EngineLoop.Run(5);
-		FriendListController panel = Object.FindObjectOfType<FriendListController>();
+		// The friend list: its Kakao tab lists the friend's character alone.
+		FriendListController panel = OpenFriendList();
 		Assert.Equal(3, panel.GetComponentsInChildren<FriendListItem>().Length);		// Pal and the two friends every account starts with
 		TownTests.Press(panel, "FacebookFriendsBtn");
 		EngineLoop.Run(2);

@@ -25,6 +25,8 @@ public class ItemLevelUpTests
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return bag.GetInvenFromGUID(sword).level == 1; }, 300));
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("lvup-sword"));
 		Assert.Equal((1, 500 - 50), ItemSession.Server(s => (me.Items.Find(i => i.Iid == sword).Level, me.Leaf)));
+		TownTests.Press(lvUp, "m_OkBtn");									// the result's OK closes the panel
+		Assert.True(EngineLoop.RunUntil(() => !lvUp.PanelActivated, 60));
 
 		Assert.Equal((int)PktRecvErrorCode.no_levelup_item, Enchant(sword, -200).code);	// no 600006 coupon in the bag
 		Assert.Equal(1, ItemSession.Server(s => me.Items.Find(i => i.Iid == sword).Level));

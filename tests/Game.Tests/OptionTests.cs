@@ -11,11 +11,11 @@ public class OptionTests
 		TownTests.Press(null, "UserInfoBtn");							// the town's portrait: the profile panel
 		InfoSettingPanelController info = Object.FindObjectOfType<InfoSettingPanelController>();
 		EngineLoop.Run(1);
-		info.transform.Find("m_message").GetComponent<UITextField>().Text = "hello town";
+		info.transform.Find("m_message").GetComponent<UITextField>().Type("HelloTown");
 		TownTests.Press(info, "OKBtn");
 		GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
-		Assert.True(EngineLoop.RunUntil(() => { lock (state) return state.AccountByUid("option-profile").Msg == "hello town"; }, 300));
-		Assert.Equal("hello town", SystemManager.Instance.userInfo.userMessage);
+		Assert.True(EngineLoop.RunUntil(() => { lock (state) return state.AccountByUid("option-profile").Msg == "HelloTown"; }, 300));
+		Assert.Equal("HelloTown", SystemManager.Instance.userInfo.userMessage);
 	}
 
 	[Fact]
@@ -42,7 +42,9 @@ public class OptionTests
 		LOCALIZATION_CLIENT_TYPE before = manager.multiLanguage.currentLanguage;
 		try
 		{
-			GlobalUIManager.instance.LanguageSelect.SendMessage("OnLanguageSelect", LOCALIZATION_CLIENT_TYPE.English);
+			TownTests.Press(Object.FindObjectOfType<LoginSelectPanel>(), "m_LanguageSelectBtn");	// the login's language button, the list's second language
+			EngineLoop.Run(2);
+			TownTests.Press(GlobalUIManager.instance.LanguageSelect.GetComponentsInChildren<LanguageListItem>()[1], "m_selectBtn");
 			Assert.Equal(LOCALIZATION_CLIENT_TYPE.English, manager.multiLanguage.currentLanguage);
 			Assert.Equal("_en", manager.multiLanguage.fileSuffix);
 			manager = PlayerBoot.Boot();
