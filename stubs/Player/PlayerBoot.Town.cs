@@ -21,8 +21,12 @@ public static partial class PlayerBoot
 		Presses(bonus, false, "OnReceiveExpBonus");
 		TownInfoController info = (TownInfoController)Get(main, "m_townInfoController");
 		Presses(info, false, "OnInvenQuickBtn", "OnTreasureBtn", "OnMissionQuickBtn", "OnBossRushBtn", "OnOptionBtn", "OnUserInfoBtn");
-		Presses((InfoSettingPanelController)Get(info, "m_userInfoPanel"), false, "OnOKBtn", "OnCloseBtn");
-		Presses((NewTownPanelController)Get(info, "m_newTownPanel"), false, "OnMigrateBtn", "OnCloseBtn");
+		foreach (string popup in new string[] { "m_userInfoPanel:OnOKBtn", "m_newTownPanel:OnMigrateBtn" })	// the profile and new town popups, hidden until asked for
+		{
+			BasePanelController panel = (BasePanelController)Get(info, popup.Split(':')[0]);
+			panel.deactiveRendererWhenStart = true;
+			Presses(panel, false, popup.Split(':')[1], "OnCloseBtn");
+		}
 		ItemIcons();
 		GameObject levelUp = Resources.Load("EffectPrefab/LevelUp") as GameObject;
 		if (levelUp.GetComponent<LevelUpEventController>() == null) levelUp.AddComponent<LevelUpEventController>();
@@ -36,7 +40,9 @@ public static partial class PlayerBoot
 		scenePanels[(int)DynamicPanels.TreasureQuick] = boxes;
 		Presses(boxes, false, "OnCloseBtn");
 		// the boss rush list (its row prefab, its info popup), the options with their pages, the arena's review prompt: panels of the scene
-		Presses(Panel<BossRushInfoPanelController>(Child<UIPanel>(panels.gameObject, "BossRushInfoPanel"), 1), false, "OnCloseBtn");
+		BossRushInfoPanelController rushInfo = Panel<BossRushInfoPanelController>(Child<UIPanel>(panels.gameObject, "BossRushInfoPanel"), 1);
+		rushInfo.deactiveRendererWhenStart = true;	// hidden until a boss's info is asked for
+		Presses(rushInfo, false, "OnCloseBtn");
 		scenePanels[(int)DynamicPanels.BossRushPanel] = Panel<BossRushPanelController>(Child<UIPanel>(panels.gameObject, "BossRushPanel"), 2);
 		Presses(scenePanels[(int)DynamicPanels.BossRushPanel], false, "OnCloseBtn");
 		BossRushListItem rush = (Resources.Load(Prefab("Prefabs/UI/Scene/04/BossRushListItem", typeof(BossRushListItem))) as GameObject).GetComponent<BossRushListItem>();
