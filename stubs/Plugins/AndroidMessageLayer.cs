@@ -33,6 +33,9 @@ public class AndroidMessageLayer
 	// Only a test's own call may set this; by default every purchase answers "Failed".
 	public static bool PurchasesPaid = false;
 
+	// The device's id (a UUID from the machine's name); only a test's own call sets another, as another device.
+	public static string DeviceId = new Guid(MD5.HashData(Encoding.UTF8.GetBytes("android-" + Environment.MachineName))).ToString();
+
 	// The local stand-in Kakao user, and its Kakao friends (none by default; appUser: the friend uses this app).
 	public static long KakaoUserId = 10001;
 	public static readonly List<(long userId, string nickname, bool appUser)> KakaoFriends = new List<(long, string, bool)>();
@@ -118,7 +121,7 @@ public class AndroidMessageLayer
 		switch (methodName)
 		{
 		case "GetAndroidDeviceUUID":
-			return new Guid(MD5.HashData(Encoding.UTF8.GetBytes("android-" + Environment.MachineName))).ToString();
+			return DeviceId;
 		case "getAppVersion":
 			return "1.0.0";
 		case "getCountry":

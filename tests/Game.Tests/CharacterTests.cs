@@ -9,26 +9,29 @@ public class CharacterTests
 		return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
 	}
 
-	// The start as far as character select, signed in as a guest with the given device id.
-	internal static CharSelectPanel CharSelect(string uid)
+	const string Agreement = "UIManager/AgreementPanel/AgreementPanelController/", Create = "UIManager/CharCreatePanel/CharCreateController/";
+
+	// The start on a device of its own as far as character select: the agreement, a tap on the logo, the guest button.
+	internal static CharSelectPanel CharSelect(string device)
 	{
+		AndroidMessageLayer.DeviceId = device;
+		AgreementPanelController.Accepted = false;
 		SystemManager manager = PlayerBoot.Boot();
-		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<LoginSelectPanel>() != null, 300));
-		EngineLoop.Run(30);
-		Object.FindObjectOfType<LoginSelectPanel>().DoGuestLogin(uid);
+		foreach (string box in new[] { "m_agreeBtns0", "m_agreeBtns1", "OKBtn" }) Player.Press(Agreement + box);
+		Player.Press("UIManager/LogoPanel/TouchBtn");
+		Player.Press("UIManager/LoginSelectPanel/LoginSelectPanel/m_guestBtn");
 		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is CharSelectAndCreateSceneMain, 600));
-		EngineLoop.Run(10);
 		return Object.FindObjectOfType<CharSelectPanel>();
 	}
 
-	// Name input, create (the first job of the list), and the town join that selects the new character.
-	internal static UserInfoSystem FirstCharacter(string uid, string nick)
+	// The list's create item, the name typed, the first job of the list created; its town join selects it.
+	internal static UserInfoSystem FirstCharacter(string device, string nick)
 	{
-		CharSelectPanel select = CharSelect(uid);
-		NameInputPanelCtrler nameInput = Field<NameInputPanelCtrler>(select, "m_nameInputCtrler");
-		Field<UITextField>(nameInput, "m_inputField").Text = nick;
-		nameInput.OnCreateBtn();
-		Field<CharCreateController>(select, "m_charCreateCtrler").OnCreateBtn();
+		CharSelect(device);
+		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/CharListItemLast(Clone)");
+		Player.Type("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/m_inputField", nick);
+		Player.Press("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/CreateBtn");
+		Player.Press(Create + "m_createBtn");
 		UserInfoSystem user = SystemManager.Instance.userInfo;
 		Assert.True(EngineLoop.RunUntil(() => user.selectedChar != null && user.selectedChar.nick == nick, 600));
 		return user;
@@ -52,20 +55,24 @@ public class CharacterTests
 		Assert.Equal(2, Field<UIScrollList>(Object.FindObjectOfType<CharSelectPanel>(), "m_list").Count);
 	}
 
-	// A second character, then the delete the confirm panel's OK asks for: the list keeps only the first.
+	// A second character (the tutorial prompt closed, back to the list, its create item, the second job), then the delete button, its popup's OK and the typed confirm: the list keeps only the first.
 	[Fact]
 	public void DeletedCharacterLeavesTheServerAndTheList()
 	{
 		UserInfoSystem user = FirstCharacter("char-delete", "Delia");
 		int first = user.cIdx;
-		CharSelectPanel select = Object.FindObjectOfType<CharSelectPanel>();
-		CharCreateController create = Field<CharCreateController>(select, "m_charCreateCtrler");
-		Field<UIScrollList>(create, "m_list").SetSelectedItem(1);
-		create.OnCreateBtn();
+		Player.Press("GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_closeBtn");	// the tutorial prompt closed, back to the list
+		Player.Press(Create + "BackBtn");
+		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/CharListItemLast(Clone)");
+		Player.Press(Create + "m_list/CharCreateListItem(Clone)#2");
+		Player.Press(Create + "m_createBtn");
 		Assert.True(EngineLoop.RunUntil(() => user.cIdx != first && user.selectedChar.job == 2, 600));
 		int second = user.cIdx;
 
-		select.SendMessage("requestCharDel");
+		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_deleteBtn");
+		Player.Press("GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_btns0");
+		Player.Type("UIManager/CharDeleteConfirmPanel/CharDeleteConfirmPanelCtrler/m_inputField", "\u20ac\u20ac\u20ac");
+		Player.Press("UIManager/CharDeleteConfirmPanel/CharDeleteConfirmPanelCtrler/OKBtn");
 		ClientLoginCharData data;
 		Assert.True(EngineLoop.RunUntil(() => !user.GetCharData(second, out data), 600));
 		Assert.True(user.GetCharData(first, out data));

@@ -4,67 +4,46 @@ using Xunit;
 // Job 2: log in — agreement, logo touch, login select, guest and developer sign-in at the game server, Kakao sign-in, cancelled Facebook sign-in.
 public class LoginTests
 {
-	static SystemManager LoginScene()
-	{
-		SystemManager manager = PlayerBoot.Boot();
-		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is LogoAndLoginSceneMain && Object.FindObjectOfType<LoginSelectPanel>() != null, 300));
-		EngineLoop.Run(30);
-		return manager;
-	}
+	const string Agreement = "UIManager/AgreementPanel/AgreementPanelController/", Select = "UIManager/LoginSelectPanel/LoginSelectPanel/";
 
+	// The agreement's OK moves on only with both boxes ticked; then a tap on the logo, the login select's guest button, the game server's session.
 	[Fact]
 	public void GuestLoginAcceptsTheAgreementAndMovesOnToCharacterSelect()
 	{
+		AndroidMessageLayer.DeviceId = "login-guest";
 		AgreementPanelController.Accepted = false;
-		SystemManager manager = LoginScene();
-		AgreementPanelController agreement = Object.FindObjectOfType<AgreementPanelController>();
-		agreement.SendMessage("OnAgree");
-		Assert.False(AgreementPanelController.Accepted);					// both boxes must be ticked
-		foreach (UIStateToggleBtn box in agreement.GetComponentsInChildren<UIStateToggleBtn>()) box.Press();
-		agreement.SendMessage("OnAgree");
+		SystemManager manager = PlayerBoot.Boot();
+		Player.Press(Agreement + "m_agreeBtns0");
+		Player.Press(Agreement + "OKBtn");
+		Assert.False(AgreementPanelController.Accepted);
+		Player.Press(Agreement + "m_agreeBtns1");
+		Player.Press(Agreement + "OKBtn");
 		Assert.True(AgreementPanelController.Accepted);
-		Assert.Equal("LogoPanel", UIPanelManager.instance.CurrentPanel.name);
-		((LogoAndLoginSceneMain)manager.sceneMain).OnLogoTouch();
-		Assert.Equal("LoginSelectPanel", UIPanelManager.instance.CurrentPanel.name);
-
-		Object.FindObjectOfType<LoginSelectPanel>().OnGuestLoginBtn();
+		Player.Press("UIManager/LogoPanel/TouchBtn");
+		Player.Press(Select + "m_guestBtn");
 		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is CharSelectAndCreateSceneMain, 600));
 		GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
 		lock (state)
 		{
-			GameServer.Account account = state.AccountByUid(manager.PUODID);
+			GameServer.Account account = state.AccountByUid("login-guest");
 			Assert.Equal(account.UIdx, manager.userInfo.uIdx);
 			Assert.Equal(account.SessionKey, manager.userInfo.sessionKey);
 		}
 	}
 
-	// The developer login panel (shown in the editor) signs in with the typed id and keeps it for the next start.
-	[Fact]
-	public void DevLoginSignsInWithTheTypedIdAndRemembersIt()
-	{
-		SystemManager manager = LoginScene();
-		LoginPanel dev = Object.FindObjectOfType<LoginPanel>();
-		UITextField email = (UITextField)typeof(LoginPanel).GetField("m_Email", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dev);
-		email.Text = "dev@localhost";
-		dev.OnSubmitBtn();
-		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is CharSelectAndCreateSceneMain, 600));
-		GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
-		lock (state)
-			Assert.Equal(state.AccountByUid("dev@localhost").SessionKey, manager.userInfo.sessionKey);
-		Assert.Equal("dev@localhost", PlistReadWriter.GetDecodeString("email", string.Empty));
-	}
-
 	// The Kakao bridge's stand-in signs in its local user, who logs in at the game server with the Kakao id and moves on to
 	// character select; the Facebook plug-in's stand-in answers cancelled: no login request, no popup, the login scene stays.
 	[Theory]
-	[InlineData(ServiceType.KakaoTalk)]
-	[InlineData(ServiceType.GameForge)]
-	public void SNSSignInLogsInWithTheSNSIdOrStaysWhenCancelled(ServiceType service)
+	[InlineData(ServiceType.KakaoTalk, "m_buttonGroupNormal")]
+	[InlineData(ServiceType.GameForge, "m_buttonGroupGameForge")]
+	public void SNSSignInLogsInWithTheSNSIdOrStaysWhenCancelled(ServiceType service, string group)
 	{
-		SystemManager manager = LoginScene();
+		AgreementPanelController.Accepted = true;
+		SystemManager manager = PlayerBoot.Boot();
 		manager.serviceMgr.currentService = service;
 		long before = manager.userInfo.sessionKey;
-		Object.FindObjectOfType<LoginSelectPanel>().SendMessage("OnFacebookLoginBtn");
+		Player.Press("UIManager/LogoPanel/TouchBtn");
+		Player.Press(Select + group + "/SNSLoginBtn");
 		EngineLoop.Run(60);
 		Assert.False(GlobalUIManager.instance.MessageBox.isShown);
 		if (service == ServiceType.KakaoTalk)

@@ -45,3 +45,17 @@ static class ItemSession
 		return (data, code);
 	}
 }
+
+// A player's taps and typing through the start's device: frames run until the control is on screen, then it is used.
+static class Player
+{
+	public static void Press(string path, int frames = 600)
+	{
+		Assert.True(EngineLoop.RunUntil(() => Device.Press(path) == null, frames), path + " is not on screen:\n" + Device.Screen());
+	}
+
+	public static void Type(string path, string text)
+	{
+		Assert.True(EngineLoop.RunUntil(() => Device.Type(path, text) == null, 600), path + " is not on screen:\n" + Device.Screen());
+	}
+}
