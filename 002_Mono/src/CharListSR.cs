@@ -32,12 +32,11 @@ public class CharListSR : PacketDef
 
 	protected override void Receive(RecvDataDefault packet, RecvCallBack recvCB)
 	{
-		// The data is mapped before the empty check below. With no stored character the method
-		// returns early and the callback is never called.
 		RecvCharList[] recvCharList = this.m_midetorJSON.MappingToObject<RecvCharList[]>(packet.data);
 		if(string.IsNullOrEmpty(packet.data))
 		{											// 캐릭터 정보가 서버에 저장되어 있지 않음
 			DebugUtil.Warning("cIdx == 0 : no character", false);
+			recvCB(new CharListData { data = new RecvLoginData[0], equips = new RecvEquip[0] }, packet.resultCode);
 			return;
 		}
 

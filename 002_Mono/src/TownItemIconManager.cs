@@ -105,9 +105,9 @@ public class TownItemIconManager : ItemIconManager
 
 	protected void OnItemIconClick(int i, int j)
 	{
-		// Row and column are 1-based; the row is scaled by m_rowCount, so row 2 column 3 with 4
-		// rows gives index 6.
-		int index = (i-1) * m_rowCount + (j-1);
+		// Row and column are 1-based; a row holds m_colCount slots, so row 2 column 3 with 5
+		// columns gives index 7.
+		int index = (i-1) * m_colCount + (j-1);
 		UIIconSlot slot = GetSlot(index);
 		
 		// A slot counts as empty only when it has neither an icon nor an icon object.

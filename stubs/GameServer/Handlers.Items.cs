@@ -147,14 +147,16 @@ namespace GameServer
 			return Fail(Unpaid, new[] { new RecvBillingEnd { caramel = c.User.Caramel, leaf = c.User.Leaf } });
 		}
 
-		// The box is the bag item boxIdx (the tooltip), or with boxIdx 0 (the box menu) a bag box of code bCode; opening spends it and
-		// an arena key, unless a key coupon pays (isKey).
+		// The box is the bag item boxIdx (the tooltip), or with boxIdx 0 (the box menu) a bag box of code bCode, opened by the character
+		// of the job the request names; opening spends it and an arena key, unless a key coupon pays (isKey).
 		private object BoxOpen(Call c)
 		{
 			ReqTreasureOpen req = c.Data<ReqTreasureOpen>();
 			Item box = req.boxIdx > 0 ? c.NeedItem(req.boxIdx) : c.User.Items.Find(i => i.Code == req.bCode && i.EquipCIdx == 0) ?? throw new Refused(NotExistItem, null);
 			if (box.Code != req.bCode || box.EquipCIdx != 0)
 				return Fail(ItemDiff);
+			if (req.jobCode != c.NeedChar().Job)
+				return Fail(NoChar);
 			if (req.isKey == 0 && c.User.ArenaKey < 1)
 				return new[] { new RecvTreasureOpen { ErrorNumber = NotEnoughKey, arenaKey = c.User.ArenaKey } };
 			int code = ServerState.Catalog.Keys.ElementAt((req.bCode + c.User.BoxesOpened) % ServerState.Catalog.Count);

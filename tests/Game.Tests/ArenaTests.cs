@@ -102,6 +102,7 @@ public class ArenaTests
 	public void ArenaFightWithItsEnemyPcKilledAndItsMobsClearedReportsTheScore()
 	{
 		GameServer.Account me = ItemSession.Join("ArenaFight");
+		int keys = ItemSession.Server(s => me.ArenaKey);
 		Arena_Rule rule = ArenaFight();
 		NpcGenerator spawned = SystemManager.Instance.missionSceneMain.npcMgr.m_Generator;
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => spawned.GetComponentsInChildren<EnemyPCInfo>().Length == 1, 600));	// the enemy PC's wave (10 s)
@@ -115,6 +116,7 @@ public class ArenaTests
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => s.Char(cIdx).ArenaLog) == 0; }, 1000));
 		Assert.Equal(MissionState.Success, rule.missionState);
 		Assert.Equal(rule.totalScore, ItemSession.Server(s => me.ArenaPoint));				// the end request carried the fight's score
+		Assert.Equal(keys + 1, ItemSession.Server(s => me.ArenaKey));						// and a win's end type: a won fight earns a key
 	}
 
 	[Fact]

@@ -52,7 +52,7 @@ public class CharacterTests
 		Assert.Equal(2, Field<UIScrollList>(Object.FindObjectOfType<CharSelectPanel>(), "m_list").Count);
 	}
 
-	// A second character, then the delete the confirm panel's OK asks for: the list keeps only the first.
+	// A second character, then the delete the confirm panel's OK asks for: the list keeps only the first; deleting that too leaves the create item alone.
 	[Fact]
 	public void DeletedCharacterLeavesTheServerAndTheList()
 	{
@@ -72,5 +72,11 @@ public class CharacterTests
 		GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
 		lock (state)
 			Assert.Equal(new[] { first }, state.AccountByUid("char-delete").Chars.ConvertAll(c => c.CIdx));
+
+		select.SendMessage("requestCharDel");
+		Assert.True(EngineLoop.RunUntil(() => !user.GetCharData(first, out data), 600));
+		Assert.Equal(1, Field<UIScrollList>(select, "m_list").Count);
+		lock (state)
+			Assert.Empty(state.AccountByUid("char-delete").Chars);
 	}
 }

@@ -43,6 +43,26 @@ public class InventoryTests
 		Assert.Equal(-200, Act(shield, InvenActionType.sell, 1).code);		// a sold item is gone
 	}
 
+	// Six items in the bag (three shields earned since the town join): a tap on the grid's sixth slot, row 2 column 1, sells that slot's item.
+	[Fact]
+	public void ATapOnTheSecondRowSellsThatSlotsItem()
+	{
+		UserInfoSystem user = TownTests.InTown("inven-row", "Rowan");
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("inven-row"));
+		for (int i = 0; i < 3; i++) ItemSession.Server(s => s.AddItem(me, 1002, 1));
+		InventoryCtrler inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
+		ItemManager bag = user.user.reactor.itemMgr;
+		Assert.True(EngineLoop.RunUntil(() => bag.GetInvenCount() == 6, 300));
+		UIIconSlot[] slots = inven.inven.GetComponentsInChildren<UIIconSlot>();
+		int fifth = ((ItemIcon)slots[4].icon).item_gu_id, sixth = ((ItemIcon)slots[5].icon).item_gu_id;
+		Tap(inven, sixth, "m_sellBtn");
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return bag.GetInvenCount() == 5; }, 300));
+		Assert.Null(bag.GetInvenFromGUID(sixth));
+		Assert.NotNull(bag.GetInvenFromGUID(fifth));
+		Assert.DoesNotContain(ItemSession.Server(s => me.Items.ConvertAll(i => i.Iid)), iid => iid == sixth);
+	}
+
 	[Fact]
 	public void TheBagHoldsInvenMaxItemsAndAStackGoesWithItsLastPiece()
 	{

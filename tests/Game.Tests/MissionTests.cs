@@ -47,6 +47,20 @@ public class MissionTests
 		Assert.Equal(StageMissionState.Open, ItemSession.Server(s => me.Chars[0].Missions[mCode + 1]));
 	}
 
+	// The helper list shows a recommended helper's stamina (-2, -3 in the list; -1, -2 to the server) as the login's Where answer gives it: a start with one charges that much.
+	[Fact]
+	public void ARecommendedHelpersStartCostsTheStaminaTheHelperListShows()
+	{
+		GameServer.Account me = ItemSession.Join("Rcmd");
+		int mCode = ItemSession.Server(s => me.Chars[0].Missions.First(m => m.Value == StageMissionState.Open).Key), stamina = ItemSession.Server(s => me.Chars[0].Stamina);
+		foreach ((int helper, int cost) in new[] { (-1, SystemConstants.Cost.rcmdFriendStamina), (-2, SystemConstants.Cost.uberRcmdFriendStamina) })
+		{
+			var start = ItemSession.Call<MissionStartSR>(Packet_id.MissonStart, (sr, cb) => sr.RequestMissionStart(cb, new ReqMissionStartData { mCode = mCode, friend_cIdx = helper }));
+			Assert.Equal(0, start.code);
+			Assert.Equal(stamina -= cost, ((RecvMissionStartData[])start.data)[0].stamina);
+		}
+	}
+
 	[Fact]
 	public void RescueMissionFailsAtItsLimitAndShowsTheFailPanel()
 	{

@@ -23,7 +23,7 @@ public class TreasureTests
 		Assert.Equal("x5", view.transform.Find("m_boxCountText").GetComponent<SpriteText>().Text);	// the box's view counts the bag's five
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("box-open"));
 		int box = ItemSession.Server(s => me.Items.Find(i => i.Code == 2001).Iid);
-		RecvTreasureOpen first = Open(view, () => UIPanelManager.instance.CurrentPanel.name == "TreasureResultPanel");	// the opening shown, then its result
+		RecvTreasureOpen first = Open(view, () => UIPanelManager.instance.CurrentPanel.name == "TreasureResultPanel");	// the opening (for the main PC's job) shown, then its result
 		Assert.Equal(0, first.ErrorNumber);
 		Assert.Equal(0, first.arenaKey);			// the one key is spent
 		Assert.Equal(first.rwItem, ItemSession.Server(s => me.Items.Find(i => i.Iid == first.itemIdx).Code));
