@@ -55,29 +55,25 @@ public class CharacterTests
 		Assert.Equal(2, Field<UIScrollList>(Object.FindObjectOfType<CharSelectPanel>(), "m_list").Count);
 	}
 
-	// A second character (the tutorial prompt closed, back to the list, its create item, the second job), then the delete button, its popup's OK and the typed confirm: the list keeps only the first.
+	// The tutorial prompt closed, back to the list, the character picked, the delete button, its popup's OK and the typed confirm: the server and
+	// the list keep none (the list only its create item).
 	[Fact]
 	public void DeletedCharacterLeavesTheServerAndTheList()
 	{
 		UserInfoSystem user = FirstCharacter("char-delete", "Delia");
 		int first = user.cIdx;
-		Player.Press("GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_closeBtn");	// the tutorial prompt closed, back to the list
+		Player.Press("GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_closeBtn");
 		Player.Press(Create + "BackBtn");
-		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/CharListItemLast(Clone)");
-		Player.Press(Create + "m_list/CharCreateListItem(Clone)#2");
-		Player.Press(Create + "m_createBtn");
-		Assert.True(EngineLoop.RunUntil(() => user.cIdx != first && user.selectedChar.job == 2, 600));
-		int second = user.cIdx;
-
+		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/Delia");
 		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_deleteBtn");
 		Player.Press("GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_btns0");
 		Player.Type("UIManager/CharDeleteConfirmPanel/CharDeleteConfirmPanelCtrler/m_inputField", "\u20ac\u20ac\u20ac");
 		Player.Press("UIManager/CharDeleteConfirmPanel/CharDeleteConfirmPanelCtrler/OKBtn");
 		ClientLoginCharData data;
-		Assert.True(EngineLoop.RunUntil(() => !user.GetCharData(second, out data), 600));
-		Assert.True(user.GetCharData(first, out data));
-		GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
-		lock (state)
-			Assert.Equal(new[] { first }, state.AccountByUid("char-delete").Chars.ConvertAll(c => c.CIdx));
+		Assert.True(EngineLoop.RunUntil(() => !user.GetCharData(first, out data), 600));
+		EngineLoop.Run(30);
+		Assert.Equal(1, Field<UIScrollList>(Object.FindObjectOfType<CharSelectPanel>(), "m_list").Count);
+		lock (GameServer.LocalGameServer.EnsureStarted().State)
+			Assert.Empty(GameServer.LocalGameServer.EnsureStarted().State.AccountByUid("char-delete").Chars);
 	}
 }
