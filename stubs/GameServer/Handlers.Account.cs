@@ -23,15 +23,32 @@ namespace GameServer
 			c.User = a;
 			c.Char = a.Chars.Find(ch => ch.CIdx == a.CurrentCIdx) ?? a.Chars.FirstOrDefault();
 			Refill(a, c.Now);
+			bool daily = a.LastVisitDay < c.Now / 86400;
+			if (daily)
+				Visit(c, a);
 			int rwd = a.ArenaPoint > 0 ? 1 : 0;
 			return new[] { new RecvSession
 			{
 				uIdx = a.UIdx, sessionKey = a.SessionKey, name = a.Name, caramel = a.Caramel, leaf = a.Leaf, invenMax = a.InvenMax,
 				ticket = a.Ticket, lastTicketCheck = a.LastTicketCheck, ticketYN = a.TicketYN, arenaKey = a.ArenaKey,
-				charList = J(CharList(a)), equip = J(Equips(a)), snsFrnd = string.Join(",", a.SnsFriends), dailyVisits = a.DailyVisits, dailyRwd = 0,
+				charList = J(CharList(a)), equip = J(Equips(a)), snsFrnd = string.Join(",", a.SnsFriends), dailyVisits = a.DailyVisits, dailyRwd = daily ? 1 : 0,
 				img = a.Img, msg = a.Msg, isNew = a.TownCode, ap = a.ArenaPoint, newUser = isNew ? 1 : 0,
 				rwdAll = a.ArenaRewardsTaken.Contains(0) ? 0 : rwd, rwdFrnd = a.ArenaRewardsTaken.Contains(1) ? 0 : rwd,
 			} };
+		}
+
+		// The first login of a day (on the stand-in's clock) counts a visit, cycling through the daily rewards, and pays that day's reward.
+		private void Visit(Call c, Account a)
+		{
+			a.LastVisitDay = c.Now / 86400;
+			a.DailyVisits = a.DailyVisits % State.DailyRewards.Length + 1;
+			LogoAndLoginSceneMain.RecvDailyRwd r = State.DailyRewards[a.DailyVisits - 1];
+			a.Leaf += r.leaf;
+			a.Caramel += r.caramel;
+			a.Ticket += r.ticket;
+			a.ArenaKey += r.arenaKey;
+			if (r.code != 0 && State.AddItem(a, r.code, r.pcs) == null)
+				RewardMail(c, RecvMailType.Item, r.code, r.pcs);
 		}
 
 		private object EditProfile(Call c)
@@ -165,10 +182,13 @@ namespace GameServer
 			return new[] { new RecvTutorialStatus { leaf = c.User.Leaf, caramel = c.User.Caramel } };
 		}
 
+		// One move, to the new town; once moved, the answer has no data (TownChangeSR: the condition not met).
 		private object TownChange(Call c)
 		{
+			if (c.User.TownCode != 0)
+				return Fail(Duplicate);
 			c.Pay(1, State.TownChangeCaramel);
-			c.User.TownCode = 1 - c.User.TownCode;
+			c.User.TownCode = 1;
 			return new[] { new RecvTownChange { dbCash = c.User.Caramel } };
 		}
 
@@ -178,7 +198,7 @@ namespace GameServer
 			if (c.User.ReviewRewarded)
 				return Fail(AlreadyReceived);
 			c.User.ReviewRewarded = true;
-			c.User.Caramel += 3;
+			RewardMail(c, RecvMailType.Tokens, (int)RecvMailTokenType.Caramel, 3);		// the client reads no balance here: the caramel comes as a token mail
 			return null;
 		}
 

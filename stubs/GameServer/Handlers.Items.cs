@@ -56,7 +56,7 @@ namespace GameServer
 				case InvenActionType.inchen:
 					if (item.Level >= 10 || (req.seq < 0 && !c.User.Items.Any(i => i.Code == (req.seq == -200 ? 600006 : 600005))))
 						return Fail(NoLevelUp);
-					result = 50 * (item.Level + 1);
+					result = ServerState.Catalog[item.Code][4];
 					c.Pay(0, result);
 					item.Level++;
 					item.LvUpCount++;
@@ -122,12 +122,14 @@ namespace GameServer
 			return new[] { Balances(c, Success) };
 		}
 
+		// The price goes by the expansions made (InventoryCtrler's lock row): InvenExpandLeaf in leaf, then InvenExpandCaramel.
 		private object InvenExpand(Call c)
 		{
-			try { c.Pay(1, State.InvenExpandCaramel); }
+			int step = (c.User.InvenMax - State.InvenStart) / State.InvenExpandStep, costType = step < State.InvenExpandLeaf.Length ? 0 : 1, balance;
+			try { balance = c.Pay(costType, costType == 0 ? State.InvenExpandLeaf[step] : State.InvenExpandCaramel); }
 			catch (Refused) { return Fail(-4); }
 			c.User.InvenMax += State.InvenExpandStep;
-			return new[] { new RecvInventoryExpand { invenResult = c.User.Caramel, costType = 1 } };
+			return new[] { new RecvInventoryExpand { invenResult = balance, costType = costType } };
 		}
 
 		// An order is opened, but no store here ever pays it: billEnd refuses and grants nothing.
@@ -171,9 +173,10 @@ namespace GameServer
 			return new[] { new RecvTreasureOpen { arenaKey = c.User.ArenaKey, itemIdx = item.Iid, rwItem = code, rwPcs = 1, cnt = c.User.BoxesOpened, lastTime = c.Now } };
 		}
 
+		// The opening combo, for each code of box in the bag (the menu matches a notice to its box by grade = the box's code).
 		private object BoxNotice(Call c)
 		{
-			return new[] { new RecvTreasureNotice { grade = 1, cnt = c.User.BoxesOpened, lastTime = c.User.LastBoxTime } };
+			return c.User.Bag.Select(i => i.Code).Distinct().Select(code => new RecvTreasureNotice { grade = code, cnt = c.User.BoxesOpened, lastTime = c.User.LastBoxTime }).ToArray();
 		}
 
 		private object BoxOpenWing(Call c)
@@ -184,14 +187,14 @@ namespace GameServer
 			return new[] { new RecvTreasureWingOpen { dbCash = c.User.Caramel, rwItem = code, itemIdx = item.Iid } };
 		}
 
-		// baseItem is the evolving item's code (the panel shows it and reads its table row by it).
+		// baseItem is the evolving item's code (the panel shows it and reads its table row by it); frndHelp the helpers' uIdx, comma separated.
 		private object GetEvolve(Call c)
 		{
 			ReceiveInvenList inven = Inven(c.User, c.Char);
 			EvolutionStatusData[] evolve = c.User.Evolutions.Select(e => new EvolutionStatusData
 			{
 				idx = e.Idx, baseItem = c.User.Items.Find(i => i.Iid == e.Iid).Code, status = EvolDone(e, c.Now) ? 1 : 0, rate = e.Rate, startTime = e.StartTime,
-				frndHelp = J(e.Helpers.Select(h => new ReceivefrndHelp { name = h, img = string.Empty }).ToArray()),
+				frndHelp = string.Join(",", e.Helpers),
 			}).ToArray();
 			return new[] { new ReceiveEvolveList { inven = inven.inven, slots = inven.slots, evolve = evolve } };
 		}
@@ -245,7 +248,7 @@ namespace GameServer
 			if (req.isTut == 0)
 				c.Pay(1, State.EvolHelpCaramel);
 			e.Rate = Math.Min(100, e.Rate + 5);
-			e.Helpers.Add("caramel");
+			e.Helpers.Add(0);
 			return new[] { new RecvCashFriend { rate = e.Rate, dbCash = c.User.Caramel } };
 		}
 

@@ -39,13 +39,13 @@ namespace GameServer
 				return Fail((int)MissionEndError.Invalid_mCode);
 			Refill(c.User, c.Now);
 			if (ch.Stamina < State.MissionStamina)
-				return Fail(NotEnoughCash);
+				return Fail(NotEnoughStamina);
 			if (ch.Stamina >= State.StaminaMax)
 				ch.LastStaminaCheck = c.Now;
 			ch.Stamina -= State.MissionStamina;
 			ch.LogIdx = State.NextLog++;
 			ch.LogMission = req.mCode;
-			Character f = c.User.Friends.Select(State.Account).SelectMany(a => a.Chars).FirstOrDefault(o => o.CIdx == req.friend_cIdx);
+			Character f = req.friend_cIdx > 0 ? c.User.Friends.Select(State.Account).SelectMany(a => a.Chars).FirstOrDefault(o => o.CIdx == req.friend_cIdx) : Helper(c.User);
 			return new[] { new RecvMissionStartData
 			{
 				uIdx = c.User.UIdx, nick = ch.Nick, job = ch.Job, exp = ch.Exp, level = ch.Level, stamina = ch.Stamina, staminaMax = State.StaminaMax,
@@ -91,7 +91,7 @@ namespace GameServer
 			return new[] { Progress(ch, end) };
 		}
 
-		// An expedition: searchPT tickets for the mission's explore drop, 5 exp and 10 leaf.
+		// An expedition: searchPT tickets for the mission's explore drop, 5 exp and 10 leaf; the answer's stamina is the tickets left.
 		private object SearchEnd(Call c)
 		{
 			int code = c.Data<ReqSearchEnd>().sCode;
@@ -100,7 +100,7 @@ namespace GameServer
 				return Fail((int)MissionEndError.Invalid_mCode);
 			Refill(c.User, c.Now);
 			if (c.User.Ticket < State.SearchTickets)
-				return Fail(NotEnoughCash);
+				return Fail(NotEnoughStamina);
 			int item = ServerState.Missions[code].Last();
 			if (State.AddItem(c.User, item, 1) == null)
 				return Fail(InvenFull);
@@ -110,8 +110,8 @@ namespace GameServer
 			AddExp(ch, 5);
 			return new[] { new RecvSearchEndData
 			{
-				cLevel = ch.Level, cExp = ch.Exp, cExpMax = ServerState.ExpFor(ch.Level + 1), mEndExp = 5, leaf = 10, stamina = ch.Stamina,
-				drop = J(new[] { new SearchDropData { code = item, pcs = 1 } }), lastStaminaCheck = ch.LastStaminaCheck, isLevel = ch.Level > before,
+				cLevel = ch.Level, cExp = ch.Exp, cExpMax = ServerState.ExpFor(ch.Level + 1), mEndExp = 5, leaf = 10, stamina = c.User.Ticket,
+				drop = J(new[] { new SearchDropData { code = item, pcs = 1 } }), lastStaminaCheck = c.User.LastTicketCheck, isLevel = ch.Level > before,
 			} };
 		}
 
@@ -159,6 +159,13 @@ namespace GameServer
 			int balance = c.Pay(req.cashType, req.cashType == 0 ? State.SkillUpLeaf * (level + 1) : State.SkillUpCaramel);
 			ch.Skills[req.skillCode] = level + 1;
 			return new[] { new RecvSkillUpData { dbCash = balance } };
+		}
+
+		// The helper list's random entry (friend_cIdx 0) and its recommended ones (below 0): another player's character, picked at random.
+		private Character Helper(Account a)
+		{
+			Character[] others = State.Accounts.Where(o => o != a && !o.Left).SelectMany(o => o.Chars).ToArray();
+			return others.Length == 0 ? null : others[m_random.Next(others.Length)];
 		}
 
 		private RecvMissionEndData Progress(Character ch, RecvMissionEndData end)

@@ -80,7 +80,7 @@ namespace GameServer
 			return c.User.Mails.Select(m => new RecvMailData { idx = m.Idx, fromIdx = m.FromIdx, type = m.Type, name = m.Name, img = string.Empty, Msg = string.Empty, code = m.Code, pcs = m.Pcs, lv = m.Lv, regDate = m.RegDate }).ToArray();
 		}
 
-		// Takes a mail: its item goes to the bag, a ticket to the tickets, a help request helps the sender's evolution.
+		// Takes a mail: its item goes to the bag, a ticket to the tickets, caramel tokens to the caramel, a help request helps the sender's evolution.
 		private object PostToInven(Call c)
 		{
 			int postIdx = c.Data<ReqMailRecvItem>().postIdx;
@@ -91,13 +91,15 @@ namespace GameServer
 				c.Give(m.Code, m.Pcs);
 			else if (m.Type == RecvMailType.Ticket)
 				c.User.Ticket += m.Pcs;
+			else if (m.Type == RecvMailType.Tokens && m.Code == (int)RecvMailTokenType.Caramel)
+				c.User.Caramel += m.Pcs;
 			else if (m.Type == RecvMailType.Help)
 			{
 				Evolution e = State.Account(m.FromIdx)?.Evolutions.Find(o => o.Idx == m.EvolIdx);
 				if (e != null)
 				{
 					e.Rate = Math.Min(100, e.Rate + 5);
-					e.Helpers.Add(c.User.Name);
+					e.Helpers.Add(c.User.UIdx);
 				}
 			}
 			c.User.Mails.Remove(m);
@@ -120,7 +122,7 @@ namespace GameServer
 				return Fail(NoChar);
 			Refill(c.User, c.Now);
 			if (c.User.Ticket < State.ArenaTickets)
-				return Fail(NotEnoughCash);
+				return Fail(NotEnoughStamina, new[] { new ReceiveEnemyData() });		// ArenaStartSR reads an entry whatever the code
 			c.User.Ticket -= State.ArenaTickets;
 			ch.ArenaLog = State.NextLog++;
 			Account e = State.Account(enemy.UIdx);
@@ -241,7 +243,7 @@ namespace GameServer
 			ReqMessageReward req = c.Data<ReqMessageReward>();
 			if (!Once(c, req.toIdx + ":" + req.msgType))
 				return Fail(Duplicate);
-			RewardMail(c, 2001, 1);
+			RewardMail(c, RecvMailType.Item, 2001, 1);
 			return new[] { new RecvMessageReward { postType = (int)RecvMailType.Item, code = 2001, pcs = 1 } };
 		}
 
@@ -252,7 +254,7 @@ namespace GameServer
 				return Fail(NotFriend);
 			if (!Once(c, "invite:" + to))
 				return Fail(Duplicate);
-			RewardMail(c, 2001, 3);
+			RewardMail(c, RecvMailType.Item, 2001, 3);
 			return new[] { new RecvInviteComplete { postType = (int)RecvMailType.Item, code = 2001, pcs = 3 } };
 		}
 
@@ -264,9 +266,9 @@ namespace GameServer
 			return true;
 		}
 
-		private void RewardMail(Call c, int code, int pcs)
+		private void RewardMail(Call c, RecvMailType type, int code, int pcs)
 		{
-			c.User.Mails.Add(new Mail { Idx = State.NextMail++, Type = RecvMailType.Item, Name = "Reward", Code = code, Pcs = pcs, RegDate = c.Now });
+			c.User.Mails.Add(new Mail { Idx = State.NextMail++, Type = type, Name = "Reward", Code = code, Pcs = pcs, RegDate = c.Now });
 		}
 
 		private IEnumerable<FriendProfileSkill> ProfileSkills(Character ch)

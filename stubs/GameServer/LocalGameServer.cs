@@ -14,7 +14,7 @@ namespace GameServer
 		public const string Prefix = "http://localhost:3775/Jalvizo/";
 
 		// Result codes: the client's own names where it has them (ResultCode, Packet_result, PktRecvErrorCode, IRCS ...).
-		public const int Success = 0, UnknownGubun = 1, BadRequest = 2, BadSession = -8888, NotEnoughKey = -1, Unpaid = -1, NoChar = -10, Duplicate = -20,
+		public const int Success = 0, UnknownGubun = 1, BadRequest = 2, BadSession = -8888, NotEnoughKey = -1, Unpaid = -1, NotEnoughStamina = -2, NoChar = -10, Duplicate = -20,
 			NotEnoughCash = -100, NotEnoughLeaf = -101, NotExistItem = -200, ItemDiff = -201, NoLevelUp = -203, NotYet = -210, RewardTaken = -601,
 			AlreadyReceived = -700, NotFriend = -800, InvenFull = -1100;
 
@@ -157,7 +157,9 @@ namespace GameServer
 			return JsonMapper.ToJson(new CryptedPacket { pack = PacketDef.Encrypt(json) });
 		}
 
-		private static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
+		// The stand-in's clock: the real time, ClockAhead seconds on (a test moves it forward).
+		public int ClockAhead;
+		private int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockAhead; } }
 
 		private RecvDataDefault Handle(ReqDataDefault req)
 		{
@@ -189,19 +191,13 @@ namespace GameServer
 		// checkRev 0 tells an older client to update.
 		private LogoAndLoginSceneMain.urlAskPacket Where(bool currentRev)
 		{
-			LogoAndLoginSceneMain.RecvDailyRwd[] daily =
-			{
-				new LogoAndLoginSceneMain.RecvDailyRwd { daily_id = "1", need_day = "1", leaf = 100 },
-				new LogoAndLoginSceneMain.RecvDailyRwd { daily_id = "2", need_day = "2", code = 2001, pcs = 3 },
-				new LogoAndLoginSceneMain.RecvDailyRwd { daily_id = "3", need_day = "3", caramel = 5 },
-			};
 			ServerState s = State;
 			return new LogoAndLoginSceneMain.urlAskPacket
 			{
 				checkRev = currentRev ? 1 : 0, url = new Uri(Prefix).Authority, searchPT = s.SearchTickets, arenaPT = s.ArenaTickets, msnST = s.MissionStamina,
 				PTregen = 600, STregen = 300, maxLevel = s.MaxLevel, cashRes = s.ResurrectCaramel, cashItemInit = s.ItemResetCaramel,
 				cashEvolInit = s.EvolUnlockCaramel, cashEvolEnd = s.EvolEndCaramel, cashEvolHelp = s.EvolHelpCaramel, moon = s.TownChangeCaramel,
-				rankRefresh = 60, evolFailBns = 10, dailyRwd = JsonMapper.ToJson(daily),
+				rankRefresh = 60, evolFailBns = 10, dailyRwd = JsonMapper.ToJson(s.DailyRewards),
 			};
 		}
 

@@ -6,10 +6,11 @@ namespace GameServer
 {
 	public class ServerState
 	{
-		// Item codes of Resources/Xml/ItemTable.xml: code -> { sell leaf, stack size, evolution result code, evolution rate }.
+		// Item codes of Resources/Xml/ItemTable.xml: code -> { sell leaf, stack size, evolution result code, evolution rate,
+		// level-up leaf (ItemLvUpPrice of its class, level limit and grade) }.
 		public static readonly Dictionary<int, int[]> Catalog = new Dictionary<int, int[]>
 		{
-			{ 1001, new[] { 10, 1, 1003, 50 } }, { 1002, new[] { 8, 1, 0, 0 } }, { 1003, new[] { 50, 1, 0, 0 } }, { 2001, new[] { 2, 99, 0, 0 } },
+			{ 1001, new[] { 10, 1, 1003, 50, 36 } }, { 1002, new[] { 8, 1, 0, 0, 0 } }, { 1003, new[] { 50, 1, 0, 0, 41 } }, { 2001, new[] { 2, 99, 0, 0, 0 } },
 		};
 		// Mission codes of Resources/DB/MissionDescTBL.csv and their drops (Resources/Xml/MissionDropInfo.xml): code -> { chapter, stage, stage drops..., explore drop }.
 		public static readonly Dictionary<int, int[]> Missions = new Dictionary<int, int[]>
@@ -21,7 +22,15 @@ namespace GameServer
 		// The constants the "Where" answer hands the client, used by the handlers too.
 		public int TicketMax = 5, SearchTickets = 1, ArenaTickets = 1, MissionStamina = 5, StaminaMax = 30, MaxLevel = 30;
 		public int ResurrectCaramel = 1, ItemResetCaramel = 3, EvolUnlockCaramel = 3, EvolEndCaramel = 5, EvolHelpCaramel = 2, TownChangeCaramel = 5;
-		public int InvenExpandCaramel = 5, InvenExpandStep = 4, WingBoxCaramel = 5, SkillUpLeaf = 100, SkillUpCaramel = 2;
+		public int InvenStart = 12, InvenExpandStep = 4, InvenExpandCaramel = 15, WingBoxCaramel = 5, SkillUpLeaf = 100, SkillUpCaramel = 2;
+		public int[] InvenExpandLeaf = { 1000, 3000 };		// the first expansions' leaf prices; the later ones cost InvenExpandCaramel
+		// The daily rewards by visit day, handed to the client in the "Where" answer.
+		public LogoAndLoginSceneMain.RecvDailyRwd[] DailyRewards =
+		{
+			new LogoAndLoginSceneMain.RecvDailyRwd { daily_id = "1", need_day = "1", leaf = 100 },
+			new LogoAndLoginSceneMain.RecvDailyRwd { daily_id = "2", need_day = "2", code = 2001, pcs = 3 },
+			new LogoAndLoginSceneMain.RecvDailyRwd { daily_id = "3", need_day = "3", caramel = 5 },
+		};
 
 		public bool Maintenance;
 		public List<Account> Accounts = new List<Account>();
@@ -52,10 +61,10 @@ namespace GameServer
 			Account(joon.UIdx).ArenaPoint = 80;
 		}
 
-		// A plain starting account: a little caramel and leaf, a few items, the two other players as friends, two mails.
+		// A plain starting account: a little caramel and leaf, a few items, the two other players as friends, two mails; daily visits count from the next day.
 		public Account NewAccount(string uid, int now)
 		{
-			Account a = new Account { UIdx = NextUIdx++, Uid = uid, Caramel = 10, Leaf = 500, InvenMax = 12, Ticket = TicketMax, LastTicketCheck = now, ArenaKey = 1, RegDate = now };
+			Account a = new Account { UIdx = NextUIdx++, Uid = uid, Caramel = 10, Leaf = 500, InvenMax = InvenStart, Ticket = TicketMax, LastTicketCheck = now, ArenaKey = 1, RegDate = now, LastVisitDay = now / 86400 };
 			Accounts.Add(a);
 			if (uid.StartsWith("seed-"))
 				return a;
@@ -102,7 +111,7 @@ namespace GameServer
 
 	public class Account
 	{
-		public int UIdx, Caramel, Leaf, InvenMax, Ticket, LastTicketCheck, TicketYN = 1, ArenaKey, ArenaPoint, ArenaScore, TownCode, RegDate, CurrentCIdx, DailyVisits = 1;
+		public int UIdx, Caramel, Leaf, InvenMax, Ticket, LastTicketCheck, TicketYN = 1, ArenaKey, ArenaPoint, ArenaScore, TownCode, RegDate, CurrentCIdx, DailyVisits, LastVisitDay;
 		public string Uid, Name = string.Empty, Msg = string.Empty, Img = string.Empty, SnsId = string.Empty;
 		public long SessionKey;
 		public bool ReviewRewarded, Left;
@@ -158,7 +167,7 @@ namespace GameServer
 	public class Evolution
 	{
 		public int Idx, Iid, Status, Rate, StartTime;
-		public List<string> Helpers = new List<string>();
+		public List<int> Helpers = new List<int>();		// the helpers' uIdx, 0 for a caramel helper
 	}
 
 	public class ShopEntry

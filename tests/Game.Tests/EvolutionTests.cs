@@ -45,9 +45,16 @@ public class EvolutionTests
 		Assert.Equal(0, ItemSession.Call<EvolutionReqHelpSR>(Packet_id.EvolutionHelp, (sr, cb) => sr.RequestEvolutionHelp(cb, friends, evol.idx)).code);
 		Assert.All(friends, f => Assert.Equal(1, ItemSession.Server(s => s.Account(f).Mails.Count(m => m.Type == RecvMailType.Help && m.EvolIdx == evol.idx))));
 
+		// A caramel helper, then the panel listed again: its helpers (frndHelp) fill the first portrait and hide that slot's add button.
+		Assert.Equal(0, ItemSession.Call<EvolutionCashFriendSR>(Packet_id.EvolCashFriend, (sr, cb) => sr.RequestEvolutionCashFriend(cb, evol.idx)).code);
+		UIPanelManager.instance.GetComponent<DynamicUISystem>().DoLoadUI((int)MENU_TYPE.Evolution - 1, null, false, 0, 0);
+		UIButton[] add = Enumerable.Range(0, 3).Select(i => panel.transform.Find("m_addFriendButtons" + i).GetComponent<UIButton>()).ToArray();
+		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return !add[0].renderer.enabled; }, 300));
+		Assert.True(add[1].renderer.enabled);
+
 		var end = ItemSession.Call<EvolutionCashEndSR>(Packet_id.EvolCashEnd, (sr, cb) => sr.RequestEvolutionCashEnd(cb, evol.idx));
 		Assert.Equal(0, end.code);
-		Assert.Equal(10 - 5, ((RecvEvolCashEndData[])end.data)[0].dbCash);
+		Assert.Equal(10 - 2 - 5, ((RecvEvolCashEndData[])end.data)[0].dbCash);		// the helper's 2 and the finish's 5
 		Assert.Equal(-1, List().evDataIndex);
 		Assert.Equal(1003, ItemSession.Server(s => me.Items.Single(i => i.Iid == sword).Code));
 	}

@@ -69,6 +69,20 @@ public class FriendTests
 		Assert.Equal(cIdx, ((FriendProfileData)profile.data).fProfile.Single().cIdx);
 	}
 
+	// The mission helper list's random entry (sent as friend_cIdx 0): the answer names another player's character, which the mission's PC loads by its job.
+	[Fact]
+	public void RandomHelperComesAsAnotherPlayersCharacterTheMissionCanLoad()
+	{
+		ItemSession.Join("Helper");
+		var start = ItemSession.Call<MissionStartSR>(Packet_id.MissonStart, (sr, cb) => sr.RequestMissionStart(cb, new ReqMissionStartData { mCode = 1, friend_cIdx = 0 }));
+		Assert.Equal(0, start.code);
+		RecvMissionStartData got = ((RecvMissionStartData[])start.data)[0];
+		Assert.Equal((got.fName, got.fJob, got.fLevel), ItemSession.Server(s => (s.Char(got.fcIdx).Nick, s.Char(got.fcIdx).Job, s.Char(got.fcIdx).Level)));
+		MissionStartSR sr = NetworkTests.Packet<MissionStartSR>(Packet_id.MissonStart);
+		Friends.SetSelectedFriend(got, sr.ParseSkillList(got.fSkillInfo), sr.ParseEquipList(got.fEquipInfo));	// as the mission list's answer does
+		Assert.True(Friends.CheckAndLoadSelectedFriend());
+	}
+
 	[Fact]
 	public void FriendBonusExpIsPaidOnce()
 	{

@@ -62,18 +62,23 @@ public class InventoryTests
 		Assert.False(bag.isInvenFull());
 	}
 
+	// The price of each step is the one InventoryCtrler's lock row offers (UpdateInvenLock): 1000 leaf, 3000 leaf, then 15 caramel.
 	[Fact]
-	public void ExpandingTheBagCostsCaramelUntilItRunsOut()
+	public void ExpandingTheBagCostsWhatItsLockRowOffersAtEachStep()
 	{
 		GameServer.Account me = ItemSession.Join("Expand");
-		var first = ItemSession.Call<InventoryExpandSR>(Packet_id.InvenExpand, (sr, cb) => sr.RequestInvenExpand(cb));
-		Assert.Equal(0, first.code);
-		RecvInventoryExpand paid = (RecvInventoryExpand)first.data;
-		Assert.Equal(1, paid.costType);
-		Assert.Equal(5, paid.invenResult);		// 10 caramel less the 5 it costs
-		Assert.Equal(16, ItemSession.Server(s => me.InvenMax));
-		Assert.Equal(0, ItemSession.Call<InventoryExpandSR>(Packet_id.InvenExpand, (sr, cb) => sr.RequestInvenExpand(cb)).code);
-		Assert.Equal(-4, ItemSession.Call<InventoryExpandSR>(Packet_id.InvenExpand, (sr, cb) => sr.RequestInvenExpand(cb)).code);	// the charge prompt's code
-		Assert.Equal((0, 20), ItemSession.Server(s => (me.Caramel, me.InvenMax)));
+		(int costType, int balance) Expand(int code)
+		{
+			var answer = ItemSession.Call<InventoryExpandSR>(Packet_id.InvenExpand, (sr, cb) => sr.RequestInvenExpand(cb));
+			Assert.Equal(code, answer.code);
+			return (((RecvInventoryExpand)answer.data).costType, ((RecvInventoryExpand)answer.data).invenResult);
+		}
+		Expand(-4);										// 1000 leaf, the purse holds 500: the charge prompt's code
+		ItemSession.Server(s => (me.Leaf, me.Caramel) = (4000, 15));		// the account given enough for three steps
+		Assert.Equal((0, 3000), Expand(0));
+		Assert.Equal((0, 0), Expand(0));
+		Assert.Equal((1, 0), Expand(0));
+		Expand(-4);
+		Assert.Equal(24, ItemSession.Server(s => me.InvenMax));
 	}
 }

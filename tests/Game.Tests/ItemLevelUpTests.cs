@@ -21,10 +21,11 @@ public class ItemLevelUpTests
 		InventoryTests.Tap(inven, sword, "m_lvUpBtn");						// the tooltip's level-up opens ItemLvUpCtrler
 		ItemLvUpCtrler lvUp = Object.FindObjectOfType<ItemLvUpCtrler>();
 		Assert.True(EngineLoop.RunUntil(() => lvUp.PanelActivated, 300));
+		Assert.Equal("36", lvUp.transform.Find("m_priceLeaf").GetComponent<UIStateToggleBtn>().Text);		// the price shown: a level 1 special weapon's
 		TownTests.Press(lvUp, "m_yesBtn");
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return bag.GetInvenFromGUID(sword).level == 1; }, 300));
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("lvup-sword"));
-		Assert.Equal((1, 500 - 50), ItemSession.Server(s => (me.Items.Find(i => i.Iid == sword).Level, me.Leaf)));
+		Assert.Equal((1, 500 - 36, 500 - 36), ItemSession.Server(s => (me.Items.Find(i => i.Iid == sword).Level, me.Leaf, user.leaf)));	// the price shown, taken on both sides
 
 		Assert.Equal((int)PktRecvErrorCode.no_levelup_item, Enchant(sword, -200).code);	// no 600006 coupon in the bag
 		Assert.Equal(1, ItemSession.Server(s => me.Items.Find(i => i.Iid == sword).Level));

@@ -44,8 +44,12 @@ public class ModeTests
 		lock (GameServer.LocalGameServer.EnsureStarted().State)
 		{
 			Assert.Equal(tickets - SystemConstants.Cost.expeditionTicket, me.Ticket);
+			Assert.Equal(me.Ticket, ((SearchEndData)search.data).result.stamina);		// the tickets left, as the expedition panel reads them
 			Assert.Contains(me.Items, i => i.Code == drop.code);
 		}
+		while (ItemSession.Server(s => me.Ticket) > 0)
+			Assert.Equal(0, ItemSession.Call<SearchEndSR>(Packet_id.SearchEnd, (sr, cb) => sr.RequestSearch(cb, 1)).code);
+		Assert.Equal(-2, ItemSession.Call<SearchEndSR>(Packet_id.SearchEnd, (sr, cb) => sr.RequestSearch(cb, 1)).code);	// the mission list's ticket prompt (2002)
 	}
 
 	// Loads guard level "301" (three trees to keep alive, the waves of Xml/MobGen) and runs until wave 1 has spawned its two mobs (at 0 s and 2 s).

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 21: stamina, tickets and server time — stamina check, server clock, resurrect refused without a mission.
+// Job 21: stamina, tickets and server time — stamina check, server clock, starts refused when short, resurrect refused without a mission.
 public class StaminaTests
 {
 	[Fact]
@@ -49,6 +49,22 @@ public class StaminaTests
 		Assert.True(EngineLoop.RunUntil(() => user.ticket == TicketRechargeSyncTimer.c_ticketMax, 600));
 		EngineLoop.Run(1);
 		Assert.False(timer.isRunning);
+	}
+
+	// Short of stamina or tickets, a start is refused with -2: the code the mission list turns into its stamina prompt (2101).
+	[Fact]
+	public void StartsShortOfStaminaOrTicketsAreRefusedWithTheStaminaPromptsCode()
+	{
+		GameServer.Account me = ItemSession.Join("Tired");
+		int Mission() => ItemSession.Call<MissionStartSR>(Packet_id.MissonStart, (sr, cb) => sr.RequestMissionStart(cb, new ReqMissionStartData { mCode = 1 })).code;
+		int Arena() => ItemSession.Call<ArenaStartSR>(Packet_id.Arena_Start, (sr, cb) => sr.RequestArenaStart(cb, new ReqEnemyData { level = 1 })).code;
+		for (int i = 0; i < 6; i++)					// 30 stamina, 5 a start
+			Assert.Equal(0, Mission());
+		Assert.Equal(-2, Mission());
+		for (int i = 0; i < TicketRechargeSyncTimer.c_ticketMax; i++)
+			Assert.Equal(0, Arena());
+		Assert.Equal(-2, Arena());
+		Assert.Equal((0, 0), ItemSession.Server(s => (me.Chars[0].Stamina, me.Ticket)));
 	}
 
 	[Fact]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 5: town — join (the selected character's town data), change town for caramel.
+// Job 5: town — join (the selected character's town data), change town for caramel, once.
 public class TownTests
 {
 	// The start as far as the town: a first character, the tutorial prompt skipped, the town's main PC ready.
@@ -46,5 +46,17 @@ public class TownTests
 		lock (state)
 			Assert.Equal(user.caramel, state.AccountByUid("town-change").Caramel);
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "03_Loading", 300));
+
+		// In the new town a second move is refused: nothing is paid on either side and both keep the new town.
+		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain && ((TownSceneMain)SystemManager.Instance.sceneMain).ready, 600));
+		Assert.Equal("04_Town_2", Application.loadedLevelName);
+		caramel = user.caramel;
+		Press(Object.FindObjectOfType<TownInfoController>(), "m_newTownBtn");
+		Press(Object.FindObjectOfType<NewTownPanelController>(), "MigrateBtn");
+		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return GlobalUIManager.instance.MessageBox.isShown; }, 300));
+		Assert.Equal(DefaultDBAccessor.Instance.PopupTable.GetPreloadedRow(5008).text, GlobalUIManager.instance.MessageBox.transform.Find("m_msgText").GetComponent<SpriteText>().Text);	// the refusal's popup
+		lock (state)
+			Assert.Equal((caramel, 1), (state.AccountByUid("town-change").Caramel, state.AccountByUid("town-change").TownCode));
+		Assert.Equal((caramel, 1), (user.caramel, user.townCode));
 	}
 }

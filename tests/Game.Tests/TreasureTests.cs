@@ -28,6 +28,9 @@ public class TreasureTests
 		Assert.Equal(0, first.arenaKey);			// the one key is spent
 		Assert.Equal(first.rwItem, ItemSession.Server(s => me.Items.Find(i => i.Iid == first.itemIdx).Code));
 		Assert.Equal(4, ItemSession.Server(s => me.Items.Find(i => i.Iid == box).Pcs));
+		EngineLoop.Run(10);																// the menu's notice, matched to the box by its code: the combo counts the opening
+		int comboMax = (int)SystemManager.Instance.itemTbl.GetItem(2001).m_evolCooltime;
+		Assert.Equal(first.cnt < comboMax ? "x" + first.cnt : "MAX", Object.FindObjectOfType<TreasureBoxMenuView>().transform.Find("m_openCombo").GetComponent<SpriteText>().Text);
 		Assert.Equal((int)TreasureOpenError.NOT_ENOUGH_KEY, Open(view, () => GlobalUIManager.instance.MessageBox.isShown).ErrorNumber);
 		Assert.Equal(first.cnt, ItemSession.Server(s => me.BoxesOpened));
 	}
