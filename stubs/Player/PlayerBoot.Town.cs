@@ -30,7 +30,8 @@ public static partial class PlayerBoot
 		Set(boxes, "m_viewListItemPath", Prefab("Prefabs/UI/Scene/04/TreasureBoxMenuItem", typeof(TreasureBoxMenuView)));
 		TreasureBoxMenuView.Data box = new TreasureBoxMenuView.Data();
 		box.code = 2001;
-		Set(boxes, "m_boxData", new TreasureBoxMenuView.Data[] { box });	// the box the bag holds, opened with a key
+		TreasureBoxMenuView.Data wing = new TreasureBoxMenuView.Data { boxType = TreasureBoxMenuView.Data.BoxType.Wing, code = 3002, defaultPayType = TreasureBoxMenuView.Data.PayType.Caramel, isCashBox = true };
+		Set(boxes, "m_boxData", new TreasureBoxMenuView.Data[] { box, wing });	// the box the bag holds, opened with a key; the wing box, bought with caramel
 		scenePanels[(int)DynamicPanels.TreasureQuick] = boxes;
 		// the boss rush list (its row prefab, its info popup), the options with their pages, the arena's review prompt: panels of the scene
 		Panel<BossRushInfoPanelController>(Child<UIPanel>(panels.gameObject, "BossRushInfoPanel"), 1);

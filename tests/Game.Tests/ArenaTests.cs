@@ -80,7 +80,7 @@ public class ArenaTests
 	{
 		CombatNotifyInfo hit = new CombatNotifyInfo();
 		hit.notifyType = CombatNotifyType.OnDamage;
-		hit.damage = (int)who.parameter.curHP;
+		hit.damage = UnityEngine.Mathf.CeilToInt(who.parameter.curHP);
 		hit.caller = by ?? SystemManager.Instance.userInfo.user.m_combatAgent;
 		who.m_combatAgent.OnDamage(hit);
 	}

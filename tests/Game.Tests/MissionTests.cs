@@ -72,7 +72,7 @@ public class MissionTests
 		PcInfo user = SystemManager.Instance.userInfo.user;
 		CombatNotifyInfo hit = new CombatNotifyInfo();									// a hit as an attacker's agent delivers it
 		hit.notifyType = CombatNotifyType.OnDamage;
-		hit.damage = (int)user.parameter.curHP;
+		hit.damage = Mathf.CeilToInt(user.parameter.curHP);
 		user.m_combatAgent.OnDamage(hit);
 		EngineLoop.Run(2);
 		Assert.False(user.alive);

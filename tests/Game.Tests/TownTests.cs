@@ -35,6 +35,8 @@ public class TownTests
 	{
 		UserInfoSystem user = InTown("town-change", "Tomo");
 		Assert.Equal(30, user.selectedChar.staminaMax);
+		PcParameter stats = (PcParameter)SystemManager.Instance.characterSceneMain.mainPC.parameter;	// level 1: its attack, defence and MP through the passive skills' rows
+		Assert.True(stats.AttackPointBase > 0 && stats.DefencePointBase > 0 && stats.maxMP > 0);
 		int caramel = user.caramel;
 		Press(Object.FindObjectOfType<TownInfoController>(), "m_newTownBtn");		// the new town button, then its panel's migrate
 		Press(Object.FindObjectOfType<NewTownPanelController>(), "MigrateBtn");

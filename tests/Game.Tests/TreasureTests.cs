@@ -18,8 +18,8 @@ public class TreasureTests
 		TownTests.InTown("box-open", "Boxer");
 		TownTests.Press(null, "TreasureBtn");									// the town's treasure menu: the bag and the notice from the server
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "TreasureBoxMenuPanel"; }, 600));
-		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<TreasureBoxMenuView>() != null, 60));
-		TreasureBoxMenuView view = Object.FindObjectOfType<TreasureBoxMenuView>();
+		Assert.True(EngineLoop.RunUntil(() => View(2001) != null, 60));
+		TreasureBoxMenuView view = View(2001);
 		Assert.Equal("x5", view.transform.Find("m_boxCountText").GetComponent<SpriteText>().Text);	// the box's view counts the bag's five
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("box-open"));
 		int box = ItemSession.Server(s => me.Items.Find(i => i.Code == 2001).Iid);
@@ -33,17 +33,32 @@ public class TreasureTests
 	}
 
 	[Fact]
-	public void AWingBoxCostsCaramelUntilTheUserRunsShort()
+	public void TheMenuOffersTheWingBoxForCaramelUntilTheUserRunsShort()
 	{
-		GameServer.Account me = ItemSession.Join("Wing");
+		UserInfoSystem user = TownTests.InTown("box-wing", "Winger");
+		TownTests.Press(null, "TreasureBtn");
+		Assert.True(EngineLoop.RunUntil(() => View(3002) != null, 600));
+		TreasureBoxMenuView wing = View(3002);
+		MessageController box = GlobalUIManager.instance.MessageBox;
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("box-wing"));
 		for (int caramel = 5; caramel >= 0; caramel -= 5)
 		{
-			var wing = ItemSession.Call<TreasureWingOpenSR>(Packet_id.BoxWingOpen, (sr, cb) => sr.RequestTreasureWingOpen(cb, 7));
-			Assert.Equal(0, wing.code);
-			RecvTreasureWingOpen got = (RecvTreasureWingOpen)wing.data;
-			Assert.Equal(caramel, got.dbCash);
+			TownTests.Press(wing, "m_openBtn");								// the price prompt, then Yes: the wing open and its result
+			Assert.Equal("Open this box for 5 caramel?", box.transform.Find("m_msgText").GetComponent<SpriteText>().Text);
+			TownTests.Press(box, "m_btns0");
+			Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return user.caramel == caramel && UIPanelManager.instance.CurrentPanel.name == "TreasureResultPanel"; }, 600));
+			Assert.Equal(caramel, ItemSession.Server(s => me.Caramel));
+			RecvTreasureWingOpen got = (RecvTreasureWingOpen)typeof(TreasureBoxMenuController).GetField("m_recvWingData", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Object.FindObjectOfType<TreasureBoxMenuController>());
 			Assert.Equal(got.rwItem, ItemSession.Server(s => me.Items.Find(i => i.Iid == got.itemIdx).Code));
 		}
-		Assert.Equal((int)Packet_result.result_not_enough_cash, ItemSession.Call<TreasureWingOpenSR>(Packet_id.BoxWingOpen, (sr, cb) => sr.RequestTreasureWingOpen(cb, 7)).code);
+		TownTests.Press(wing, "m_openBtn");
+		TownTests.Press(box, "m_btns0");									// too little caramel: the charge prompt, nothing sent
+		Assert.Equal("Not enough caramel. Charge now?", box.transform.Find("m_msgText").GetComponent<SpriteText>().Text);
+	}
+
+	// The menu's view of the box of that code.
+	static TreasureBoxMenuView View(int code)
+	{
+		return System.Array.Find(Object.FindObjectsOfType<TreasureBoxMenuView>(), v => (int)typeof(TreasureBoxMenuView).GetField("m_boxCode", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(v) == code);
 	}
 }
