@@ -105,7 +105,8 @@ public class SceneController : MonoBehaviour
 		BundleLoadSystem bundleSys = SystemManager.Instance.bundleLoadSystem;
 		if (bundleSys.packageMode)
 		{
-			// Package mode loads the chapter's bundles first; the scene loader then loads the level.
+			// Package mode leaves the current chapter's bundles, loads the next's; the scene loader then loads the level.
+			bundleSys.ChapterLeave();
 			bundleSys.StartLoadChapterPackage(ChapterOf(sceneName), sceneName, null);
 		}
 		else

@@ -33,7 +33,7 @@ public class SceneInfomationLoader : MonoBehaviour
 		SystemManager sysMgr = SystemManager.Instance;
 		LocalUserInfoSystem localUserMgr = sysMgr.localUserInfo;
 		LocalCharacterInfo characterInfo = localUserMgr.CurrentCharInfo;
-		Debug.Log("chapterNum = "+chapterNum +"select_stage = "+characterInfo.select_stage);
+		Debug.Log("chapterNum = "+chapterNum +"select_stage = "+(characterInfo != null ? characterInfo.select_stage : 0));
 		TextAsset curInfo = m_commonTextInfo[0];
 		
 		switch(chapterNum)

@@ -74,6 +74,7 @@ namespace GameServer
 					return;
 				m_listener = new HttpListener();
 				m_listener.Prefixes.Add(Prefix);
+				m_listener.Prefixes.Add(Packs);
 				m_listener.Start();
 				Thread thread = new Thread(Serve) { IsBackground = true, Name = "LocalGameServer" };
 				thread.Start(m_listener);
@@ -111,10 +112,11 @@ namespace GameServer
 				catch (Exception) { return; }
 				try
 				{
-					string answer = Answer(context.Request);
-					if (answer == null)
+					byte[] body = Pack(context.Request.Url);
+					string answer = body != null ? null : Answer(context.Request);
+					if (body == null && answer == null)
 						context.Response.StatusCode = 404;
-					byte[] body = Encoding.UTF8.GetBytes(answer ?? string.Empty);
+					body = body ?? Encoding.UTF8.GetBytes(answer ?? string.Empty);
 					context.Response.ContentType = "application/json";
 					context.Response.OutputStream.Write(body, 0, body.Length);
 				}

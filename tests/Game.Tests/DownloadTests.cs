@@ -1,32 +1,52 @@
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 3: download and load game data — which packs need a download (split info against the files under the bundle root), and an icon pack read from its bundle.
+// Job 3: download and load game data — from the start in package mode (as shipped): the download prompt, the packs from the packs' host, the bundles opened through their loaders; and an icon read from its pack.
 public class DownloadTests
 {
-	[Fact]
-	public void OnlyPacksWithAMissingFileNeedADownload()
+	const string Prompt = "GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_btns";
+
+	// The start in package mode as far as the download prompt (popup 6007), on a player data folder that holds no packs.
+	static SystemManager Prompted()
 	{
-		SystemManager manager = PlayerBoot.Boot();
-		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is LogoAndLoginSceneMain, 300));
-		BundleLoadSystem bundles = manager.bundleLoadSystem;
-		string dir = "dl-" + System.Guid.NewGuid().ToString("N") + "/";
-		Directory.CreateDirectory(BundleLoadSystem.bundleRoot + dir);
-		File.WriteAllBytes(BundleLoadSystem.bundleRoot + dir + "a.bin", new byte[4]);
-		PlayerBoot.Set(bundles, "m_splitInfo", new TextAsset("//\n4:" + dir + "a.bin\n//\n4:" + dir + "b.bin\n"));
+		string packs = Application.persistentDataPath + "/Animus.app";
+		if (Directory.Exists(packs)) Directory.Delete(packs, true);
+		SystemManager manager = PlayerBoot.Boot(true);
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\"Message 6007\""), 600));
+		return manager;
+	}
 
-		bundles.ScanBundleRoot();
-		Assert.True(bundles.needDownload);
+	// No quits. Yes downloads every pack of the split info, the progress panel counting them, and opens the bundles through every loader, the loading
+	// progress rising to the end; the XML tables load from the bundles and the agreement shows. A second start needs no download.
+	[Fact]
+	public void PacksDownloadFromThePromptAndOpenThroughTheLoaders()
+	{
+		Prompted();
+		Assert.Null(Device.Press(Prompt + "1"));
+		Assert.True(Application.isQuitting);
 
-		File.WriteAllBytes(BundleLoadSystem.bundleRoot + dir + "b.bin", new byte[4]);
-		bundles.ScanBundleRoot();
-		Assert.False(bundles.needDownload);
-		bool ended = false;
-		bundles.CheckBundleDownLoad(www => ended = true);
-		Assert.True(ended);
-		Directory.Delete(BundleLoadSystem.bundleRoot + dir, true);
+		AgreementPanelController.Accepted = false;
+		SystemManager manager = Prompted();
+		DownloadProgressPanelCtrler download = GlobalUIManager.instance.DownloadProgress;
+		UIProgressBar loading = GlobalUIManager.instance.LoadingProgress.GetComponentsInChildren<UIProgressBar>(true)[0];
+		List<int> counted = new List<int>();
+		List<float> progress = new List<float>();
+		Assert.Null(Device.Press(Prompt + "0"));
+		Assert.True(EngineLoop.RunUntil(() => { counted.Add(download.fileDownloaded); progress.Add(loading.Value); return Device.Screen().Contains("AgreementPanel"); }, 3000));
+		Assert.Equal(3, download.fileMax);
+		Assert.Equal(new[] { 1, 2, 3, 4 }, counted.Distinct());
+		Assert.Equal(new[] { 0.1f, 0.4f, 0.6f, 1f }, progress.SkipWhile(p => p != 0.1f).Distinct());
+		foreach (string file in ((TextAsset)Resources.Load("Xml/Text/SplitInfo", typeof(TextAsset))).text.Split('\n').Where(line => line.Contains(":")))
+			Assert.Equal(long.Parse(file.Split(':')[0]), new FileInfo(BundleLoadSystem.bundleRoot + file.Split(':')[1]).Length);
+		Assert.All(manager.GetComponentsInChildren<XmlFilter>(), table => Assert.Equal(XML_LOAD_STATE.LOADED, table.GetType().GetProperty("loadState").GetValue(table)));
+
+		manager = PlayerBoot.Boot(true);
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("AgreementPanel"), 3000));
+		Assert.False(manager.bundleLoadSystem.needDownload);
 	}
 
 	// An icon is read from its pack under the bundle root (a zip bundle made here), then answered from the loader's cache.
