@@ -2,7 +2,7 @@
 // split info (Resources/Xml/Text/SplitInfo.txt: "//" opens each pack, then a "size:file" line for each bundle file it holds) in the layout
 // BundleLoadSystem.WriteBundle reads: a 1024-byte head, then each file at its size. A bundle file is the engine stand-in's zip (AssetBundle.cs)
 // holding the assets its pack info lists (s_bundleLists): a text asset with its content from Resources/, art as an empty entry; the zip's comment
-// pads it to its size.
+// pads it to its size (the split info leaves the tables' bundle, ShareData.bin, room to grow).
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -21,7 +21,8 @@ public class DownloadTests
 	}
 
 	// No quits. Yes downloads every pack of the split info, the progress panel counting them, and opens the bundles through every loader, the loading
-	// progress rising to the end; the XML tables load from the bundles and the agreement shows. A second start needs no download.
+	// progress rising to the end; the XML tables load from the bundles and the agreement shows. A second start needs no download and goes on to
+	// character select and the town.
 	[Fact]
 	public void PacksDownloadFromThePromptAndOpenThroughTheLoaders()
 	{
@@ -44,9 +45,21 @@ public class DownloadTests
 			Assert.Equal(long.Parse(file.Split(':')[0]), new FileInfo(BundleLoadSystem.bundleRoot + file.Split(':')[1]).Length);
 		Assert.All(manager.GetComponentsInChildren<XmlFilter>(), table => Assert.Equal(XML_LOAD_STATE.LOADED, table.GetType().GetProperty("loadState").GetValue(table)));
 
+		AgreementPanelController.Accepted = true;
 		manager = PlayerBoot.Boot(true);
-		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("AgreementPanel"), 3000));
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("LogoPanel"), 3000));
 		Assert.False(manager.bundleLoadSystem.needDownload);
+		// on to character select and the town, each scene loaded from its chapter's bundles
+		foreach (string press in new[] { "UIManager/LogoPanel/TouchBtn", "UIManager/LoginSelectPanel/LoginSelectPanel/m_guestBtn" })
+			Assert.Null(Device.Press(press));
+		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is CharSelectAndCreateSceneMain && Device.Screen().Contains("CharListItemLast"), 600));
+		Assert.Null(Device.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/CharListItemLast(Clone)"));
+		Assert.Null(Device.Type("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/m_inputField", "Packer"));
+		foreach (string press in new[] { "UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/CreateBtn", "UIManager/CharCreatePanel/CharCreateController/m_createBtn" })
+			Assert.Null(Device.Press(press));
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\"Message 8006\""), 600));
+		Assert.Null(Device.Press(Prompt + "1"));	// the tutorial skipped
+		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is TownSceneMain, 1200));
 	}
 
 	// An icon is read from its pack under the bundle root (a zip bundle made here), then answered from the loader's cache.
