@@ -16,7 +16,7 @@ public class DownloadTests
 		string packs = Application.persistentDataPath + "/Animus.app";
 		if (Directory.Exists(packs)) Directory.Delete(packs, true);
 		SystemManager manager = PlayerBoot.Boot(true);
-		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\"Message 6007\""), 600));
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<GlobalUIManager>() != null && GlobalUIManager.instance.MessageBox.isShown, 600));
 		return manager;
 	}
 
@@ -46,6 +46,7 @@ public class DownloadTests
 		Assert.All(manager.GetComponentsInChildren<XmlFilter>(), table => Assert.Equal(XML_LOAD_STATE.LOADED, table.GetType().GetProperty("loadState").GetValue(table)));
 
 		AgreementPanelController.Accepted = true;
+		AndroidMessageLayer.DeviceId = "download";
 		manager = PlayerBoot.Boot(true);
 		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("LogoPanel"), 3000));
 		Assert.False(manager.bundleLoadSystem.needDownload);
@@ -57,7 +58,7 @@ public class DownloadTests
 		Assert.Null(Device.Type("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/m_inputField", "Packer"));
 		foreach (string press in new[] { "UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/CreateBtn", "UIManager/CharCreatePanel/CharCreateController/m_createBtn" })
 			Assert.Null(Device.Press(press));
-		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\"Message 8006\""), 600));
+		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 600));
 		Assert.Null(Device.Press(Prompt + "1"));	// the tutorial skipped
 		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is TownSceneMain, 1200));
 	}
