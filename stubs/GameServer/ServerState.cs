@@ -11,6 +11,7 @@ namespace GameServer
 		public static readonly Dictionary<int, int[]> Catalog = new Dictionary<int, int[]>
 		{
 			{ 1001, new[] { 10, 1, 1003, 50, 36 } }, { 1002, new[] { 8, 1, 0, 0, 0 } }, { 1003, new[] { 50, 1, 0, 0, 41 } }, { 2001, new[] { 2, 99, 0, 0, 0 } },
+			{ 3001, new[] { 5, 99, 0, 0, 0 } },
 		};
 		// Mission codes of Resources/DB/MissionDescTBL.csv and their drops (Resources/Xml/MissionDropInfo.xml): code -> { chapter, stage, stage drops..., explore drop }.
 		public static readonly Dictionary<int, int[]> Missions = new Dictionary<int, int[]>
@@ -79,7 +80,7 @@ namespace GameServer
 			if (a.Friends.Count > 0)
 			{
 				Account from = Account(a.Friends[0]);
-				a.Mails.Add(new Mail { Idx = NextMail++, FromIdx = from.UIdx, Type = RecvMailType.Item, Name = from.Name, Code = 2001, Pcs = 3, RegDate = now });
+				a.Mails.Add(new Mail { Idx = NextMail++, FromIdx = from.UIdx, Type = RecvMailType.Item, Name = from.Name, Code = 3001, Pcs = 1, RegDate = now });
 				a.Mails.Add(new Mail { Idx = NextMail++, FromIdx = from.UIdx, Type = RecvMailType.Ticket, Name = from.Name, Pcs = 1, RegDate = now });
 			}
 			return a;

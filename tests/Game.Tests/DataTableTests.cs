@@ -19,7 +19,7 @@ public class DataTableTests
 
 		DefaultDBAccessor db = DefaultDBAccessor.Instance;
 		Assert.True(db.UIStringTable.HasPreloaded);
-		Assert.Equal("{0} left", db.UIStringTable.GetPreloadedRow(4201).text);
+		Assert.Equal("{0}d {1}h {2}m {3}s left", db.UIStringTable.GetPreloadedRow(4201).text);
 		Assert.Equal("Fighter", db.JobInfoTable.GetPreloadedRow(1).name);
 		string itemName = null;
 		db.ItemInfoTable.Query(1001, info => itemName = info.name);
