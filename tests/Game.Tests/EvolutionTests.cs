@@ -54,12 +54,17 @@ public class EvolutionTests
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => me.Caramel) == 10 - 2; }, 300));
 		EngineLoop.Run(5);
-		TownTests.Press(help, "m_closeBtn");								// then the finish now for caramel, OK
-		EngineLoop.Run(5);
-		TownTests.Press(panel, "m_evImmediateBtn");
+		TownTests.Press(help, "m_closeBtn");
+		// The panel listed again: its helpers (frndHelp) fill the first portrait and hide that slot's add button.
+		UIPanelManager.instance.GetComponent<DynamicUISystem>().DoLoadUI((int)MENU_TYPE.Evolution - 1, null, false, 0, 0);
+		UIButton[] add = Enumerable.Range(0, 3).Select(i => panel.transform.Find("m_addFriendButtons" + i).GetComponent<UIButton>()).ToArray();
+		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return !add[0].renderer.enabled; }, 300));
+		Assert.True(add[1].renderer.enabled);
+
+		TownTests.Press(panel, "m_evImmediateBtn");						// the finish now for caramel, OK
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => me.Evolutions.Count) == 0; }, 300));
-		Assert.Equal(10 - 2 - 5, ItemSession.Server(s => me.Caramel));
+		Assert.Equal(10 - 2 - 5, ItemSession.Server(s => me.Caramel));		// the helper's 2 and the finish's 5
 		Assert.Equal(1003, ItemSession.Server(s => me.Items.Single(i => i.Iid == sword).Code));
 	}
 }

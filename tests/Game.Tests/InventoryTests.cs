@@ -64,6 +64,26 @@ public class InventoryTests
 		Assert.Equal(0, ItemSession.Server(s => me.Items.Find(i => i.Iid == sword).EquipCIdx));
 	}
 
+	// Six items in the bag (three shields earned since the town join): a tap on the grid's sixth slot, row 2 column 1, sells that slot's item.
+	[Fact]
+	public void ATapOnTheSecondRowSellsThatSlotsItem()
+	{
+		UserInfoSystem user = TownTests.InTown("inven-row", "Rowan");
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("inven-row"));
+		for (int i = 0; i < 3; i++) ItemSession.Server(s => s.AddItem(me, 1002, 1));
+		InventoryCtrler inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
+		ItemManager bag = user.user.reactor.itemMgr;
+		Assert.True(EngineLoop.RunUntil(() => bag.GetInvenCount() == 6, 300));
+		UIIconSlot[] slots = inven.inven.GetComponentsInChildren<UIIconSlot>();
+		int fifth = ((ItemIcon)slots[4].icon).item_gu_id, sixth = ((ItemIcon)slots[5].icon).item_gu_id;
+		Tap(inven, sixth, "m_sellBtn");
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return bag.GetInvenCount() == 5; }, 300));
+		Assert.Null(bag.GetInvenFromGUID(sixth));
+		Assert.NotNull(bag.GetInvenFromGUID(fifth));
+		Assert.DoesNotContain(ItemSession.Server(s => me.Items.ConvertAll(i => i.Iid)), iid => iid == sixth);
+	}
+
 	[Fact]
 	public void TheBagHoldsInvenMaxItemsAndAStackGoesWithItsLastPiece()
 	{
@@ -90,21 +110,26 @@ public class InventoryTests
 		Answer(done);
 	}
 
+	// The price of each step is the one the lock row offers (UpdateInvenLock): 1000 leaf, 3000 leaf, then 15 caramel; short of it, the charge panel.
 	[Fact]
-	public void ExpandingTheBagCostsCaramelUntilItRunsOutAndThenOffersTheChargePanel()
+	public void ExpandingTheBagCostsWhatItsLockRowOffersAtEachStep()
 	{
 		UserInfoSystem user = TownTests.InTown("inven-expand", "Expa");
-		InventoryCtrler inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("inven-expand"));
+		InventoryCtrler inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
+		Expand(inven, () => GlobalUIManager.instance.MessageBox.isShown);		// 1000 leaf, the purse holds 500: the charge prompt, yes
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		ChargePanelController charge = GlobalUIManager.instance.ChargePanel;
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return charge.PanelActivated; }, 300));
+		TownTests.Press(charge.transform.parent, "m_dialogCloseButton");
+		ItemSession.Server(s => (me.Leaf, me.Caramel) = (4000, 15));		// the account given enough for three steps
 		Expand(inven, () => user.invenMax == 16);
-		Assert.Equal(5, user.caramel);								// 10 caramel less the 5 it costs
-		Assert.Equal(16, ItemSession.Server(s => me.InvenMax));
+		Assert.Equal(3000, user.leaf);
 		Expand(inven, () => user.invenMax == 20);
 		TownTests.Press(inven, "NextPageBtn");							// the next row to buy is on the bag's second page
-		Expand(inven, () => GlobalUIManager.instance.MessageBox.isShown);		// refused: the charge prompt
-		Assert.Equal((0, 20), ItemSession.Server(s => (me.Caramel, me.InvenMax)));
-		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return GlobalUIManager.instance.ChargePanel.PanelActivated; }, 300));
+		Expand(inven, () => user.invenMax == 24);
+		Assert.Equal((0, 0), (user.leaf, user.caramel));
+		Assert.Equal((24, 0, 0), ItemSession.Server(s => (me.InvenMax, me.Leaf, me.Caramel)));
 		TownTests.Press(inven, "CloseBtn");
 		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel.name != "InventoryPanel", 60));
 	}

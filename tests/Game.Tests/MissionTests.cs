@@ -47,6 +47,20 @@ public class MissionTests
 		Assert.Equal(StageMissionState.Open, ItemSession.Server(s => me.Chars[0].Missions[mCode + 1]));
 	}
 
+	// The helper list shows a recommended helper's stamina (-2, -3 in the list; -1, -2 to the server) as the login's Where answer gives it: a start with one charges that much.
+	[Fact]
+	public void ARecommendedHelpersStartCostsTheStaminaTheHelperListShows()
+	{
+		GameServer.Account me = ItemSession.Join("Rcmd");
+		int mCode = ItemSession.Server(s => me.Chars[0].Missions.First(m => m.Value == StageMissionState.Open).Key), stamina = ItemSession.Server(s => me.Chars[0].Stamina);
+		foreach ((int helper, int cost) in new[] { (-1, SystemConstants.Cost.rcmdFriendStamina), (-2, SystemConstants.Cost.uberRcmdFriendStamina) })
+		{
+			var start = ItemSession.Call<MissionStartSR>(Packet_id.MissonStart, (sr, cb) => sr.RequestMissionStart(cb, new ReqMissionStartData { mCode = mCode, friend_cIdx = helper }));
+			Assert.Equal(0, start.code);
+			Assert.Equal(stamina -= cost, ((RecvMissionStartData[])start.data)[0].stamina);
+		}
+	}
+
 	[Fact]
 	public void RescueMissionFailsAtItsLimitAndShowsTheFailPanel()
 	{
@@ -72,7 +86,7 @@ public class MissionTests
 		PcInfo user = SystemManager.Instance.userInfo.user;
 		CombatNotifyInfo hit = new CombatNotifyInfo();									// a hit as an attacker's agent delivers it
 		hit.notifyType = CombatNotifyType.OnDamage;
-		hit.damage = (int)user.parameter.curHP;
+		hit.damage = Mathf.CeilToInt(user.parameter.curHP);
 		user.m_combatAgent.OnDamage(hit);
 		EngineLoop.Run(2);
 		Assert.False(user.alive);
