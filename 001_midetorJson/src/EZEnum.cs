@@ -24,10 +24,10 @@ public enum ActorTransition
 	TargetLost,
 	Die,
 	Resurrection,
-	GoIdleState = Stand, GotoIdle = Stand, GoMoveState = Move, GotoMove = Move, ON_MOVE = Move, OnMove = Move, ON_ARRIVE = Arrive, OnArrive = Arrive, ArriveToIdle = Arrive,
-	GoActionMoveState = Action, GotoAction = Action, ON_ACTION = Action, OnAction = Action, OnDamaged = Ondamage, ON_LOST_TARGET = TargetLost, OnTargetLost = TargetLost,
+	GoIdleState = Stand, GotoIdle = Stand, GoMoveState = Move, GotoMove = Move, ON_MOVE = Move, OnMove = Move, ON_ARRIVE = Arrive, OnTargetLost = Arrive, ArriveToIdle = Arrive,
+	GoActionMoveState = Action, GotoAction = Action, ON_ACTION = Action, OnAction = Action, ON_LOST_TARGET = TargetLost, OnArrive = TargetLost,
 	GoDeadState = Die, GotoDead = Die, ON_DYING = Die, OnDead = Die, ResurrectToIdle = Resurrection, Revival = Resurrection, OnRespawn = Resurrection, ON_ENABLE = Resurrection,
-	Command, GoCombatState = Command, GotoCombat = Command, OnCommand = Command, ON_FIND_TARGET = Command, GoMoveSkillState, GotoSufferCombat, StopToIdle, ON_NONTARGET_ACTIONREACTION, READY,
+	Command, GoCombatState = Command, GotoCombat = Command, OnCommand = Command, ON_FIND_TARGET = Command, GoMoveSkillState, GotoSufferCombat, StopToIdle, ON_NONTARGET_ACTIONREACTION, OnDamaged = ON_NONTARGET_ACTIONREACTION, READY,
 }
 
 public enum GameMsgType
@@ -44,10 +44,10 @@ public enum GameMsgType
 	RequestMenu,
 	RequestAction,
 	Max,
-	Idle = Stand, MOVE = Move, MSG_MOVE = Move, ON_MOVE = Move, ON_ARRIVE = Arrive, ON_ACTION = Action, MSG_ACTION = Action, REQUEST_ACTION = RequestAction, Talk = RequestMenu,
+	Idle = Stand, MOVE = Move, MSG_ACTION = Move, ON_MOVE = Move, ON_ARRIVE = Arrive, ON_ACTION = Action, MSG_MOVE = Action, REQUEST_ACTION = RequestAction, Talk = RequestMenu,
 	ON_DMG = OnDamage, Damage = OnDamage, MSG_DAMAGED = OnDamage, OnHit = OnDamage, ON_DYING = OnDead, Die = OnDead, B_MSG_COMBAT_DEAD = OnDead,
 	TargetLost = OnTargetLost, ON_LOST_TARGET = OnTargetLost, MSG_TARGET_LOST = OnTargetLost, Revival = DoResurrection,
-	ON_REACTION = Max + 1, CheckBattle, OnTargetDie, Inspect, OpenedDoor, ON_CLICKMOUSE, MSG_GROGGY, End, B_MSG_RESET_FSM, StopPathMove, Msg_StopImmediate,
+	CheckBattle = Arrive, ON_REACTION = Max + 1, OnTargetDie, Inspect, OpenedDoor, ON_CLICKMOUSE, MSG_GROGGY, End, B_MSG_RESET_FSM, StopPathMove, Msg_StopImmediate,
 }
 
 

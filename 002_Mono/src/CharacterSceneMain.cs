@@ -129,6 +129,7 @@ public class CharacterSceneMain : BaseSceneMain
 		}
 
 		m_pointInputCtrler = Camera.main.GetComponent<PointDeviceController> ();
+		UIManager.instance.AddMouseTouchPtrListener( UpdateInput );
 		// Only Town and Mission scenes use the quarter-view camera; elsewhere it stays null.
 		if ( sceneid == SCENE_ID.Town || sceneid == SCENE_ID.Mission )
 		{

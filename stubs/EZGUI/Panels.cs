@@ -215,4 +215,15 @@ public class UIManager : MonoBehaviour
 	}
 
 	protected virtual void OnDestroy() { if (s_instance == this) s_instance = null; }
+
+	// each frame a finger is down the plug-in hands the pointer to its listeners (a touch here hits no control: a control is pressed through its own Press)
+	public delegate void PointerInfoDelegate(POINTER_INFO ptr);
+	PointerInfoDelegate m_pointerListeners;
+
+	public void AddMouseTouchPtrListener(PointerInfoDelegate del) { m_pointerListeners += del; }
+
+	protected virtual void Update()
+	{
+		if (Input.touchCount > 0 && m_pointerListeners != null) m_pointerListeners(new POINTER_INFO());
+	}
 }

@@ -9,8 +9,14 @@ public static partial class PlayerBoot
 		Sound();
 		UIPanelManager panels = Scene(SCENE_ID.Mission, main);
 		GameObject ui = Object.FindObjectOfType<GameUIManager>().gameObject;
-		Set(ui.AddComponent<ResultPanelManager>(), "m_missionClearPanelObject", Panel<MissionClearController>(Child<UIPanel>(panels.gameObject, "MissionClearPanel"), 1).gameObject);
+		MissionClearController clear = Panel<MissionClearController>(Child<UIPanel>(panels.gameObject, "MissionClear"), 1);
+		Set(clear, "m_successAudioClip_Path", "Sound/BGM/MissionSuccess");	// the music a clear changes to
+		Button((UIButton)Get(clear, "m_OKBtn"), clear, "OnOk");
+		string resultRow = Prefab("Prefabs/UI/Mission/ResultItem", typeof(ItemStatCompIcon));	// a row of the result's items found
+		Set(clear, "m_listItem_Path", resultRow);
+		Set(ui.AddComponent<ResultPanelManager>(), "m_missionClearPanelObject", clear.gameObject);
 		Panel<EndCountdownController>(Child<UIPanel>(panels.gameObject, "EndCountdownPanel"), 1);
+		Link(Child<DropItemMsgController>(Child<UIPanel>(panels.gameObject, "DropItemMsgPanel").gameObject, "DropItemMsgController"), 1);	// the line an opened drop shows
 		Link(Child<MissionDescriptionController>(ui, "MissionDesc"), 1);
 		InfoPanelController info = Child<InfoPanelController>(ui, "InfoPanel");
 		Set(info, "m_pauseBtn", Child<UIStateToggleBtn>(info.gameObject, "m_pauseBtn"));
@@ -20,32 +26,117 @@ public static partial class PlayerBoot
 		hud.SetActive(false);
 		BaseUiController baseUi = hud.AddComponent<BaseUiController>();
 		Set(baseUi, "m_infoPanel", info);
-		Set(baseUi, "m_RightButton", Child<Button2D>(hud, "RightButton").gameObject);
+		Set(baseUi, "m_LeftJoyStick", Child<Joystick>(hud, "LeftJoyStick").gameObject);	// the move stick: the lower left of the screen
+		GameObject attack = Child<UIButton>(hud, "RightButton").gameObject;	// the attack button: its control, and the Button2D following its taps
+		attack.AddComponent<Button2D>();
+		Set(baseUi, "m_RightButton", attack);
 		hud.SetActive(true);
+		// the HUD's skill slots (CombatSkillManager finds them by name), each tap running its skill
+		SkillIconManager skillIcons = Child<SkillIconManager>(ui, "SkillIconManager");
+		for (int i = 0; i < 3; i++) Button(Child<UIIconSlot>(skillIcons.gameObject, "Slot" + i), skillIcons, "OnIconClick_" + (i + 1));
+		foreach (int code in new int[] { 101, 102 }) SkillPrefab(FileSystemUtil.skillIconPath + "Skill_Icon_", code);
+		ItemIcons();	// the arms a character may wear
 		MissionFailController fail = Child<MissionFailController>(Child<UIPanel>(panels.gameObject, "MissionFailPanel").gameObject, "MissionFailController");
 		Set(fail, "m_baseController", baseUi);
 		Set(fail, "m_mainPanel", fail.transform.parent.GetComponent<UIPanel>());
 		Link(fail, 1);
+		Set(fail, "m_listItem_Path", resultRow);
+		Button((UIButton)Get(fail, "m_gotoTownBtn"), fail, "OnTownBtn");
+		Button((UIButton)Get(fail, "m_resurrectBtn"), fail, "OnResurrenctBtn");
+		Effects();
 		if (main != null) return;	// another mode's level: its own rule follows
 		Collect_Rescue_Rule rule = Object.FindObjectOfType<MissionSceneMain>().gameObject.AddComponent<Collect_Rescue_Rule>();
 		Set(rule, "m_requireRescueAmount", 2);
 		Set(rule, "m_limitDisableRescueCount", 3);
 		rule.gameObject.AddComponent<MissionRuleManager>();
-		// the HUD's skill slots (CombatSkillManager finds them by name) and the skill prefabs they take
-		GameObject skillIcons = Child<SkillIconManager>(ui, "SkillIconManager").gameObject;
-		for (int i = 0; i < 3; i++) Child<UIIconSlot>(skillIcons, "Slot" + i);
-		foreach (int code in new int[] { 101, 102 }) SkillPrefab(code);
+		RescueLevel(rule.GetComponent<MissionSceneMain>(), rule);
 	}
 
-	// Skill_Icon_nnnn, a skill's icon prefab: the skill with its parameters read from the active skill table by its code.
-	static void SkillPrefab(int code)
+	// The rescue level's placed parts: a pop trigger ahead of the start (two pigs that go for the PC), and three rescuables further on, each beset by a pig.
+	static void RescueLevel(MissionSceneMain main, Collect_Rescue_Rule rule)
 	{
-		GameObject go = Resources.Load(FileSystemUtil.skillIconPath + "Skill_Icon_" + code.ToString("0000")) as GameObject;
+		Npcs(main.npcMgr);
+		GameObject trigger = Placed(main.gameObject, "NpcPopTrigger", new Vector3(6f, 0f, 0f));
+		trigger.transform.localScale = new Vector3(2f, 2f, 12f);
+		trigger.AddComponent<MeshRenderer>();
+		trigger.AddComponent<Collider>().isTrigger = true;
+		NpcPopTrigger pop = trigger.AddComponent<NpcPopTrigger>();
+		Set(pop, "m_bPopAndAttack", true);
+		foreach (string none in new string[] { "m_SinglePopList", "m_GroupPopList" }) Set(pop, none, new Transform[0]);
+		Set(pop, "m_PreCreateNpcs", new NpcCombatAgent[0]);
+		NpcPopInfo[] pops = new NpcPopInfo[2];
+		for (int i = 0; i < pops.Length; i++)
+		{
+			pops[i] = new NpcPopInfo();
+			pops[i].m_npcID = 1;	// NpcList: Mob_Pig
+			pops[i].m_paramID = 1;	// NpcParameter: its level 1 stats
+			pops[i].m_popTransform = Child<Transform>(main.gameObject, "PopPos" + i);
+			pops[i].m_popTransform.position = new Vector3(9f, 0f, i * 2f - 1f);
+		}
+		Set(pop, "m_singlePopInfomations", pops);
+		trigger.SetActive(true);
+		for (int i = 0; i < 3; i++)
+		{
+			SufferingNpcInfo rescuable = Npc<SufferingNpcInfo>(Placed(main.npcMgr.gameObject, "Rescuable" + i, new Vector3(22f, 0f, i * 4f - 3f)), 1, Char_Identity.Npc);
+			Set(rescuable, "m_paramIndex", 3);
+			NpcInfo pig = Npc<NpcInfo>(Placed(main.npcMgr.gameObject, "Attacker" + i, new Vector3(23f, 0f, i * 4f - 3f)), 1, Char_Identity.Mob);
+			SelfAttacker attacked = rescuable.gameObject.AddComponent<SelfAttacker>();
+			Set(attacked, "m_AttackerNpcs", new NpcCombatAgent[] { (NpcCombatAgent)pig.m_combatAgent });
+			Set(attacked, "m_Rescuerule", rule);
+			rescuable.gameObject.SetActive(true);
+			pig.gameObject.SetActive(true);
+		}
+	}
+
+	// An object placed in the level, inactive until its parts are on.
+	static GameObject Placed(GameObject parent, string name, Vector3 at)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		go.transform.parent = parent.transform;
+		go.transform.position = at;
+		return go;
+	}
+
+	// The level's EffectManager: the damage numbers (a kind for each: the player's, an enemy's, a friend's, a miss ...) and the hit effects, blank prefabs.
+	static void Effects()
+	{
+		GameObject go = new GameObject("EffectManager");
+		go.SetActive(false);
+		go.AddComponent<EffectManager>();
+		string[] numbers = new string[6], hits = new string[6];
+		for (int i = 0; i < numbers.Length; i++)
+		{
+			GameObject number = Resources.Load(numbers[i] = "Data/Common/Prefabs/Effect/DamageNumber_" + i) as GameObject;
+			if (number.GetComponent<DamageEffect>() != null) continue;
+			DamageEffect effect = number.AddComponent<DamageEffect>();
+			SpriteText text = (SpriteText)Child(number, "Text", typeof(SpriteText), true);	// the number, with its rise-and-fade animation
+			text.gameObject.AddComponent<Animation>();
+			if (text.renderer == null) text.gameObject.AddComponent<MeshRenderer>();
+			Set(effect, "m_text", text);
+			Set(effect, "m_alphaChanger", Child(number, "AlphaChanger", typeof(VertexAlphaChanger), true));
+		}
+		for (int i = 0; i < hits.Length; i++)
+		{
+			GameObject hit = Resources.Load(hits[i] = "Data/Common/Prefabs/Effect/Hit_" + i) as GameObject;
+			if (hit.GetComponent<ComplexEffect>() == null) { hit.AddComponent<ComplexEffect>(); Child(hit, "Model", typeof(Animation), true); }
+		}
+		Set(Child<DamageEffectManager>(go, "DamageEffectManager"), "m_DamageEffects_Paths", numbers);
+		Set(Child<ComplexEffectManager>(go, "ComplexEffectManager"), "m_effect_Paths", hits);
+		go.SetActive(true);
+	}
+
+	// A skill's prefab (the player's Skill_Icon_nnnn, a friend's Friend_Skill_nnnn): the skill with its parameters read from the active skill table by its code.
+	static void SkillPrefab(string path, int code)
+	{
+		GameObject go = Resources.Load(path + code.ToString("0000")) as GameObject;
 		if (go.GetComponent<BaseSkill>() != null) return;
 		BaseSkill skill = go.AddComponent<BaseSkill>();
 		Set(skill, "m_aniEffectPaths", new string[0]);
 		Set(skill, "m_loadParamsFromXML", true);
 		Set(skill, "m_skillCode", code);
+		Set(skill, "m_aniID", CHAR_ANI_INDEX.Skill_1);
+		Set(skill, "m_damageZonePath", FileSystemUtil.m_boundPath + Bound<SkillBound>("SkillBoundary"));	// the reach it hits in
 	}
 
 	// 06_Arena: the mission level's objects with ArenaSceneMain (three spawn points) and the arena's result panel; Arena_Rule with its timer, wave data loader and panels.
@@ -199,15 +290,18 @@ public static partial class PlayerBoot
 			GameObject go = Resources.Load("Data/Common/Prefabs/Char/PC/Enemy/Enemy_" + enemy.jobString) as GameObject;
 			if (go.GetComponent<EnemyPCInfo>() == null) Npc<EnemyPCInfo>(go, job, Char_Identity.Mob);
 		}
-		GameObject skill = Resources.Load("Data/Common/Prefabs/Char/Skill/Friend/Friend_Skill_0101") as GameObject;	// the enemy PCs' active skill
-		if (skill.GetComponent<BaseSkill>() == null) skill.AddComponent<BaseSkill>();
+		SkillPrefab(FileSystemUtil.m_FriendSkillPath, 101);	// the friends' and enemy PCs' active skill
 	}
 
-	// A drop's prefab: blank, with its collider and trigger.
+	// A drop's prefab: blank, with its collider, landing sound and trigger.
 	static string Drop<T>(string path) where T : Component
 	{
 		GameObject go = Resources.Load(path) as GameObject;
-		if (go.GetComponent<T>() == null) { go.AddComponent<Collider>(); Link(go.AddComponent<T>(), 1, true); }
+		if (go.GetComponent<T>() != null) return path;
+		go.AddComponent<Collider>();
+		go.AddComponent<AudioSource>().clip = new AudioClip();
+		T drop = Link(go.AddComponent<T>(), 1, true);
+		if (drop is DropItemTrigger) Set(drop, "m_pickup_audio", new AudioClip());	// an item's pick-up sound
 		return path;
 	}
 
@@ -218,6 +312,7 @@ public static partial class PlayerBoot
 		Set(npc, "m_pathAgent", go.AddComponent<NavPathAgent>());
 		Set(npc, "m_charIdentity", side);
 		npc.m_combatAgent = go.AddComponent<NpcCombatAgent>();
+		Set(go.AddComponent<Weapon>(), "m_SoundClips", Clips(3));	// its own arms: the swing, hit and critical sounds
 		go.AddComponent<CombatObserver>();
 		go.AddComponent<AniEventObserver>();
 		return npc;
@@ -226,7 +321,9 @@ public static partial class PlayerBoot
 	// What the town and mission scenes share: the camera, the UI managers, and the scene main (with start point, marks and NPC manager).
 	static UIPanelManager Scene(SCENE_ID id, System.Type mainType = null)
 	{
-		new GameObject("Main Camera", typeof(Camera), typeof(PointDeviceController), typeof(QuarterViewCamCtrler), typeof(BaseScenemaCamCtrler), typeof(CameraVibrationEffect), typeof(FogImpact)).tag = "MainCamera";
+		GameObject camera = new GameObject("Main Camera", typeof(Camera), typeof(PointDeviceController), typeof(QuarterViewCamCtrler), typeof(BaseScenemaCamCtrler), typeof(CameraVibrationEffect), typeof(FogImpact));
+		camera.tag = "MainCamera";
+		Set(camera.GetComponent<PointDeviceController>(), "m_msgHandler", camera.AddComponent(id == SCENE_ID.Town ? typeof(PickInputHandler) : typeof(MissionInputHandler)));	// a touch on the ground: zoom, a cutscene's end
 		QuarterViewCamCtrler quarter = Camera.main.GetComponent<QuarterViewCamCtrler>();	// its view: 1 above the main PC, 6 out along (0, 3, -4)
 		quarter.m_viewHeight = 1f;
 		quarter.m_camRayDirection = new Vector3(0f, 3f, -4f);
@@ -251,45 +348,97 @@ public static partial class PlayerBoot
 		return panels;
 	}
 
-	// Data/Common/Prefabs/Char/PC/PC_n, the player characters CharFactory instantiates, with their base arms; and the citizens (friends walking in town).
+	// Data/Common/Prefabs/Char/PC/PC_n, the player characters CharFactory instantiates, with their base arms; the friends who help in a mission; and the citizens (friends walking in town).
 	static void PcPrefab()
 	{
 		for (int job = 1; job <= 4; job++)
 		{
 			GameObject go = Resources.Load("Data/Common/Prefabs/Char/PC/PC_" + job) as GameObject;
 			if (go.GetComponent<PcInfo>() != null) continue;
-			PcInfo pc = Character<PcInfo, PcController, PcFSMAgent>(go, job);
-			Set(pc, "m_pathAgent", go.AddComponent<NavPathAgent>());
-			Set(pc, "m_charIdentity", Char_Identity.Pc);
-			Set(pc, "m_job", (PC_JOB)job);
-			go.AddComponent<UserController>();
-			pc.m_combatAgent = go.AddComponent<PcCombatAgent>();
-			go.AddComponent<CombatObserver>();
-			go.AddComponent<AniEventObserver>();
+			PcInfo pc = Pc<PcInfo, UserController, PcFSMAgent, PcCombatAgent>(go, job);	// moved by the player's joystick and attack button
+			Set(pc.actorCtrler, "m_character", go.GetComponent<CharacterController>());
+			FriendInfo friend = Pc<FriendInfo, PcController, FriendFSMAgent, FriendCombatAgent>(Resources.Load("Data/Common/Prefabs/Char/PC/Friend/Friend_" + job) as GameObject, job);
+			Set(friend.fsmAgent, "m_autoAttack", true);	// fights what comes near its master
 			Character<CitizenCharInfo, ActorController, CitizenFSMAgent>(Resources.Load("Data/Common/Prefabs/Char/PC/Citizen/Citizen_" + job) as GameObject, job).gameObject.AddComponent<Manuable>();
 		}
+	}
+
+	// A player character's prefab: the character parts with its job, path agent and combat agent.
+	static I Pc<I, C, F, A>(GameObject go, int job) where I : PcInfo where C : PcController where F : ActorFSMAgent where A : BaseCombatAgent
+	{
+		I pc = Character<I, C, F>(go, job);
+		Set(pc, "m_pathAgent", go.AddComponent<NavPathAgent>());
+		Set(pc, "m_charIdentity", Char_Identity.Pc);
+		Set(pc, "m_job", (PC_JOB)job);
+		pc.m_combatAgent = go.AddComponent<A>();
+		go.AddComponent<CombatObserver>();
+		go.AddComponent<AniEventObserver>();
+		return pc;
 	}
 
 	// A character prefab: its info, controller, FSM, sound and costume (with the job's base arm) on the root, the model with its clips and bones below.
 	static I Character<I, C, F>(GameObject go, int job) where I : BaseCharInfo where C : BaseActorController where F : ActorFSMAgent
 	{
+		bool asset = go.transform.parent == null;	// a prefab's parts are assets; a character placed in a level has them in the scene
 		I info = go.AddComponent<I>();
 		go.AddComponent<CharacterController>();
-		Animation model = (Animation)Child(go, "Model", typeof(Animation), true);
+		Animation model = (Animation)Child(go, "Model", typeof(Animation), asset);
 		foreach (string clip in new string[] { "idle01", "idle02", "die01", "victory" }) model.AddClip(new AnimationClip(), clip);
-		model.gameObject.AddComponent<AnimationEventConnector>();
+		// the clips' event frames: each attack's hit, the skill's hit (a full action), the run's footstep
+		AnimationEventConnector events = model.gameObject.AddComponent<AnimationEventConnector>();
+		Set(events, "m_AttackAniEvents", new AttackAniEventInfo[] { AniEvent<AttackAniEventInfo>(CHAR_ANI_INDEX.AN_ATK_01), AniEvent<AttackAniEventInfo>(CHAR_ANI_INDEX.AN_ATK_02) });
+		Set(events, "m_SkillAniEventFrams", new SkillAniEventInfo[] { AniEvent<SkillAniEventInfo>(CHAR_ANI_INDEX.Skill_1) });
+		Set(events, "m_FootStepAniEventFrams", new DefaultAniEventInfo[] { AniEvent<DefaultAniEventInfo>(CHAR_ANI_INDEX.Run) });
 		Transform bone = model.transform;
-		foreach (string part in Find_char_bone_names.Bone_String[(int)Bone_ID.ApproxBody_SPINE].Split('/')) bone = (Transform)Child(bone.gameObject, part, typeof(Transform), true);
+		foreach (string part in Find_char_bone_names.Bone_String[(int)Bone_ID.ApproxBody_SPINE].Split('/')) bone = (Transform)Child(bone.gameObject, part, typeof(Transform), asset);
 		C ctrl = go.AddComponent<C>();
 		Set(Get(ctrl, "m_aniHandler"), "m_aniHandle", model);
 		Set(info, "m_actorCtrler", ctrl);
+		Set(ctrl, "m_charInfo", info);
 		Set(info, "m_fsmAgent", go.AddComponent<F>());
 		Set(info, "m_Sound", go.AddComponent<CharSoundManager>());
+		Set(info.soundMgr, "m_audioClips", Clips((int)EnumCharSoundType.Total));	// its footstep, death cry and last attack's shout
 		info.m_SelfTransform = go.transform;
-		Link(go.AddComponent<ActorCostumeChanger>(), 1, true);
+		Link(go.AddComponent<ActorCostumeChanger>(), 1, asset);
 		Set(info, "m_baseArmPath", "BaseArm_" + job);
-		GameObject arm = Resources.Load("Data/Common/Prefabs/Char/Item/BaseArm_" + job) as GameObject;
-		if (arm.GetComponent<Weapon>() == null) arm.AddComponent<Weapon>();
+		Arm(Resources.Load("Data/Common/Prefabs/Char/Item/BaseArm_" + job) as GameObject);
+		Bound<BoundCheck>("TargetBoundaryBase");	// the PC's menu reach
 		return info;
+	}
+
+	// An arm's prefab (a base arm, a weapon item): blank, with its Weapon, its reach in front of the owner and its swing, hit and critical sounds.
+	static void Arm(GameObject arm)
+	{
+		if (arm.GetComponent<Weapon>() != null) return;
+		Weapon weapon = arm.AddComponent<Weapon>();
+		Set(weapon, "m_damageZonePath", Bound<BoundCheck>("AttackBoundary"));
+		Set(weapon, "m_SoundClips", Clips(3));
+	}
+
+	// Blank sound clips, as many as asked.
+	static AudioClip[] Clips(int count)
+	{
+		AudioClip[] clips = new AudioClip[count];
+		for (int i = 0; i < count; i++) clips[i] = new AudioClip();
+		return clips;
+	}
+
+	// An animation event of a clip at its 3rd frame.
+	static T AniEvent<T>(CHAR_ANI_INDEX clip) where T : DefaultAniEventInfo, new()
+	{
+		T info = new T();
+		info.m_registAniID = clip;
+		AnimationEventInfo frame = new AnimationEventInfo();
+		frame.nFrame = 3;
+		info.m_aniEnventInfo = new AnimationEventInfo[] { frame };
+		return info;
+	}
+
+	// Data/Common/Prefabs/Char/Skill/Bound/name, a reach's prefab: blank, with its bound check.
+	static string Bound<T>(string name) where T : BoundCheck
+	{
+		GameObject go = Resources.Load(FileSystemUtil.m_boundPath + name) as GameObject;
+		if (go.GetComponent<T>() == null) go.AddComponent<T>();
+		return name;
 	}
 }

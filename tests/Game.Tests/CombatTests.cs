@@ -1,22 +1,81 @@
+using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 7: combat — a skill's damage and mana by its formulas, the combat rolls, the HP / MP rules.
+// Job 7: combat — a mission fought by touches (joystick, attack button, a skill, the friend, mobs that hit back), the combat rolls, the HP / MP rules.
 public class CombatTests
 {
-	[Fact]
-	public void SkillHitDealsItsFormulaDamageAndCostsItsMana()
+	// The joystick dragged from the lower left of the screen toward a place, a stretch at a time, until the PC stands that near it.
+	internal static void Walk(PcInfo pc, Vector3 to, float near)
 	{
-		PcInfo pc = EffectTests.Mission("Skill");							// the main PC's skills, loaded from their prefabs by the skill system
-		float hit = CombatManager.CalcDamage(100f, 100f, 50f);	// attack 100 on defence 50: 100 * (100 / 50 * 25)%
-		Assert.Equal(50f, hit);
-		BaseSkill strike = pc.reactor.activeSkilManager.FindSkill(0);	// 101 at level 1, its parameters from the active skill table
-		Assert.Equal(75, strike.CalcDamage(hit));				// 50 * (1.5 + 1 * 0)
-		Assert.Equal(10, strike.GetMP_Consumption());			// 10 * (1 + 1 * 0)
-		BaseSkill heal = pc.reactor.activeSkilManager.LoadSkill(pc, 1, 102);
-		heal.level = 2;										// as the skill system sets the level the server gave
-		Assert.Equal(600, heal.CalcDamage(50f));				// 50 * (2 + 2 * 5)
-		Assert.Equal(45, heal.GetMP_Consumption());				// 15 * (1 + 2 * 1)
+		for (int i = 0; i < 20 && Vector3.Distance(pc.transform.position, to) > near; i++)
+		{
+			Vector3 way = (to - pc.transform.position).normalized;
+			Device.Drag(new Vector2(200f, 200f), new Vector2(200f + way.x * 100f, 200f + way.z * 100f), Mathf.Clamp((int)(Vector3.Distance(pc.transform.position, to) * 3f), 2, 30));
+		}
+	}
+
+	// The attack button tapped until the mob is dead.
+	static void Fight(NpcInfo mob)
+	{
+		for (int i = 0; i < 60 && mob.alive; i++)
+		{
+			Assert.Null(Device.Press("BaseUI/RightButton"));
+			EngineLoop.Run(10);
+		}
+		Assert.False(mob.alive);
+	}
+
+	// The damage numbers on screen of a kind (the prefab's number: 0 the player's, 2 a friend's, 3 the player's critical ...).
+	static DamageEffect[] Shown(int kind)
+	{
+		return Object.FindObjectsOfType<DamageEffect>().Where(d => d.enabled && d.name.StartsWith("DamageNumber_" + kind)).ToArray();
+	}
+
+	// The rescue mission played by touches alone: the stick runs the PC into the pop trigger; the attack button, a skill and the friend beat the two pigs it sends
+	// (they chase and hit back, and drop coins); then the attackers of two rescuables; the clear panel plays its music, and the server opens the next mission.
+	[Fact]
+	public void ARescueMissionIsWonByTouches()
+	{
+		GameServer.Account me = MissionTests.StartMission("Touch");
+		int mCode = SceneController.Instance.m_select_mCode;
+		PcInfo pc = SystemManager.Instance.userInfo.user;
+		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);				// the stick pushed right: the PC runs right, into the pop trigger
+		Assert.True(pc.transform.position.x > 4f && Mathf.Abs(pc.transform.position.z) < 0.01f);
+		NpcInfo[] pigs = null;
+		Assert.True(EngineLoop.RunUntil(() => (pigs = Object.FindObjectsOfType<NpcInfo>().Where(n => n.name.StartsWith("Mob_Pig")).ToArray()).Length == 2, 60));
+
+		BaseSkill strike = pc.reactor.activeSkilManager.FindSkill(0);						// 101: 1.5 times the hit's damage, for 5 MP
+		float mp = pc.parameter.curMP, defence = pigs[0].parameter.DefencePoint;
+		Assert.True(EngineLoop.RunUntil(() => pigs.Any(p => Vector3.Distance(p.transform.position, pc.transform.position) < 3f), 60));	// the pigs come at the PC
+		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot0"));
+		Assert.Equal(mp - strike.GetMP_Consumption(), pc.parameter.curMP);
+		Assert.True(EngineLoop.RunUntil(() => Shown(0).Length + Shown(3).Length > 0, 30));	// the skill's hit, the player's first number
+		DamageEffect hit = Shown(0).Concat(Shown(3)).Single();
+		float critical = hit.name.StartsWith("DamageNumber_3") ? pc.m_combatAgent.GetCriticalDamageDiameter() : 1f;
+		Assert.InRange(int.Parse(hit.Text), strike.CalcDamage(CombatManager.CalcDamage(pc.parameter.AttackPointMin, pc.parameter.AttackPointMin, defence) * critical),
+			strike.CalcDamage(CombatManager.CalcDamage(pc.parameter.AttackPointMax, pc.parameter.AttackPointMax, defence) * critical));
+		Assert.True(EngineLoop.RunUntil(() => pc.parameter.curHP < pc.parameter.maxHP, 60));	// and hit back
+
+		foreach (NpcInfo pig in pigs)
+			Fight(pig);
+		Assert.Contains(Object.FindObjectsOfType<DamageEffect>(), d => d.name.StartsWith("DamageNumber_2") || d.name.StartsWith("DamageNumber_5"));	// the friend fought them too
+		Assert.NotEmpty(Object.FindObjectsOfType<DropCoinTrigger>());
+
+		foreach (string attacker in new string[] { "Attacker1", "Attacker0" })				// two rescuables freed of the pigs beating them
+		{
+			NpcInfo mob = GameObject.Find(attacker).GetComponent<NpcInfo>();
+			Walk(pc, mob.transform.position, 1.8f);
+			Fight(mob);
+		}
+		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "MissionClear", 600));
+		Assert.Equal("MissionSuccess", SoundManager.Instance.audio.clip.name);
+		Assert.True(SoundManager.Instance.audio.isPlaying);
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => me.Chars[0].Missions[mCode]) == StageMissionState.Cleared; }, 300));
+		Assert.Equal(StageMissionState.Open, ItemSession.Server(s => me.Chars[0].Missions[mCode + 1]));
+		Player.Press("UIManager/MissionClear/MissionClearController/m_OKBtn");					// the result taken: back to town
+		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain, 300));
 	}
 
 	[Fact]

@@ -3,48 +3,29 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 6: mission — a rescue mission loaded with the objects its scene holds; its rule's win and lose branches through MissionRuleManager.
+// Job 6: mission — a rescue mission entered as its start takes the player there; lost by play, its fail panel's buttons; success held back while dead.
 public class MissionTests
 {
-	// Loads mission level "205" (its scene holds a rescue rule: 2 rescues needed, 3 lost allowed) as the level load does; joins the game with a new character first unless already in.
-	static Collect_Rescue_Rule RescueMission(bool join = true)
+	// Into the first open mission with the first friend helping, as the mission list's start and its answer take the player there (the friend list's start, once on screen, takes this over).
+	internal static GameServer.Account StartMission(string prefix)
 	{
-		if (join)
-			ItemSession.Join("Rescue");
-		Application.LoadLevel("205");
-		EngineLoop.Run(2);
-		return Object.FindObjectOfType<Collect_Rescue_Rule>();
-	}
-
-	[Fact]
-	public void RescueMissionClearsOnItsLastRescue()
-	{
-		Collect_Rescue_Rule rule = RescueMission();
-		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
-		Assert.Equal(MissionState.Running, rule.missionState);
-		rule.IncRescueCount();
-		Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);
-		rule.IncRescueCount();
-		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);		// countdown, victory, then the clear panel
-		Assert.True(EngineLoop.RunUntil(() => rules.missionSuccess == MissionRuleManager.MissionSuccessState.Dialog, 300));
-		Assert.Equal(MissionState.Success, rule.missionState);
-		Assert.True(rules.isMissionEnd());
-	}
-
-	[Fact]
-	public void AStartedMissionClearedIsReportedAndOpensTheNext()
-	{
-		GameServer.Account me = ItemSession.Join("Msn");
+		GameServer.Account me = ItemSession.Join(prefix);
 		int mCode = ItemSession.Server(s => me.Chars[0].Missions.First(m => m.Value == StageMissionState.Open).Key);
-		var start = ItemSession.Call<MissionStartSR>(Packet_id.MissonStart, (sr, cb) => sr.RequestMissionStart(cb, new ReqMissionStartData { mCode = mCode }));
+		int friend = ItemSession.Server(s => s.Account(me.Friends[0]).Chars[0].CIdx);
+		var start = ItemSession.Call<MissionStartSR>(Packet_id.MissonStart, (sr, cb) => sr.RequestMissionStart(cb, new ReqMissionStartData { mCode = mCode, friend_cIdx = friend }));
 		Assert.Equal(0, start.code);
-		SceneController.Instance.m_select_mCode = mCode;											// as the mission list's start button and its answer
-		SystemManager.Instance.userInfo.Hero_logIdx = ((RecvMissionStartData[])start.data)[0].logIdx;
-		Collect_Rescue_Rule rule = RescueMission(false);
-		rule.IncRescueCount();
-		rule.IncRescueCount();
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => me.Chars[0].Missions[mCode]) == StageMissionState.Cleared; }, 1000));
-		Assert.Equal(StageMissionState.Open, ItemSession.Server(s => me.Chars[0].Missions[mCode + 1]));
+		RecvMissionStartData data = ((RecvMissionStartData[])start.data)[0];
+		PacketDef pd;
+		SystemManager.Instance.networkSRMgr.GetPacket(Packet_id.MissonStart, out pd);
+		MissionStartSR parse = (MissionStartSR)pd;
+		UserInfoSystem user = SystemManager.Instance.userInfo;									// as the mission list takes the answer: the mission, its log, the skills and the friend
+		SceneController.Instance.m_select_mCode = mCode;
+		user.Hero_logIdx = data.logIdx;
+		user.charInfoSystem.skillInfoSystem.OnSkillDataReceive(parse.ParseSkillList(data.skillInfo));
+		user.charInfoSystem.friendsManager.SetSelectedFriend(data, parse.ParseSkillList(data.fSkillInfo), parse.ParseEquipList(data.fEquipInfo));
+		Application.LoadLevel("201");															// chapter 1, stage 1: the list names chapter 1's levels 2nn
+		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is MissionSceneMain && ((MissionSceneMain)SystemManager.Instance.sceneMain).ready, 300));
+		return me;
 	}
 
 	// The helper list shows a recommended helper's stamina (-2, -3 in the list; -1, -2 to the server) as the login's Where answer gives it: a start with one charges that much.
@@ -61,26 +42,28 @@ public class MissionTests
 		}
 	}
 
+	// The rescue mission lost by play: the player runs into sight of the rescuables and no further, their pigs beat all three (the limit), the fail panel
+	// comes up and its town button reports the failure and goes back to town.
 	[Fact]
-	public void RescueMissionFailsAtItsLimitAndShowsTheFailPanel()
+	public void ARescueMissionIsLostWhenItsRescuablesFallAndTheFailPanelGoesBackToTown()
 	{
-		Collect_Rescue_Rule rule = RescueMission();
-		rule.IncDisableRescue();
-		rule.IncDisableRescue();
-		Assert.Equal(MissionState.Running, rule.missionState);
-		rule.IncDisableRescue();
-		Assert.Equal("MissionFailPanel", UIPanelManager.instance.CurrentPanel.name);
-		Assert.True(SystemManager.Instance.sceneMain.pause);						// the fail panel pauses the mission
-		rule.IncRescueCount();													// an ended mission counts no more rescues
-		Assert.Equal(0, rule.rescueCount);
-		SystemManager.Instance.sceneMain.pause = false;
-		Assert.Equal(MissionState.Fail, rule.missionState);
+		GameServer.Account me = StartMission("Lost");
+		int mCode = SceneController.Instance.m_select_mCode;
+		CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(14f, 0f, 0f), 1f);		// the rescuables (x 22) in sight: their pigs set on them
+		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "MissionFailPanel", 1500));
+		Assert.True(Object.FindObjectsOfType<SufferingNpcInfo>().All(r => !r.alive));
+		Assert.True(SystemManager.Instance.sceneMain.pause);							// the fail panel pauses the mission
+		Player.Press("UIManager/MissionFailPanel/MissionFailController/m_gotoTownBtn");
+		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain, 600));
+		Assert.Equal(0, ItemSession.Server(s => me.Chars[0].LogIdx));					// the mission's log closed, not cleared
+		Assert.Equal(StageMissionState.Open, ItemSession.Server(s => me.Chars[0].Missions[mCode]));
 	}
 
 	[Fact]
 	public void SuccessWaitsWhileThePlayerIsDeadAndRunsOnResurrection()
 	{
-		Collect_Rescue_Rule rule = RescueMission();
+		StartMission("Dead");
+		Collect_Rescue_Rule rule = Object.FindObjectOfType<Collect_Rescue_Rule>();
 		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
 		rule.IncRescueCount();
 		PcInfo user = SystemManager.Instance.userInfo.user;
@@ -93,9 +76,8 @@ public class MissionTests
 		Assert.Equal(ActorStateID.DEAD, user.fsmAgent.GetCurState().ID);
 		rule.IncRescueCount();
 		Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);	// held back while dead
-		SystemManager.Instance.DoResurrectPC();										// as the fail panel's resurrection does
-		rules.RecheckMissionSuccess();
-		Assert.True(user.alive);
+		Player.Press("UIManager/MissionFailPanel/MissionFailController/m_resurrectBtn");	// the fail panel's resurrection, paid on the server
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return user.alive; }, 300));
 		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
 	}
 }
