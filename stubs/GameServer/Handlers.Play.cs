@@ -6,8 +6,8 @@ namespace GameServer
 {
 	public partial class LocalGameServer
 	{
-		// Boss rush dungeons of Resources/Xml/BossRush.xml: id -> { level limit, item codes... }; their mission code is 10000 + id.
-		private static readonly int[][] s_bossRush = { new[] { 1, 5, 1003, 2001 } };
+		// Boss rush dungeons of Resources/Xml/BossRush.xml: id (their mission code, chapter 100 and up) -> { level limit, item codes... }.
+		private static readonly int[][] s_bossRush = { new[] { 10001, 5, 1003, 2001 } };
 
 		private object MissionList(Call c)
 		{
@@ -23,7 +23,7 @@ namespace GameServer
 			Character ch = c.NeedChar();
 			return s_bossRush.Select(b => new RecvBossRushList
 			{
-				code = b[0], lvLimit = b[1], done = ch.Missions.ContainsKey(10000 + b[0]) ? 1 : 0, udt = string.Empty, lvRecmd = b[1].ToString(),
+				code = b[0], lvLimit = b[1], done = ch.Missions.ContainsKey(b[0]) ? 1 : 0, udt = string.Empty, lvRecmd = b[1].ToString(),
 				searchItem = J(b.Skip(2).Select(code => new RecvBossRushItem { c = code, r = 1, n = 1 }).ToArray()),
 			}).ToArray();
 		}
@@ -32,7 +32,7 @@ namespace GameServer
 		{
 			ReqMissionStartData req = c.Data<ReqMissionStartData>();
 			Character ch = c.NeedChar();
-			int[] boss = s_bossRush.FirstOrDefault(b => 10000 + b[0] == req.mCode);
+			int[] boss = s_bossRush.FirstOrDefault(b => b[0] == req.mCode);
 			bool known = c.Req.gubun == "msnStartBoss" ? boss != null && ch.Level >= boss[1] && !ch.Missions.ContainsKey(req.mCode)
 				: ch.Missions.TryGetValue(req.mCode, out StageMissionState state) && state != StageMissionState.Lock;
 			if (!known)
@@ -120,7 +120,7 @@ namespace GameServer
 		{
 			int pIdx = c.Data<ReqDropItemOpenData>().pIdx;
 			Character ch = c.NeedChar();
-			int[] drops = ServerState.Missions.TryGetValue(ch.LogMission, out int[] m) ? m.Skip(2).Take(m.Length - 3).ToArray() : s_bossRush.Where(b => 10000 + b[0] == ch.LogMission).SelectMany(b => b.Skip(2)).ToArray();
+			int[] drops = ServerState.Missions.TryGetValue(ch.LogMission, out int[] m) ? m.Skip(2).Take(m.Length - 3).ToArray() : s_bossRush.Where(b => b[0] == ch.LogMission).SelectMany(b => b.Skip(2)).ToArray();
 			if (ch.LogIdx == 0 || drops.Length == 0)
 				return Fail((int)MissionEndError.Invalid_mCode);
 			return new[] { new RecvDropItemOpenData { code = drops[Math.Abs(pIdx) % drops.Length], pcs = 1 } };

@@ -15,6 +15,7 @@ namespace GameServer
 		public static readonly Dictionary<int, int[]> Missions = new Dictionary<int, int[]>
 		{
 			{ 1, new[] { 1, 1, 1001, 2001, 1002 } }, { 2, new[] { 1, 2, 2001, 1003 } },
+			{ 3, new[] { 2, 1, 2001, 1002 } }, { 4, new[] { 3, 1, 1002, 2001 } }, { 5, new[] { 3, 2, 1003, 1001 } },
 		};
 		public static readonly int[] SkillCodes = { 101, 102 };
 

@@ -148,7 +148,7 @@ public static partial class PlayerBoot
 		main.gameObject.AddComponent<MissionRuleManager>();
 	}
 
-	// 08_InfiniteDungeon: the mission level's objects with InfiniteDungeonSceneMain (green, the ground's tile and cliff materials, an environment per colour); Defeat_Elimination_Rule, a mob to beat.
+	// The infinite dungeon ("101", chapter 2's first stage): the mission level's objects with InfiniteDungeonSceneMain (green, the ground's tile and cliff materials, an environment per colour); Defeat_Elimination_Rule, a mob to beat.
 	static void InfiniteDungeon()
 	{
 		Mission(typeof(InfiniteDungeonSceneMain));

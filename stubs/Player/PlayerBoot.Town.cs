@@ -86,6 +86,7 @@ public static partial class PlayerBoot
 		}
 		Set(missions, "m_missionListItemPath", "Prefabs/UI/Town/MissionListItem");
 		scenePanels[(int)DynamicPanels.MissionList] = missions;
+		Menus(panels, main, scenePanels);
 		Set(dynamic, "m_panels", scenePanels);
 		Set(dynamic, "m_inventoryPanelPackPath", Pack("Prefabs/UI/Packs/InventoryPack", "InventoryPanel", typeof(InventoryCtrler), "ItemTooltip", typeof(ItemToolTipController), "TreasureOpenPanel", typeof(TreasureOpenPanelController)));
 		Set(dynamic, "m_itemShopPanelPackPath", Pack("Prefabs/UI/Packs/ItemShopPack", "ItemShopPanel", typeof(ItemShopController), "ItemShopTooltip", typeof(ItemShopTooltipController)));

@@ -3,23 +3,50 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 6: mission — a rescue mission loaded with the objects its scene holds; its rule's win and lose branches through MissionRuleManager.
+// Job 6: mission — started from the town's mission list with a helper; a rescue mission's rule, its win and lose branches through MissionRuleManager.
 public class MissionTests
 {
-	// Loads mission level "205" (its scene holds a rescue rule: 2 rescues needed, 3 lost allowed) as the level load does; joins the game with a new character first unless already in.
-	static Collect_Rescue_Rule RescueMission(bool join = true)
+	// From the town's mission list: the chapter's page, the stage, Start; in the helper select the row of the friend named, Start; runs until the mission level is in.
+	internal static void StartFromList(int chapter, int stage, string helper)
 	{
-		if (join)
-			ItemSession.Join("Rescue");
-		Application.LoadLevel("205");
+		MissionListPanelController list = TownTests.Open<MissionListPanelController>("MissionQuickBtn", "MissionListPanel");
+		for (int i = 0; i < 2; i++) TownTests.Press(list, "m_chapterSelectGroup/PrevChapterBtn");
+		for (int i = 1; i < chapter; i++) TownTests.Press(list, "m_chapterSelectGroup/NextChapterBtn");
+		list.transform.Find("m_missionList").GetComponentsInChildren<MissionInfo>()[stage - 1].CoverBtn.Press();
+		TownTests.Press(list, "m_missionStartBtn");
+		Helper(helper);
+	}
+
+	// The helper select (after a mission's or a boss rush dungeon's start): the row of the friend named, Start; runs until the level is in.
+	internal static void Helper(string nick)
+	{
+		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel.name == "FriendMissionSelectPanel", 300));
+		FriendMissionSelectListController helpers = Object.FindObjectOfType<FriendMissionSelectListController>();
+		helpers.GetComponentsInChildren<UIListItemContainer>().Single(row => ((FriendIdPair)row.Data).data.nick == nick).Press();
+		TownTests.Press(helpers, "m_startButton");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is MissionSceneMain; }, 600));
 		EngineLoop.Run(2);
+	}
+
+	// Waits for the clear panel, which the server's answer to the clear brings in and which pauses the mission, then lifts the pause.
+	internal static void ClearPanel()
+	{
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain.pause; }, 300));
+		SystemManager.Instance.sceneMain.pause = false;
+	}
+
+	// A level 5 character's first mission (level "201": its scene holds a rescue rule, 2 rescues needed, 3 lost allowed), Mina helping.
+	static Collect_Rescue_Rule RescueMission(string uid)
+	{
+		TownTests.InTown(uid, "Rescuer", 5);
+		StartFromList(1, 1, "Mina");
 		return Object.FindObjectOfType<Collect_Rescue_Rule>();
 	}
 
 	[Fact]
 	public void RescueMissionClearsOnItsLastRescue()
 	{
-		Collect_Rescue_Rule rule = RescueMission();
+		Collect_Rescue_Rule rule = RescueMission("msn-clear");
 		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
 		Assert.Equal(MissionState.Running, rule.missionState);
 		rule.IncRescueCount();
@@ -27,30 +54,31 @@ public class MissionTests
 		rule.IncRescueCount();
 		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);		// countdown, victory, then the clear panel
 		Assert.True(EngineLoop.RunUntil(() => rules.missionSuccess == MissionRuleManager.MissionSuccessState.Dialog, 300));
+		ClearPanel();
 		Assert.Equal(MissionState.Success, rule.missionState);
 		Assert.True(rules.isMissionEnd());
 	}
 
 	[Fact]
-	public void AStartedMissionClearedIsReportedAndOpensTheNext()
+	public void AMissionStartedFromTheListWithAHelperSpendsStaminaAndItsClearOpensTheNext()
 	{
-		GameServer.Account me = ItemSession.Join("Msn");
-		int mCode = ItemSession.Server(s => me.Chars[0].Missions.First(m => m.Value == StageMissionState.Open).Key);
-		var start = ItemSession.Call<MissionStartSR>(Packet_id.MissonStart, (sr, cb) => sr.RequestMissionStart(cb, new ReqMissionStartData { mCode = mCode }));
-		Assert.Equal(0, start.code);
-		SceneController.Instance.m_select_mCode = mCode;											// as the mission list's start button and its answer
-		SystemManager.Instance.userInfo.Hero_logIdx = ((RecvMissionStartData[])start.data)[0].logIdx;
-		Collect_Rescue_Rule rule = RescueMission(false);
+		Collect_Rescue_Rule rule = RescueMission("msn-start");
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("msn-start"));
+		UserInfoSystem user = SystemManager.Instance.userInfo;
+		Assert.Equal("201", Application.loadedLevelName);
+		Assert.Equal(30 - 5, user.selectedChar.stamina);
+		Assert.Equal(30 - 5, ItemSession.Server(s => me.Chars[0].Stamina));
+		Assert.Equal("Mina", user.charInfoSystem.friendsManager.GetSelectedFriend().nick);
 		rule.IncRescueCount();
 		rule.IncRescueCount();
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => me.Chars[0].Missions[mCode]) == StageMissionState.Cleared; }, 1000));
-		Assert.Equal(StageMissionState.Open, ItemSession.Server(s => me.Chars[0].Missions[mCode + 1]));
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => me.Chars[0].Missions[1]) == StageMissionState.Cleared; }, 1000));
+		Assert.Equal(StageMissionState.Open, ItemSession.Server(s => me.Chars[0].Missions[2]));
 	}
 
 	[Fact]
 	public void RescueMissionFailsAtItsLimitAndShowsTheFailPanel()
 	{
-		Collect_Rescue_Rule rule = RescueMission();
+		Collect_Rescue_Rule rule = RescueMission("msn-fail");
 		rule.IncDisableRescue();
 		rule.IncDisableRescue();
 		Assert.Equal(MissionState.Running, rule.missionState);
@@ -66,7 +94,7 @@ public class MissionTests
 	[Fact]
 	public void SuccessWaitsWhileThePlayerIsDeadAndRunsOnResurrection()
 	{
-		Collect_Rescue_Rule rule = RescueMission();
+		Collect_Rescue_Rule rule = RescueMission("msn-dead");
 		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
 		rule.IncRescueCount();
 		PcInfo user = SystemManager.Instance.userInfo.user;

@@ -3,27 +3,13 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 8: other modes — the boss rush list and entry, the expedition (search) of a cleared stage.
+// Job 8: other modes — each entered from its town menu (the mission list's guard, door and infinite dungeon stages, the boss rush list's dungeon), the expedition (search) of a cleared stage.
 public class ModeTests
 {
 	static int MissionStart(int mCode)
 	{
 		var start = ItemSession.Call<MissionStartSR>(Packet_id.MissonStart, (sr, cb) => sr.RequestMissionStart(cb, new ReqMissionStartData { mCode = mCode }));
 		return start.code == 0 ? ((RecvMissionStartData[])start.data)[0].logIdx : start.code;
-	}
-
-	[Fact]
-	public void BossRushPanelMergesTheServersListAndEntryNeedsItsLevel()
-	{
-		TownTests.InTown("mode-boss", "Bossy");
-		TownTests.Press(null, "BossRushBtn");		// the town's boss rush quick menu
-		BossRushPanelController panel = Object.FindObjectOfType<BossRushPanelController>();
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain.GameUIMgr.activePanel == panel; }, 3000));
-		BossRushData dungeon = SystemManager.Instance.bossRushData.GetBossRushData(1);
-		Assert.Equal(5, dungeon.m_levelReq);
-		Assert.Equal(1, dungeon.m_remainEnterCount);
-		Assert.True(dungeon.m_available);
-		Assert.Equal(200, MissionStart(10000 + dungeon.m_code));
 	}
 
 	[Fact]
@@ -48,12 +34,19 @@ public class ModeTests
 		}
 	}
 
-	// Loads guard level "301" (three trees to keep alive, the waves of Xml/MobGen) and runs until wave 1 has spawned its two mobs (at 0 s and 2 s).
-	static Protection_Guard_Rule GuardMission()
+	// A level 5 character in town with the missions before the one given cleared on the server, that mission started from the list with Mina helping.
+	static void FromList(string uid, int mCode)
 	{
-		ItemSession.Join("Guard");
-		Application.LoadLevel("301");
-		EngineLoop.Run(2);
+		TownTests.InTown(uid, "Moder", 5);
+		ItemSession.Server(s => { for (int m = 1; m <= mCode; m++) s.AccountByUid(uid).Chars[0].Missions[m] = m < mCode ? StageMissionState.Cleared : StageMissionState.Open; return mCode; });
+		MissionTests.StartFromList(GameServer.ServerState.Missions[mCode][0], GameServer.ServerState.Missions[mCode][1], "Mina");
+	}
+
+	// The guard mission (chapter 3's first stage, level "301": three trees to keep alive, the waves of Xml/MobGen), run until wave 1 has spawned its two mobs (at 0 s and 2 s).
+	static Protection_Guard_Rule GuardMission(string uid)
+	{
+		FromList(uid, 4);
+		Assert.Equal("301", Application.loadedLevelName);
 		Protection_Guard_Rule rule = Object.FindObjectOfType<Protection_Guard_Rule>();
 		Assert.True(EngineLoop.RunUntil(() => rule.missionState == MissionState.Running && Mobs().Length == 2, 900));
 		return rule;
@@ -67,20 +60,21 @@ public class ModeTests
 	[Fact]
 	public void GuardMissionSpawnsItsMobGenWaveAndClearsWhenTheLastWaveIsBeaten()
 	{
-		Protection_Guard_Rule rule = GuardMission();
+		Protection_Guard_Rule rule = GuardMission("mode-guard");
 		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
 		ArenaTests.Kill(Mobs()[0]);
 		Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);
 		ArenaTests.Kill(Mobs().Single(n => n.alive));
 		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);	// no wave after the last: cleared
 		Assert.True(EngineLoop.RunUntil(() => rules.missionSuccess == MissionRuleManager.MissionSuccessState.Dialog, 300));
+		MissionTests.ClearPanel();
 		Assert.Equal(MissionState.Success, rule.missionState);
 	}
 
 	[Fact]
 	public void GuardMissionFailsWhenATreeFalls()
 	{
-		Protection_Guard_Rule rule = GuardMission();
+		Protection_Guard_Rule rule = GuardMission("mode-tree");
 		NpcInfo tree = GameObject.Find("Tree1").GetComponent<NpcInfo>();
 		ArenaTests.Kill(tree, Mobs()[0].m_combatAgent);							// a mob's hit takes the tree's last HP
 		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "MissionFailPanel", 30));
@@ -91,9 +85,8 @@ public class ModeTests
 	[Fact]
 	public void DoorMissionRunsItsWavesFromTheDoorAndClearsOnlyWhenItsOneTargetFalls()
 	{
-		ItemSession.Join("Door");
-		Application.LoadLevel("302");
-		EngineLoop.Run(2);
+		FromList("mode-door", 5);												// chapter 3's second stage, level "302"
+		Assert.Equal("302", Application.loadedLevelName);
 		Defeat_Door_Rule rule = Object.FindObjectOfType<Defeat_Door_Rule>();
 		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
 		Assert.True(EngineLoop.RunUntil(() => rule.missionState == MissionState.Running, 300));	// the PC, at the start, stands on the start trigger
@@ -107,14 +100,20 @@ public class ModeTests
 		Assert.False(((GameTimer)typeof(Defeat_Door_Rule).GetField("m_gameTimer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(rule)).IsRunning);
 	}
 
+	// The town's boss rush list merges the server's list into the table's dungeons; a dungeon's enter, with Mina helping, starts its boss event (level 07_BossEvent).
 	[Fact]
-	public void BossEventListsTheBossRushBossesAndClearsWhenTheyFallNotItsMinions()
+	public void BossRushDungeonEntersTheBossEventWhichClearsWhenItsBossesFallNotItsMinions()
 	{
-		ItemSession.Join("Event");
-		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.bossRushData.loadState == XML_LOAD_STATE.LOADED, 300));
-		SceneController.Instance.m_select_mCode = 1;							// the boss rush dungeon entered (its boss 2, its minion 1)
-		Application.LoadLevel("07_BossEvent");
-		EngineLoop.Run(2);
+		TownTests.InTown("mode-boss", "Bossy", 5);
+		TownTests.Press(null, "BossRushBtn");
+		BossRushListItem row = null;
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return (row = Object.FindObjectOfType<BossRushListItem>()) != null; }, 3000));
+		BossRushData dungeon = SystemManager.Instance.bossRushData.GetBossRushData(10001);
+		Assert.Equal((5, 1, true), (dungeon.m_levelReq, dungeon.m_remainEnterCount, dungeon.m_available));
+		TownTests.Press(row, "m_enterBtn");
+		MissionTests.Helper("Mina");
+		Assert.Equal("07_BossEvent", Application.loadedLevelName);
+		Assert.Equal(10001, ItemSession.Server(s => s.AccountByUid("mode-boss").Chars[0].LogMission));	// its boss 2, its minion 1
 		Defeat_List_Rule rule = Object.FindObjectOfType<Defeat_List_Rule>();
 		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
 		System.Collections.IDictionary field = (System.Collections.IDictionary)typeof(BossEventSceneMain).GetField("m_fieldSubordinates", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(SystemManager.Instance.missionSceneMain);
@@ -129,9 +128,7 @@ public class ModeTests
 	[Fact]
 	public void InfiniteDungeonDressesTheSharedGroundInItsColourAndGivesItBackOnLeaving()
 	{
-		ItemSession.Join("Deep");
-		Application.LoadLevel("08_InfiniteDungeon");
-		EngineLoop.Run(2);
+		FromList("mode-deep", 3);												// chapter 2's first stage, level "101"
 		InfiniteDungeonSceneMain main = Object.FindObjectOfType<InfiniteDungeonSceneMain>();
 		Assert.True(EngineLoop.RunUntil(() => main.isInitialized, 300));
 		System.Reflection.BindingFlags own = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;

@@ -15,6 +15,16 @@ public class TownTests
 		return user;
 	}
 
+	// The start as far as the town with a character of the level given (its tutorial done), made on the server before the login: character select's join.
+	internal static UserInfoSystem InTown(string uid, string nick, int level)
+	{
+		ItemSession.Server(s => s.NewAccount(uid, 0).AddChar(s, nick, 1, level).Tut = 1006);
+		Press(CharacterTests.CharSelect(uid), "m_joinBtn");
+		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain && ((TownSceneMain)SystemManager.Instance.sceneMain).ready, 600));
+		EngineLoop.Run(30);
+		return SystemManager.Instance.userInfo;
+	}
+
 	// A tap on the control of that name under the object given (the scene's names: a field's name, or a town button's).
 	internal static void Press(Component under, string name)
 	{
