@@ -792,9 +792,10 @@ public enum TutorialNotifyInfoType
 {
 	StateUpdate,
 	StateCommitted,
+	TextCommitted,
 	Unknown = -1,
 	NEW_CHUNK = StateUpdate, InChunk = StateUpdate, CHUNK_ENTER = StateUpdate, OnInState = StateUpdate, Enable = StateUpdate, Tutorial = StateUpdate, Bubble = StateUpdate,
-	BUTTON_CLICK = StateUpdate, Begin_Request_Packet = StateUpdate, DESTINATION_POINTING = StateUpdate, TextCommitted = StateCommitted,
+	BUTTON_CLICK = StateUpdate, Begin_Request_Packet = StateUpdate, DESTINATION_POINTING = StateUpdate,
 }
 
 public struct ReqTutorialStatus

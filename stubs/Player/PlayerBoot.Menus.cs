@@ -16,7 +16,7 @@ public static partial class PlayerBoot
 		FriendMissionSelectListController helpers = Child<FriendMissionSelectListController>(select.gameObject, "FriendMissionSelectListController");
 		Set(helpers, "m_mainPanel", Child<UIPanel>(select.gameObject, "FriendMissionSelectPopup"));
 		Set(helpers, "m_missionListCtrler", missions);
-		foreach (string row in new string[] { "m_friendlistItem_Path", "m_randomFriendItemPath", "m_rcmdFriendItemPath", "m_uberRcmdFriendItemPath" }) Set(helpers, row, FriendItem());
+		foreach (string rows in new string[] { "m_friendlistItem_Path", "m_randomFriendItemPath", "m_rcmdFriendItemPath", "m_uberRcmdFriendItemPath" }) Set(helpers, rows, FriendItem());
 		helpers.deactiveRendererWhenStart = true;
 		Parts(Link(helpers, 2));
 		Button((UIButton)Get(helpers, "m_startButton"), helpers, "OnStartBtn");
@@ -24,6 +24,87 @@ public static partial class PlayerBoot
 		Buttons(helpers.gameObject, helpers, "CloseBtn:OnCloseBtn");
 		scenePanels[(int)DynamicPanels.FriendMissionSelect] = helpers;
 		for (int job = 1; job <= 4; job++) Helper(job);
+		// the arena, opened by the town's arena button: the paged ranking (a row for each player, the last row's invite), its tabs, the reward info popup, the recommended weapon and armour
+		ArenaRewardInfoPanelCtrler rewards = Panel<ArenaRewardInfoPanelCtrler>(Child<UIPanel>(panels.gameObject, "ArenaRewardInfoPanel"), 2);
+		Fill(rewards, "m_views", 3);
+		Buttons(rewards.gameObject, rewards, "CloseBtn:OnCloseBtn");
+		rewards.deactiveRendererWhenStart = true;
+		UIPanel arenaPanel = Child<UIPanel>(panels.gameObject, "ArenaPanel");
+		arenaPanel.gameObject.SetActive(false);
+		ArenaPanelController arena = Panel<ArenaPanelController>(arenaPanel, 2);
+		Set(Get(arena, "m_pagedList"), "m_itemPerPage", 10);
+		Set(arena, "m_rankingListItemPath", Prefab("Prefabs/UI/Scene/04/ArenaRankingItem", typeof(ArenaRankingItem)));
+		Link((Component)Get((Resources.Load("Prefabs/UI/Scene/04/ArenaRankingItem") as GameObject).GetComponent<ArenaRankingItem>(), "m_back"), 1, true);	// the row's back with its toggle
+		Set(arena, "m_friendInviteItemPath", Prefab("Prefabs/UI/Scene/04/ArenaFriendInviteItem", typeof(ArenaFriendInviteItem)));
+		RecommendItemGroup recommend = (RecommendItemGroup)Get(arena, "m_recommendGroup");
+		Fill(recommend, "m_recommendView", 2);
+		RecommendItemGroup.ViewOption[] options = { new RecommendItemGroup.ViewOption(), new RecommendItemGroup.ViewOption() };
+		options[1].type = RecommendItemGroup.ItemType.Armor;
+		Set(recommend, "m_viewOptions", options);
+		Button((UIRadioBtn)Get(arena, "m_friendRankingTab"), arena, "OnFriendRankingTab");
+		Button((UIRadioBtn)Get(arena, "m_globalRankingTab"), arena, "OnGlobalRankingTab");
+		Buttons(arena.gameObject, arena, "StartBtn:OnStartBtn", "CloseBtn:OnCloseBtn", "RewardInfoBtn:OnRewardInfoBtn");
+		arena.deactiveRendererWhenStart = true;
+		arenaPanel.gameObject.SetActive(true);
+		scenePanels[(int)DynamicPanels.Arena] = arena;
+		TownInfoController info = (TownInfoController)Get(main, "m_townInfoController");
+		Button(Child<UIButton>(info.gameObject, "ArenaBtn"), info, "OnArenaBtn");
+		// the SNS friends to invite, opened by the town's invite button and the arena list's last row: a page of friends, the three invitation rewards
+		UIPanel invitePanel = Child<UIPanel>(panels.gameObject, "ArenaFriendPanel");
+		ArenaFriendPanelController invite = Child<ArenaFriendPanelController>(invitePanel.gameObject, "ArenaFriendPanelController");
+		Set(invite, "m_mainPanel", invitePanel);
+		Set(invite, "m_pagedList", Link(Child<PagedScrollList>(invite.gameObject, "m_pagedList"), 1));	// its own list, not the arena's
+		Set(Link(invite, 2).GetComponentInChildren<PagedScrollList>(), "m_itemPerPage", 10);
+		Set(invite, "m_friendListItemPath", Prefab("Prefabs/UI/Scene/04/ArenaFriendListItem", typeof(ArenaFriendListItem)));
+		Fill(invite, "m_rewardView", 3);
+		Buttons(invite.gameObject, invite, "CloseBtn:OnCloseBtn");
+		invite.deactiveRendererWhenStart = true;
+		scenePanels[(int)DynamicPanels.ArenaFriendInvite] = invite;
+		// the mailbox: its list with a row prefab (sender, text, the item's icon, the get / accept / ticket buttons the mail's type switches between, delete)
+		MailboxController mail = Panel<MailboxController>(Child<UIPanel>(panels.gameObject, "MailboxPanel"), 2);
+		MailListItem row = (Resources.Load(Prefab("Prefabs/UI/Scene/04/MailListItem", typeof(MailListItem))) as GameObject).GetComponent<MailListItem>();
+		if (((ButtonSwitch)Get(row, "m_buttonSwitch")).GetComponent<Collider>() == null)
+		{
+			Set(Get(row, "m_buttonSwitch"), "m_buttons", new UIButton[] { (UIButton)Get(row, "m_getButton"), (UIButton)Get(row, "m_acceptButton"), (UIButton)Get(row, "m_ticketButton") });
+			Link((Component)Get(row, "m_iconSlot"), 1, true);
+			((ButtonSwitch)Get(row, "m_buttonSwitch")).gameObject.AddComponent<Collider>();
+		}
+		Buttons(mail.gameObject, mail, "CloseBtn:OnCloseBtn");
+		mail.deactiveRendererWhenStart = true;
+		scenePanels[(int)DynamicPanels.MailBox] = mail;
+		// the menu NPCs around the start, one for each menu, with the icon of their name card; the citizens (friends walking in town) open a friend's info
+		MenuNPCNameCard.Icon[] icons = { MenuNPCNameCard.Icon.Skill, MenuNPCNameCard.Icon.Inventory, MenuNPCNameCard.Icon.Shop, MenuNPCNameCard.Icon.Friend, MenuNPCNameCard.Icon.Mailbox, MenuNPCNameCard.Icon.Evolution };
+		NpcInfo mailNpc = null;
+		for (MENU_TYPE menu = MENU_TYPE.SkillList; menu <= MENU_TYPE.Evolution; menu++)
+		{
+			GameObject npc = new GameObject(menu + "Npc");
+			npc.SetActive(false);
+			npc.transform.parent = main.npcMgr.transform;
+			npc.transform.position = Quaternion.Euler(0f, 60f * (int)menu, 0f) * new Vector3(0f, 0f, 8f);
+			Manuable menuable = Npc<NpcInfo>(npc, 1, Char_Identity.Npc).gameObject.AddComponent<Manuable>();
+			Set(menuable, "m_menuType", menu);
+			Set(menuable, "m_menuIcon", icons[menu - MENU_TYPE.SkillList]);
+			npc.SetActive(true);
+			if (menu == MENU_TYPE.MailBox) mailNpc = npc.GetComponent<NpcInfo>();
+		}
+		for (int job = 1; job <= 4; job++)
+			Set((Resources.Load("Data/Common/Prefabs/Char/PC/Citizen/Citizen_" + job) as GameObject).GetComponent<Manuable>(), "m_menuType", MENU_TYPE.CitizenMenu_01);
+		// the town's notices (mail, skill, evolution): a tap on the mail notice opens the mailbox NPC's menu
+		NoticeIconController notices = (NoticeIconController)Get(info, "m_noticeIconCtrl");
+		UIStateToggleBtn[] notes = (UIStateToggleBtn[])Get(notices, "m_icons");
+		if (notes.Length == 0) notes = (UIStateToggleBtn[])Fill(notices, "m_icons", 3);
+		Button(notes[(int)TownNoticeIcon.Mail], mailNpc, "RequestMenu");
+	}
+
+	// Jalvizo_chapter4_tutorial, the first start's tutorial level: the mission level's objects with TutorialRule (which sends the player to town when the tutorial state ends) and the scene's start of tutorial state 101.
+	static void Tutorial()
+	{
+		Mission(typeof(MissionSceneMain));
+		MissionSceneMain main = Object.FindObjectOfType<MissionSceneMain>();
+		Object.FindObjectOfType<GameUIManager>().gameObject.AddComponent<TutorialNotifyer>();	// the tutorial's notices to the rule
+		main.gameObject.AddComponent<TutorialRule>();
+		main.gameObject.AddComponent<MissionRuleManager>();
+		main.gameObject.AddComponent<TutorialSceneTest>();
 	}
 
 	// Data/Common/Prefabs/Char/PC/Friend/Friend_n, the helper a started mission loads beside the player: the character parts with the friend's FSM and combat agent; its skill's prefab.
