@@ -14,7 +14,7 @@ namespace GameServer
 		public const string Prefix = "http://localhost:3775/Jalvizo/";
 
 		// Result codes: the client's own names where it has them (ResultCode, Packet_result, PktRecvErrorCode, IRCS ...).
-		public const int Success = 0, UnknownGubun = 1, BadRequest = 2, BadSession = -8888, NotEnoughKey = -1, Unpaid = -1, NoChar = -10, Duplicate = -20,
+		public const int Success = 0, UnknownGubun = 1, BadRequest = 2, BadSession = -8888, NotEnoughKey = -1, Unpaid = -1, NotEnoughStamina = -2, NoChar = -10, Duplicate = -20,
 			NotEnoughCash = -100, NotEnoughLeaf = -101, NotExistItem = -200, ItemDiff = -201, NoLevelUp = -203, NotYet = -210, RewardTaken = -601,
 			AlreadyReceived = -700, NotFriend = -800, InvenFull = -1100;
 
@@ -74,6 +74,7 @@ namespace GameServer
 					return;
 				m_listener = new HttpListener();
 				m_listener.Prefixes.Add(Prefix);
+				m_listener.Prefixes.Add(Packs);
 				m_listener.Start();
 				Thread thread = new Thread(Serve) { IsBackground = true, Name = "LocalGameServer" };
 				thread.Start(m_listener);
@@ -111,10 +112,11 @@ namespace GameServer
 				catch (Exception) { return; }
 				try
 				{
-					string answer = Answer(context.Request);
-					if (answer == null)
+					byte[] body = Pack(context.Request.Url);
+					string answer = body != null ? null : Answer(context.Request);
+					if (body == null && answer == null)
 						context.Response.StatusCode = 404;
-					byte[] body = Encoding.UTF8.GetBytes(answer ?? string.Empty);
+					body = body ?? Encoding.UTF8.GetBytes(answer ?? string.Empty);
 					context.Response.ContentType = "application/json";
 					context.Response.OutputStream.Write(body, 0, body.Length);
 				}
@@ -157,7 +159,9 @@ namespace GameServer
 			return JsonMapper.ToJson(new CryptedPacket { pack = PacketDef.Encrypt(json) });
 		}
 
-		private static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
+		// The stand-in's clock: the real time, ClockAhead seconds on (a test moves it forward).
+		public int ClockAhead;
+		private int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockAhead; } }
 
 		private RecvDataDefault Handle(ReqDataDefault req)
 		{
@@ -186,22 +190,16 @@ namespace GameServer
 			return answer;
 		}
 
-		// checkRev 0 tells an older client to update.
+		// checkRev 0 tells an older client to update; a start with a recommended helper costs the mission's stamina, as MissionStart charges it.
 		private LogoAndLoginSceneMain.urlAskPacket Where(bool currentRev)
 		{
-			LogoAndLoginSceneMain.RecvDailyRwd[] daily =
-			{
-				new LogoAndLoginSceneMain.RecvDailyRwd { daily_id = "1", need_day = "1", leaf = 100 },
-				new LogoAndLoginSceneMain.RecvDailyRwd { daily_id = "2", need_day = "2", code = 2001, pcs = 3 },
-				new LogoAndLoginSceneMain.RecvDailyRwd { daily_id = "3", need_day = "3", caramel = 5 },
-			};
 			ServerState s = State;
 			return new LogoAndLoginSceneMain.urlAskPacket
 			{
-				checkRev = currentRev ? 1 : 0, url = new Uri(Prefix).Authority, searchPT = s.SearchTickets, arenaPT = s.ArenaTickets, msnST = s.MissionStamina,
+				checkRev = currentRev ? 1 : 0, url = new Uri(Prefix).Authority, searchPT = s.SearchTickets, arenaPT = s.ArenaTickets, msnST = s.MissionStamina, rcmdST = s.MissionStamina, uberRcmdST = s.MissionStamina,
 				PTregen = 600, STregen = 300, maxLevel = s.MaxLevel, cashRes = s.ResurrectCaramel, cashItemInit = s.ItemResetCaramel,
 				cashEvolInit = s.EvolUnlockCaramel, cashEvolEnd = s.EvolEndCaramel, cashEvolHelp = s.EvolHelpCaramel, moon = s.TownChangeCaramel,
-				rankRefresh = 60, evolFailBns = 10, dailyRwd = JsonMapper.ToJson(daily),
+				rankRefresh = 60, evolFailBns = 10, dailyRwd = JsonMapper.ToJson(s.DailyRewards),
 			};
 		}
 

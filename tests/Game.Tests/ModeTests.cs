@@ -30,8 +30,12 @@ public class ModeTests
 		lock (GameServer.LocalGameServer.EnsureStarted().State)
 		{
 			Assert.Equal(tickets - SystemConstants.Cost.expeditionTicket, me.Ticket);
+			Assert.Equal(me.Ticket, ((SearchEndData)search.data).result.stamina);		// the tickets left, as the expedition panel reads them
 			Assert.Contains(me.Items, i => i.Code == drop.code);
 		}
+		while (ItemSession.Server(s => me.Ticket) > 0)
+			Assert.Equal(0, ItemSession.Call<SearchEndSR>(Packet_id.SearchEnd, (sr, cb) => sr.RequestSearch(cb, 1)).code);
+		Assert.Equal(-2, ItemSession.Call<SearchEndSR>(Packet_id.SearchEnd, (sr, cb) => sr.RequestSearch(cb, 1)).code);	// the mission list's ticket prompt (2002)
 	}
 
 	// A level 5 character in town with the missions before the one given cleared on the server, that mission started from the list with Mina helping.
