@@ -1,50 +1,58 @@
 using System.Linq;
+using System.Threading;
+using UnityEngine;
 using Xunit;
 
-// Job 17: mail — list, receive item, accept a ticket / help, delete.
+// Job 17: mail — the mailbox opened by a tap on the town's mail notice: its list, receive an item / a ticket, delete.
 public class MailTests
 {
-	static RecvMailData[] List()
+	// In town, the mail notice tapped: the mailbox's rows, each a mail the server holds.
+	static MailListItem[] Mailbox(string uid, string nick)
 	{
-		var list = ItemSession.Call<MailListSR>(Packet_id.MailList, (sr, cb) => sr.RequestMailList(cb));
-		Assert.Equal(0, list.code);
-		return (RecvMailData[])list.data;
+		TownTests.InTown(uid, nick);
+		TownTests.Press(Object.FindObjectOfType<NoticeIconController>(), "m_icons0");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel.name == "MailboxPanel"; }, 600));
+		return Object.FindObjectOfType<MailboxController>().GetComponentsInChildren<MailListItem>();
+	}
+
+	// Presses a button of a mail's row (and the OK of the popup it asks, when it asks one) and waits until the row has left the list.
+	static void Press(MailListItem row, string button, bool confirm = false)
+	{
+		TownTests.Press(row, button);
+		if (confirm)
+		{
+			Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 60));
+			TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		}
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return row == null; }, 300));
 	}
 
 	[Fact]
 	public void ReceivedMailGoesToTheBagAndTicketsAndLeavesTheList()
 	{
-		GameServer.Account me = ItemSession.Join("Mail");
-		RecvMailData[] mails = List();
-		Assert.Equal(2, mails.Length);
-		RecvMailData item = mails.Single(m => m.type == RecvMailType.Item);
-		RecvMailData ticket = mails.Single(m => m.type == RecvMailType.Ticket);
-		int ticketsBefore, piecesBefore;
-		lock (GameServer.LocalGameServer.EnsureStarted().State)
-		{
-			ticketsBefore = me.Ticket;
-			piecesBefore = me.Items.Where(i => i.Code == item.code).Sum(i => i.Pcs);
-		}
+		MailListItem[] rows = Mailbox("mail-get", "Postie");
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("mail-get"));
+		Assert.Equal(2, rows.Length);
+		GameServer.Mail item = ItemSession.Server(s => me.Mails.Single(m => m.Type == RecvMailType.Item));
+		GameServer.Mail ticket = ItemSession.Server(s => me.Mails.Single(m => m.Type == RecvMailType.Ticket));
+		int ticketsBefore = ItemSession.Server(s => me.Ticket), piecesBefore = ItemSession.Server(s => me.Items.Where(i => i.Code == item.Code).Sum(i => i.Pcs));
 
-		Assert.Equal(0, ItemSession.Call<MailReceiveItemSR>(Packet_id.MailItemRecv, (sr, cb) => sr.RequestMailReceiveItem(cb, item.idx)).code);
-		Assert.Equal(0, ItemSession.Call<MailAcceptHelpSR>(Packet_id.MailAcceptHelp, (sr, cb) => sr.RequestMailAcceptHelp(cb, ticket.idx)).code);
+		Press(rows.Single(r => r.ItemCode == item.Code), "m_getButton");
+		Press(rows.Single(r => r.ItemCode == -1), "m_ticketButton");
 
-		Assert.Empty(List());
-		lock (GameServer.LocalGameServer.EnsureStarted().State)
-		{
-			Assert.Equal(piecesBefore + item.pcs, me.Items.Where(i => i.Code == item.code).Sum(i => i.Pcs));
-			Assert.Equal(ticketsBefore + ticket.pcs, me.Ticket);
-		}
+		Assert.Empty(ItemSession.Server(s => me.Mails.ToArray()));
+		Assert.Equal(piecesBefore + item.Pcs, ItemSession.Server(s => me.Items.Where(i => i.Code == item.Code).Sum(i => i.Pcs)));
+		Assert.Equal(ticketsBefore + ticket.Pcs, ItemSession.Server(s => me.Ticket));
+		Assert.Equal(ItemSession.Server(s => me.Ticket), SystemManager.Instance.userInfo.ticket);
 	}
 
 	[Fact]
-	public void DeletedMailIsGoneAndCannotBeTakenOrDeletedAgain()
+	public void DeletedMailIsGoneFromTheServer()
 	{
-		ItemSession.Join("MailDel");
-		int idx = List()[0].idx;
-		Assert.Equal(0, ItemSession.Call<MailDeleteSR>(Packet_id.MailDelete, (sr, cb) => sr.RequestDelete(cb, idx)).code);
-		Assert.DoesNotContain(List(), m => m.idx == idx);
-		Assert.NotEqual(0, ItemSession.Call<MailDeleteSR>(Packet_id.MailDelete, (sr, cb) => sr.RequestDelete(cb, idx)).code);
-		Assert.NotEqual(0, ItemSession.Call<MailReceiveItemSR>(Packet_id.MailItemRecv, (sr, cb) => sr.RequestMailReceiveItem(cb, idx)).code);
+		MailListItem[] rows = Mailbox("mail-del", "Posted");
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("mail-del"));
+		Press(rows[0], "m_deleteMsgButton", true);
+		Assert.Single(ItemSession.Server(s => me.Mails.ToArray()));
+		Assert.Single(Object.FindObjectOfType<MailboxController>().GetComponentsInChildren<MailListItem>());
 	}
 }

@@ -18,8 +18,11 @@ public class TownTests
 	// The start as far as the town with a character of the level given (its tutorial done), made on the server before the login: character select's join.
 	internal static UserInfoSystem InTown(string uid, string nick, int level)
 	{
-		ItemSession.Server(s => s.NewAccount(uid, 0).AddChar(s, nick, 1, level).Tut = 1006);
-		Press(CharacterTests.CharSelect(uid), "m_joinBtn");
+		int now = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameServer.LocalGameServer.EnsureStarted().ClockAhead;	// today's visit counted
+		ItemSession.Server(s => s.NewAccount(uid, now).AddChar(s, nick, 1, level).Tut = 1006);
+		CharacterTests.CharSelect(uid);
+		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/" + nick);
+		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_joinBtn");
 		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain && ((TownSceneMain)SystemManager.Instance.sceneMain).ready, 600));
 		EngineLoop.Run(30);
 		return SystemManager.Instance.userInfo;
