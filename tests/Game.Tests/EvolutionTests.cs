@@ -15,9 +15,9 @@ public class EvolutionTests
 	[Fact]
 	public void AnEvolutionStartedOnAnItemEndsWithTheEvolvedItemAndFriendsGetAHelpMail()
 	{
-		TownTests.InTown("evol-start", "Evolva");
+		TownTests.InTown("evol-start", "Evolva", 7);								// the evolution NPC's menu opens at level 7
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("evol-start"));
-		UIPanelManager.instance.GetComponent<DynamicUISystem>().DoLoadUI((int)MENU_TYPE.Evolution - 1, null, false, 0, 0);	// as the evolution NPC's menu opens it
+		TownTests.Npc(MENU_TYPE.Evolution);
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "EvolutionPanel"; }, 600));
 		EvolutionPanel panel = Object.FindObjectOfType<EvolutionPanel>();
 		UIIconSlot slot = Assert.Single(panel.GetComponentsInChildren<UIIconSlot>(), s => s.icon is ItemIcon);	// the weapons page: the sword
@@ -47,7 +47,7 @@ public class EvolutionTests
 
 		// A caramel helper, then the panel listed again: its helpers (frndHelp) fill the first portrait and hide that slot's add button.
 		Assert.Equal(0, ItemSession.Call<EvolutionCashFriendSR>(Packet_id.EvolCashFriend, (sr, cb) => sr.RequestEvolutionCashFriend(cb, evol.idx)).code);
-		UIPanelManager.instance.GetComponent<DynamicUISystem>().DoLoadUI((int)MENU_TYPE.Evolution - 1, null, false, 0, 0);
+		TownTests.Npc(MENU_TYPE.Evolution);
 		UIButton[] add = Enumerable.Range(0, 3).Select(i => panel.transform.Find("m_addFriendButtons" + i).GetComponent<UIButton>()).ToArray();
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return !add[0].renderer.enabled; }, 300));
 		Assert.True(add[1].renderer.enabled);

@@ -146,7 +146,7 @@ public class FriendTests
 		Assert.Equal(pal, Friends.GetAccount(palUIdx).FacebookID);
 
 		// The town's friend NPC opens the friend list; its Kakao tab lists the friend's character alone.
-		UIPanelManager.instance.GetComponent<DynamicUISystem>().DoLoadUI((int)MENU_TYPE.FriendList - 1, null, false, 0, 0);
+		TownTests.Npc(MENU_TYPE.FriendList);
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "FriendsPanel"; }, 600));
 		EngineLoop.Run(5);
 		FriendListController panel = Object.FindObjectOfType<FriendListController>();

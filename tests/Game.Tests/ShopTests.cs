@@ -46,7 +46,7 @@ public class ShopTests
 	{
 		UserInfoSystem user = TownTests.InTown("shop-buy", "Shopper");
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("shop-buy"));
-		UIPanelManager.instance.GetComponent<DynamicUISystem>().DoLoadUI((int)MENU_TYPE.Item_Shop - 1, null, false, 0, 0);	// as the shop NPC's menu opens it
+		TownTests.Npc(MENU_TYPE.Item_Shop);
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "ItemShopPanel"; }, 600));
 		ItemShopController shop = Object.FindObjectOfType<ItemShopController>();
 		var weapons = SystemManager.Instance.shopItemList.GetCategorizedList(ItemShopController.Tap_Index.weapon, false);

@@ -35,6 +35,13 @@ public class TownTests
 		control.GetComponent<AutoSpriteControlBase>().Press();
 	}
 
+	// The town's NPC of the menu given reached: its menu asked for, as the town's action button does beside it (the walk there and the button
+	// need the town's move input and action button, which the town's boot objects don't hold yet).
+	internal static void Npc(MENU_TYPE menu)
+	{
+		System.Array.Find(Object.FindObjectsOfType<NpcInfo>(), n => n.menuable != null && n.menuable.menuType == menu).RequestMenu();
+	}
+
 	// Presses a town quick-menu button and waits for the panel it opens to be current.
 	internal static T Open<T>(string button, string panel) where T : Component
 	{

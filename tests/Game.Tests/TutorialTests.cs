@@ -82,25 +82,30 @@ public class TutorialTests
 		}
 	}
 
-	// A new character's first town entry runs state 201: its dialogue tapped through, only the mission list NPC open, its first mission picked; 201 is committed and 202 runs.
+	// A new character's Start on the tutorial prompt plays the tutorial level: state 101's dialogue tapped through, 101 is committed and the level's rule sends
+	// the player to town. The first town entry runs state 201: its dialogue tapped through, only the mission list NPC open, its first mission picked; 201 is committed and 202 runs.
 	[Fact]
-	public void TheFirstTownEntryRunsTheFirstStateAndCommitsIt()
+	public void TheTutorialLevelLeadsToTownWhoseFirstEntryRunsTheFirstStateAndCommitsIt()
 	{
 		UserInfoSystem user = CharacterTests.FirstCharacter("tut-town", "Tutti");
 		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 300));
-		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");		// Start: the tutorial mission level (not held here), whose rule at its end sends the player to town
-		SystemManager.Instance.Prepare2Town();
-		SceneController.Instance.GotoScene(SCENE_ID.Loading);
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "FriendBonusPanel"; }, 900));
-		Object.FindObjectOfType<FriendBonusCtrler>().OnClose();				// the friends' bonus box closed: the town's tutorial check follows
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
 		TutorialManager tutorial = SystemManager.Instance.tutorialManager;
-		Assert.True(EngineLoop.RunUntil(() => tutorial.MajorState == 201, 300));
+		Assert.True(EngineLoop.RunUntil(() => tutorial.MajorState == 101, 300));
+		Assert.Equal("Jalvizo_chapter4_tutorial", Application.loadedLevelName);
 		UIStateToggleBtn box = Field<UIStateToggleBtn>(GlobalUIManager.instance.StoryDialoguePanel, "m_dialogueBox");
+		EngineLoop.Run(5);
+		box.Press();
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is TownSceneMain; }, 900));
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "FriendBonusPanel"; }, 900));
+		Assert.Equal(101, ItemSession.Server(s => s.Char(user.cIdx).Tut));
+		Object.FindObjectOfType<FriendBonusCtrler>().OnClose();				// the friends' bonus box closed: the town's tutorial check follows
+		Assert.True(EngineLoop.RunUntil(() => tutorial.MajorState == 201, 300));
 		for (int i = 0; i < 2; i++) { EngineLoop.Run(5); box.Press(); }
 		Assert.True(EngineLoop.RunUntil(() => tutorial.UserDefinedChunkID == "2-MissionList", 120));
 		Assert.Equal(MENU_TYPE.MissionList, tutorial.availableNpcMenu);
 
-		System.Array.Find(Object.FindObjectsOfType<NpcInfo>(), n => n.menuable != null && n.menuable.menuType == MENU_TYPE.MissionList).RequestMenu();	// the NPC reached
+		TownTests.Npc(MENU_TYPE.MissionList);
 		MissionListPanelController missions = Object.FindObjectOfType<MissionListPanelController>();
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return Field<UIStateToggleBtn>(missions, "m_firstMissionBtn") != null; }, 600));
 		Field<UIStateToggleBtn>(missions, "m_firstMissionBtn").Press();
