@@ -26,7 +26,7 @@ public static partial class PlayerBoot
 		for (int job = 1; job <= 4; job++) Helper(job);
 		// the arena, opened by the town's arena button: the paged ranking (a row for each player, the last row's invite), its tabs, the reward info popup, the recommended weapon and armour
 		ArenaRewardInfoPanelCtrler rewards = Panel<ArenaRewardInfoPanelCtrler>(Child<UIPanel>(panels.gameObject, "ArenaRewardInfoPanel"), 2);
-		Fill(rewards, "m_views", 3);
+		foreach (RewardForRankingView bracket in Fill(rewards, "m_views", 3)) Fill((Component)Get(bracket, "m_rewardView"), "m_icons", 3);	// a bracket's rewards
 		Buttons(rewards.gameObject, rewards, "CloseBtn:OnCloseBtn");
 		rewards.deactiveRendererWhenStart = true;
 		UIPanel arenaPanel = Child<UIPanel>(panels.gameObject, "ArenaPanel");
@@ -58,6 +58,8 @@ public static partial class PlayerBoot
 		Set(invite, "m_friendListItemPath", Prefab("Prefabs/UI/Scene/04/ArenaFriendListItem", typeof(ArenaFriendListItem)));
 		Fill(invite, "m_rewardView", 3);
 		Buttons(invite.gameObject, invite, "CloseBtn:OnCloseBtn");
+		GameObject clip = Resources.Load("Prefabs/UI/Common/PortraitLoaderClip") as GameObject;	// a reward's icon (and a token mail's)
+		if (clip.GetComponent<PortraitLoader>() == null) Link(clip.AddComponent<PortraitLoader>(), 1, true);
 		invite.deactiveRendererWhenStart = true;
 		scenePanels[(int)DynamicPanels.ArenaFriendInvite] = invite;
 		// the mailbox: its list with a row prefab (sender, text, the item's icon, the get / accept / ticket buttons the mail's type switches between, delete)

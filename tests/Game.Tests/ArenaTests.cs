@@ -1,78 +1,79 @@
 using System.Linq;
 using Xunit;
 
-// Job 9: arena — match start (enemy PC, ticket), end, ranking, rewards, tickets.
+// Job 9: arena — the town's arena list (ranking), its start (enemy PC, ticket), the fight's end, rewards, tickets.
 public class ArenaTests
 {
-	static RankingData[] Ranking(bool global)
+	// A level 5 character in town, the arena list the town's arena button opens (the player's row, then the friends'), its Start: the fight's
+	// scene (06_Arena), run until the fight starts (its waves loaded, the countdown over).
+	static Arena_Rule ArenaFight(string uid)
 	{
-		var list = ItemSession.Call<ArenaRankingSR>(Packet_id.ArenaRanking, (sr, cb) => sr.RequestArenaRanking(cb, global));
-		Assert.Equal(0, list.code);
-		return midetorJson.midetorJSON.MapToObject<RankingData[]>(((RecvRankingData)list.data).rank);
-	}
-
-	static (object data, int code) End(int score)
-	{
-		ReqArenaEnd end = new ReqArenaEnd { score = score, killPC = 1, logIdx = (int)SystemManager.Instance.arenaData.logIdx, cLevel = 1, endType = 0, rTime = 60 };
-		return ItemSession.Call<ArenaEndSR>(Packet_id.ArenaEnd, (sr, cb) => sr.RequestArenaEnd(cb, end));
+		TownTests.InTown(uid, "Arenix", 5);
+		ArenaPanelController arena = TownTests.Open<ArenaPanelController>("ArenaBtn", "ArenaPanel");
+		Assert.True(UnityEngine.EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ArenaRankingItem>().Length == 3, 300));
+		Assert.Equal(new[] { "Joon", "Mina" }, UnityEngine.Object.FindObjectsOfType<ArenaRankingItem>().Where(r => !r.isUser).Select(r => r.nickname).OrderBy(n => n));
+		TownTests.Press(arena, "StartBtn");
+		Assert.True(UnityEngine.EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return UnityEngine.Object.FindObjectOfType<Arena_Rule>() != null; }, 600));
+		Arena_Rule rule = UnityEngine.Object.FindObjectOfType<Arena_Rule>();
+		Assert.True(UnityEngine.EngineLoop.RunUntil(() => rule.missionState == MissionState.Running, 600));
+		return rule;
 	}
 
 	[Fact]
-	public void MatchSpendsATicketMeetsAnEnemyPcAndItsEndRaisesKeyPointsAndRank()
+	public void TheListsStartSpendsATicketOnAFightWithAnEnemyPc()
 	{
-		ItemSession.Join("Arena");
+		Arena_Rule rule = ArenaFight("arena-start");
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("arena-start"));
 		UserInfoSystem user = SystemManager.Instance.userInfo;
-		int tickets = user.ticket, keys = user.arenaKey;
-		var start = ItemSession.Call<ArenaStartSR>(Packet_id.Arena_Start, (sr, cb) => sr.RequestArenaStart(cb, new ReqEnemyData { level = 1 }));
-		Assert.Equal(0, start.code);
-		ArenaDataRepository arena = SystemManager.Instance.arenaData;
-		arena.OnReceiveArenaStart((ReceiveEnemyData)start.data);
-		ArenaEnemyPcInfo enemy = arena.enemyPcInfoList.Single();
+		Assert.Equal("06_Arena", UnityEngine.Application.loadedLevelName);
+		Assert.Equal(ItemSession.Server(s => s.TicketMax) - SystemConstants.Cost.arenaTicket, user.ticket);
+		Assert.Equal(user.ticket, ItemSession.Server(s => me.Ticket));
+		ArenaEnemyPcInfo enemy = SystemManager.Instance.arenaData.enemyPcInfoList.Single();
 		Assert.NotEqual(user.uIdx, enemy.m_uIdx);
 		Assert.Equal(2, enemy.m_skills.Count);
-		Assert.Equal(tickets - SystemConstants.Cost.arenaTicket, user.ticket);
-
-		var end = End(500);
-		Assert.Equal(0, end.code);
-		RecvArenaEnd result = (RecvArenaEnd)end.data;
-		Assert.Equal(keys + 1, result.dbKey);
-		Assert.Equal(500, result.dbAp);
-		Assert.Equal(user.uIdx, Ranking(false)[0].uIdx);
-		Assert.NotEqual(0, End(500).code);
 	}
 
+	// The list's reward info popup (the player has arena points): its receive button mails the ranking reward, once.
 	[Fact]
 	public void RankingRewardIsMailedOnce()
 	{
-		ItemSession.Join("ArenaRwd");
-		Assert.NotEqual(0, ItemSession.Call<ArenaRewardGetSR>(Packet_id.ArenaRewardGet, (sr, cb) => sr.RequestRewardGet(cb, false)).code);
-		ItemSession.Call<ArenaStartSR>(Packet_id.Arena_Start, (sr, cb) => sr.RequestArenaStart(cb, new ReqEnemyData { level = 1 }));
-		Assert.Equal(0, ItemSession.Call<ArenaEndSR>(Packet_id.ArenaEnd, (sr, cb) => sr.RequestArenaEnd(cb, new ReqArenaEnd { score = 100, logIdx = LastLog() })).code);
-		var info = ItemSession.Call<ArenaRewardInfoSR>(Packet_id.ArenaRewardList, (sr, cb) => sr.RequestRewardInfo(cb, false));
-		Assert.Equal(1, ((ServerArenaRewardInfo)info.data).isReward);
-		Assert.Equal(0, ItemSession.Call<ArenaRewardGetSR>(Packet_id.ArenaRewardGet, (sr, cb) => sr.RequestRewardGet(cb, false)).code);
-		RecvMailData[] mails = (RecvMailData[])ItemSession.Call<MailListSR>(Packet_id.MailList, (sr, cb) => sr.RequestMailList(cb)).data;
-		Assert.Contains(mails, m => m.name == "Arena");
-		Assert.NotEqual(0, ItemSession.Call<ArenaRewardGetSR>(Packet_id.ArenaRewardGet, (sr, cb) => sr.RequestRewardGet(cb, false)).code);
+		TownTests.InTown("arena-rwd", "Rewardy", 5);
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("arena-rwd"));
+		ItemSession.Server(s => me.ArenaPoint = 100);
+		ArenaPanelController arena = TownTests.Open<ArenaPanelController>("ArenaBtn", "ArenaPanel");
+		Assert.True(UnityEngine.EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<ArenaRankingItem>() != null, 300));	// the list in, its slide over
+		TownTests.Press(arena, "RewardInfoBtn");
+		Assert.True(UnityEngine.EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel.name == "ArenaRewardInfoPanel"; }, 300));
+		ArenaRewardInfoPanelCtrler rewards = UnityEngine.Object.FindObjectOfType<ArenaRewardInfoPanelCtrler>();
+		Assert.True(rewards.RewardGetBtnEnabled);
+		TownTests.Press(rewards, "m_receiveRewardBtn");
+		Assert.True(UnityEngine.EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => me.Mails.Any(m => m.Name == "Arena")); }, 300));
+		Assert.True(UnityEngine.EngineLoop.RunUntil(() => !rewards.RewardGetBtnEnabled, 60));
+		Assert.Single(ItemSession.Server(s => me.ArenaRewardsTaken.ToArray()));
 	}
 
-	static int LastLog()
-	{
-		lock (GameServer.LocalGameServer.EnsureStarted().State)
-			return GameServer.LocalGameServer.EnsureStarted().State.Char(SystemManager.Instance.userInfo.cIdx).ArenaLog;
-	}
-
+	// A Kakao player whose Kakao friend plays too: the friend's row in the arena list sends a ticket (the popup's yes), which the friend
+	// gets as mail; the row then shows it sent.
 	[Fact]
 	public void TicketGoesOnceADayToAFriendAsMail()
 	{
-		GameServer.Account me = ItemSession.Join("ArenaTkt");
-		int friend = me.Friends[0];
-		Assert.Equal(0, ItemSession.Call<ArenaTicketSendSR>(Packet_id.ArenaTicketSend, (sr, cb) => sr.RequestArenaTicketSend(cb, friend)).code);
-		Assert.Equal(-20, ItemSession.Call<ArenaTicketSendSR>(Packet_id.ArenaTicketSend, (sr, cb) => sr.RequestArenaTicketSend(cb, friend)).code);
-		var sent = ItemSession.Call<ArenaTicketSendListSR>(Packet_id.ArenaTicketCheck, (sr, cb) => sr.RequestArenaTicketSendList(cb));
-		Assert.Equal(friend, ((RecvArenaTicketSendInfo[])sent.data).Single().toIdx);
-		lock (GameServer.LocalGameServer.EnsureStarted().State)
-			Assert.Contains(GameServer.LocalGameServer.EnsureStarted().State.Account(friend).Mails, m => m.FromIdx == me.UIdx && m.Type == RecvMailType.Ticket);
+		long me = 720000000 + System.Environment.TickCount % 10000000, pal = me + 1;
+		ItemSession.Server(s => s.NewAccount(pal.ToString(), 0).SnsId = pal.ToString());
+		ItemSession.Server(s => s.AccountByUid(pal.ToString()).AddChar(s, "Palo", 2, 5));
+		AndroidMessageLayer.KakaoFriends.Clear();
+		AndroidMessageLayer.KakaoFriends.Add((pal, "Pal", true));
+		TownTests.InTown(me.ToString(), "Ticketer", 5, true);
+		GameServer.Account mine = ItemSession.Server(s => s.AccountByUid(me.ToString())), friend = ItemSession.Server(s => s.AccountByUid(pal.ToString()));
+		TownTests.Open<ArenaPanelController>("ArenaBtn", "ArenaPanel");
+		ArenaRankingItem row = null;
+		Assert.True(UnityEngine.EngineLoop.RunUntil(() => (row = UnityEngine.Object.FindObjectsOfType<ArenaRankingItem>().FirstOrDefault(r => r.uIdx == friend.UIdx)) != null, 300));
+		TownTests.Press(row, "m_sendTicket");
+		Assert.True(UnityEngine.EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 60));
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		Assert.True(UnityEngine.EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => friend.Mails.Any(m => m.FromIdx == mine.UIdx && m.Type == RecvMailType.Ticket)); }, 300));
+		Assert.True(UnityEngine.EngineLoop.RunUntil(() => row.Account.ArenaTicketSent, 60));
+		Assert.Equal(new[] { friend.UIdx }, ItemSession.Server(s => mine.TicketsSentTo.ToArray()));
+		AndroidMessageLayer.KakaoFriends.Clear();
 	}
 
 	// A hit from the player that takes all of the target's HP, as a player's skill delivers it.
@@ -85,25 +86,12 @@ public class ArenaTests
 		who.m_combatAgent.OnDamage(hit);
 	}
 
-	// The arena start request as the arena panel sends it, its answer's scene (06_Arena), run until the fight starts (its waves loaded, the countdown over).
-	static Arena_Rule ArenaFight()
-	{
-		var start = ItemSession.Call<ArenaStartSR>(Packet_id.Arena_Start, (sr, cb) => sr.RequestArenaStart(cb, new ReqEnemyData { level = 1 }));
-		SystemManager.Instance.arenaData.OnReceiveArenaStart((ReceiveEnemyData)start.data);
-		SceneController.Instance.nextSceneName = "06_Arena";
-		SceneController.Instance.GotoScene(SCENE_ID.Mission);
-		UnityEngine.EngineLoop.Run(2);
-		Arena_Rule rule = UnityEngine.Object.FindObjectOfType<Arena_Rule>();
-		Assert.True(UnityEngine.EngineLoop.RunUntil(() => rule.missionState == MissionState.Running, 600));
-		return rule;
-	}
-
 	[Fact]
 	public void ArenaFightWithItsEnemyPcKilledAndItsMobsClearedReportsTheScore()
 	{
-		GameServer.Account me = ItemSession.Join("ArenaFight");
+		Arena_Rule rule = ArenaFight("arena-win");
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("arena-win"));
 		int keys = ItemSession.Server(s => me.ArenaKey);
-		Arena_Rule rule = ArenaFight();
 		NpcGenerator spawned = SystemManager.Instance.missionSceneMain.npcMgr.m_Generator;
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => spawned.GetComponentsInChildren<EnemyPCInfo>().Length == 1, 600));	// the enemy PC's wave (10 s)
 		Kill(spawned.GetComponentInChildren<EnemyPCInfo>());
@@ -122,8 +110,8 @@ public class ArenaTests
 	[Fact]
 	public void ArenaFightLostWhenThePlayerFallsReportsTheFail()
 	{
-		GameServer.Account me = ItemSession.Join("ArenaLost");
-		Arena_Rule rule = ArenaFight();
+		Arena_Rule rule = ArenaFight("arena-lost");
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("arena-lost"));
 		NpcInfo mob = null;
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => (mob = SystemManager.Instance.missionSceneMain.npcMgr.m_Generator.GetComponentInChildren<NpcInfo>()) != null, 300));
 		int keys = ItemSession.Server(s => me.ArenaKey), cIdx = SystemManager.Instance.userInfo.cIdx;

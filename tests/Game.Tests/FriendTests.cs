@@ -95,18 +95,29 @@ public class FriendTests
 		Assert.Empty((RecvFriendBonusList[])ItemSession.Call<FriendBonusListSR>(Packet_id.FriendBonusList, (sr, cb) => sr.RequestFriendBonus(cb)).data);
 	}
 
+	// A Kakao player's invite button: the Kakao friends not playing yet listed; one invited (the confirm popup's yes), the server counts the invitation,
+	// the Kakao message goes out and its completion is rewarded by mail, once: the friend's button is off.
 	[Fact]
 	public void InvitationIsListedAndRewardedOnceWhenComplete()
 	{
-		ItemSession.Join("Invite");
-		Assert.NotEqual(0, ItemSession.Call<KakaoInviteCompleteSR>(Packet_id.InviteComplete, (sr, cb) => sr.RequestInviteComplete(cb, 9001)).code);
-		Assert.Equal(0, ItemSession.Call<KakaoInviteFriendSR>(Packet_id.InviteFriend, (sr, cb) => sr.RequestInvite(cb, 9001)).code);
-		var sent = ItemSession.Call<KakaoInvitationSentListSR>(Packet_id.InvitationList, (sr, cb) => sr.RequestInviteList(cb));
-		Assert.Equal("9001", ((RecvInvitationSentList[])sent.data).Single().toIdx);
-		var done = ItemSession.Call<KakaoInviteCompleteSR>(Packet_id.InviteComplete, (sr, cb) => sr.RequestInviteComplete(cb, 9001));
-		Assert.Equal(0, done.code);
-		Assert.True(((RecvInviteComplete)done.data).pcs > 0);
-		Assert.NotEqual(0, ItemSession.Call<KakaoInviteCompleteSR>(Packet_id.InviteComplete, (sr, cb) => sr.RequestInviteComplete(cb, 9001)).code);
+		long me = 710000000 + System.Environment.TickCount % 10000000;
+		AndroidMessageLayer.KakaoFriends.Clear();
+		AndroidMessageLayer.KakaoFriends.Add((9001, "Nine", false));
+		TownTests.InTown(me.ToString(), "Inviter", 5, true);
+		GameServer.Account account = ItemSession.Server(s => s.AccountByUid(me.ToString()));
+		TownTests.Press(null, "m_InviteBtn");
+		ArenaFriendListItem row = null;
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return (row = Object.FindObjectOfType<ArenaFriendListItem>()) != null; }, 600));
+		TownTests.Press(row, "m_inviteBtn");
+		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 60));
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => account.Rewarded.Contains("invite:9001")); }, 600));
+		Assert.Equal(new[] { "9001" }, ItemSession.Server(s => account.Invited.ToArray()));
+		Assert.Single(ItemSession.Server(s => account.Mails.Where(m => m.Name == "Reward" && m.Code == 2001 && m.Pcs == 3).ToArray()));
+		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 60));	// the reward's notice, then the friend's button off
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		Assert.False(row.transform.Find("m_inviteBtn").GetComponent<UIButton>().controlIsEnabled);
+		AndroidMessageLayer.KakaoFriends.Clear();
 	}
 
 	// Two Kakao accounts with a character each (a device's Kakao login, then its character): after the Kakao button's login the

@@ -16,11 +16,23 @@ public class TownTests
 	}
 
 	// The start as far as the town with a character of the level given (its tutorial done), made on the server before the login: character select's join.
-	internal static UserInfoSystem InTown(string uid, string nick, int level)
+	// The login is the guest button's on the device uid, or the Kakao button's for the Kakao bridge's user uid (a number).
+	internal static UserInfoSystem InTown(string uid, string nick, int level, bool kakao = false)
 	{
 		int now = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameServer.LocalGameServer.EnsureStarted().ClockAhead;	// today's visit counted
 		ItemSession.Server(s => s.NewAccount(uid, now).AddChar(s, nick, 1, level).Tut = 1006);
-		CharacterTests.CharSelect(uid);
+		if (kakao)
+		{
+			AndroidMessageLayer.KakaoUserId = long.Parse(uid);
+			AgreementPanelController.Accepted = true;
+			SystemManager manager = PlayerBoot.Boot();
+			manager.serviceMgr.currentService = ServiceType.KakaoTalk;
+			Player.Press("UIManager/LogoPanel/TouchBtn");
+			Player.Press("UIManager/LoginSelectPanel/LoginSelectPanel/m_buttonGroupNormal/SNSLoginBtn");
+			Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is CharSelectAndCreateSceneMain && manager.socialNetworkSystem.updateSNSFrndIsReady, 600));
+		}
+		else
+			CharacterTests.CharSelect(uid);
 		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/" + nick);
 		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_joinBtn");
 		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain && ((TownSceneMain)SystemManager.Instance.sceneMain).ready, 600));
