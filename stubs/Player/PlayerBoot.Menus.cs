@@ -6,9 +6,9 @@ public static partial class PlayerBoot
 	// The town's menu panels in their slots of DynamicUISystem.m_panels.
 	static void Menus(UIPanelManager panels, TownSceneMain main, BasePanelController[] scenePanels)
 	{
-		// the mission list's chapter pages, turned by the buttons of its chapter select
+		// the mission list's chapter pages, turned by its chapter buttons
 		MissionListPanelController missions = (MissionListPanelController)scenePanels[(int)DynamicPanels.MissionList];
-		Buttons(((Transform)Get(missions, "m_chapterSelectGroup")).gameObject, missions, "PrevChapterBtn:OnPrevChapter", "NextChapterBtn:OnNextChapter");
+		Buttons(missions.gameObject, missions, "PrevChapter:OnPrevChapter", "NextChapter:OnNextChapter");
 		// the boss rush's info popup starts hidden (shown, it locks the dungeon list's enter)
 		panels.GetComponentInChildren<BossRushInfoPanelController>().deactiveRendererWhenStart = true;
 		// the helper select before a mission or a boss rush dungeon: its popup on a panel of the scene, the friend list with a row for each helper kind
@@ -30,7 +30,7 @@ public static partial class PlayerBoot
 		Buttons(rewards.gameObject, rewards, "CloseBtn:OnCloseBtn");
 		rewards.deactiveRendererWhenStart = true;
 		UIPanel arenaPanel = Child<UIPanel>(panels.gameObject, "ArenaPanel");
-		arenaPanel.gameObject.SetActive(false);
+		arenaPanel.gameObject.SetActive(false);	// built before its parts wake (the recommended views are counted on waking)
 		ArenaPanelController arena = Panel<ArenaPanelController>(arenaPanel, 2);
 		Set(Get(arena, "m_pagedList"), "m_itemPerPage", 10);
 		Set(arena, "m_rankingListItemPath", Prefab("Prefabs/UI/Scene/04/ArenaRankingItem", typeof(ArenaRankingItem)));
@@ -65,11 +65,10 @@ public static partial class PlayerBoot
 		// the mailbox: its list with a row prefab (sender, text, the item's icon, the get / accept / ticket buttons the mail's type switches between, delete)
 		MailboxController mail = Panel<MailboxController>(Child<UIPanel>(panels.gameObject, "MailboxPanel"), 2);
 		MailListItem row = (Resources.Load(Prefab("Prefabs/UI/Scene/04/MailListItem", typeof(MailListItem))) as GameObject).GetComponent<MailListItem>();
-		if (((ButtonSwitch)Get(row, "m_buttonSwitch")).GetComponent<Collider>() == null)
+		if (((System.Array)Get(Get(row, "m_buttonSwitch"), "m_buttons")).Length == 0)
 		{
 			Set(Get(row, "m_buttonSwitch"), "m_buttons", new UIButton[] { (UIButton)Get(row, "m_getButton"), (UIButton)Get(row, "m_acceptButton"), (UIButton)Get(row, "m_ticketButton") });
 			Link((Component)Get(row, "m_iconSlot"), 1, true);
-			((ButtonSwitch)Get(row, "m_buttonSwitch")).gameObject.AddComponent<Collider>();
 		}
 		Buttons(mail.gameObject, mail, "CloseBtn:OnCloseBtn");
 		mail.deactiveRendererWhenStart = true;

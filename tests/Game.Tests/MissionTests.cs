@@ -10,8 +10,8 @@ public class MissionTests
 	internal static void StartFromList(int chapter, int stage, string helper)
 	{
 		MissionListPanelController list = TownTests.Open<MissionListPanelController>("MissionQuickBtn", "MissionListPanel");
-		for (int i = 0; i < 2; i++) TownTests.Press(list, "m_chapterSelectGroup/PrevChapterBtn");
-		for (int i = 1; i < chapter; i++) TownTests.Press(list, "m_chapterSelectGroup/NextChapterBtn");
+		for (int i = 0; i < 2; i++) TownTests.Press(list, "PrevChapter");
+		for (int i = 1; i < chapter; i++) TownTests.Press(list, "NextChapter");
 		list.transform.Find("m_missionList").GetComponentsInChildren<MissionInfo>()[stage - 1].CoverBtn.Press();
 		TownTests.Press(list, "m_missionStartBtn");
 		Helper(helper);
