@@ -6,28 +6,24 @@ public static partial class PlayerBoot
 	// The town's menu panels in their slots of DynamicUISystem.m_panels.
 	static void Menus(UIPanelManager panels, TownSceneMain main, BasePanelController[] scenePanels)
 	{
-		// the mission list's chapter pages, turned by its chapter buttons
-		MissionListPanelController missions = (MissionListPanelController)scenePanels[(int)DynamicPanels.MissionList];
-		Buttons(missions.gameObject, missions, "PrevChapter:OnPrevChapter", "NextChapter:OnNextChapter");
-		// the boss rush's info popup starts hidden (shown, it locks the dungeon list's enter)
-		panels.GetComponentInChildren<BossRushInfoPanelController>().deactiveRendererWhenStart = true;
 		// the helper select before a mission or a boss rush dungeon: its popup on a panel of the scene, the friend list with a row for each helper kind
 		UIPanel select = Child<UIPanel>(panels.gameObject, "FriendMissionSelectPanel");
 		FriendMissionSelectListController helpers = Child<FriendMissionSelectListController>(select.gameObject, "FriendMissionSelectListController");
 		Set(helpers, "m_mainPanel", Child<UIPanel>(select.gameObject, "FriendMissionSelectPopup"));
-		Set(helpers, "m_missionListCtrler", missions);
+		Set(helpers, "m_missionListCtrler", scenePanels[(int)DynamicPanels.MissionList]);
 		foreach (string rows in new string[] { "m_friendlistItem_Path", "m_randomFriendItemPath", "m_rcmdFriendItemPath", "m_uberRcmdFriendItemPath" }) Set(helpers, rows, FriendItem());
+		Set(helpers, "m_charModels_Path", FriendModels());
 		helpers.deactiveRendererWhenStart = true;
-		Parts(Link(helpers, 2));
+		Link(helpers, 2);
 		Button((UIButton)Get(helpers, "m_startButton"), helpers, "OnStartBtn");
 		Button((UIStateToggleBtn)Get(helpers, "m_levelCheckBox"), helpers, "OnCheckFriendLevelFilter");
-		Buttons(helpers.gameObject, helpers, "CloseBtn:OnCloseBtn");
+		Presses(helpers, false, "OnCloseBtn");
 		scenePanels[(int)DynamicPanels.FriendMissionSelect] = helpers;
-		for (int job = 1; job <= 4; job++) Helper(job);
+		SkillPrefab(FileSystemUtil.m_FriendSkillPath, 101);	// the helpers' active skill, which a started mission's helper loads
 		// the arena, opened by the town's arena button: the paged ranking (a row for each player, the last row's invite), its tabs, the reward info popup, the recommended weapon and armour
 		ArenaRewardInfoPanelCtrler rewards = Panel<ArenaRewardInfoPanelCtrler>(Child<UIPanel>(panels.gameObject, "ArenaRewardInfoPanel"), 2);
 		foreach (RewardForRankingView bracket in Fill(rewards, "m_views", 3)) Fill((Component)Get(bracket, "m_rewardView"), "m_icons", 3);	// a bracket's rewards
-		Buttons(rewards.gameObject, rewards, "CloseBtn:OnCloseBtn");
+		Presses(rewards, false, "OnCloseBtn");
 		rewards.deactiveRendererWhenStart = true;
 		UIPanel arenaPanel = Child<UIPanel>(panels.gameObject, "ArenaPanel");
 		arenaPanel.gameObject.SetActive(false);	// built before its parts wake (the recommended views are counted on waking)
@@ -43,12 +39,12 @@ public static partial class PlayerBoot
 		Set(recommend, "m_viewOptions", options);
 		Button((UIRadioBtn)Get(arena, "m_friendRankingTab"), arena, "OnFriendRankingTab");
 		Button((UIRadioBtn)Get(arena, "m_globalRankingTab"), arena, "OnGlobalRankingTab");
-		Buttons(arena.gameObject, arena, "StartBtn:OnStartBtn", "CloseBtn:OnCloseBtn", "RewardInfoBtn:OnRewardInfoBtn");
+		Presses(arena, false, "OnStartBtn", "OnCloseBtn", "OnRewardInfoBtn");
 		arena.deactiveRendererWhenStart = true;
 		arenaPanel.gameObject.SetActive(true);
 		scenePanels[(int)DynamicPanels.Arena] = arena;
 		TownInfoController info = (TownInfoController)Get(main, "m_townInfoController");
-		Button(Child<UIButton>(info.gameObject, "ArenaBtn"), info, "OnArenaBtn");
+		Presses(info, false, "OnArenaBtn");
 		// the SNS friends to invite, opened by the town's invite button and the arena list's last row: a page of friends, the three invitation rewards
 		UIPanel invitePanel = Child<UIPanel>(panels.gameObject, "ArenaFriendPanel");
 		ArenaFriendPanelController invite = Child<ArenaFriendPanelController>(invitePanel.gameObject, "ArenaFriendPanelController");
@@ -57,7 +53,7 @@ public static partial class PlayerBoot
 		Set(Link(invite, 2).GetComponentInChildren<PagedScrollList>(), "m_itemPerPage", 10);
 		Set(invite, "m_friendListItemPath", Prefab("Prefabs/UI/Scene/04/ArenaFriendListItem", typeof(ArenaFriendListItem)));
 		Fill(invite, "m_rewardView", 3);
-		Buttons(invite.gameObject, invite, "CloseBtn:OnCloseBtn");
+		Presses(invite, false, "OnCloseBtn");
 		GameObject clip = Resources.Load("Prefabs/UI/Common/PortraitLoaderClip") as GameObject;	// a reward's icon (and a token mail's)
 		if (clip.GetComponent<PortraitLoader>() == null) Link(clip.AddComponent<PortraitLoader>(), 1, true);
 		invite.deactiveRendererWhenStart = true;
@@ -70,10 +66,10 @@ public static partial class PlayerBoot
 			Set(Get(row, "m_buttonSwitch"), "m_buttons", new UIButton[] { (UIButton)Get(row, "m_getButton"), (UIButton)Get(row, "m_acceptButton"), (UIButton)Get(row, "m_ticketButton") });
 			Link((Component)Get(row, "m_iconSlot"), 1, true);
 		}
-		Buttons(mail.gameObject, mail, "CloseBtn:OnCloseBtn");
+		Presses(mail, false, "OnCloseBtn");
 		mail.deactiveRendererWhenStart = true;
 		scenePanels[(int)DynamicPanels.MailBox] = mail;
-		// the menu NPCs around the start, one for each menu, with the icon of their name card; the citizens (friends walking in town) open a friend's info
+		// the menu NPCs around the start, one for each menu, with the icon of their name card
 		MenuNPCNameCard.Icon[] icons = { MenuNPCNameCard.Icon.Skill, MenuNPCNameCard.Icon.Inventory, MenuNPCNameCard.Icon.Shop, MenuNPCNameCard.Icon.Friend, MenuNPCNameCard.Icon.Mailbox, MenuNPCNameCard.Icon.Evolution };
 		NpcInfo mailNpc = null;
 		for (MENU_TYPE menu = MENU_TYPE.SkillList; menu <= MENU_TYPE.Evolution; menu++)
@@ -88,8 +84,6 @@ public static partial class PlayerBoot
 			npc.SetActive(true);
 			if (menu == MENU_TYPE.MailBox) mailNpc = npc.GetComponent<NpcInfo>();
 		}
-		for (int job = 1; job <= 4; job++)
-			Set((Resources.Load("Data/Common/Prefabs/Char/PC/Citizen/Citizen_" + job) as GameObject).GetComponent<Manuable>(), "m_menuType", MENU_TYPE.CitizenMenu_01);
 		// the town's notices (mail, skill, evolution): a tap on the mail notice opens the mailbox NPC's menu
 		NoticeIconController notices = (NoticeIconController)Get(info, "m_noticeIconCtrl");
 		UIStateToggleBtn[] notes = (UIStateToggleBtn[])Get(notices, "m_icons");
@@ -106,20 +100,5 @@ public static partial class PlayerBoot
 		main.gameObject.AddComponent<TutorialRule>();
 		main.gameObject.AddComponent<MissionRuleManager>();
 		main.gameObject.AddComponent<TutorialSceneTest>();
-	}
-
-	// Data/Common/Prefabs/Char/PC/Friend/Friend_n, the helper a started mission loads beside the player: the character parts with the friend's FSM and combat agent; its skill's prefab.
-	static void Helper(int job)
-	{
-		GameObject go = Resources.Load("Data/Common/Prefabs/Char/PC/Friend/Friend_" + job) as GameObject;
-		if (go.GetComponent<FriendInfo>() != null) return;
-		FriendInfo friend = Character<FriendInfo, ActorController, FriendFSMAgent>(go, job);
-		Set(friend, "m_pathAgent", go.AddComponent<NavPathAgent>());
-		Set(friend, "m_charIdentity", Char_Identity.Pc);
-		friend.m_combatAgent = go.AddComponent<FriendCombatAgent>();
-		go.AddComponent<CombatObserver>();
-		go.AddComponent<AniEventObserver>();
-		GameObject skill = Resources.Load("Data/Common/Prefabs/Char/Skill/Friend/Friend_Skill_0101") as GameObject;	// the helper's active skill
-		if (skill.GetComponent<BaseSkill>() == null) skill.AddComponent<BaseSkill>();
 	}
 }

@@ -3,10 +3,11 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 6: mission — started from the town's mission list with a helper; a rescue mission's rule, its win and lose branches through MissionRuleManager.
+// Job 6: mission — started from the town's mission list with a helper; a rescue mission lost by play, its fail panel's buttons; success held back while dead.
 public class MissionTests
 {
-	// From the town's mission list: the chapter's page, the stage, Start; in the helper select the row of the friend named, Start; runs until the mission level is in.
+	// From the town's mission list: the chapter's page, the stage, Start; in the helper select the row of the friend named (the random helper's when none), Start;
+	// runs until the mission level is in.
 	internal static void StartFromList(int chapter, int stage, string helper)
 	{
 		MissionListPanelController list = TownTests.Open<MissionListPanelController>("MissionQuickBtn", "MissionListPanel");
@@ -17,14 +18,14 @@ public class MissionTests
 		Helper(helper);
 	}
 
-	// The helper select (after a mission's or a boss rush dungeon's start): the row of the friend named, Start; runs until the level is in.
+	// The helper select (after a mission's or a boss rush dungeon's start): the row of the friend named (the random helper's when none), Start; runs until the level is in.
 	internal static void Helper(string nick)
 	{
 		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel.name == "FriendMissionSelectPanel", 300));
 		FriendMissionSelectListController helpers = Object.FindObjectOfType<FriendMissionSelectListController>();
-		helpers.GetComponentsInChildren<UIListItemContainer>().Single(row => ((FriendIdPair)row.Data).data.nick == nick).Press();
+		helpers.GetComponentsInChildren<UIListItemContainer>().Single(row => nick == null ? ((FriendIdPair)row.Data).cIdx == BaseFriendListPanel.c_cIdx_randomFriend : ((FriendIdPair)row.Data).data.nick == nick).Press();
 		TownTests.Press(helpers, "m_startButton");
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is MissionSceneMain; }, 600));
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is MissionSceneMain && ((MissionSceneMain)SystemManager.Instance.sceneMain).ready; }, 600));
 		EngineLoop.Run(2);
 	}
 
@@ -35,35 +36,20 @@ public class MissionTests
 		SystemManager.Instance.sceneMain.pause = false;
 	}
 
-	// A level 5 character's first mission (level "201": its scene holds a rescue rule, 2 rescues needed, 3 lost allowed), Mina helping.
-	static Collect_Rescue_Rule RescueMission(string uid)
+	// A character's first mission (level "201": its scene holds a rescue rule, 2 rescues needed, 3 lost allowed) from the list: at level 1 with a level 1
+	// friend of its own helping, or at the level given with the friend named.
+	internal static GameServer.Account StartMission(string prefix, int level = 1, string helper = null)
 	{
-		TownTests.InTown(uid, "Rescuer", 5);
-		StartFromList(1, 1, "Mina");
-		return Object.FindObjectOfType<Collect_Rescue_Rule>();
-	}
-
-	[Fact]
-	public void RescueMissionClearsOnItsLastRescue()
-	{
-		Collect_Rescue_Rule rule = RescueMission("msn-clear");
-		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
-		Assert.Equal(MissionState.Running, rule.missionState);
-		rule.IncRescueCount();
-		Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);
-		rule.IncRescueCount();
-		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);		// countdown, victory, then the clear panel
-		Assert.True(EngineLoop.RunUntil(() => rules.missionSuccess == MissionRuleManager.MissionSuccessState.Dialog, 300));
-		ClearPanel();
-		Assert.Equal(MissionState.Success, rule.missionState);
-		Assert.True(rules.isMissionEnd());
+		TownTests.InTown("msn-" + prefix, "Rescuer", level, false, helper == null ? "Buddy" + prefix : null);
+		StartFromList(1, 1, helper ?? "Buddy" + prefix);
+		return ItemSession.Server(s => s.AccountByUid("msn-" + prefix));
 	}
 
 	[Fact]
 	public void AMissionStartedFromTheListWithAHelperSpendsStaminaAndItsClearOpensTheNext()
 	{
-		Collect_Rescue_Rule rule = RescueMission("msn-start");
-		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("msn-start"));
+		GameServer.Account me = StartMission("Start", 5, "Mina");									// a level 5 character: Mina (level 5) may help
+		Collect_Rescue_Rule rule = Object.FindObjectOfType<Collect_Rescue_Rule>();
 		UserInfoSystem user = SystemManager.Instance.userInfo;
 		Assert.Equal("201", Application.loadedLevelName);
 		Assert.Equal(30 - 5, user.selectedChar.stamina);
@@ -89,26 +75,28 @@ public class MissionTests
 		}
 	}
 
+	// The rescue mission lost by play: the player runs into sight of the rescuables and no further, their pigs beat all three (the limit), the fail panel
+	// comes up and its town button reports the failure and goes back to town.
 	[Fact]
-	public void RescueMissionFailsAtItsLimitAndShowsTheFailPanel()
+	public void ARescueMissionIsLostWhenItsRescuablesFallAndTheFailPanelGoesBackToTown()
 	{
-		Collect_Rescue_Rule rule = RescueMission("msn-fail");
-		rule.IncDisableRescue();
-		rule.IncDisableRescue();
-		Assert.Equal(MissionState.Running, rule.missionState);
-		rule.IncDisableRescue();
-		Assert.Equal("MissionFailPanel", UIPanelManager.instance.CurrentPanel.name);
-		Assert.True(SystemManager.Instance.sceneMain.pause);						// the fail panel pauses the mission
-		rule.IncRescueCount();													// an ended mission counts no more rescues
-		Assert.Equal(0, rule.rescueCount);
-		SystemManager.Instance.sceneMain.pause = false;
-		Assert.Equal(MissionState.Fail, rule.missionState);
+		GameServer.Account me = StartMission("Lost");
+		int mCode = SceneController.Instance.m_select_mCode;
+		CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(14f, 0f, 0f), 1f);		// the rescuables (x 22) in sight: their pigs set on them
+		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "MissionFailPanel", 1500));
+		Assert.True(Object.FindObjectsOfType<SufferingNpcInfo>().All(r => !r.alive));
+		Assert.True(SystemManager.Instance.sceneMain.pause);							// the fail panel pauses the mission
+		Player.Press("UIManager/MissionFailPanel/MissionFailController/m_gotoTownBtn");
+		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain, 600));
+		Assert.Equal(0, ItemSession.Server(s => me.Chars[0].LogIdx));					// the mission's log closed, not cleared
+		Assert.Equal(StageMissionState.Open, ItemSession.Server(s => me.Chars[0].Missions[mCode]));
 	}
 
 	[Fact]
 	public void SuccessWaitsWhileThePlayerIsDeadAndRunsOnResurrection()
 	{
-		Collect_Rescue_Rule rule = RescueMission("msn-dead");
+		StartMission("Dead");
+		Collect_Rescue_Rule rule = Object.FindObjectOfType<Collect_Rescue_Rule>();
 		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
 		rule.IncRescueCount();
 		PcInfo user = SystemManager.Instance.userInfo.user;
@@ -121,9 +109,8 @@ public class MissionTests
 		Assert.Equal(ActorStateID.DEAD, user.fsmAgent.GetCurState().ID);
 		rule.IncRescueCount();
 		Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);	// held back while dead
-		SystemManager.Instance.DoResurrectPC();										// as the fail panel's resurrection does
-		rules.RecheckMissionSuccess();
-		Assert.True(user.alive);
+		Player.Press("UIManager/MissionFailPanel/MissionFailController/m_resurrectBtn");	// the fail panel's resurrection, paid on the server
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return user.alive; }, 300));
 		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
 	}
 }
