@@ -3,29 +3,62 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 6: mission — a rescue mission entered as its start takes the player there; lost by play, its fail panel's buttons; success held back while dead.
+// Job 6: mission — started from the town's mission list with a helper; a rescue mission lost by play, its fail panel's buttons; success held back while dead.
 public class MissionTests
 {
-	// Into the first open mission with the first friend helping, as the mission list's start and its answer take the player there (the friend list's start, once on screen, takes this over).
-	internal static GameServer.Account StartMission(string prefix)
+	// From the town's mission list: the chapter's page, the stage, Start; in the helper select the row of the friend named (the random helper's when none), Start;
+	// runs until the mission level is in.
+	internal static void StartFromList(int chapter, int stage, string helper)
 	{
-		GameServer.Account me = ItemSession.Join(prefix);
-		int mCode = ItemSession.Server(s => me.Chars[0].Missions.First(m => m.Value == StageMissionState.Open).Key);
-		int friend = ItemSession.Server(s => s.Account(me.Friends[0]).Chars[0].CIdx);
-		var start = ItemSession.Call<MissionStartSR>(Packet_id.MissonStart, (sr, cb) => sr.RequestMissionStart(cb, new ReqMissionStartData { mCode = mCode, friend_cIdx = friend }));
-		Assert.Equal(0, start.code);
-		RecvMissionStartData data = ((RecvMissionStartData[])start.data)[0];
-		PacketDef pd;
-		SystemManager.Instance.networkSRMgr.GetPacket(Packet_id.MissonStart, out pd);
-		MissionStartSR parse = (MissionStartSR)pd;
-		UserInfoSystem user = SystemManager.Instance.userInfo;									// as the mission list takes the answer: the mission, its log, the skills and the friend
-		SceneController.Instance.m_select_mCode = mCode;
-		user.Hero_logIdx = data.logIdx;
-		user.charInfoSystem.skillInfoSystem.OnSkillDataReceive(parse.ParseSkillList(data.skillInfo));
-		user.charInfoSystem.friendsManager.SetSelectedFriend(data, parse.ParseSkillList(data.fSkillInfo), parse.ParseEquipList(data.fEquipInfo));
-		Application.LoadLevel("201");															// chapter 1, stage 1: the list names chapter 1's levels 2nn
-		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is MissionSceneMain && ((MissionSceneMain)SystemManager.Instance.sceneMain).ready, 300));
-		return me;
+		MissionListPanelController list = TownTests.Open<MissionListPanelController>("MissionQuickBtn", "MissionListPanel");
+		for (int i = 0; i < 2; i++) TownTests.Press(list, "PrevChapter");
+		for (int i = 1; i < chapter; i++) TownTests.Press(list, "NextChapter");
+		list.transform.Find("m_missionList").GetComponentsInChildren<MissionInfo>()[stage - 1].CoverBtn.Press();
+		TownTests.Press(list, "m_missionStartBtn");
+		Helper(helper);
+	}
+
+	// The helper select (after a mission's or a boss rush dungeon's start): the row of the friend named (the random helper's when none), Start; runs until the level is in.
+	internal static void Helper(string nick)
+	{
+		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel.name == "FriendMissionSelectPanel", 300));
+		FriendMissionSelectListController helpers = Object.FindObjectOfType<FriendMissionSelectListController>();
+		helpers.GetComponentsInChildren<UIListItemContainer>().Single(row => nick == null ? ((FriendIdPair)row.Data).cIdx == BaseFriendListPanel.c_cIdx_randomFriend : ((FriendIdPair)row.Data).data.nick == nick).Press();
+		TownTests.Press(helpers, "m_startButton");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is MissionSceneMain && ((MissionSceneMain)SystemManager.Instance.sceneMain).ready; }, 600));
+		EngineLoop.Run(2);
+	}
+
+	// Waits for the clear panel, which the server's answer to the clear brings in and which pauses the mission, then lifts the pause.
+	internal static void ClearPanel()
+	{
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain.pause; }, 300));
+		SystemManager.Instance.sceneMain.pause = false;
+	}
+
+	// A character's first mission (level "201": its scene holds a rescue rule, 2 rescues needed, 3 lost allowed) from the list: at level 1 with a level 1
+	// friend of its own helping, or at the level given with the friend named.
+	internal static GameServer.Account StartMission(string prefix, int level = 1, string helper = null)
+	{
+		TownTests.InTown("msn-" + prefix, "Rescuer", level, false, helper == null ? "Buddy" + prefix : null);
+		StartFromList(1, 1, helper ?? "Buddy" + prefix);
+		return ItemSession.Server(s => s.AccountByUid("msn-" + prefix));
+	}
+
+	[Fact]
+	public void AMissionStartedFromTheListWithAHelperSpendsStaminaAndItsClearOpensTheNext()
+	{
+		GameServer.Account me = StartMission("Start", 5, "Mina");									// a level 5 character: Mina (level 5) may help
+		Collect_Rescue_Rule rule = Object.FindObjectOfType<Collect_Rescue_Rule>();
+		UserInfoSystem user = SystemManager.Instance.userInfo;
+		Assert.Equal("201", Application.loadedLevelName);
+		Assert.Equal(30 - 5, user.selectedChar.stamina);
+		Assert.Equal(30 - 5, ItemSession.Server(s => me.Chars[0].Stamina));
+		Assert.Equal("Mina", user.charInfoSystem.friendsManager.GetSelectedFriend().nick);
+		rule.IncRescueCount();
+		rule.IncRescueCount();
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => me.Chars[0].Missions[1]) == StageMissionState.Cleared; }, 1000));
+		Assert.Equal(StageMissionState.Open, ItemSession.Server(s => me.Chars[0].Missions[2]));
 	}
 
 	// The helper list shows a recommended helper's stamina (-2, -3 in the list; -1, -2 to the server) as the login's Where answer gives it: a start with one charges that much.

@@ -15,11 +15,45 @@ public class TownTests
 		return user;
 	}
 
+	// The start as far as the town with a character of the level given (its tutorial done), made on the server before the login: character select's join.
+	// The login is the guest button's on the device uid, or the Kakao button's for the Kakao bridge's user uid (a number).
+	internal static UserInfoSystem InTown(string uid, string nick, int level, bool kakao = false, string friend = null)
+	{
+		int now = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameServer.LocalGameServer.EnsureStarted().ClockAhead;	// today's visit counted
+		ItemSession.Server(s => s.NewAccount(uid, now).AddChar(s, nick, 1, level).Tut = 1006);
+		if (friend != null)		// and a friend of the same level, a player of its own
+			ItemSession.Server(s => { s.AccountByUid(uid).Friends.Add(s.NewAccount(uid + "-friend", now).AddChar(s, friend, 1, level).UIdx); return 0; });
+		if (kakao)
+		{
+			AndroidMessageLayer.KakaoUserId = long.Parse(uid);
+			AgreementPanelController.Accepted = true;
+			SystemManager manager = PlayerBoot.Boot();
+			manager.serviceMgr.currentService = ServiceType.KakaoTalk;
+			Player.Press("UIManager/LogoPanel/TouchBtn");
+			Player.Press("UIManager/LoginSelectPanel/LoginSelectPanel/m_buttonGroupNormal/SNSLoginBtn");
+			Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is CharSelectAndCreateSceneMain && manager.socialNetworkSystem.updateSNSFrndIsReady, 600));
+		}
+		else
+			CharacterTests.CharSelect(uid);
+		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/" + nick);
+		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_joinBtn");
+		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain && ((TownSceneMain)SystemManager.Instance.sceneMain).ready, 600));
+		EngineLoop.Run(30);
+		return SystemManager.Instance.userInfo;
+	}
+
 	// A tap on the control of that name under the object given (the scene's names: a field's name, or a town button's).
 	internal static void Press(Component under, string name)
 	{
 		Transform control = under == null ? GameObject.Find(name).transform : under.transform.Find(name);
 		control.GetComponent<AutoSpriteControlBase>().Press();
+	}
+
+	// The town's NPC of the menu given reached: its menu asked for, as the town's action button does beside it (the walk there and the button
+	// need the town's move input and action button, which the town's boot objects don't hold yet).
+	internal static void Npc(MENU_TYPE menu)
+	{
+		System.Array.Find(Object.FindObjectsOfType<NpcInfo>(), n => n.menuable != null && n.menuable.menuType == menu).RequestMenu();
 	}
 
 	// Presses a town quick-menu button and waits for the panel it opens to be current.
