@@ -306,6 +306,10 @@ public class ArenaResultPanelController : BaseSlideCamMenu, IMissionClearPanel
         // The set of players already added is reset for each result screen.
         m_uIdxAdded = new HashSet<int>();
 
+        // An index of -1 means there is no last opponent to show.
+        if(m_lastEnemyIndex == -1)
+            return;
+
         SystemManager systemInfo = SystemManager.Instance;
 
         GameObject listItemPrefab = FileSystemUtil.Load(m_emenyListItemPath) as GameObject;

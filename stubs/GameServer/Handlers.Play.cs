@@ -110,7 +110,7 @@ namespace GameServer
 			AddExp(ch, 5);
 			return new[] { new RecvSearchEndData
 			{
-				cLevel = ch.Level, cExp = ch.Exp, cExpMax = ServerState.ExpFor(ch.Level + 1), mEndExp = 5, leaf = 10, stamina = c.User.Ticket,
+				cLevel = ch.Level, cExp = ch.Exp, cExpMax = ServerState.ExpFor(ch.Level + 1), mEndExp = 5, leaf = c.User.Leaf, stamina = c.User.Ticket,
 				drop = J(new[] { new SearchDropData { code = item, pcs = 1 } }), lastStaminaCheck = c.User.LastTicketCheck, isLevel = ch.Level > before,
 			} };
 		}

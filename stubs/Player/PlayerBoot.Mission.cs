@@ -20,17 +20,23 @@ public static partial class PlayerBoot
 		Link(Child<MissionDescriptionController>(ui, "MissionDesc"), 1);
 		InfoPanelController info = Child<InfoPanelController>(ui, "InfoPanel");
 		Set(info, "m_pauseBtn", Child<UIStateToggleBtn>(info.gameObject, "m_pauseBtn"));
+		Button((UIStateToggleBtn)Get(info, "m_pauseBtn"), info, "OnPauseBtn");	// the HUD's pause brings in the pause panel: resume, or quit (its m_quitBtn)
+		PausePanelController pause = Panel<PausePanelController>(Child<UIPanel>(panels.gameObject, "PausePanel"), 1);
+		Relink(pause, "m_pauseBtn", (Object)Get(info, "m_pauseBtn"));
+		Presses(pause, false, "OnResumeBtn");
 		Set(info, "m_charName", Child<SpriteText>(info.gameObject, "m_charName"));
 		Set(info, "m_charLevel", Child<SpriteText>(info.gameObject, "m_charLevel"));
-		GameObject hud = new GameObject("BaseUI");
-		hud.SetActive(false);
+		GameObject hud = panels.gameObject;	// the HUD's controller on the UI manager's object, where the arena's panels look it up
 		BaseUiController baseUi = hud.AddComponent<BaseUiController>();
+		Set(baseUi, "m_scanPanels", false);
+		Set(baseUi, "m_childPanels", new UIPanelBase[0]);
 		Set(baseUi, "m_infoPanel", info);
+		Set(baseUi, "m_3dLayerCam", Child<Camera>(hud, "3DLayerCam"));	// the overlay view of a model over the panels (the arena's last enemy)
+		Set(baseUi, "m_3dLayerLight", Child<Light>(hud, "3DLayerLight"));
 		Set(baseUi, "m_LeftJoyStick", Child<Joystick>(hud, "LeftJoyStick").gameObject);	// the move stick: the lower left of the screen
 		GameObject attack = Child<UIButton>(hud, "RightButton").gameObject;	// the attack button: its control, and the Button2D following its taps
 		attack.AddComponent<Button2D>();
 		Set(baseUi, "m_RightButton", attack);
-		hud.SetActive(true);
 		// the HUD's skill slots (CombatSkillManager finds them by name), each tap running its skill
 		SkillIconManager skillIcons = Child<SkillIconManager>(ui, "SkillIconManager");
 		for (int i = 0; i < 3; i++) Button(Child<UIIconSlot>(skillIcons.gameObject, "Slot" + i), skillIcons, "OnIconClick_" + (i + 1));
@@ -144,7 +150,20 @@ public static partial class PlayerBoot
 	{
 		Mission(typeof(ArenaSceneMain));
 		ArenaSceneMain main = Object.FindObjectOfType<ArenaSceneMain>();
-		Set(Object.FindObjectOfType<ResultPanelManager>(), "m_missionClearPanelObject", Panel<ArenaResultPanelController>(Child<UIPanel>(UIPanelManager.instance.gameObject, "ArenaResultPanel"), 2).gameObject);
+		ArenaResultPanelController result = Panel<ArenaResultPanelController>(Child<UIPanel>(UIPanelManager.instance.gameObject, "ArenaResultPanel"), 2);
+		Set(Object.FindObjectOfType<ResultPanelManager>(), "m_missionClearPanelObject", result.gameObject);
+		Fill((Component)Get(result, "m_rewardView"), "m_icons", 3);	// the fight's rewards (three at most), its OK and the ranking change's OK on to town
+		Presses(result, false, "OnOK");
+		Set(result, "m_emenyListItemPath", Prefab("Prefabs/UI/Mission/ArenaEnemyListItem", typeof(ArenaEnemyListItem)));	// the last enemy's row and model, on its plane
+		string[] models = new string[4];
+		for (int job = 1; job <= 4; job++) models[job - 1] = Model("Prefabs/Char/Arena/PC_" + job);
+		Set(result, "m_charModelPrefabPath", models);
+		new GameObject("FriendModelPlane").tag = "FriendModelPlane";
+		RankingchangePanelController rank = Panel<RankingchangePanelController>(Child<UIPanel>(UIPanelManager.instance.gameObject, "RankingChangePanel"), 2);	// its views: the player's rise, the one passed
+		Relink(result, "m_rankingChangePanel", rank);
+		Fill(rank, "m_rankingChangeView", 2);
+		Fill(rank, "m_rankingChangeViewPanel", 2);
+		Button((UIButton)Get(rank, "m_okBtn"), rank, "OnOK");
 		main.m_mobGenTrans = new Transform[] { Child<Transform>(main.gameObject, "MobGen1"), Child<Transform>(main.gameObject, "MobGen2"), Child<Transform>(main.gameObject, "MobGen3") };
 		main.gameObject.AddComponent<GameTimer>();
 		Npcs(main.npcMgr);

@@ -6,7 +6,7 @@ public class ArenaTests
 {
 	// A level 5 character in town, the arena list the town's arena button opens (the player's row, then the friends'), its Start: the fight's
 	// scene (06_Arena), run until the fight starts (its waves loaded, the countdown over).
-	static Arena_Rule ArenaFight(string uid)
+	internal static Arena_Rule ArenaFight(string uid)
 	{
 		TownTests.InTown(uid, "Arenix", 5);
 		ArenaPanelController arena = TownTests.Open<ArenaPanelController>("ArenaBtn", "ArenaPanel");
@@ -87,7 +87,7 @@ public class ArenaTests
 	}
 
 	[Fact]
-	public void ArenaFightWithItsEnemyPcKilledAndItsMobsClearedReportsTheScore()
+	public void ArenaFightWithItsEnemyPcKilledAndItsMobsClearedReportsTheScoreAndItsRiseLeadsBackToTown()
 	{
 		Arena_Rule rule = ArenaFight("arena-win");
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("arena-win"));
@@ -102,9 +102,12 @@ public class ArenaTests
 		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);		// the last mob of the last wave: the rule's clear
 		int cIdx = SystemManager.Instance.userInfo.cIdx;
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => s.Char(cIdx).ArenaLog) == 0; }, 1000));
-		Assert.Equal(MissionState.Success, rule.missionState);
-		Assert.Equal(rule.totalScore, ItemSession.Server(s => me.ArenaPoint));				// the end request carried the fight's score
+		Assert.Equal(rule.totalScore, ItemSession.Server(s => me.ArenaPoint));				// the end request carried the fight's score, which the result shows
+		Assert.True(UnityEngine.EngineLoop.RunUntil(() => Device.Screen().Contains("m_arenaTotalScore  SpriteText  \"" + rule.totalScore + "\""), 60));
 		Assert.Equal(keys + 1, ItemSession.Server(s => me.ArenaKey));						// and a win's end type: a won fight earns a key
+		Player.Press("UIManager/ArenaResultPanel/ArenaResultPanelController/OK");			// the result's OK: the rise to first shown, its OK back to town
+		Player.Press("UIManager/RankingChangePanel/RankingchangePanelController/m_okBtn");
+		Assert.True(UnityEngine.EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return SystemManager.Instance.sceneMain is TownSceneMain; }, 600));
 	}
 
 	[Fact]

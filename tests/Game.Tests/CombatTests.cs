@@ -21,7 +21,7 @@ public class CombatTests
 	{
 		for (int i = 0; i < 60 && mob.alive; i++)
 		{
-			Assert.Null(Device.Press("BaseUI/RightButton"));
+			Assert.Null(Device.Press("UIManager/RightButton"));
 			EngineLoop.Run(10);
 		}
 		Assert.False(mob.alive);

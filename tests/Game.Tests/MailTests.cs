@@ -10,13 +10,18 @@ public class MailTests
 	static MailListItem[] Mailbox(string uid, string nick)
 	{
 		TownTests.InTown(uid, nick);
+		return Mailbox();
+	}
+
+	internal static MailListItem[] Mailbox()
+	{
 		TownTests.Press(Object.FindObjectOfType<NoticeIconController>(), "m_icons0");
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel.name == "MailboxPanel"; }, 600));
 		return Object.FindObjectOfType<MailboxController>().GetComponentsInChildren<MailListItem>();
 	}
 
 	// Presses a button of a mail's row (and the OK of the popup it asks, when it asks one) and waits until the row has left the list.
-	static void Press(MailListItem row, string button, bool confirm = false)
+	internal static void Press(MailListItem row, string button, bool confirm = false)
 	{
 		TownTests.Press(row, button);
 		if (confirm)

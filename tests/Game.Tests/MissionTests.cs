@@ -10,23 +10,36 @@ public class MissionTests
 	// runs until the mission level is in.
 	internal static void StartFromList(int chapter, int stage, string helper)
 	{
+		Stage(chapter, stage);
+		Helper(helper);
+	}
+
+	// The town's mission list opened, the chapter's page, the stage, Start.
+	internal static void Stage(int chapter, int stage)
+	{
 		MissionListPanelController list = TownTests.Open<MissionListPanelController>("MissionQuickBtn", "MissionListPanel");
 		for (int i = 0; i < 2; i++) TownTests.Press(list, "PrevChapter");
 		for (int i = 1; i < chapter; i++) TownTests.Press(list, "NextChapter");
 		list.transform.Find("m_missionList").GetComponentsInChildren<MissionInfo>()[stage - 1].CoverBtn.Press();
 		TownTests.Press(list, "m_missionStartBtn");
-		Helper(helper);
 	}
 
 	// The helper select (after a mission's or a boss rush dungeon's start): the row of the friend named (the random helper's when none), Start; runs until the level is in.
 	internal static void Helper(string nick)
 	{
-		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel.name == "FriendMissionSelectPanel", 300));
-		FriendMissionSelectListController helpers = Object.FindObjectOfType<FriendMissionSelectListController>();
-		helpers.GetComponentsInChildren<UIListItemContainer>().Single(row => nick == null ? ((FriendIdPair)row.Data).cIdx == BaseFriendListPanel.c_cIdx_randomFriend : ((FriendIdPair)row.Data).data.nick == nick).Press();
-		TownTests.Press(helpers, "m_startButton");
+		Pick(nick, BaseFriendListPanel.c_cIdx_randomFriend);
+		TownTests.Press(Object.FindObjectOfType<FriendMissionSelectListController>(), "m_startButton");
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is MissionSceneMain && ((MissionSceneMain)SystemManager.Instance.sceneMain).ready; }, 600));
 		EngineLoop.Run(2);
+	}
+
+	// In the helper select, the row of the friend named, or of the helper kind given (random, recommended, uber recommended) when none; returns the cost it shows.
+	internal static string Pick(string nick, int kind)
+	{
+		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel.name == "FriendMissionSelectPanel", 300));
+		FriendMissionSelectListController helpers = Object.FindObjectOfType<FriendMissionSelectListController>();
+		helpers.GetComponentsInChildren<UIListItemContainer>().Single(row => nick == null ? ((FriendIdPair)row.Data).cIdx == kind : ((FriendIdPair)row.Data).data.nick == nick).Press();
+		return helpers.transform.Find("m_missionCost").GetComponent<UIStateToggleBtn>().Text;
 	}
 
 	// Waits for the clear panel, which the server's answer to the clear brings in and which pauses the mission, then lifts the pause.
@@ -61,18 +74,24 @@ public class MissionTests
 		Assert.Equal(StageMissionState.Open, ItemSession.Server(s => me.Chars[0].Missions[2]));
 	}
 
-	// The helper list shows a recommended helper's stamina (-2, -3 in the list; -1, -2 to the server) as the login's Where answer gives it: a start with one charges that much.
+	// The helper select lists the recommended helpers (level 20 and below) with the stamina the login's Where answer gives for them; a start with the
+	// random helper loads another player's character by its job as the mission's helper and costs the mission's stamina on both sides.
 	[Fact]
-	public void ARecommendedHelpersStartCostsTheStaminaTheHelperListShows()
+	public void TheHelperSelectShowsEachHelpersStaminaAndTheRandomHelperComesAsAnotherPlayersCharacter()
 	{
-		GameServer.Account me = ItemSession.Join("Rcmd");
-		int mCode = ItemSession.Server(s => me.Chars[0].Missions.First(m => m.Value == StageMissionState.Open).Key), stamina = ItemSession.Server(s => me.Chars[0].Stamina);
-		foreach ((int helper, int cost) in new[] { (-1, SystemConstants.Cost.rcmdFriendStamina), (-2, SystemConstants.Cost.uberRcmdFriendStamina) })
-		{
-			var start = ItemSession.Call<MissionStartSR>(Packet_id.MissonStart, (sr, cb) => sr.RequestMissionStart(cb, new ReqMissionStartData { mCode = mCode, friend_cIdx = helper }));
-			Assert.Equal(0, start.code);
-			Assert.Equal(stamina -= cost, ((RecvMissionStartData[])start.data)[0].stamina);
-		}
+		UserInfoSystem user = TownTests.InTown("msn-random", "Lonely", 1);
+		MissionTests.Stage(1, 1);
+		Assert.Equal("x" + ItemSession.Server(s => s.MissionStamina), Pick(null, BaseFriendListPanel.c_cIdx_uberRcmdFriend));
+		Assert.Equal("x" + ItemSession.Server(s => s.MissionStamina), Pick(null, BaseFriendListPanel.c_cIdx_rcmdFriend));
+		Helper(null);
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("msn-random"));
+		Assert.Equal((25, 25), (user.selectedChar.stamina, ItemSession.Server(s => me.Chars[0].Stamina)));
+		FriendsManager friends = user.charInfoSystem.friendsManager;
+		Friend helper = friends.GetSelectedFriend();
+		GameServer.Character other = ItemSession.Server(s => s.Char(friends.selectFriend_cIdx));
+		Assert.NotEqual(me.UIdx, other.UIdx);
+		Assert.Equal((other.Nick, other.Job), (helper.nick, (int)helper.job));
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<FriendInfo>() != null, 60));	// its model, loaded by its job
 	}
 
 	// The rescue mission lost by play: the player runs into sight of the rescuables and no further, their pigs beat all three (the limit), the fail panel

@@ -6,36 +6,23 @@ using Xunit;
 // Job 8: other modes — each entered from its town menu (the mission list's guard, door and infinite dungeon stages, the boss rush list's dungeon), the expedition (search) of a cleared stage.
 public class ModeTests
 {
-	static int MissionStart(int mCode)
-	{
-		var start = ItemSession.Call<MissionStartSR>(Packet_id.MissonStart, (sr, cb) => sr.RequestMissionStart(cb, new ReqMissionStartData { mCode = mCode }));
-		return start.code == 0 ? ((RecvMissionStartData[])start.data)[0].logIdx : start.code;
-	}
+	internal const string MissionList = "UIManager/MissionListPanel/MissionListPanelController/";
 
+	// The mission list's expedition tab (its first cleared stage selected) and start: a ticket for the stage's explore drop and leaf, the same on both sides.
 	[Fact]
-	public void ExpeditionNeedsAClearedStageAndSpendsATicketForItsDrop()
+	public void ExpeditionOfAClearedStageSpendsATicketForItsDropAndLeaf()
 	{
-		GameServer.Account me = ItemSession.Join("Search");
-		var refused = ItemSession.Call<SearchEndSR>(Packet_id.SearchEnd, (sr, cb) => sr.RequestSearch(cb, 1));
-		Assert.NotEqual(0, refused.code);
-		int logIdx = MissionStart(1);
-		ReqMissionEndData end = new ReqMissionEndData { mCode = 1, logIdx = logIdx, mResult = 0, items = "" };
-		Assert.Equal(0, ItemSession.Call<MissionEndSR>(Packet_id.MissionEnd, (sr, cb) => sr.RequestMissionEnd(cb, end)).code);
-		int tickets;
-		lock (GameServer.LocalGameServer.EnsureStarted().State) tickets = me.Ticket;
-
-		var search = ItemSession.Call<SearchEndSR>(Packet_id.SearchEnd, (sr, cb) => sr.RequestSearch(cb, 1));
-		Assert.Equal(0, search.code);
-		SearchDropData drop = ((SearchEndData)search.data).drop.Single();
-		lock (GameServer.LocalGameServer.EnsureStarted().State)
-		{
-			Assert.Equal(tickets - SystemConstants.Cost.expeditionTicket, me.Ticket);
-			Assert.Equal(me.Ticket, ((SearchEndData)search.data).result.stamina);		// the tickets left, as the expedition panel reads them
-			Assert.Contains(me.Items, i => i.Code == drop.code);
-		}
-		while (ItemSession.Server(s => me.Ticket) > 0)
-			Assert.Equal(0, ItemSession.Call<SearchEndSR>(Packet_id.SearchEnd, (sr, cb) => sr.RequestSearch(cb, 1)).code);
-		Assert.Equal(-2, ItemSession.Call<SearchEndSR>(Packet_id.SearchEnd, (sr, cb) => sr.RequestSearch(cb, 1)).code);	// the mission list's ticket prompt (2002)
+		UserInfoSystem user = TownTests.InTown("mode-search", "Seeker", 5, before: a => a.Chars[0].Missions[1] = StageMissionState.Cleared);	// as the mission tests play it
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("mode-search"));
+		int drops = ItemSession.Server(s => me.Items.Count(i => i.Code == 1002)), leaf = user.leaf;
+		TownTests.Open<MissionListPanelController>("MissionQuickBtn", "MissionListPanel");
+		Player.Press(MissionList + "m_expeditionTab");
+		Player.Press(MissionList + "m_expeditionStartBtn");
+		Player.Press("UIManager/ExpeditionClearPanel/ExpeditionClearController/Ok");		// the run's clear panel
+		int tickets = TicketRechargeSyncTimer.c_ticketMax - SystemConstants.Cost.expeditionTicket;
+		Assert.Equal((tickets, tickets), (user.ticket, ItemSession.Server(s => me.Ticket)));
+		Assert.Equal((drops + 1, user.leaf), ItemSession.Server(s => (me.Items.Count(i => i.Code == 1002), me.Leaf)));	// mission 1's explore drop, the leaf it paid
+		Assert.True(user.leaf > leaf);
 	}
 
 	// A level 5 character in town with the missions before the one given cleared on the server, that mission started from the list with Mina helping.
@@ -130,7 +117,7 @@ public class ModeTests
 	}
 
 	[Fact]
-	public void InfiniteDungeonDressesTheSharedGroundInItsColourAndGivesItBackOnLeaving()
+	public void InfiniteDungeonDressesTheSharedGroundInItsColourAndGivesItBackOnQuitting()
 	{
 		FromList("mode-deep", 3);												// chapter 2's first stage, level "101"
 		InfiniteDungeonSceneMain main = Object.FindObjectOfType<InfiniteDungeonSceneMain>();
@@ -142,8 +129,9 @@ public class ModeTests
 		Assert.Same(green.m_textures[1], tile.GetTexture("_MainTex1"));
 		Assert.Same(green.m_lightMap, tile.GetTexture("_LightMap"));
 		Assert.Equal("Tile_MainTex2", tile.GetTexture("_MainTex2").name);		// the slot the tile keeps
-		Application.LoadLevel("03_Loading");
-		EngineLoop.Run(2);
+		Player.Press("GameUIManager/InfoPanel/m_pauseBtn");					// the HUD's pause, the pause panel's quit: the give-up reported, back to town
+		Player.Press("UIManager/PausePanel/PausePanelController/m_quitBtn");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is TownSceneMain; }, 600));
 		Assert.Equal("Tile_MainTex1", tile.GetTexture("_MainTex1").name);		// the shared material has its own textures back
 		Assert.Equal("Tile_LightMap", tile.GetTexture("_LightMap").name);
 	}

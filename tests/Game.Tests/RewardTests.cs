@@ -6,68 +6,63 @@ using Xunit;
 // Job 18: rewards and events — daily event table and visits, review reward, Kakao message reward.
 public class RewardTests
 {
-	[Fact]
-	public void DailyRewardsComeFromTheServersAnswerAtLogin()
-	{
-		ItemSession.Join("Daily");
-		DailyRewardXmlLoader daily = SystemManager.Instance.dailyRewardList;
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return daily.dailyRewardOverriden; }, 3000));
-		Assert.Equal(100, daily.GetDailyRewardData(1).leaf);
-		Assert.Equal(new[] { 2001, 3 }, new[] { daily.GetDailyRewardData(2).items[0].itemCode, daily.GetDailyRewardData(2).items[0].quantity });
-		Assert.Empty(daily.GetDailyRewardData(3).items);
-		Assert.Equal(5, daily.GetDailyRewardData(3).caramel);
-	}
-
-	// The first login of a day on the server's clock shows that day's reward, paid on both sides; a second login that day does not.
+	// The login's Where answer fills the daily reward table. The first login of a day on the server's clock shows that day's reward at character select
+	// (its OK, then the reward's OK), paid on both sides; a second login that day goes straight to the list.
 	[Fact]
 	public void DailyRewardShowsOnTheFirstLoginOfADayAndNotOnTheSecond()
 	{
 		GameServer.LocalGameServer server = GameServer.LocalGameServer.EnsureStarted();
-		GameServer.Account me = ItemSession.Join("Visit");		// the day the account is made: visits count from the next
-		UserInfoSystem user = SystemManager.Instance.userInfo;
-		Assert.False(user.dailyRewardCheck);
-		int Login() => ItemSession.Call<LoginSR>(Packet_id.Login, (sr, cb) => sr.RequestLogin(cb, new ReqLoginData { uid = me.Uid, snsImgURL = "" })).code;
+		TownTests.InTown("daily-visit", "Visitor", 5);							// the day the account is made: visits count from the next
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("daily-visit"));
+		DailyRewardXmlLoader daily = SystemManager.Instance.dailyRewardList;
+		Assert.True(daily.dailyRewardOverriden);
+		Assert.Equal((100, 2001, 3, 5), (daily.GetDailyRewardData(1).leaf, daily.GetDailyRewardData(2).items[0].itemCode, daily.GetDailyRewardData(2).items[0].quantity, daily.GetDailyRewardData(3).caramel));
+		const string Select = "UIManager/CharSelectPanel/CharSelectCtrler/m_joinBtn";
 		try
 		{
 			for (int day = 1; day <= 2; day++)
 			{
 				lock (server.State) server.ClockAhead += 24 * 3600;
-				Assert.Equal(0, Login());
-				Assert.Equal((true, day), (user.dailyRewardCheck, user.dailyRewardDay));
-				Assert.Equal(0, Login());
-				Assert.False(user.dailyRewardCheck);
+				CharacterTests.CharSelect("daily-visit");
+				Player.Press("UIManager/DailyEventPanel/DailyEventController/OKBtn");
+				Assert.Equal(day, SystemManager.Instance.userInfo.dailyRewardDay);
+				Player.Press("UIManager/DailyEventRewardPanel/DailyEventRewardController/OKBtn");
+				Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains(Select), 300));
+				CharacterTests.CharSelect("daily-visit");
+				EngineLoop.Run(10);
+				Assert.DoesNotContain("DailyEventPanel", Device.Screen());
+				Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains(Select), 300));
 			}
 		}
 		finally
 		{
 			lock (server.State) server.ClockAhead = 0;
 		}
-		Assert.Equal((600, 600, 5 + 3), ItemSession.Server(s => (me.Leaf, user.leaf, me.Items.Where(i => i.Code == 2001).Sum(i => i.Pcs))));	// day 1's 100 leaf, day 2's three 2001
+		Assert.Equal((600, 600, 5 + 3), ItemSession.Server(s => (me.Leaf, SystemManager.Instance.userInfo.leaf, me.Items.Where(i => i.Code == 2001).Sum(i => i.Pcs))));	// day 1's 100 leaf, day 2's three 2001
 	}
 
-	// The review answer carries no balance, so the caramel comes as a token mail: both sides keep the same caramel until it is taken.
+	// Back in town from an arena fight (lost, the result's OK), the arena list opens with the review prompt; its OK asks the reward, which comes as a token
+	// mail (the answer carries no balance): the mailbox's get pays it, the same caramel on both sides. The prompt is not asked again.
 	[Fact]
-	public void ReviewRewardIsMailedOnceAndThePromptStopsEitherWay()
+	public void ReviewPromptAfterAnArenaFightMailsItsRewardOnce()
 	{
-		UserInfoSystem user = TownTests.InTown("review-reward", "Revi");
+		ArenaTests.ArenaFight("review-reward");
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("review-reward"));
+		UserInfoSystem user = SystemManager.Instance.userInfo;
+		NpcInfo mob = null;
+		Assert.True(EngineLoop.RunUntil(() => (mob = SystemManager.Instance.missionSceneMain.npcMgr.m_Generator.GetComponentInChildren<NpcInfo>()) != null, 300));
+		ArenaTests.Kill(user.user, mob.m_combatAgent);
+		Player.Press("UIManager/ArenaResultPanel/ArenaResultPanelController/OK");
 		int caramel = user.caramel;
-		SuggestReviewPanelController review = Object.FindObjectOfType<SuggestReviewPanelController>();
-		LocalUserInfo local = SystemManager.Instance.localUserInfo.Info;
-		for (int i = 0; i < 2; i++)
-		{
-			Assert.True(EngineLoop.RunUntil(() => review.IsOkToRequest, 300));
-			local.lastReviewClientVer = string.Empty;
-			review.CheckAndPopup();							// as the arena panel asks after a match
-			TownTests.Press(review, "OKBtn");
-			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return local.lastReviewClientVer == "r88509_140221"; }, 3000));
-			Assert.Equal((caramel, caramel), ItemSession.Server(s => (me.Caramel, user.caramel)));
-		}
-		RecvMailData[] mails = (RecvMailData[])ItemSession.Call<MailListSR>(Packet_id.MailList, (sr, cb) => sr.RequestMailList(cb)).data;
-		RecvMailData reward = Assert.Single(mails, m => m.type == RecvMailType.Tokens);
-		Assert.Equal(((int)RecvMailTokenType.Caramel, 3), (reward.code, reward.pcs));
-		Assert.Equal(0, ItemSession.Call<MailReceiveItemSR>(Packet_id.MailItemRecv, (sr, cb) => sr.RequestMailReceiveItem(cb, reward.idx)).code);
-		Assert.Equal(caramel + 3, ItemSession.Server(s => me.Caramel));
+		Player.Press("UIManager/SuggestReviewPanel/SuggestReviewPanelController/OKBtn");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => me.Mails.Any(m => m.Type == RecvMailType.Tokens)); }, 300));
+		Assert.Equal("r88509_140221", SystemManager.Instance.localUserInfo.Info.lastReviewClientVer);
+		Assert.Equal((caramel, caramel), ItemSession.Server(s => (me.Caramel, user.caramel)));
+		Player.Sees(9103);													// the thanks, OK; the list closed; the mailbox's reward row, get
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		Player.Press("UIManager/ArenaPanel/ArenaPanelController/CloseBtn");
+		MailTests.Press(MailTests.Mailbox().Single(r => r.uIdx <= 0), "m_getButton");
+		Assert.Equal((caramel + 3, caramel + 3), ItemSession.Server(s => (me.Caramel, user.caramel)));
 	}
 
 	[Fact]

@@ -58,4 +58,12 @@ static class Player
 	{
 		Assert.True(EngineLoop.RunUntil(() => Device.Type(path, text) == null, 600), path + " is not on screen:\n" + Device.Screen());
 	}
+
+	// Waits for the message box to show the popup table's row given.
+	public static void Sees(int popup)
+	{
+		string text = DefaultDBAccessor.Instance.PopupTable.GetPreloadedRow(popup).text;
+		SpriteText shown = GlobalUIManager.instance.MessageBox.transform.Find("m_msgText").GetComponent<SpriteText>();
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return GlobalUIManager.instance.MessageBox.isShown && shown.Text == text; }, 300), "popup " + popup + " not shown:\n" + Device.Screen());
+	}
 }

@@ -17,10 +17,13 @@ public class TownTests
 
 	// The start as far as the town with a character of the level given (its tutorial done), made on the server before the login: character select's join.
 	// The login is the guest button's on the device uid, or the Kakao button's for the Kakao bridge's user uid (a number).
-	internal static UserInfoSystem InTown(string uid, string nick, int level, bool kakao = false, string friend = null)
+	// The account's state a player's earlier play would leave, where given, is set on the server before the login.
+	internal static UserInfoSystem InTown(string uid, string nick, int level, bool kakao = false, string friend = null, System.Action<GameServer.Account> before = null)
 	{
 		int now = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameServer.LocalGameServer.EnsureStarted().ClockAhead;	// today's visit counted
 		ItemSession.Server(s => s.NewAccount(uid, now).AddChar(s, nick, 1, level).Tut = 1006);
+		if (before != null)
+			ItemSession.Server(s => { before(s.AccountByUid(uid)); return 0; });
 		if (friend != null)		// and a friend of the same level, a player of its own
 			ItemSession.Server(s => { s.AccountByUid(uid).Friends.Add(s.NewAccount(uid + "-friend", now).AddChar(s, friend, 1, level).UIdx); return 0; });
 		if (kakao)
