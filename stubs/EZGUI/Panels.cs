@@ -152,7 +152,7 @@ public class UIPanelManager : MonoBehaviour
 		m_current = null;
 	}
 
-	// back to the panel shown before the current one (or the previous in order); false when there is none
+	// back to the panel shown before the current one (or the previous in order); false when there is none, the current dismissed
 	public bool MoveBack()
 	{
 		UIPanelBase prev = null;
@@ -165,7 +165,11 @@ public class UIPanelManager : MonoBehaviour
 		{
 			prev = Find(System.Array.IndexOf(GetPanels(), m_current) - 1);
 		}
-		if (prev == null) return false;
+		if (prev == null)
+		{
+			Dismiss(false);
+			return false;
+		}
 		Show(prev, false, false, false);
 		return true;
 	}

@@ -216,6 +216,8 @@ public static partial class PlayerBoot
 			Presses(script, true, "OnCloseBtn", "OnPrevPageBtn", "OnNextPageBtn", "OnWeaponTab", "OnArmorTab", "OnIngredientTab");
 			dialogs.Add(Dialog<EvolutionFriendController>(pack, ctrl, "m_friendPopup", "EvolutionFriendPanel", 0));
 			Set(dialogs[0], "m_listItemPath", Prefab("Prefabs/UI/Scene/04/EvolutionFriendListItem", typeof(EvolutionFriendListItem)));
+			EvolutionFriendListItem asking = (Resources.Load("Prefabs/UI/Scene/04/EvolutionFriendListItem") as GameObject).GetComponent<EvolutionFriendListItem>();
+			Button((UIButton)Get(asking, "m_sendHelpBtn"), asking, "OnSendHelp");	// a friend's row asks its help
 			dialogs.Add(Dialog<EvolutionResultController>(pack, ctrl, "m_resultPopup", "EvolutionResultPanel", 0));
 			dialogs.Add(Dialog<EvolutionConfirmController>(pack, ctrl, "m_confirmPopup", "EvolutionConfirmPanel", 0));
 			dialogs[2].transform.parent = Child(dialogs[2].transform.parent.gameObject, "Dialog", typeof(Transform), true).transform;	// its layout two levels up

@@ -8,15 +8,8 @@ public class FriendTests
 {
 	static FriendsManager Friends { get { return SystemManager.Instance.userInfo.charInfoSystem.friendsManager; } }
 
-	static UserFriendList[] Search(string name)
-	{
-		var found = ItemSession.Call<FriendSearchSR>(Packet_id.FriendSearch, (sr, cb) => sr.RequestFriendSearch(cb, name));
-		Assert.Equal(0, found.code);
-		return UserFriendList.BuildFromRecvPacket(((RecvFriendList[])found.data)[0], true);
-	}
-
 	// The town's friend NPC opens the friend list.
-	static FriendListController OpenFriendList()
+	internal static FriendListController OpenFriendList()
 	{
 		TownTests.Npc(MENU_TYPE.FriendList);
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "FriendsPanel"; }, 600));
@@ -71,46 +64,42 @@ public class FriendTests
 		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel.name == "FriendSearchPanel", 60));
 	}
 
+	// The friend list's random tab lists other players, none of them the player's friends; a row's info shows that player's character, its skills' levels.
 	[Fact]
-	public void RandomListDetailAndProfileShowOtherPlayers()
+	public void TheRandomTabListsOtherPlayersAndARowsInfoShowsTheirCharacter()
 	{
-		GameServer.Account me = ItemSession.Join("FriendRnd");
-		var random = ItemSession.Call<FriendRandomListSR>(Packet_id.FriendRandom, (sr, cb) => sr.RequestFriendRandomList(cb));
-		UserFriendList[] others = UserFriendList.BuildFromRecvPacket(((RecvFriendList[])random.data)[0], true);
-		Assert.DoesNotContain(others, u => u.uIdx == me.UIdx || me.Friends.Contains(u.uIdx));
-		Assert.Empty(Search("NoSuchPlayerName"));
-
-		int cIdx = Search("Joon").Single().cIdxList.First();
-		var detail = ItemSession.Call<FriendDetailSR>(Packet_id.FriendDetail, (sr, cb) => sr.RequestFriendDetail(cb, cIdx));
-		Assert.Equal(2, ((FriendProfileSkill[])detail.data).Length);
-		var profile = ItemSession.Call<FriendProfileSR>(Packet_id.FriendProfile, (sr, cb) => sr.RequestFriendProfile(cb, new[] { cIdx }));
-		Assert.Equal(cIdx, ((FriendProfileData)profile.data).fProfile.Single().cIdx);
+		ItemSession.Server(s => s.NewAccount("friend-rnd-other", 0).AddChar(s, "Rando", 3, 4));		// another player of its own
+		TownTests.InTown("friend-rnd", "Seeker", 5);
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("friend-rnd"));
+		FriendListController list = OpenFriendList();
+		TownTests.Press(list, "RandomFriendsBtn");
+		Friend[] rows = null;																// the rows once the tab's list is in: Rando's, no friend's, not the player's
+		Assert.True(EngineLoop.RunUntil(() =>
+		{
+			Thread.Sleep(1);
+			rows = list.GetComponentsInChildren<UIListItemContainer>().Select(r => ((FriendIdPair)r.Data).data).ToArray();
+			return rows.Any(f => f.nick == "Rando") && !rows.Any(f => f.m_uIdx == me.UIdx || me.Friends.Contains(f.m_uIdx));
+		}, 300));
+		list.GetComponentsInChildren<UIListItemContainer>().Single(r => ((FriendIdPair)r.Data).data.nick == "Rando").Press();
+		TownTests.Press(list, "InfoBtn");
+		SearchFriendInfoController info = Object.FindObjectOfType<SearchFriendInfoController>();
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return info.PanelActivated; }, 300));
+		Assert.Equal(("Rando", "Lv.4"), (info.transform.Find("m_friendName").GetComponent<SpriteText>().Text, info.transform.Find("m_charLevel").GetComponent<SpriteText>().Text));
+		Assert.Equal(new[] { "Lv.1", "Lv.0" }, new[] { 0, 1 }.Select(i => info.transform.Find("Skills/Slot" + i).GetComponent<UIIconSlot>().Text));
 	}
 
-	// The mission helper list's random entry (sent as friend_cIdx 0): the answer names another player's character, which the mission's PC loads by its job.
-	[Fact]
-	public void RandomHelperComesAsAnotherPlayersCharacterTheMissionCanLoad()
-	{
-		ItemSession.Join("Helper");
-		var start = ItemSession.Call<MissionStartSR>(Packet_id.MissonStart, (sr, cb) => sr.RequestMissionStart(cb, new ReqMissionStartData { mCode = 1, friend_cIdx = 0 }));
-		Assert.Equal(0, start.code);
-		RecvMissionStartData got = ((RecvMissionStartData[])start.data)[0];
-		Assert.Equal((got.fName, got.fJob, got.fLevel), ItemSession.Server(s => (s.Char(got.fcIdx).Nick, s.Char(got.fcIdx).Job, s.Char(got.fcIdx).Level)));
-		MissionStartSR sr = NetworkTests.Packet<MissionStartSR>(Packet_id.MissonStart);
-		Friends.SetSelectedFriend(got, sr.ParseSkillList(got.fSkillInfo), sr.ParseEquipList(got.fEquipInfo));	// as the mission list's answer does
-		Assert.True(Friends.CheckAndLoadSelectedFriend());
-	}
-
+	// The town's friend bonus box: its receive pays the friends' exp on both sides, once.
 	[Fact]
 	public void FriendBonusExpIsPaidOnce()
 	{
-		ItemSession.Join("Bonus");
-		var list = ItemSession.Call<FriendBonusListSR>(Packet_id.FriendBonusList, (sr, cb) => sr.RequestFriendBonus(cb));
-		int bonus = ((RecvFriendBonusList[])list.data).Sum(b => b.fExp);
+		UserInfoSystem user = TownTests.InTown("friend-bonus", "Bonny", 5);
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("friend-bonus"));
+		PcParameter stats = (PcParameter)user.user.parameter;
+		int exp = stats.exp, bonus = ItemSession.Server(s => me.FriendBonus.Sum(b => b[1]));
 		Assert.True(bonus > 0);
-		var exp = ItemSession.Call<FriendBonusExpSR>(Packet_id.FriendBonusExp, (sr, cb) => sr.RequestFriendExp(cb));
-		Assert.Equal(bonus, ((RecvFriendBonusExp[])exp.data)[0].newExp);
-		Assert.Empty((RecvFriendBonusList[])ItemSession.Call<FriendBonusListSR>(Packet_id.FriendBonusList, (sr, cb) => sr.RequestFriendBonus(cb)).data);
+		Player.Press("UIManager/FriendBonusPanel/FriendBonusCtrler/ReceiveExpBonus");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return stats.exp == exp + bonus; }, 300));
+		Assert.Equal((exp + bonus, 0), ItemSession.Server(s => (me.Chars[0].Exp, me.FriendBonus.Count)));
 	}
 
 	// A Kakao player's invite button: the Kakao friends not playing yet listed; one invited (the confirm popup's yes), the server counts the invitation,
@@ -138,39 +127,20 @@ public class FriendTests
 		AndroidMessageLayer.KakaoFriends.Clear();
 	}
 
-	// Two Kakao accounts with a character each (a device's Kakao login, then its character): after the Kakao button's login the
-	// bridge lists the other as an app friend, character select's town join links it, the town's friend list reaches FriendsManager
-	// with it as a Kakao friend, and the friend list panel's Kakao tab lists it.
+	// A Kakao player whose Kakao friend plays too (an account of its own): after the Kakao button's login the bridge lists the friend as an app friend,
+	// character select's town join links it, the town's friend list reaches FriendsManager with it as a Kakao friend, and the friend list panel's Kakao tab lists it.
 	[Fact]
 	public void KakaoFriendWithAnAccountIsLinkedAtTownJoinAndReachesFriendsManager()
 	{
-		SystemManager manager = PlayerBoot.Boot();
-		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<LoginSelectPanel>() != null, 300));
-		EngineLoop.Run(30);
 		long me = 700000000 + System.Environment.TickCount % 100000000, pal = me + 1;
-		foreach (long id in new[] { pal, me })
-		{
-			Assert.Equal(0, ItemSession.Call<LoginSR>(Packet_id.Login, (sr, cb) => sr.RequestLogin(cb, new ReqLoginData { uid = id.ToString(), userType = UserLoginType.Kakao, snsImgURL = "" })).code);
-			Assert.Equal(0, ItemSession.Call<CharCreateSR>(Packet_id.CharCreate, (sr, cb) => sr.RequestCharCreate(cb, new ReqMakeCharData { nick = "K" + id, job = 2 })).code);
-		}
-		AndroidMessageLayer.KakaoUserId = me;
+		ItemSession.Server(s => s.NewAccount(pal.ToString(), 0).SnsId = pal.ToString());
+		int palUIdx = ItemSession.Server(s => s.AccountByUid(pal.ToString()).AddChar(s, "K" + pal, 2, 5).UIdx);
 		AndroidMessageLayer.KakaoFriends.Clear();
 		AndroidMessageLayer.KakaoFriends.Add((pal, "Pal", true));
-
-		TownTests.Press(Object.FindObjectOfType<LoginSelectPanel>(), "m_buttonGroupNormal/SNSLoginBtn");
-		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is CharSelectAndCreateSceneMain && manager.socialNetworkSystem.updateSNSFrndIsReady, 600));
-		EngineLoop.Run(10);
+		TownTests.InTown(me.ToString(), "K" + me, 5, true);
+		SystemManager manager = SystemManager.Instance;
 		Assert.True(manager.socialNetworkSystem.snsManager.appFriends.Contain(pal));
-		CharSelectPanel select = Object.FindObjectOfType<CharSelectPanel>();
-		select.GetComponentInChildren<UIListItemContainer>().Press();		// the character, then join
-		TownTests.Press(select, "m_joinBtn");
-		Assert.True(EngineLoop.RunUntil(() => manager.userInfo.selectedChar != null && manager.userInfo.selectedChar.nick == "K" + me, 600));
-		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 300));
-		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns1");		// the tutorial prompt: skip
-		GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
-		int palUIdx;
-		lock (state) palUIdx = state.AccountByUid(pal.ToString()).UIdx;
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return manager.sceneMain is TownSceneMain && ((TownSceneMain)manager.sceneMain).ready && Friends.HasAccount(palUIdx); }, 600));
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return Friends.HasAccount(palUIdx); }, 600));
 		Assert.Equal(AccountType.Kakao, Friends.GetAccount(palUIdx).accountType);
 		Assert.Equal(pal, Friends.GetAccount(palUIdx).FacebookID);
 

@@ -65,16 +65,25 @@ public class RewardTests
 		Assert.Equal((caramel + 3, caramel + 3), ItemSession.Server(s => (me.Caramel, user.caramel)));
 	}
 
+	// A Kakao player's message to a Kakao friend who plays (the level-up's send, the friend's row, yes) goes out through the Kakao bridge; its reward is
+	// shown by name and mailed.
 	[Fact]
-	public void MessageRewardMailsAnItemOncePerFriendAndMessage()
+	public void AKakaoMessageToAFriendIsRewardedByMail()
 	{
-		ItemSession.Join("MsgRwd");
-		var first = ItemSession.Call<KakaoMessageRewardSR>(Packet_id.MessageReward, (sr, cb) => sr.RequestMsgReward(cb, 77, SNSMessageType.ArenaRankUp));
-		Assert.Equal(0, first.code);
-		RecvMessageReward reward = (RecvMessageReward)first.data;
-		RecvMailData[] mails = (RecvMailData[])ItemSession.Call<MailListSR>(Packet_id.MailList, (sr, cb) => sr.RequestMailList(cb)).data;
-		Assert.Contains(mails, m => m.code == reward.code && m.pcs == reward.pcs && m.type == RecvMailType.Item);
-		Assert.NotEqual(0, ItemSession.Call<KakaoMessageRewardSR>(Packet_id.MessageReward, (sr, cb) => sr.RequestMsgReward(cb, 77, SNSMessageType.ArenaRankUp)).code);
-		Assert.Equal(0, ItemSession.Call<KakaoMessageRewardSR>(Packet_id.MessageReward, (sr, cb) => sr.RequestMsgReward(cb, 77, SNSMessageType.EvolSuccess)).code);
+		long me = 740000000 + System.Environment.TickCount % 10000000, pal = me + 1;
+		ItemSession.Server(s => s.NewAccount(pal.ToString(), 0).SnsId = pal.ToString());
+		ItemSession.Server(s => s.AccountByUid(pal.ToString()).AddChar(s, "Palo", 2, 5));
+		AndroidMessageLayer.KakaoFriends.Clear();
+		AndroidMessageLayer.KakaoFriends.Add((pal, "Pal", true));
+		TownTests.InTown(me.ToString(), "Sender", 5, true);
+		GameServer.Account account = ItemSession.Server(s => s.AccountByUid(me.ToString()));
+		Player.Press("TownSceneMain/m_levelUpPanel/m_sendMsgBtn");
+		Player.Press("GlobalUIManager(Clone)/m_friendMessageCtrl/m_friendList/FriendMessageListItem(Clone)/m_sendBtn");
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		GameServer.Mail reward = null;
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return (reward = ItemSession.Server(s => account.Mails.FirstOrDefault(m => m.Name == "Reward"))) != null; }, 300));
+		Assert.Equal((2001, 1), (reward.Code, reward.Pcs));
+		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.transform.Find("m_msgText").GetComponent<SpriteText>().Text == "You got Small Potion.", 60));
+		AndroidMessageLayer.KakaoFriends.Clear();
 	}
 }

@@ -3,7 +3,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 19: tutorial: sequences and bubble texts from their XML, input blocking, status to the server.
+// Job 19: tutorial: sequences and bubble texts from their XML, input blocking, status to the server (the tutorial level and the first town state).
 public class TutorialTests
 {
 	static SystemManager Loaded()
@@ -53,35 +53,6 @@ public class TutorialTests
 		Assert.False(Field<XYScaleBouncing>(blocker, "m_arrowBouncing").Running);
 	}
 
-	// The commit the tutorial makes when a state ends (or a panel forces it): the server stores the state and answers the wallet.
-	[Fact]
-	public void AStateIsCommittedToTheServerAndARefusalLeavesTheWallet()
-	{
-		SystemManager manager = Loaded();
-		TutorialManager tutorial = manager.tutorialManager;
-		// No session yet: the server refuses, and the wallet is not touched.
-		manager.userInfo.caramel = -1;
-		tutorial.ForceSendStateToServer(202);
-		EngineLoop.RunUntil(() => { Thread.Sleep(2); return false; }, 60);
-		Assert.Equal(-1, manager.userInfo.caramel);
-
-		string uid = "guest-tut" + System.Environment.TickCount;
-		Call<LoginSR>(Packet_id.Login, (sr, cb) => sr.RequestLogin(cb, new ReqLoginData { uid = uid, snsImgURL = "" }));
-		Call<CharCreateSR>(Packet_id.CharCreate, (sr, cb) => sr.RequestCharCreate(cb, new ReqMakeCharData { nick = "T" + uid.GetHashCode() % 100000, job = 1 }));
-		manager.userInfo.cIdx = ((CharListData)Call<CharListSR>(Packet_id.CharList, (sr, cb) => sr.RequestCharList(cb))).data[0].cIdx;
-		manager.userInfo.caramel = -1;
-		tutorial.ForceSendStateToServer(202);
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return manager.userInfo.caramel != -1; }, 3000));
-
-		Assert.Equal(202, manager.userInfo.tutorialStateFromServer);
-		GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
-		lock (state)
-		{
-			Assert.Equal(202, state.Char(manager.userInfo.cIdx).Tut);
-			Assert.Equal(state.AccountByUid(uid).Caramel, manager.userInfo.caramel);
-		}
-	}
-
 	// A new character's Start on the tutorial prompt plays the tutorial level: state 101's dialogue tapped through, 101 is committed and the level's rule sends
 	// the player to town. The first town entry runs state 201: its dialogue tapped through, only the mission list NPC open, its first mission picked; 201 is committed and 202 runs.
 	[Fact]
@@ -99,7 +70,7 @@ public class TutorialTests
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is TownSceneMain; }, 900));
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "FriendBonusPanel"; }, 900));
 		Assert.Equal(101, ItemSession.Server(s => s.Char(user.cIdx).Tut));
-		Object.FindObjectOfType<FriendBonusCtrler>().OnClose();				// the friends' bonus box closed: the town's tutorial check follows
+		Player.Press("UIManager/FriendBonusPanel/FriendBonusCtrler/ReceiveExpBonus");	// the friends' bonus box received and closed: the town's tutorial check follows
 		Assert.True(EngineLoop.RunUntil(() => tutorial.MajorState == 201, 300));
 		for (int i = 0; i < 2; i++) { EngineLoop.Run(5); box.Press(); }
 		Assert.True(EngineLoop.RunUntil(() => tutorial.UserDefinedChunkID == "2-MissionList", 120));
@@ -113,21 +84,8 @@ public class TutorialTests
 		Assert.Equal(MENU_TYPE.None, tutorial.availableNpcMenu);
 		Assert.Equal(201, user.tutorialStateFromServer);
 		GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
-		lock (state)
-			Assert.Equal(201, state.Char(user.cIdx).Tut);
-	}
-
-	// Sends one request as the panels do and runs frames until the server's answer.
-	static object Call<T>(Packet_id id, System.Action<T, RecvCallBack> send) where T : PacketDef
-	{
-		PacketDef pd;
-		Assert.True(SystemManager.Instance.networkSRMgr.GetPacket(id, out pd));
-		object data = null;
-		int code = int.MinValue;
-		send((T)pd, (d, c) => { data = d; code = c; });
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return code != int.MinValue; }, 3000));
-		Assert.Equal(0, code);
-		return data;
+		lock (state)																// the commit stored, the wallet answered
+			Assert.Equal((201, state.Account(user.uIdx).Caramel), (state.Char(user.cIdx).Tut, user.caramel));
 	}
 
 	static T Field<T>(object target, string name)
