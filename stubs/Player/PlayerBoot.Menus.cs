@@ -33,7 +33,7 @@ public static partial class PlayerBoot
 		Link((Component)Get((Resources.Load("Prefabs/UI/Scene/04/ArenaRankingItem") as GameObject).GetComponent<ArenaRankingItem>(), "m_back"), 1, true);	// the row's back with its toggle
 		Set(arena, "m_friendInviteItemPath", Prefab("Prefabs/UI/Scene/04/ArenaFriendInviteItem", typeof(ArenaFriendInviteItem)));
 		RecommendItemGroup recommend = (RecommendItemGroup)Get(arena, "m_recommendGroup");
-		Fill(recommend, "m_recommendView", 2);
+		foreach (ArenaRecommendItemView view in Fill(recommend, "m_recommendView", 2)) Presses(view, false, "OnBuyBtn", "OnInfoBtn");	// each with its buy and info buttons
 		RecommendItemGroup.ViewOption[] options = { new RecommendItemGroup.ViewOption(), new RecommendItemGroup.ViewOption() };
 		options[1].type = RecommendItemGroup.ItemType.Armor;
 		Set(recommend, "m_viewOptions", options);

@@ -222,7 +222,11 @@ public static partial class PlayerBoot
 			dialogs.Add(Dialog<EvolutionConfirmController>(pack, ctrl, "m_confirmPopup", "EvolutionConfirmPanel", 0));
 			dialogs[2].transform.parent = Child(dialogs[2].transform.parent.gameObject, "Dialog", typeof(Transform), true).transform;	// its layout two levels up
 		}
-		if (ctrl is SkillPanelController) Set(ctrl, "m_listItemPath", SkillItem());
+		if (ctrl is SkillPanelController)
+		{
+			Set(ctrl, "m_listItemPath", SkillItem());
+			Presses(script, true, "OnChargeLeaf", "OnChargeCaramel");	// its leaf and caramel charge buttons
+		}
 		if (ctrl is ItemShopController)
 		{
 			Set(ctrl, "m_shopItems", Grid<ShopItemIconManager>(ctrl, "ShopItems", 4, 4, "OnInvenIconClick_"));

@@ -57,13 +57,8 @@ public class ArenaTests
 	[Fact]
 	public void TicketGoesOnceADayToAFriendAsMail()
 	{
-		long me = 720000000 + System.Environment.TickCount % 10000000, pal = me + 1;
-		ItemSession.Server(s => s.NewAccount(pal.ToString(), 0).SnsId = pal.ToString());
-		ItemSession.Server(s => s.AccountByUid(pal.ToString()).AddChar(s, "Palo", 2, 5));
-		AndroidMessageLayer.KakaoFriends.Clear();
-		AndroidMessageLayer.KakaoFriends.Add((pal, "Pal", true));
-		TownTests.InTown(me.ToString(), "Ticketer", 5, true);
-		GameServer.Account mine = ItemSession.Server(s => s.AccountByUid(me.ToString())), friend = ItemSession.Server(s => s.AccountByUid(pal.ToString()));
+		long me = 720000000 + System.Environment.TickCount % 10000000;
+		GameServer.Account friend = FriendTests.KakaoPlayer(me, "Ticketer", 5, "Palo"), mine = ItemSession.Server(s => s.AccountByUid(me.ToString()));
 		TownTests.Open<ArenaPanelController>("ArenaBtn", "ArenaPanel");
 		ArenaRankingItem row = null;
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => (row = UnityEngine.Object.FindObjectsOfType<ArenaRankingItem>().FirstOrDefault(r => r.uIdx == friend.UIdx)) != null, 300));

@@ -4,15 +4,11 @@ using Xunit;
 // Job 25: effects and camera — the quarter-view camera's place computed from the main PC, a game effect's life through a pause.
 public class EffectTests
 {
-	// Mission level "205" loaded for a new character as the level load makes it; its main PC comes from CharFactory.
+	// A new character's first mission level, started from the town's mission list; its main PC comes from CharFactory.
 	public static PcInfo Mission(string prefix)
 	{
-		ItemSession.Join(prefix);
-		UserInfoSystem user = SystemManager.Instance.userInfo;			// the character's skills from its join answer, as the char-select panel takes them
-		user.charInfoSystem.skillInfoSystem.OnSkillDataReceive(midetorJson.midetorJSON.MapToObject<RecvSkillInfoData[]>(user.selectedChar.skills));
-		Application.LoadLevel("205");
-		EngineLoop.Run(2);
-		return user.user;
+		MissionTests.StartMission(prefix);
+		return SystemManager.Instance.userInfo.user;
 	}
 
 	[Fact]

@@ -10,13 +10,8 @@ public class EvolutionTests
 	[Fact]
 	public void AnEvolutionStartedOnAnItemEndsWithTheEvolvedItemAndAKakaoFriendGetsAHelpMail()
 	{
-		long uid = 750000000 + System.Environment.TickCount % 10000000, pal = uid + 1;
-		ItemSession.Server(s => s.NewAccount(pal.ToString(), 0).SnsId = pal.ToString());
-		GameServer.Account friend = ItemSession.Server(s => s.AccountByUid(pal.ToString()));
-		ItemSession.Server(s => friend.AddChar(s, "Palo", 2, 7));
-		AndroidMessageLayer.KakaoFriends.Clear();
-		AndroidMessageLayer.KakaoFriends.Add((pal, "Pal", true));
-		TownTests.InTown(uid.ToString(), "Evolva", 7, true);								// the evolution NPC's menu opens at level 7
+		long uid = 750000000 + System.Environment.TickCount % 10000000;
+		GameServer.Account friend = FriendTests.KakaoPlayer(uid, "Evolva", 7, "Palo");		// the evolution NPC's menu opens at level 7
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid(uid.ToString()));
 		TownTests.Npc(MENU_TYPE.Evolution);
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "EvolutionPanel"; }, 600));

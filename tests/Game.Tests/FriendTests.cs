@@ -8,6 +8,19 @@ public class FriendTests
 {
 	static FriendsManager Friends { get { return SystemManager.Instance.userInfo.charInfoSystem.friendsManager; } }
 
+	// A Kakao player in town (the Kakao button's login, a character of the level given) whose Kakao friend plays too: an account of its own, its
+	// character (a Hunter) of the same level; returns the friend's account.
+	internal static GameServer.Account KakaoPlayer(long uid, string nick, int level, string friend)
+	{
+		long pal = uid + 1;
+		GameServer.Account other = ItemSession.Server(s => s.NewAccount(pal.ToString(), 0));
+		ItemSession.Server(s => { other.SnsId = pal.ToString(); return other.AddChar(s, friend, 2, level); });
+		AndroidMessageLayer.KakaoFriends.Clear();
+		AndroidMessageLayer.KakaoFriends.Add((pal, "Pal", true));
+		TownTests.InTown(uid.ToString(), nick, level, true);
+		return other;
+	}
+
 	// The town's friend NPC opens the friend list.
 	internal static FriendListController OpenFriendList()
 	{
@@ -133,11 +146,7 @@ public class FriendTests
 	public void KakaoFriendWithAnAccountIsLinkedAtTownJoinAndReachesFriendsManager()
 	{
 		long me = 700000000 + System.Environment.TickCount % 100000000, pal = me + 1;
-		ItemSession.Server(s => s.NewAccount(pal.ToString(), 0).SnsId = pal.ToString());
-		int palUIdx = ItemSession.Server(s => s.AccountByUid(pal.ToString()).AddChar(s, "K" + pal, 2, 5).UIdx);
-		AndroidMessageLayer.KakaoFriends.Clear();
-		AndroidMessageLayer.KakaoFriends.Add((pal, "Pal", true));
-		TownTests.InTown(me.ToString(), "K" + me, 5, true);
+		int palUIdx = KakaoPlayer(me, "K" + me, 5, "K" + pal).UIdx;
 		SystemManager manager = SystemManager.Instance;
 		Assert.True(manager.socialNetworkSystem.snsManager.appFriends.Contain(pal));
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return Friends.HasAccount(palUIdx); }, 600));

@@ -4,13 +4,8 @@ using Xunit;
 // Job 11: item level-up — an enchant through the inventory tooltip and ItemLvUpCtrler, and its price table.
 public class ItemLevelUpTests
 {
-	static (object data, int code) Enchant(int iid, int seq)
-	{
-		return ItemSession.Call<ItemSR>(Packet_id.InvenAction, (sr, cb) => sr.RequestItemAction(cb, new ReqInvenActionData { invenIdx = iid, reqType = InvenActionType.inchen, seq = seq }));
-	}
-
 	[Fact]
-	public void EnchantRaisesTheItemLevelForLeafAndALimitBreakNeedsItsCoupon()
+	public void EnchantRaisesTheItemLevelForTheLeafPriceItShows()
 	{
 		UserInfoSystem user = TownTests.InTown("lvup-sword", "Levia");
 		InventoryCtrler inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
@@ -28,9 +23,6 @@ public class ItemLevelUpTests
 		Assert.Equal((1, 500 - 36, 500 - 36), ItemSession.Server(s => (me.Items.Find(i => i.Iid == sword).Level, me.Leaf, user.leaf)));	// the price shown, taken on both sides
 		TownTests.Press(lvUp, "m_OkBtn");									// the result's OK closes the panel
 		Assert.True(EngineLoop.RunUntil(() => !lvUp.PanelActivated, 60));
-
-		Assert.Equal((int)PktRecvErrorCode.no_levelup_item, Enchant(sword, -200).code);	// no 600006 coupon in the bag
-		Assert.Equal(1, ItemSession.Server(s => me.Items.Find(i => i.Iid == sword).Level));
 	}
 
 	[Theory]

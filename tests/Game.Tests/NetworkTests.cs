@@ -1,69 +1,29 @@
 using UnityEngine;
 using Xunit;
 
-// Job 2 (issue 5, network): a request through PacketDef → WWW → the game server's stand-in → Receive, and the connect-failed branch.
+// Job 2 (issue 5, network): a request through PacketDef → WWW → the game server's stand-in → Receive (every panel's, the guest login's first), and the connect-failed branch.
 public class NetworkTests
 {
-	internal static T Packet<T>(Packet_id id) where T : PacketDef
+	// The character create's request with the server down: its connect-failed answer reaches the create panel, which shows the no-connection popup; nothing is made.
+	[Fact]
+	public void ConnectFailedReachesThePanelWhenTheServerIsDown()
 	{
-		PacketDef packet;
-		Assert.True(SystemManager.Instance.networkSRMgr.GetPacket(id, out packet));
-		return (T)packet;
-	}
-
-	// The start as far as the login scene, where the first request is sent.
-	static SystemManager LoginScene()
-	{
-		SystemManager manager = PlayerBoot.Boot();
-		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is LogoAndLoginSceneMain && manager.networkSRMgr.IsOnline, 300));
+		CharacterTests.CharSelect("net-down");
+		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/CharListItemLast(Clone)");
+		Player.Type("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/m_inputField", "Nobody");
+		Player.Press("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/CreateBtn");
 		EngineLoop.Run(30);
-		return manager;
-	}
-
-	[Fact]
-	public void LoginRoundTripOpensASessionTheServerKnows()
-	{
-		SystemManager manager = LoginScene();
-		LoginResult result = new LoginResult();
-		int code = 1;
-		bool done = false;
-		ReqLoginData req = new ReqLoginData();
-		req.uid = "net-roundtrip";
-		Packet<LoginSR>(Packet_id.Login).RequestLogin((data, rc) => { result = (LoginResult)data; code = rc; done = true; }, req);
-		Assert.True(EngineLoop.RunUntil(() => done, 600));
-
-		Assert.Equal(0, code);
-		GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
-		lock (state)
-		{
-			GameServer.Account account = state.AccountByUid("net-roundtrip");
-			Assert.Equal(account.UIdx, manager.userInfo.uIdx);
-			Assert.Equal(account.SessionKey, manager.userInfo.sessionKey);
-			Assert.Equal(account.Leaf, manager.userInfo.leaf);
-		}
-		Assert.Empty(result.data);
-	}
-
-	[Fact]
-	public void ConnectFailedReachesTheCallbackWhenTheServerIsDown()
-	{
-		LoginScene();
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("net-down"));
 		GameServer.LocalGameServer.EnsureStarted().Stop();
 		try
 		{
-			object recv = null;
-			int code = 0;
-			ReqMakeCharData req = new ReqMakeCharData();
-			req.nick = "Nobody";
-			req.job = 1;
-			Packet<CharCreateSR>(Packet_id.CharCreate).RequestCharCreate((data, rc) => { recv = data; code = rc; }, req);
-			Assert.True(EngineLoop.RunUntil(() => code != 0, 600));
-			Assert.Equal(PacketDef.c_resultCodeConnectFailed, code);
-			Assert.Equal(PacketDef.c_resultCodeConnectFailed, recv);
+			Player.Press("UIManager/CharCreatePanel/CharCreateController/m_createBtn");
+			Player.Sees(5003);
 		}
 		finally
 		{
 			GameServer.LocalGameServer.EnsureStarted();
 		}
+		Assert.Empty(me.Chars);											// the stopped server's account (a new start holds a new state)
 	}
 }

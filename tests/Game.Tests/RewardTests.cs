@@ -70,12 +70,8 @@ public class RewardTests
 	[Fact]
 	public void AKakaoMessageToAFriendIsRewardedByMail()
 	{
-		long me = 740000000 + System.Environment.TickCount % 10000000, pal = me + 1;
-		ItemSession.Server(s => s.NewAccount(pal.ToString(), 0).SnsId = pal.ToString());
-		ItemSession.Server(s => s.AccountByUid(pal.ToString()).AddChar(s, "Palo", 2, 5));
-		AndroidMessageLayer.KakaoFriends.Clear();
-		AndroidMessageLayer.KakaoFriends.Add((pal, "Pal", true));
-		TownTests.InTown(me.ToString(), "Sender", 5, true);
+		long me = 740000000 + System.Environment.TickCount % 10000000;
+		FriendTests.KakaoPlayer(me, "Sender", 5, "Palo");
 		GameServer.Account account = ItemSession.Server(s => s.AccountByUid(me.ToString()));
 		Player.Press("TownSceneMain/m_levelUpPanel/m_sendMsgBtn");
 		Player.Press("GlobalUIManager(Clone)/m_friendMessageCtrl/m_friendList/FriendMessageListItem(Clone)/m_sendBtn");

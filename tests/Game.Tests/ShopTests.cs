@@ -2,35 +2,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 14: shops — item shop (through its panel and tooltip), cash shop, charging (store purchase; the billing stand-in answers unpaid).
+// Job 14: shops — item shop (through its panel and tooltip), the arena's recommended items, cash shop and charging (store purchase; the billing stand-in answers unpaid).
 public class ShopTests
 {
 	const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
-
-	[Fact]
-	public void CaramelPurchaseFromTheChargePanelReachesTheStoreAndComesBackUnpaid()
-	{
-		GameServer.Account me = ItemSession.Join("Charge");
-		UserInfoSystem user = SystemManager.Instance.userInfo;
-		ChargePanelController panel = GlobalUIManager.instance.ChargePanel;
-		InAppPurchaseManager iap = SystemManager.Instance.inAppPurchase;
-		System.Reflection.FieldInfo state = typeof(InAppPurchaseManager).GetField("m_curState", Private);
-		int caramel = user.caramel, leaf = user.leaf;
-
-		panel.PopupCaramel();
-		Assert.True(EngineLoop.RunUntil(() => panel.PanelActivated, 300));
-		TownTests.Press(panel, "m_chargePanelMgr/Caramel/m_chargeCaramelButtons0/m_button");			// the first caramel button's pay button
-		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return state.GetValue(iap).ToString() == "Failed"; }, 3000));	// the store answered: not paid
-		Assert.Equal(1, ItemSession.Server(s => me.Orders.Values.Count(code => code == 101)));	// the order for shop code 101 was opened
-		EngineLoop.Run(30);
-		Assert.Equal((caramel, leaf), (user.caramel, user.leaf));
-		Assert.Equal((caramel, leaf), ItemSession.Server(s => (me.Caramel, me.Leaf)));
-	}
-
-	static (object data, int code) Order(int shopIdx)
-	{
-		return ItemSession.Call<ShopBuySR>(Packet_id.ShopBuy, (sr, cb) => sr.RequestBuy(cb, new ReqShopBuyData { shopIdx = shopIdx }));
-	}
 
 	// Taps the shop's icon of the item, then the tooltip's buy button.
 	static void Buy(ItemShopController shop, int code)
@@ -41,45 +16,64 @@ public class ShopTests
 		TownTests.Press(Object.FindObjectOfType<ItemShopTooltipController>(), "m_BuyBtn");
 	}
 
+	const string Charge = "GlobalUIManager(Clone)/ChargePanelControllerPanel/ChargePanelController/m_chargePanelMgr/";
+
+	// A level 5 character: the shop NPC's list, an item for leaf, in the bag on both sides; the arena list's recommended weapon for its caramel (the whole
+	// purse, yes on its price), again: short of caramel, the prompt's OK opens the charge panel's caramel page, whose pay button reaches the store, which
+	// answers unpaid.
 	[Fact]
-	public void AnItemBoughtFromTheShopListIsInTheBagAndAPurseTooShortBuysNothing()
+	public void ItemsBoughtFromTheShopAndTheArenasRecommendationAreInTheBagAndAPurseTooShortLeadsToTheStoreUnpaid()
 	{
-		UserInfoSystem user = TownTests.InTown("shop-buy", "Shopper");
+		UserInfoSystem user = TownTests.InTown("shop-buy", "Shopper", 5);
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("shop-buy"));
 		TownTests.Npc(MENU_TYPE.Item_Shop);
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "ItemShopPanel"; }, 600));
-		ItemShopController shop = Object.FindObjectOfType<ItemShopController>();
-		var weapons = SystemManager.Instance.shopItemList.GetCategorizedList(ItemShopController.Tap_Index.weapon, false);
-		Assert.Equal(new uint[] { 1001, 1003 }, weapons.Select(w => w.m_item_code).OrderBy(c => c));
-
-		Buy(shop, 1001);
+		Buy(Object.FindObjectOfType<ItemShopController>(), 1001);
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return user.leaf == 500 - 100; }, 300));
 		Assert.Equal((500 - 100, 2), ItemSession.Server(s => (me.Leaf, me.Items.Count(i => i.Code == 1001))));
+		Player.Press("UIManager/ItemShopPanel/ItemShopController/CloseBtn");
 
-		ShopItemData special = weapons.Single(w => w.m_item_code == 1003);		// level 5 and 10 caramel (the whole purse): not on a level 1 shelf, sold by the server
-		Assert.Equal(0, Order(special.m_shopIdx).code);
+		TownTests.Open<ArenaPanelController>("ArenaBtn", "ArenaPanel");
+		const string Recommended = "UIManager/ArenaPanel/ArenaPanelController/m_recommendGroup/m_recommendView0/BuyBtn";
+		Player.Press(Recommended);
+		Player.Sees(9012, 10);
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return user.caramel == 0; }, 300));
+		Assert.Equal((0, 1), ItemSession.Server(s => (me.Caramel, me.Items.Count(i => i.Code == 1003))));
 		int items = ItemSession.Server(s => me.Items.Count);
-		Assert.Equal((int)Packet_result.result_not_enough_cash, Order(special.m_shopIdx).code);
-		Assert.Equal((0, items), ItemSession.Server(s => (me.Caramel, me.Items.Count)));
+		Player.Press(Recommended);
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		Player.Sees(9013);
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		InAppPurchaseManager iap = SystemManager.Instance.inAppPurchase;
+		System.Reflection.FieldInfo state = typeof(InAppPurchaseManager).GetField("m_curState", Private);
+		Player.Press(Charge + "Caramel/m_chargeCaramelButtons0/m_button");			// the first caramel button's pay button
+		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return state.GetValue(iap).ToString() == "Failed"; }, 3000));	// the store answered: not paid
+		Assert.Equal(1, ItemSession.Server(s => me.Orders.Values.Count(code => code == 101)));	// the order for shop code 101 was opened
+		EngineLoop.Run(30);
+		Assert.Equal((0, 400, items), ItemSession.Server(s => (me.Caramel, me.Leaf, me.Items.Count)));
+		Assert.Equal((0, 400), (user.caramel, user.leaf));
 	}
 
+	// The skill panel's leaf charge opens the charge panel's leaf page: 500 leaf for 5 caramel (yes on its price), twice; a third is short (1501) and buys nothing.
 	[Fact]
-	public void CaramelBuysLeafInTheCashShopUntilThePurseIsEmpty()
+	public void CaramelBuysLeafInTheChargePanelUntilThePurseIsEmpty()
 	{
-		GameServer.Account me = ItemSession.Join("Cash");
-		RecvCashShopBuy Charge(int code)
+		UserInfoSystem user = TownTests.InTown("shop-cash", "Casher", 3);
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("shop-cash"));
+		TownTests.Npc(MENU_TYPE.SkillList);
+		Player.Press("UIManager/SkillPanel/SkillPanelController/ChargeLeaf");
+		for (int i = 1; i <= 2; i++)
 		{
-			var buy = ItemSession.Call<CashShopBuySR>(Packet_id.CashShopBuy, (sr, cb) => sr.RequestCashShopBuy(cb, code));
-			RecvCashShopBuy got = (RecvCashShopBuy)buy.data;
-			Assert.Equal(buy.code, got.resultCode);
-			return got;
+			Player.Press(Charge + "Leaf/m_chargeLeafButtons0/m_button");
+			Player.Sees(1504, 5);
+			TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+			Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return user.leaf == 500 + 500 * i; }, 300));
+			Assert.Equal((10 - 5 * i, 500 + 500 * i), ItemSession.Server(s => (me.Caramel, me.Leaf)));
 		}
-		RecvCashShopBuy first = Charge(201);		// 500 leaf for 5 caramel
-		Assert.Equal((0, 5, 1000), (first.resultCode, first.caramel, first.leaf));
-		Assert.Equal(0, Charge(201).resultCode);
-		RecvCashShopBuy refused = Charge(201);
-		Assert.Equal((int)Packet_result.result_not_enough_cash, refused.resultCode);
-		Assert.Equal((0, 1500), (refused.caramel, refused.leaf));	// the balances the charge panel would show are unchanged
+		Player.Press(Charge + "Leaf/m_chargeLeafButtons0/m_button");
+		Player.Sees(1501);
 		Assert.Equal((0, 1500), ItemSession.Server(s => (me.Caramel, me.Leaf)));
+		Assert.Equal((0, 1500), (user.caramel, user.leaf));
 	}
 }
