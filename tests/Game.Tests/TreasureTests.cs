@@ -59,6 +59,29 @@ public class TreasureTests
 		Assert.Equal("Not enough caramel. Charge now?", box.transform.Find("m_msgText").GetComponent<SpriteText>().Text);
 	}
 
+	// The chest a new account's welcome mail brings: received from the mailbox (the town's mail notice), then the inventory, the chest's tooltip and its
+	// open button spend the chest and the key for its reward.
+	[Fact]
+	public void AChestFromTheMailOpensFromItsTooltipWithAKey()
+	{
+		UserInfoSystem user = TownTests.InTown("box-chest", "Chester");
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("box-chest"));
+		TownTests.Press(Object.FindObjectOfType<NoticeIconController>(), "m_icons0");
+		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel.name == "MailboxPanel"; }, 600));
+		TownTests.Press(System.Array.Find(Object.FindObjectOfType<MailboxController>().GetComponentsInChildren<MailListItem>(), r => r.ItemCode == 3001), "m_getButton");
+		ItemManager bag = user.user.reactor.itemMgr;
+		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => me.Items.Exists(i => i.Code == 3001)); }, 600));
+		int chest = ItemSession.Server(s => me.Items.Find(i => i.Code == 3001).Iid);
+		InventoryCtrler inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
+		Assert.True(EngineLoop.RunUntil(() => bag.GetInvenFromGUID(chest) != null, 300));
+		InventoryTests.Tap(inven, chest, "TreasureOpenBtn");
+		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel.name == "TreasureResultPanel"; }, 600));
+		Assert.Null(bag.GetInvenFromGUID(chest));
+		Assert.Equal(0, user.arenaKey);
+		Assert.Equal((0, false), ItemSession.Server(s => (me.ArenaKey, me.Items.Exists(i => i.Iid == chest))));
+		Assert.Equal(1, ItemSession.Server(s => me.BoxesOpened));
+	}
+
 	// The menu's view of the box of that code.
 	static TreasureBoxMenuView View(int code)
 	{
