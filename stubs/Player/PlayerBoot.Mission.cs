@@ -174,10 +174,7 @@ public static partial class PlayerBoot
 		main.gameObject.AddComponent<GameTimer>();
 		Npcs(main.npcMgr);
 		Protection_Guard_Rule rule = main.gameObject.AddComponent<Protection_Guard_Rule>();
-		MobGenXmlLoader loader = Child<MobGenXmlLoader>(main.gameObject, "MobGenXmlLoader");
-		Set(loader, "m_dataURL", "Xml/MobGen");
-		Set(loader, "m_xml_easy", FileSystemUtil.Load("Xml/MobGen"));
-		Set(rule, "m_xmlLoader", loader);
+		Set(rule, "m_xmlLoader", MobGen(main));
 		Set(rule, "m_missionDesc", Object.FindObjectOfType<MissionDescriptionController>());
 		NpcInfo[] trees = new NpcInfo[3];
 		BaseCombatAgent[] agents = new BaseCombatAgent[3];
@@ -197,6 +194,15 @@ public static partial class PlayerBoot
 		rule.gameObject.AddComponent<MissionRuleManager>();
 	}
 
+	// A level's MobGen waves: the loader of the MobGen table, its easy table read ahead.
+	static MobGenXmlLoader MobGen(Component main)
+	{
+		MobGenXmlLoader loader = Child<MobGenXmlLoader>(main.gameObject, "MobGenXmlLoader");
+		Set(loader, "m_dataURL", "Xml/MobGen");
+		Set(loader, "m_xml_easy", FileSystemUtil.Load("Xml/MobGen"));
+		return loader;
+	}
+
 	// A door mission level ("302"): the mission level's objects with DoorMissionSceneMain and its start trigger; Defeat_Door_Rule with its timer and MobGen waves (two spawn points), the door and the one to defeat.
 	static void Door()
 	{
@@ -204,10 +210,7 @@ public static partial class PlayerBoot
 		DoorMissionSceneMain main = Object.FindObjectOfType<DoorMissionSceneMain>();
 		Npcs(main.npcMgr);
 		Defeat_Door_Rule rule = main.gameObject.AddComponent<Defeat_Door_Rule>();
-		MobGenXmlLoader loader = Child<MobGenXmlLoader>(main.gameObject, "MobGenXmlLoader");
-		Set(loader, "m_dataURL", "Xml/MobGen");
-		Set(loader, "m_xml_easy", FileSystemUtil.Load("Xml/MobGen"));
-		Set(rule, "m_xmlLoader", loader);
+		Set(rule, "m_xmlLoader", MobGen(main));
 		Set(rule, "m_gameTimer", main.gameObject.AddComponent<GameTimer>());
 		Set(rule, "m_missionDesc", Object.FindObjectOfType<MissionDescriptionController>());
 		Set(rule, "m_mobGenTrans", new Transform[] { Child<Transform>(main.gameObject, "MobGen1"), Child<Transform>(main.gameObject, "MobGen2") });
