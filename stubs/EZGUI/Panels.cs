@@ -152,20 +152,12 @@ public class UIPanelManager : MonoBehaviour
 		m_current = null;
 	}
 
-	// back to the panel shown before the current one (or the previous in order); false when there is none
+	// back to the panel shown before the current one; false when there is none, the current one dismissed
 	public bool MoveBack()
 	{
-		UIPanelBase prev = null;
-		if (m_history.Count > 0)
-		{
-			prev = m_history[m_history.Count - 1];
-			m_history.RemoveAt(m_history.Count - 1);
-		}
-		else if (m_current != null)
-		{
-			prev = Find(System.Array.IndexOf(GetPanels(), m_current) - 1);
-		}
-		if (prev == null) return false;
+		if (m_history.Count == 0) { Dismiss(false); return false; }
+		UIPanelBase prev = m_history[m_history.Count - 1];
+		m_history.RemoveAt(m_history.Count - 1);
 		Show(prev, false, false, false);
 		return true;
 	}

@@ -69,18 +69,18 @@ public static partial class PlayerBoot
 		Presses(mail, false, "OnCloseBtn");
 		mail.deactiveRendererWhenStart = true;
 		scenePanels[(int)DynamicPanels.MailBox] = mail;
-		// the menu NPCs around the start, one for each menu, with the icon of their name card
-		MenuNPCNameCard.Icon[] icons = { MenuNPCNameCard.Icon.Skill, MenuNPCNameCard.Icon.Inventory, MenuNPCNameCard.Icon.Shop, MenuNPCNameCard.Icon.Friend, MenuNPCNameCard.Icon.Mailbox, MenuNPCNameCard.Icon.Evolution };
+		// the menu NPCs in a ring around the start, one for each menu, with the icon of their name card
+		MenuNPCNameCard.Icon[] icons = { MenuNPCNameCard.Icon.Mission, MenuNPCNameCard.Icon.Skill, MenuNPCNameCard.Icon.Inventory, MenuNPCNameCard.Icon.Shop, MenuNPCNameCard.Icon.Friend, MenuNPCNameCard.Icon.Mailbox, MenuNPCNameCard.Icon.Evolution };
 		NpcInfo mailNpc = null;
-		for (MENU_TYPE menu = MENU_TYPE.SkillList; menu <= MENU_TYPE.Evolution; menu++)
+		for (MENU_TYPE menu = MENU_TYPE.MissionList; menu <= MENU_TYPE.Evolution; menu++)
 		{
 			GameObject npc = new GameObject(menu + "Npc");
 			npc.SetActive(false);
 			npc.transform.parent = main.npcMgr.transform;
-			npc.transform.position = Quaternion.Euler(0f, 60f * (int)menu, 0f) * new Vector3(0f, 0f, 8f);
+			npc.transform.position = Quaternion.Euler(0f, 360f / 7 * (int)menu, 0f) * new Vector3(0f, 0f, 8f);
 			Manuable menuable = Npc<NpcInfo>(npc, 1, Char_Identity.Npc).gameObject.AddComponent<Manuable>();
 			Set(menuable, "m_menuType", menu);
-			Set(menuable, "m_menuIcon", icons[menu - MENU_TYPE.SkillList]);
+			Set(menuable, "m_menuIcon", icons[menu - MENU_TYPE.MissionList]);
 			npc.SetActive(true);
 			if (menu == MENU_TYPE.MailBox) mailNpc = npc.GetComponent<NpcInfo>();
 		}

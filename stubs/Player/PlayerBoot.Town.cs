@@ -75,14 +75,11 @@ public static partial class PlayerBoot
 		Buttons(((UIPanel)Get(option, "m_unsubscribePanel")).gameObject, option, "OKBtn:OnUnsubscribeConfirmed", "CloseBtn:OnUnsubCloseBtn");
 		SuggestReviewPanelController review = Panel<SuggestReviewPanelController>(Child<UIPanel>(panels.gameObject, "SuggestReviewPanel"), 1);
 		Buttons(review.gameObject, review, "OKBtn:OnOKBtn", "CancelBtn:OnCancelBtn");
-		// the mission list NPC (the menu the first tutorial state leaves open) and the mission list it opens, a panel of the scene
-		GameObject missionNpc = new GameObject("MissionListNpc");
-		missionNpc.SetActive(false);
-		missionNpc.transform.parent = main.npcMgr.transform;
-		Set(main.npcMgr, "m_useSectorCollide", false);	// sectors without a ground test (the stand-in's physics finds no ground)
-		Set(Npc<NpcInfo>(missionNpc, 1, Char_Identity.Npc).gameObject.AddComponent<Manuable>(), "m_menuType", MENU_TYPE.MissionList);
-		missionNpc.SetActive(true);
+		Set(main.npcMgr, "m_useSectorCollide", false);	// the NPCs' sectors without a ground test (the stand-in's physics finds no ground)
 		Object.FindObjectOfType<GameUIManager>().gameObject.AddComponent<TutorialNotifyer>();	// the tutorial's notices to the panels
+		GameObject hud = new GameObject("BaseUI");	// the HUD: the move stick (the lower left of the screen) and the action button with the Button2D following its taps
+		Child<Joystick>(hud, "LeftJoyStick");
+		Child<UIButton>(hud, "RightButton").gameObject.AddComponent<Button2D>();
 		// the expedition's run and its clear (its drops' row prefab), panels of the scene the mission list links
 		ExpeditionClearController clear = Panel<ExpeditionClearController>(Child<UIPanel>(panels.gameObject, "ExpeditionClearPanel"), 1);
 		Relink(clear, "m_townInfoPanel", info);

@@ -49,11 +49,20 @@ public class TownTests
 		control.GetComponent<AutoSpriteControlBase>().Press();
 	}
 
-	// The town's NPC of the menu given reached: its menu asked for, as the town's action button does beside it (the walk there and the button
-	// need the town's move input and action button, which the town's boot objects don't hold yet).
+	// The town's NPC of the menu given reached as a player does: the town's first popups taken (the friends' bonus once it is in, then the
+	// arena list it brings up), the joystick walked next to the NPC, the action button pressed.
 	internal static void Npc(MENU_TYPE menu)
 	{
-		System.Array.Find(Object.FindObjectsOfType<NpcInfo>(), n => n.menuable != null && n.menuable.menuType == menu).RequestMenu();
+		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); FriendBonusCtrler bonus = Object.FindObjectOfType<FriendBonusCtrler>();
+			return !SystemManager.Instance.userInfo.needToCheckFriendExp && (bonus == null || !bonus.IsOnRequest); }, 600));
+		if (Device.Press("UIManager/FriendBonusPanel/FriendBonusCtrler/ReceiveExpBonus") == null)
+		{
+			Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "ArenaPanel"; }, 600));
+			EngineLoop.Run(5);
+			Player.Press("UIManager/ArenaPanel/ArenaPanelController/CloseBtn");
+		}
+		CombatTests.Walk(SystemManager.Instance.userInfo.user, System.Array.Find(Object.FindObjectsOfType<NpcInfo>(), n => n.menuable != null && n.menuable.menuType == menu).transform.position, 1.5f);
+		Assert.Null(Device.Press("BaseUI/RightButton"));
 	}
 
 	// Presses a town quick-menu button and waits for the panel it opens to be current.
