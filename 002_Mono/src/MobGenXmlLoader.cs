@@ -33,11 +33,15 @@ public class MobGenXmlLoader : BaseXmlLoader<MobGenXmlLoaderHandler>
     {
         this.m_registWaveDelegate = registWaveDelegate;
         this.m_IDRegistDelegate = IDRegistDelegate;
-        // A bundled local TextAsset is used only outside package mode; otherwise the data is
-        // downloaded by a coroutine.
+        // A bundled local TextAsset is used only outside package mode, which reads the table from
+        // its bundle; otherwise the data is downloaded by a coroutine.
         if (this.m_LocalFile && !SystemManager.Instance.bundleLoadSystem.packageMode)
         {
             this.ProcessXML(this.xmlData.text);
+        }
+        else if (SystemManager.Instance.bundleLoadSystem.packageMode)
+        {
+            base.StartCoroutine(this.GetXMLFromBundle(this.dataBundlePath));
         }
         else
         {

@@ -21,6 +21,10 @@ namespace GameServer
 			{ "f.bin", new[] { "GermanFont" } }, { "ShareData.bin", new[] { "ShareDataInfo" } }, { "ushare.bin", new[] { "uisharepackinfo" } },
 			{ "u02sel.bin", new[] { "02selectuipackinfo" } }, { "u04tow.bin", new[] { "04townuipackinfo" } },
 			{ "c000.bin", new[] { "c0packinfo", "key:0" } }, { "c001.bin", new[] { "c0packinfo", "key:1" } }, { "si04.bin", new[] { "si04info" } },
+			{ "u05mis.bin", new[] { "05missionuipackinfo" } }, { "u05tut.bin", new[] { "05tutuipackinfo" } }, { "u06are.bin", new[] { "06arenauipackinfo" } },
+			{ "c002.bin", new[] { "c0packinfo", "key:2" } }, { "c003.bin", new[] { "c0packinfo", "key:3" } }, { "c004.bin", new[] { "c0packinfo", "key:4" } },
+			{ "c100.bin", new[] { "c1packinfo", "key:0" } }, { "c101.bin", new[] { "c1packinfo", "key:1" } }, { "c200.bin", new[] { "c2packinfo", "key:0" } },
+			{ "c300.bin", new[] { "c3packinfo", "key:0" } }, { "si05.bin", new[] { "si05info" } },
 		};
 
 		// The pack a URL names, null for any other URL.

@@ -12,7 +12,8 @@ public static partial class PlayerBoot
 		Set(bundles, "m_arrDownloadURL", new string[] { GameServer.LocalGameServer.Packs, GameServer.LocalGameServer.Packs });
 		Set(bundles, "m_fontDataLoader", Lists(Child<FontPackLoader>(system, "FontPackLoader"), "m_textAsset", "GermanFont"));
 		Set(bundles, "m_shareDataLoader", Lists(Child<ShareDataBundleLoader>(system, "ShareDataBundleLoader"), "m_textAsset", "ShareDataInfo"));
-		Set(bundles, "m_uiDataLoader", Lists(Child<UIDataBundleLoader>(system, "UIDataBundleLoader"), "m_textAsset", "uisharepackinfo", "02selectuipackinfo", "04townuipackinfo", "05missionuipackinfo"));
+		Set(bundles, "m_uiDataLoader", Lists(Child<UIDataBundleLoader>(system, "UIDataBundleLoader"), "m_textAsset", "uisharepackinfo", "02selectuipackinfo", "04townuipackinfo", "05missionuipackinfo",
+			"05tutuipackinfo", "06arenauipackinfo"));
 		Set(bundles, "m_pcPackLoader", Child<PcPackLoader>(system, "PcPackLoader"));
 		IconPackInfoLoader icons = Lists(Child<IconPackInfoLoader>(system, "IconPackInfoLoader"), "m_textAsset", "IconInfoList");
 		Set(bundles, "m_iconPackInfoLoader", icons);
@@ -21,13 +22,17 @@ public static partial class PlayerBoot
 		SceneDataLoader scene = Child<SceneDataLoader>(system, "SceneDataLoader");
 		Set(bundles, "m_sceneDataLoader", scene);
 		Set(scene, "m_npcPackInfoLoader", Lists(Child<NpcPackInfoLoader>(scene.gameObject, "NpcPackInfoLoader"), "m_textAsset", "NpcInfo"));
-		ChapterDataListLoader chapters = Lists(Child<ChapterDataListLoader>(scene.gameObject, "ChapterDataListLoader"), "m_textAssets", "c0packinfo", "c1packinfo");
+		ChapterDataListLoader chapters = Lists(Child<ChapterDataListLoader>(scene.gameObject, "ChapterDataListLoader"), "m_textAssets", "c0packinfo", "c1packinfo", "c2packinfo", "c3packinfo");
 		Set(scene, "m_chapterDataListLoader", chapters);
 		SceneInfomationLoader info = Lists(Child<SceneInfomationLoader>(scene.gameObject, "SceneInfomationLoader"), "m_commonTextInfo",
-			"Sceneinfo/02_CharSelectAndCreate", "Sceneinfo/03_Loading", "Sceneinfo/04_Town", "Sceneinfo/04_Town_2", "Sceneinfo/05_Mission");
+			"Sceneinfo/02_CharSelectAndCreate", "Sceneinfo/03_Loading", "Sceneinfo/04_Town", "Sceneinfo/04_Town_2", "Sceneinfo/05_Mission",
+			"Sceneinfo/06_Arena", "Sceneinfo/07_BossEvent", "Sceneinfo/Jalvizo_chapter4_tutorial");
+		Lists(info, "m_1_ChapterTextInfo", "Sceneinfo/101");	// the other chapters' scenes, by stage
+		Lists(info, "m_2_ChapterTextInfo", "Sceneinfo/201", "Sceneinfo/202");
+		Lists(info, "m_3_ChapterTextInfo", "Sceneinfo/301", "Sceneinfo/302");
 		Set(scene, "m_sceneInfoLoader", info);
 		Set(info, "m_chapterDataListLoader", chapters);
-		Set(scene, "m_sceneItemLoader", Lists(Child<SceneItemResourceLoader>(scene.gameObject, "SceneItemResourceLoader"), "m_textAsset", "si04info"));
+		Set(scene, "m_sceneItemLoader", Lists(Child<SceneItemResourceLoader>(scene.gameObject, "SceneItemResourceLoader"), "m_textAsset", "si04info", "si05info"));
 		Set(bundles, "m_sceneLoader", Child<SceneLoader>(system, "SceneLoader"));
 	}
 

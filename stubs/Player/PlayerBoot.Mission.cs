@@ -315,6 +315,8 @@ public static partial class PlayerBoot
 		Set(go.AddComponent<Weapon>(), "m_SoundClips", Clips(3));	// its own arms: the swing, hit and critical sounds
 		go.AddComponent<CombatObserver>();
 		go.AddComponent<AniEventObserver>();
+		SimpleShadow shadow = Child(go, "Shadow", typeof(MeshRenderer), go.transform.parent == null).gameObject.AddComponent<SimpleShadow>();	// the shadow plate under its body
+		Set(shadow, "m_centerbone", go.transform.Find("Model/" + Find_char_bone_names.Bone_String[(int)Bone_ID.ApproxBody_SPINE]));
 		return npc;
 	}
 

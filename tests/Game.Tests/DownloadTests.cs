@@ -22,7 +22,7 @@ public class DownloadTests
 
 	// No quits. Yes downloads every pack of the split info, the progress panel counting them, and opens the bundles through every loader, the loading
 	// progress rising to the end; the XML tables load from the bundles and the agreement shows. A second start needs no download and goes on to
-	// character select and the town.
+	// character select, the town and a mission level from the town's list, leaving one chapter's bundles for the next's.
 	[Fact]
 	public void PacksDownloadFromThePromptAndOpenThroughTheLoaders()
 	{
@@ -38,8 +38,8 @@ public class DownloadTests
 		List<float> progress = new List<float>();
 		Assert.Null(Device.Press(Prompt + "0"));
 		Assert.True(EngineLoop.RunUntil(() => { counted.Add(download.fileDownloaded); progress.Add(loading.Value); return Device.Screen().Contains("AgreementPanel"); }, 3000));
-		Assert.Equal(3, download.fileMax);
-		Assert.Equal(new[] { 1, 2, 3, 4 }, counted.Distinct());
+		Assert.Equal(5, download.fileMax);
+		Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, counted.Distinct());
 		Assert.Equal(new[] { 0.1f, 0.4f, 0.6f, 1f }, progress.SkipWhile(p => p != 0.1f).Distinct());
 		foreach (string file in ((TextAsset)Resources.Load("Xml/Text/SplitInfo", typeof(TextAsset))).text.Split('\n').Where(line => line.Contains(":")))
 			Assert.Equal(long.Parse(file.Split(':')[0]), new FileInfo(BundleLoadSystem.bundleRoot + file.Split(':')[1]).Length);
@@ -60,7 +60,10 @@ public class DownloadTests
 			Assert.Null(Device.Press(press));
 		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 600));
 		Assert.Null(Device.Press(Prompt + "1"));	// the tutorial skipped
-		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is TownSceneMain, 1200));
+		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return manager.sceneMain is TownSceneMain && UIPanelManager.instance.CurrentPanel != null
+			&& UIPanelManager.instance.CurrentPanel.name == "FriendBonusPanel"; }, 1200));	// the town, its friends' bonus shown
+		MissionTests.StartFromList(1, 1, null);
+		Assert.Equal("201", Application.loadedLevelName);
 	}
 
 	// An icon is read from its pack under the bundle root (a zip bundle made here), then answered from the loader's cache.
