@@ -59,3 +59,14 @@ static class Player
 		Assert.True(EngineLoop.RunUntil(() => Device.Type(path, text) == null, 600), path + " is not on screen:\n" + Device.Screen());
 	}
 }
+
+// Each test run is a device of its own: the player's folders (prefs, packs, saved lists) under a new folder, removed at the end.
+static class FreshDevice
+{
+	[System.Runtime.CompilerServices.ModuleInitializer]
+	internal static void Init()
+	{
+		string root = Application.rootPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-standin-test-" + System.Environment.ProcessId);
+		System.AppDomain.CurrentDomain.ProcessExit += (sender, e) => { if (System.IO.Directory.Exists(root)) System.IO.Directory.Delete(root, true); };
+	}
+}
