@@ -193,10 +193,7 @@ public static partial class PlayerBoot
 		main.gameObject.AddComponent<GameTimer>();
 		Npcs(main.npcMgr);
 		Protection_Guard_Rule rule = main.gameObject.AddComponent<Protection_Guard_Rule>();
-		MobGenXmlLoader loader = Child<MobGenXmlLoader>(main.gameObject, "MobGenXmlLoader");
-		Set(loader, "m_dataURL", "Xml/MobGen");
-		Set(loader, "m_xml_easy", FileSystemUtil.Load("Xml/MobGen"));
-		Set(rule, "m_xmlLoader", loader);
+		Set(rule, "m_xmlLoader", MobGen(main));
 		Set(rule, "m_missionDesc", Object.FindObjectOfType<MissionDescriptionController>());
 		NpcInfo[] trees = new NpcInfo[3];
 		BaseCombatAgent[] agents = new BaseCombatAgent[3];
@@ -216,6 +213,15 @@ public static partial class PlayerBoot
 		rule.gameObject.AddComponent<MissionRuleManager>();
 	}
 
+	// A level's MobGen waves: the loader of the MobGen table, its easy table read ahead.
+	static MobGenXmlLoader MobGen(Component main)
+	{
+		MobGenXmlLoader loader = Child<MobGenXmlLoader>(main.gameObject, "MobGenXmlLoader");
+		Set(loader, "m_dataURL", "Xml/MobGen");
+		Set(loader, "m_xml_easy", FileSystemUtil.Load("Xml/MobGen"));
+		return loader;
+	}
+
 	// A door mission level ("302"): the mission level's objects with DoorMissionSceneMain and its start trigger; Defeat_Door_Rule with its timer and MobGen waves (two spawn points), the door and the one to defeat.
 	static void Door()
 	{
@@ -223,10 +229,7 @@ public static partial class PlayerBoot
 		DoorMissionSceneMain main = Object.FindObjectOfType<DoorMissionSceneMain>();
 		Npcs(main.npcMgr);
 		Defeat_Door_Rule rule = main.gameObject.AddComponent<Defeat_Door_Rule>();
-		MobGenXmlLoader loader = Child<MobGenXmlLoader>(main.gameObject, "MobGenXmlLoader");
-		Set(loader, "m_dataURL", "Xml/MobGen");
-		Set(loader, "m_xml_easy", FileSystemUtil.Load("Xml/MobGen"));
-		Set(rule, "m_xmlLoader", loader);
+		Set(rule, "m_xmlLoader", MobGen(main));
 		Set(rule, "m_gameTimer", main.gameObject.AddComponent<GameTimer>());
 		Set(rule, "m_missionDesc", Object.FindObjectOfType<MissionDescriptionController>());
 		Set(rule, "m_mobGenTrans", new Transform[] { Child<Transform>(main.gameObject, "MobGen1"), Child<Transform>(main.gameObject, "MobGen2") });
@@ -334,6 +337,8 @@ public static partial class PlayerBoot
 		Set(go.AddComponent<Weapon>(), "m_SoundClips", Clips(3));	// its own arms: the swing, hit and critical sounds
 		go.AddComponent<CombatObserver>();
 		go.AddComponent<AniEventObserver>();
+		SimpleShadow shadow = Child(go, "Shadow", typeof(MeshRenderer), go.transform.parent == null).gameObject.AddComponent<SimpleShadow>();	// the shadow plate under its body
+		Set(shadow, "m_centerbone", go.transform.Find("Model/" + Find_char_bone_names.Bone_String[(int)Bone_ID.ApproxBody_SPINE]));
 		return npc;
 	}
 
