@@ -86,11 +86,10 @@ public class FriendTests
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("friend-rnd"));
 		FriendListController list = OpenFriendList();
 		TownTests.Press(list, "RandomFriendsBtn");
-		Friend[] rows = null;																// the rows once the tab's list is in: Rando's, no friend's, not the player's
-		Assert.True(EngineLoop.RunUntil(() =>
+		Assert.True(EngineLoop.RunUntil(() =>											// the rows once the tab's list is in: Rando's, no friend's, not the player's
 		{
 			Thread.Sleep(1);
-			rows = list.GetComponentsInChildren<UIListItemContainer>().Select(r => ((FriendIdPair)r.Data).data).ToArray();
+			Friend[] rows = list.GetComponentsInChildren<UIListItemContainer>().Select(r => ((FriendIdPair)r.Data).data).ToArray();
 			return rows.Any(f => f.nick == "Rando") && !rows.Any(f => f.m_uIdx == me.UIdx || me.Friends.Contains(f.m_uIdx));
 		}, 300));
 		list.GetComponentsInChildren<UIListItemContainer>().Single(r => ((FriendIdPair)r.Data).data.nick == "Rando").Press();

@@ -80,7 +80,7 @@ public class MissionTests
 	public void TheHelperSelectShowsEachHelpersStaminaAndTheRandomHelperComesAsAnotherPlayersCharacter()
 	{
 		UserInfoSystem user = TownTests.InTown("msn-random", "Lonely", 1);
-		MissionTests.Stage(1, 1);
+		Stage(1, 1);
 		Assert.Equal("x" + ItemSession.Server(s => s.MissionStamina), Pick(null, BaseFriendListPanel.c_cIdx_uberRcmdFriend));
 		Assert.Equal("x" + ItemSession.Server(s => s.MissionStamina), Pick(null, BaseFriendListPanel.c_cIdx_rcmdFriend));
 		Helper(null);
