@@ -305,6 +305,8 @@ public class ArenaResultPanelController : BaseSlideCamMenu, IMissionClearPanel
         m_enemyList.ClearList(true);
         // The set of players already added is reset for each result screen.
         m_uIdxAdded = new HashSet<int>();
+        if(m_lastEnemyIndex == -1)
+            return;
 
         SystemManager systemInfo = SystemManager.Instance;
 

@@ -103,9 +103,9 @@ public class SceneController : MonoBehaviour
 	void LoadScene(string sceneName)
 	{
 		BundleLoadSystem bundleSys = SystemManager.Instance.bundleLoadSystem;
-		if (bundleSys.packageMode)
+		if (bundleSys.packageMode && sceneName != SceneName(SCENE_ID.LogoAndLogin))
 		{
-			// Package mode leaves the current chapter's bundles, loads the next's; the scene loader then loads the level.
+			// Package mode leaves the current chapter's bundles, loads the next's; the scene loader then loads the level (the login's is in the player itself).
 			bundleSys.ChapterLeave();
 			bundleSys.StartLoadChapterPackage(ChapterOf(sceneName), sceneName, null);
 		}

@@ -96,7 +96,6 @@ public static partial class PlayerBoot
 	{
 		Mission(typeof(MissionSceneMain));
 		MissionSceneMain main = Object.FindObjectOfType<MissionSceneMain>();
-		Object.FindObjectOfType<GameUIManager>().gameObject.AddComponent<TutorialNotifyer>();	// the tutorial's notices to the rule
 		main.gameObject.AddComponent<TutorialRule>();
 		main.gameObject.AddComponent<MissionRuleManager>();
 		main.gameObject.AddComponent<TutorialSceneTest>();

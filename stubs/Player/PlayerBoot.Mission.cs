@@ -9,6 +9,7 @@ public static partial class PlayerBoot
 		Sound();
 		UIPanelManager panels = Scene(SCENE_ID.Mission, main);
 		GameObject ui = Object.FindObjectOfType<GameUIManager>().gameObject;
+		ui.AddComponent<TutorialNotifyer>();	// the tutorial's notices to the rule and the panels
 		MissionClearController clear = Panel<MissionClearController>(Child<UIPanel>(panels.gameObject, "MissionClear"), 1);
 		Set(clear, "m_successAudioClip_Path", "Sound/BGM/MissionSuccess");	// the music a clear changes to
 		Button((UIButton)Get(clear, "m_OKBtn"), clear, "OnOk");
@@ -22,10 +23,14 @@ public static partial class PlayerBoot
 		Set(info, "m_pauseBtn", Child<UIStateToggleBtn>(info.gameObject, "m_pauseBtn"));
 		Set(info, "m_charName", Child<SpriteText>(info.gameObject, "m_charName"));
 		Set(info, "m_charLevel", Child<SpriteText>(info.gameObject, "m_charLevel"));
-		GameObject hud = new GameObject("BaseUI");
+		GameObject hud = new GameObject("BaseUI");	// the HUD's stick and button; its controller is on the UI manager, where the arena's panels look for it
 		hud.SetActive(false);
-		BaseUiController baseUi = hud.AddComponent<BaseUiController>();
+		BaseUiController baseUi = panels.gameObject.AddComponent<BaseUiController>();
+		Set(baseUi, "m_scanPanels", false);	// the panels it hides for a cutscene: none but its stick and button
+		Set(baseUi, "m_childPanels", new UIPanelBase[0]);
 		Set(baseUi, "m_infoPanel", info);
+		Set(baseUi, "m_3dLayerCam", Child<Camera>(ui, "3DLayerCam"));	// the camera and light of the models shown over the UI
+		Set(baseUi, "m_3dLayerLight", Child<Light>(ui, "3DLayerLight"));
 		Set(baseUi, "m_LeftJoyStick", Child<Joystick>(hud, "LeftJoyStick").gameObject);	// the move stick: the lower left of the screen
 		GameObject attack = Child<UIButton>(hud, "RightButton").gameObject;	// the attack button: its control, and the Button2D following its taps
 		attack.AddComponent<Button2D>();
@@ -41,6 +46,7 @@ public static partial class PlayerBoot
 		Set(fail, "m_mainPanel", fail.transform.parent.GetComponent<UIPanel>());
 		Link(fail, 1);
 		Set(fail, "m_listItem_Path", resultRow);
+		Set(fail, "m_receiveTutorialNotify", true);	// the first death's tutorial points at its resurrection
 		Button((UIButton)Get(fail, "m_gotoTownBtn"), fail, "OnTownBtn");
 		Button((UIButton)Get(fail, "m_resurrectBtn"), fail, "OnResurrenctBtn");
 		Effects();
@@ -144,7 +150,17 @@ public static partial class PlayerBoot
 	{
 		Mission(typeof(ArenaSceneMain));
 		ArenaSceneMain main = Object.FindObjectOfType<ArenaSceneMain>();
-		Set(Object.FindObjectOfType<ResultPanelManager>(), "m_missionClearPanelObject", Panel<ArenaResultPanelController>(Child<UIPanel>(UIPanelManager.instance.gameObject, "ArenaResultPanel"), 2).gameObject);
+		ArenaResultPanelController result = Panel<ArenaResultPanelController>(Child<UIPanel>(UIPanelManager.instance.gameObject, "ArenaResultPanel"), 2);
+		Set(Object.FindObjectOfType<ResultPanelManager>(), "m_missionClearPanelObject", result.gameObject);
+		Fill((Component)Get(result, "m_rewardView"), "m_icons", 3);	// a reward tier's icons (at most three kinds)
+		Set(result, "m_emenyListItemPath", Prefab("Prefabs/UI/Arena/ArenaEnemyListItem", typeof(ArenaEnemyListItem)));	// the last rival's row, and its model on the model plane
+		Set(result, "m_charModelPrefabPath", System.Array.ConvertAll(new int[] { 1, 2, 3, 4 }, job => Model("Prefabs/Char/Friend/PC/PC_" + job)));
+		new GameObject("FriendModelPlane").tag = "FriendModelPlane";
+		Presses(result, false, "OnOK");
+		RankingchangePanelController ranking = Panel<RankingchangePanelController>(Child<UIPanel>(UIPanelManager.instance.gameObject, "RankingChangePanel"), 2);	// the result's OK: a rise in the ranking, the player's and the passed one's
+		Relink(result, "m_rankingChangePanel", ranking);
+		foreach (string views in new string[] { "m_rankingChangeView", "m_rankingChangeViewPanel" }) Fill(ranking, views, 2);
+		Button((UIButton)Get(ranking, "m_okBtn"), ranking, "OnOK");
 		main.m_mobGenTrans = new Transform[] { Child<Transform>(main.gameObject, "MobGen1"), Child<Transform>(main.gameObject, "MobGen2"), Child<Transform>(main.gameObject, "MobGen3") };
 		main.gameObject.AddComponent<GameTimer>();
 		Npcs(main.npcMgr);
@@ -160,6 +176,16 @@ public static partial class PlayerBoot
 		ArenaComboBound combo = new ArenaComboBound();
 		combo.max = 99;
 		Set(rule, "m_comboBounds", new ArenaComboBound[] { combo });
+		ArenaRewardController rewards = Child<ArenaRewardController>(Child<UIPanel>(UIPanelManager.instance.gameObject, "ArenaRewardPanel").gameObject, "ArenaRewardController");	// a tier's popup: go on, or stop for the result
+		Set(rewards, "m_mainPanel", rewards.transform.parent.GetComponent<UIPanel>());
+		Set(rewards, "m_arenaResultPanel", result);
+		foreach (string view in new string[] { "m_curReward", "m_nextReward" })	// its own views of a tier's icons
+		{
+			Set(rewards, view, Child<ArenaRewardView>(rewards.gameObject, view));
+			Fill((Component)Get(rewards, view), "m_icons", 3);
+		}
+		Set(rule, "m_arenaRewardPanel", Link(rewards, 2));
+		Presses(rewards, false, "OnKeepGoing", "OnStop");
 		Fill(rule, "m_mysteryCenter", 1);
 		Link(rule, 3);
 		rule.gameObject.AddComponent<MissionRuleManager>();
@@ -190,7 +216,7 @@ public static partial class PlayerBoot
 		Set(rule, "m_protectedActors", trees);
 		Set(rule, "m_DestCombatAgts", agents);
 		Set(rule, "m_PopPos", new Transform[0]);
-		Link(rule, 1);
+		Set(rule, "m_clearCtrler", Object.FindObjectOfType<MissionClearController>());	// the scene's clear panel
 		rule.gameObject.AddComponent<MissionRuleManager>();
 	}
 
@@ -304,7 +330,11 @@ public static partial class PlayerBoot
 		go.AddComponent<Collider>();
 		go.AddComponent<AudioSource>().clip = new AudioClip();
 		T drop = Link(go.AddComponent<T>(), 1, true);
-		if (drop is DropItemTrigger) Set(drop, "m_pickup_audio", new AudioClip());	// an item's pick-up sound
+		if (drop is DropItemTrigger)	// an item's pick-up sound (in package mode, the shared data's by its path)
+		{
+			Set(drop, "m_pickup_audio", new AudioClip());
+			Set(drop, "m_pickup_audioPath", "Assets/Resources/Sound/Effect/ItemPickUp.wav");
+		}
 		return path;
 	}
 

@@ -212,6 +212,7 @@ public static partial class PlayerBoot
 			Button(start, script, "OnEvStartBtn");
 			Presses(script, true, "OnCloseBtn", "OnPrevPageBtn", "OnNextPageBtn", "OnWeaponTab", "OnArmorTab", "OnIngredientTab");
 			dialogs.Add(Dialog<EvolutionFriendController>(pack, ctrl, "m_friendPopup", "EvolutionFriendPanel", 0));
+			foreach (string slots in new string[] { "m_friendPortraits", "m_kakaoImgDownLoader", "m_fbImgDownLoader", "m_friendSlotNames", "m_friendSNSNames" }) Fill(dialogs[0], slots, 3, true);	// its helpers' slots
 			Set(dialogs[0], "m_listItemPath", Prefab("Prefabs/UI/Scene/04/EvolutionFriendListItem", typeof(EvolutionFriendListItem)));
 			dialogs.Add(Dialog<EvolutionResultController>(pack, ctrl, "m_resultPopup", "EvolutionResultPanel", 0));
 			dialogs.Add(Dialog<EvolutionConfirmController>(pack, ctrl, "m_confirmPopup", "EvolutionConfirmPanel", 0));

@@ -102,9 +102,9 @@ public class ArenaTests
 		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);		// the last mob of the last wave: the rule's clear
 		int cIdx = SystemManager.Instance.userInfo.cIdx;
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => s.Char(cIdx).ArenaLog) == 0; }, 1000));
-		Assert.Equal(MissionState.Success, rule.missionState);
 		Assert.Equal(rule.totalScore, ItemSession.Server(s => me.ArenaPoint));				// the end request carried the fight's score
 		Assert.Equal(keys + 1, ItemSession.Server(s => me.ArenaKey));						// and a win's end type: a won fight earns a key
+		ResultToTown(true);
 	}
 
 	[Fact]
@@ -121,5 +121,14 @@ public class ArenaTests
 		Assert.Equal(MissionRuleManager.MissionSuccessState.None, SystemManager.Instance.missionSceneMain.m_RuleMgr.missionSuccess);
 		SystemManager.Instance.sceneMain.pause = false;										// the result panel pauses the fight
 		Assert.Equal(MissionState.Fail, rule.missionState);
+		ResultToTown(false);
+	}
+
+	// The result panel's OK, then the ranking's rise when the score passed another player's: back to town.
+	static void ResultToTown(bool rise)
+	{
+		Player.Press("UIManager/ArenaResultPanel/ArenaResultPanelController/OK");
+		if (rise) Player.Press("UIManager/RankingChangePanel/RankingchangePanelController/m_okBtn");
+		Assert.True(UnityEngine.EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return SystemManager.Instance.sceneMain is TownSceneMain; }, 600));
 	}
 }

@@ -54,6 +54,7 @@ public class EvolutionTests
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => me.Caramel) == 10 - 2; }, 300));
 		EngineLoop.Run(5);
+		Assert.Equal(DefaultDBAccessor.Instance.UIStringTable.GetPreloadedRow(4106).text, help.transform.Find("m_friendSlotNames0").GetComponent<SpriteText>().Text);	// its slot: the caramel friend
 		TownTests.Press(help, "m_closeBtn");
 		// The panel listed again: its helpers (frndHelp) fill the first portrait and hide that slot's add button.
 		TownTests.Npc(MENU_TYPE.Evolution);

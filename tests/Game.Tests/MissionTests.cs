@@ -109,8 +109,9 @@ public class MissionTests
 		Assert.Equal(ActorStateID.DEAD, user.fsmAgent.GetCurState().ID);
 		rule.IncRescueCount();
 		Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);	// held back while dead
-		Player.Press("UIManager/MissionFailPanel/MissionFailController/m_resurrectBtn");	// the fail panel's resurrection, paid on the server
+		Player.Press("UIManager/MissionFailPanel/MissionFailController/m_resurrectBtn");	// the fail panel's resurrection, the first death's free through its tutorial
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return user.alive; }, 300));
+		Assert.True(SystemManager.Instance.userInfo.tutorialDiedOnce);
 		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
 	}
 }
