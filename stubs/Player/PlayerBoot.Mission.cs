@@ -9,6 +9,7 @@ public static partial class PlayerBoot
 		Sound();
 		UIPanelManager panels = Scene(SCENE_ID.Mission, main);
 		GameObject ui = Object.FindObjectOfType<GameUIManager>().gameObject;
+		ui.AddComponent<TutorialNotifyer>();	// the tutorial's notices to the rule and the panels
 		MissionClearController clear = Panel<MissionClearController>(Child<UIPanel>(panels.gameObject, "MissionClear"), 1);
 		Set(clear, "m_successAudioClip_Path", "Sound/BGM/MissionSuccess");	// the music a clear changes to
 		Button((UIButton)Get(clear, "m_OKBtn"), clear, "OnOk");
@@ -47,6 +48,7 @@ public static partial class PlayerBoot
 		Set(fail, "m_mainPanel", fail.transform.parent.GetComponent<UIPanel>());
 		Link(fail, 1);
 		Set(fail, "m_listItem_Path", resultRow);
+		Set(fail, "m_receiveTutorialNotify", true);	// the first death's tutorial points at its resurrection
 		Button((UIButton)Get(fail, "m_gotoTownBtn"), fail, "OnTownBtn");
 		Button((UIButton)Get(fail, "m_resurrectBtn"), fail, "OnResurrenctBtn");
 		Effects();
@@ -179,6 +181,16 @@ public static partial class PlayerBoot
 		ArenaComboBound combo = new ArenaComboBound();
 		combo.max = 99;
 		Set(rule, "m_comboBounds", new ArenaComboBound[] { combo });
+		ArenaRewardController rewards = Child<ArenaRewardController>(Child<UIPanel>(UIPanelManager.instance.gameObject, "ArenaRewardPanel").gameObject, "ArenaRewardController");	// a tier's popup: go on, or stop for the result
+		Set(rewards, "m_mainPanel", rewards.transform.parent.GetComponent<UIPanel>());
+		Set(rewards, "m_arenaResultPanel", result);
+		foreach (string view in new string[] { "m_curReward", "m_nextReward" })	// its own views of a tier's icons
+		{
+			Set(rewards, view, Child<ArenaRewardView>(rewards.gameObject, view));
+			Fill((Component)Get(rewards, view), "m_icons", 3);
+		}
+		Set(rule, "m_arenaRewardPanel", Link(rewards, 2));
+		Presses(rewards, false, "OnKeepGoing", "OnStop");
 		Fill(rule, "m_mysteryCenter", 1);
 		Link(rule, 3);
 		rule.gameObject.AddComponent<MissionRuleManager>();
@@ -209,7 +221,7 @@ public static partial class PlayerBoot
 		Set(rule, "m_protectedActors", trees);
 		Set(rule, "m_DestCombatAgts", agents);
 		Set(rule, "m_PopPos", new Transform[0]);
-		Link(rule, 1);
+		Set(rule, "m_clearCtrler", Object.FindObjectOfType<MissionClearController>());	// the scene's clear panel
 		rule.gameObject.AddComponent<MissionRuleManager>();
 	}
 
@@ -323,7 +335,11 @@ public static partial class PlayerBoot
 		go.AddComponent<Collider>();
 		go.AddComponent<AudioSource>().clip = new AudioClip();
 		T drop = Link(go.AddComponent<T>(), 1, true);
-		if (drop is DropItemTrigger) Set(drop, "m_pickup_audio", new AudioClip());	// an item's pick-up sound
+		if (drop is DropItemTrigger)	// an item's pick-up sound (in package mode, the shared data's by its path)
+		{
+			Set(drop, "m_pickup_audio", new AudioClip());
+			Set(drop, "m_pickup_audioPath", "Assets/Resources/Sound/Effect/ItemPickUp.wav");
+		}
 		return path;
 	}
 

@@ -100,9 +100,7 @@ public class ArenaTests
 		Assert.Equal(rule.totalScore, ItemSession.Server(s => me.ArenaPoint));				// the end request carried the fight's score, which the result shows
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => Device.Screen().Contains("m_arenaTotalScore  SpriteText  \"" + rule.totalScore + "\""), 60));
 		Assert.Equal(keys + 1, ItemSession.Server(s => me.ArenaKey));						// and a win's end type: a won fight earns a key
-		Player.Press("UIManager/ArenaResultPanel/ArenaResultPanelController/OK");			// the result's OK: the rise to first shown, its OK back to town
-		Player.Press("UIManager/RankingChangePanel/RankingchangePanelController/m_okBtn");
-		Assert.True(UnityEngine.EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return SystemManager.Instance.sceneMain is TownSceneMain; }, 600));
+		ResultToTown(true);
 	}
 
 	[Fact]
@@ -119,5 +117,14 @@ public class ArenaTests
 		Assert.Equal(MissionRuleManager.MissionSuccessState.None, SystemManager.Instance.missionSceneMain.m_RuleMgr.missionSuccess);
 		SystemManager.Instance.sceneMain.pause = false;										// the result panel pauses the fight
 		Assert.Equal(MissionState.Fail, rule.missionState);
+		ResultToTown(false);
+	}
+
+	// The result panel's OK, then the ranking's rise when the score passed another player's: back to town.
+	static void ResultToTown(bool rise)
+	{
+		Player.Press("UIManager/ArenaResultPanel/ArenaResultPanelController/OK");
+		if (rise) Player.Press("UIManager/RankingChangePanel/RankingchangePanelController/m_okBtn");
+		Assert.True(UnityEngine.EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return SystemManager.Instance.sceneMain is TownSceneMain; }, 600));
 	}
 }
