@@ -305,8 +305,6 @@ public class ArenaResultPanelController : BaseSlideCamMenu, IMissionClearPanel
         m_enemyList.ClearList(true);
         // The set of players already added is reset for each result screen.
         m_uIdxAdded = new HashSet<int>();
-        if(m_lastEnemyIndex == -1)
-            return;
 
         // An index of -1 means there is no last opponent to show.
         if(m_lastEnemyIndex == -1)
