@@ -189,13 +189,14 @@ namespace GameServer
 			return new[] { new RecvTreasureWingOpen { dbCash = c.User.Caramel, rwItem = code, itemIdx = item.Iid } };
 		}
 
-		// baseItem is the evolving item's code (the panel shows it and reads its table row by it); frndHelp the helpers' uIdx, comma separated.
+		// baseItem is the evolving item's code (the panel shows it and reads its table row by it); rate in hundredths of a percent, as the panel reads it;
+		// frndHelp the helpers' uIdx, comma separated.
 		private object GetEvolve(Call c)
 		{
 			ReceiveInvenList inven = Inven(c.User, c.Char);
 			EvolutionStatusData[] evolve = c.User.Evolutions.Select(e => new EvolutionStatusData
 			{
-				idx = e.Idx, baseItem = c.User.Items.Find(i => i.Iid == e.Iid).Code, status = EvolDone(e, c.Now) ? 1 : 0, rate = e.Rate, startTime = e.StartTime,
+				idx = e.Idx, baseItem = c.User.Items.Find(i => i.Iid == e.Iid).Code, status = EvolDone(e, c.Now) ? 1 : 0, rate = e.Rate * 100, startTime = e.StartTime,
 				frndHelp = string.Join(",", e.Helpers),
 			}).ToArray();
 			return new[] { new ReceiveEvolveList { inven = inven.inven, slots = inven.slots, evolve = evolve } };
