@@ -208,6 +208,9 @@ public class FontPackLoader : MonoBehaviour
 	
 	private void ClearResource()
 	{
+		m_shareDataLoad = false;
+		m_texNames.Clear();
+		m_matNames.Clear();
 	    m_fontTextures.Clear();
 		m_fontMaterials.Clear();
 		// Unload(false) frees the package but keeps objects already loaded from it.

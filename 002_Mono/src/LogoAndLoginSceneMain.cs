@@ -48,6 +48,11 @@ public class LogoAndLoginSceneMain : BaseSceneMain
 		{
 			StartCoroutine( TryInitialConnection() );
 		}
+		else if(SystemManager.Instance.bundleLoadSystem.packageMode)
+		{
+			// MoveToLogin cleared the shared data and font packs: they open again (the XML tables read from them stay loaded).
+			SystemManager.Instance.bundleLoadSystem.OpenBundle( d => m_agreementPanel.ShowPanel() );
+		}
 		else
 		{
 			m_agreementPanel.ShowPanel();

@@ -225,11 +225,16 @@ public class ShareDataBundleLoader : UnityEngine.MonoBehaviour
 	}
 
 	/// <summary>
-	/// This does not reset m_shareDataLoad or the name lists. After Clear, LoadShareData still
-	/// calls back at once while every table is empty.
+	/// Resets m_shareDataLoad and the name lists too, so the next LoadShareData loads the bundle again.
 	/// </summary>
 	private void ClearResource()
 	{
+		this.m_shareDataLoad = false;
+		this.m_texNames.Clear();
+		this.m_matNames.Clear();
+		this.m_fbxNames.Clear();
+		this.m_soundNames.Clear();
+		this.m_textNames.Clear();
 		this.m_shareTextures.Clear();
 		this.m_shareMaterials.Clear();
 		this.m_shareFbxs.Clear();

@@ -22,7 +22,7 @@ public class DownloadTests
 
 	// No quits. Yes downloads every pack of the split info, the progress panel counting them, and opens the bundles through every loader, the loading
 	// progress rising to the end; the XML tables load from the bundles and the agreement shows. A second start needs no download and goes on to
-	// character select, the town and a mission level from the town's list, leaving one chapter's bundles for the next's.
+	// character select, back to the login and in again, the town and a mission level from the town's list, leaving one chapter's bundles for the next's.
 	[Fact]
 	public void PacksDownloadFromThePromptAndOpenThroughTheLoaders()
 	{
@@ -50,10 +50,19 @@ public class DownloadTests
 		manager = PlayerBoot.Boot(true);
 		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("LogoPanel"), 3000));
 		Assert.False(manager.bundleLoadSystem.needDownload);
-		// on to character select and the town, each scene loaded from its chapter's bundles
-		foreach (string press in new[] { "UIManager/LogoPanel/TouchBtn", "UIManager/LoginSelectPanel/LoginSelectPanel/m_guestBtn" })
-			Assert.Null(Device.Press(press));
-		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is CharSelectAndCreateSceneMain && Device.Screen().Contains("CharListItemLast"), 600));
+		// on to character select, back to the login by its back button (which clears the shared data and font packs, opened again there), in again
+		// and on to the town, each scene loaded from its chapter's bundles
+		for (int login = 0; ; login++)
+		{
+			foreach (string press in new[] { "UIManager/LogoPanel/TouchBtn", "UIManager/LoginSelectPanel/LoginSelectPanel/m_guestBtn" })
+				Assert.Null(Device.Press(press));
+			Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is CharSelectAndCreateSceneMain && Device.Screen().Contains("CharListItemLast"), 600));
+			if (login == 1) break;
+			Assert.Null(Device.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_backBtn_Guest"));
+			Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("AgreementPanel"), 600));
+			foreach (string press in new[] { "m_agreeBtns0", "m_agreeBtns1", "OKBtn" })
+				Assert.Null(Device.Press("UIManager/AgreementPanel/AgreementPanelController/" + press));
+		}
 		Assert.Null(Device.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/CharListItemLast(Clone)"));
 		Assert.Null(Device.Type("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/m_inputField", "Packer"));
 		foreach (string press in new[] { "UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/CreateBtn", "UIManager/CharCreatePanel/CharCreateController/m_createBtn" })
