@@ -19,7 +19,7 @@ public class EvolutionTests
 		UIIconSlot slot = Assert.Single(panel.GetComponentsInChildren<UIIconSlot>(), s => s.icon is ItemIcon);	// the weapons page: the sword
 		Assert.Equal(1001, ((ItemIcon)slot.icon).item_code);
 		int sword = ItemSession.Server(s => me.Items.Single(i => i.Code == 1001).Iid);
-		slot.Press();																// the sword, the confirm popup's evolve, the panel's start
+		Player.Press(slot);																// the sword, the confirm popup's evolve, the panel's start
 		EvolutionConfirmController confirm = Object.FindObjectOfType<EvolutionConfirmController>();
 		Assert.True(EngineLoop.RunUntil(() => confirm.PanelActivated, 60));
 		TownTests.Press(confirm, "m_evolveBtn");
@@ -40,6 +40,7 @@ public class EvolutionTests
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => friend.Mails.Count(m => m.Type == RecvMailType.Help && m.EvolIdx == evol.Idx)) == 1; }, 300));
 		Player.Sees(7004);
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		Assert.True(EngineLoop.RunUntil(() => !help.PanelActivated, 60));
 		TownTests.Press(panel, "m_addFriendButtons0");					// the place again: the caramel friend, yes
 		Assert.True(EngineLoop.RunUntil(() => help.PanelActivated, 60));
 		TownTests.Press(help, "m_addCashFriendBtn");

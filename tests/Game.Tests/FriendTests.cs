@@ -54,7 +54,7 @@ public class FriendTests
 
 		FriendListController list = OpenFriendList();
 		UIListItemContainer row = list.GetComponentsInChildren<UIListItemContainer>().Single(r => ((FriendIdPair)r.Data).data.m_uIdx == mina);
-		row.Press();												// Mina's row, the unfollow button, yes
+		Player.Press(row);												// Mina's row, the unfollow button, yes
 		TownTests.Press(list, "m_unfollowBtn");
 		Yes(() => !ItemSession.Server(s => me.Friends.Contains(mina)));
 		Assert.False(Friends.HasAccount(mina));
@@ -92,7 +92,7 @@ public class FriendTests
 			Friend[] rows = list.GetComponentsInChildren<UIListItemContainer>().Select(r => ((FriendIdPair)r.Data).data).ToArray();
 			return rows.Any(f => f.nick == "Rando") && !rows.Any(f => f.m_uIdx == me.UIdx || me.Friends.Contains(f.m_uIdx));
 		}, 300));
-		list.GetComponentsInChildren<UIListItemContainer>().Single(r => ((FriendIdPair)r.Data).data.nick == "Rando").Press();
+		Player.Press(list.GetComponentsInChildren<UIListItemContainer>().Single(r => ((FriendIdPair)r.Data).data.nick == "Rando"));
 		TownTests.Press(list, "InfoBtn");
 		SearchFriendInfoController info = Object.FindObjectOfType<SearchFriendInfoController>();
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return info.PanelActivated; }, 300));

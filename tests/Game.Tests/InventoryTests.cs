@@ -16,7 +16,7 @@ public class InventoryTests
 	static void Tap(HeroItemIconManager column, int iid)
 	{
 		foreach (UIIconSlot slot in column.GetComponentsInChildren<UIIconSlot>())
-			if (slot.icon is ItemIcon && ((ItemIcon)slot.icon).item_gu_id == iid) slot.Press();
+			if (slot.icon is ItemIcon && ((ItemIcon)slot.icon).item_gu_id == iid) Player.Press(slot);
 		ItemToolTipController tip = Object.FindObjectOfType<ItemToolTipController>();
 		Assert.True(EngineLoop.RunUntil(() => tip.PanelActivated && UIPanelManager.instance.CurrentPanel.name == "ItemTooltip", 300));
 	}

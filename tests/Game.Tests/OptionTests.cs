@@ -37,8 +37,9 @@ public class OptionTests
 	[Fact]
 	public void SelectedLanguageIsAppliedAndKeptForTheNextStart()
 	{
+		AgreementPanelController.Accepted = true;
 		SystemManager manager = PlayerBoot.Boot();
-		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is LogoAndLoginSceneMain, 300));
+		Player.Press("UIManager/LogoPanel/TouchBtn");
 		LOCALIZATION_CLIENT_TYPE before = manager.multiLanguage.currentLanguage;
 		try
 		{

@@ -2,6 +2,9 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
+// Every test drives the one engine stand-in, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 // The game server stand-in's state, read by the tests (and set where a player's earlier play would have left it).
 static class ItemSession
 {
@@ -19,6 +22,23 @@ static class Player
 	public static void Press(string path, int frames = 600)
 	{
 		Assert.True(EngineLoop.RunUntil(() => Device.Press(path) == null, frames), path + " is not on screen:\n" + Device.Screen());
+	}
+
+	// A tap on the control a test found, at the path the screen lists it under.
+	public static void Press(Component control)
+	{
+		Press(Path(control.transform));
+	}
+
+	// Names from the root down; the second child of a parent with the same name is "name#2", and so on.
+	static string Path(Transform t)
+	{
+		if (t.parent == null) return t.name;
+		int same = 0;
+		foreach (Transform sibling in t.parent)
+			if (sibling == t) break;
+			else if (sibling.name == t.name) same++;
+		return Path(t.parent) + "/" + t.name + (same > 0 ? "#" + (same + 1) : "");
 	}
 
 	public static void Type(string path, string text)

@@ -11,7 +11,7 @@ public class ShopTests
 	static void Buy(ItemShopController shop, int code)
 	{
 		foreach (UIIconSlot slot in shop.shopItems.GetComponentsInChildren<UIIconSlot>())
-			if (slot.icon is ItemIcon && ((ItemIcon)slot.icon).item_code == code) slot.Press();
+			if (slot.icon is ItemIcon && ((ItemIcon)slot.icon).item_code == code) Player.Press(slot);
 		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel.name == "ItemShopTooltip", 300));
 		TownTests.Press(Object.FindObjectOfType<ItemShopTooltipController>(), "m_BuyBtn");
 	}

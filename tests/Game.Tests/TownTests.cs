@@ -45,11 +45,10 @@ public class TownTests
 		return SystemManager.Instance.userInfo;
 	}
 
-	// A tap on the control of that name under the object given (the scene's names: a field's name, or a town button's).
+	// A tap through the device on the control of that name under the object given (the scene's names: a field's name, or a town button's).
 	internal static void Press(Component under, string name)
 	{
-		Transform control = under == null ? GameObject.Find(name).transform : under.transform.Find(name);
-		control.GetComponent<AutoSpriteControlBase>().Press();
+		Player.Press(under == null ? GameObject.Find(name).transform : under.transform.Find(name));
 	}
 
 	// The town's NPC of the menu given reached as a player does: the town's first popups taken (the friends' bonus once it is in, then the

@@ -31,6 +31,7 @@ public class TreasureTests
 		EngineLoop.Run(10);																// the menu's notice, matched to the box by its code: the combo counts the opening
 		int comboMax = (int)SystemManager.Instance.itemTbl.GetItem(2001).m_evolCooltime;
 		Assert.Equal(first.cnt < comboMax ? "x" + first.cnt : "MAX", Object.FindObjectOfType<TreasureBoxMenuView>().transform.Find("m_openCombo").GetComponent<SpriteText>().Text);
+		Player.Press("UIManager/InventoryPack(Clone)/TreasureResultPanel/TreasureResultPanelController/m_okBtn");
 		Assert.Equal((int)TreasureOpenError.NOT_ENOUGH_KEY, Open(view, () => GlobalUIManager.instance.MessageBox.isShown).ErrorNumber);
 		Assert.Equal(first.cnt, ItemSession.Server(s => me.BoxesOpened));
 	}
@@ -53,6 +54,7 @@ public class TreasureTests
 			Assert.Equal(caramel, ItemSession.Server(s => me.Caramel));
 			RecvTreasureWingOpen got = (RecvTreasureWingOpen)typeof(TreasureBoxMenuController).GetField("m_recvWingData", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Object.FindObjectOfType<TreasureBoxMenuController>());
 			Assert.Equal(got.rwItem, ItemSession.Server(s => me.Items.Find(i => i.Iid == got.itemIdx).Code));
+			Player.Press("UIManager/InventoryPack(Clone)/TreasureResultPanel/TreasureResultPanelController/m_okBtn");
 		}
 		TownTests.Press(wing, "m_openBtn");
 		TownTests.Press(box, "m_btns0");									// too little caramel: the charge prompt, nothing sent
