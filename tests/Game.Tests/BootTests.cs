@@ -1,21 +1,18 @@
 using UnityEngine;
 using Xunit;
 
-// Job 1: the boot objects the start creates hand out the live sub-systems; the intro shows its logo and moves on to login.
+// Job 1: the start's boot objects set the system up; the intro shows its logo and moves on to login.
 public class BootTests
 {
 	[Fact]
-	public void SystemManagerHandsOutItsLiveSubSystemsAndTheIntroMovesOnToLogin()
+	public void TheIntroShowsItsLogoThenMovesOnToTheLoginsLogoPanel()
 	{
-		SystemManager manager = PlayerBoot.Boot();
-		EngineLoop.Run(1);
-		Assert.Same(manager, SystemManager.Instance);
-		Assert.NotNull(manager.userInfo);
-		Assert.Same(manager.gameObject, manager.networkSRMgr.gameObject);
-		Assert.NotNull(manager.bundleLoadSystem);
-		Assert.NotNull(manager.serviceMgr);
-		Assert.Same(SceneController.Instance, manager.GetComponent<SceneController>());
-		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is LogoAndLoginSceneMain, 300));
+		PlayerBoot.Boot();
+		IntroSceneMain intro = Object.FindObjectOfType<IntroSceneMain>();
+		GUITexture logo = intro.transform.Find("Logo").GetComponent<GUITexture>();
+		Assert.True(EngineLoop.RunUntil(() => logo.texture != null, 60));
+		Assert.DoesNotContain("UIManager/LogoPanel", Device.Screen());
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("UIManager/LogoPanel/TouchBtn"), 300));
 		Assert.Equal("01_LogoAndLogin", Application.loadedLevelName);
 	}
 

@@ -40,7 +40,7 @@ public class JsonTests
 		ReqTutorialStatus req = new ReqTutorialStatus();
 		req.tut = 201;
 		string text = json.MappingToJson(req);
-		Assert.Equal(text, json.GetWriterString());
+		Assert.Equal("{\"tut\":201,\"die\":0}", text);
 		Assert.Equal(201, json.MappingToObject<ReqTutorialStatus>(text).tut);
 
 		KakaoDataParsor parsor = new KakaoDataParsor();

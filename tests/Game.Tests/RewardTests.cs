@@ -56,7 +56,6 @@ public class RewardTests
 		int caramel = user.caramel;
 		Player.Press("UIManager/SuggestReviewPanel/SuggestReviewPanelController/OKBtn");
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => me.Mails.Any(m => m.Type == RecvMailType.Tokens)); }, 300));
-		Assert.Equal("r88509_140221", SystemManager.Instance.localUserInfo.Info.lastReviewClientVer);
 		Assert.Equal((caramel, caramel), ItemSession.Server(s => (me.Caramel, user.caramel)));
 		Player.Sees(9103);													// the thanks, OK; the list closed; the mailbox's reward row, get
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");

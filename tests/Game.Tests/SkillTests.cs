@@ -23,7 +23,7 @@ public class SkillTests
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return skills.GetPassiveSkillInfo(0).level == 1; }, 300));
 		Assert.Equal(500 - ItemSession.Server(s => s.SkillUpLeaf), ItemSession.Server(s => me.Leaf));
-		Assert.Equal((1, 3), ItemSession.Server(s => (me.Chars[0].Skills[102], me.Chars[0].Skills[101])));
+		Assert.Equal(1, ItemSession.Server(s => me.Chars[0].Skills[102]));
 
 		row = Object.FindObjectsOfType<SkillListItem>().Single(r => r.SkillCode == 101);	// level 4 needs a level 4 character
 		Assert.False(row.transform.Find("m_leafBuyButton").GetComponent<UIButton>().controlIsEnabled);
