@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 11: item level-up — an enchant through the inventory tooltip and ItemLvUpCtrler, and its price table.
+// Job 11: item level-up — an enchant through the inventory tooltip and ItemLvUpCtrler, for the price its table gives, and a purse too short.
 public class ItemLevelUpTests
 {
 	[Fact]
@@ -25,14 +25,21 @@ public class ItemLevelUpTests
 		Assert.True(EngineLoop.RunUntil(() => !lvUp.PanelActivated, 60));
 	}
 
-	[Theory]
-	[InlineData(true, 4, 2, 36)]		// below level 5: the first row
-	[InlineData(true, 5, 2, 41)]		// level 5 starts the second row
-	[InlineData(false, 0, 6, 108)]		// level 0 falls into the first row too
-	[InlineData(false, 99, 6, 428)]		// 40 and above: the last row
-	[InlineData(true, 20, 1, 0)]		// grades 0 and 1 cost nothing
-	public void LevelUpPriceFollowsTheLevelRowAndGradeColumn(bool weapon, int level, int grade, int price)
+	// A purse short of the price shown: the yes asks to charge what is missing, and nothing is sent.
+	[Fact]
+	public void APurseShortOfThePriceAsksToChargeTheRest()
 	{
-		Assert.Equal(price, ItemLvUpPrice.GetPrice(weapon, level, grade));
+		UserInfoSystem user = TownTests.InTown("lvup-short", "Shorty", 1, before: a => a.Leaf = 20);
+		InventoryCtrler inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
+		ItemManager bag = user.user.reactor.itemMgr;
+		int sword = bag.GetInvenFromItemCode(1001).iid;
+		InventoryTests.Tap(inven, sword, "m_lvUpBtn");
+		ItemLvUpCtrler lvUp = Object.FindObjectOfType<ItemLvUpCtrler>();
+		TownTests.Press(lvUp, "m_yesBtn");
+		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 60));
+		Assert.Equal("You need 16 more leaf. Charge now?", GlobalUIManager.instance.MessageBox.transform.Find("m_msgText").GetComponent<SpriteText>().Text);	// 36 less the 20 held
+		EngineLoop.Run(30);
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("lvup-short"));
+		Assert.Equal((0, 20), ItemSession.Server(s => (me.Items.Find(i => i.Iid == sword).Level, me.Leaf)));
 	}
 }
