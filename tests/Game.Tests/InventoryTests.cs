@@ -84,23 +84,33 @@ public class InventoryTests
 		Assert.DoesNotContain(ItemSession.Server(s => me.Items.ConvertAll(i => i.Iid)), iid => iid == sixth);
 	}
 
+	// A bag of two places holding the shield and the potions, the sword worn: taking the sword off is refused as the bag is full, and nothing is sent;
+	// the whole stack of potions sold frees its place, and the sword then comes off into it.
 	[Fact]
-	public void TheBagHoldsInvenMaxItemsAndAStackGoesWithItsLastPiece()
+	public void AFullBagRefusesAWornItemUntilAStackSoldWhole()
 	{
-		PlayerBoot.Boot();
-		SystemManager.Instance.userInfo.invenMax = 2;
-		ItemManager bag = new ItemSystem().itemMgr;
-		ServerItemData Item(int iid, int code, int pcs) => new ServerItemData { d1 = iid, d2 = code, d3 = iid, d4 = pcs << 24 };
-		Assert.True(bag.TryPushInvenFromServer(Item(1, 2001, 5)));
-		Assert.False(bag.TryPushInvenFromServer(Item(1, 1001, 1)));		// one key, one item
-		Assert.True(bag.TryPushInvenFromServer(Item(2, 1001, 1)));
-		Assert.True(bag.isInvenFull());
-		Assert.False(bag.TryPushInvenFromServer(Item(3, 1002, 1)));
-		Assert.True(bag.RemoveItemInvenCount(1, 4));
-		Assert.Equal(1, bag.GetInvenFromGUID(1).nps);
-		Assert.True(bag.RemoveItemInvenCount(1, 1));
-		Assert.Null(bag.GetInvenFromGUID(1));
-		Assert.False(bag.isInvenFull());
+		UserInfoSystem user = TownTests.InTown("inven-full", "Fulla", 1, before: a => { a.InvenMax = 2; a.Items.Find(i => i.Code == 1001).EquipCIdx = a.Chars[0].CIdx; });
+		InventoryCtrler inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
+		ItemManager bag = user.user.reactor.itemMgr;
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("inven-full"));
+		int sword = ItemSession.Server(s => me.Items.Find(i => i.Code == 1001).Iid), potion = bag.GetInvenFromItemCode(2001).iid;
+		Tap(inven.equip, sword);
+		TownTests.Press(Object.FindObjectOfType<ItemToolTipController>(), "m_unEquipBtn");
+		Player.Sees(1004);
+		EngineLoop.Run(30);
+		Assert.NotEqual(0, ItemSession.Server(s => me.Items.Find(i => i.Iid == sword).EquipCIdx));
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		TownTests.Press(Object.FindObjectOfType<ItemToolTipController>(), "CloseBtn");
+		Assert.True(EngineLoop.RunUntil(() => !Object.FindObjectOfType<ItemToolTipController>().PanelActivated, 60));
+
+		Tap(inven, potion, "m_sellBtn");								// all five, then the price prompt
+		TownTests.Press(Object.FindObjectOfType<ItemSellQuantityPanel>(), "ConfirmBtn");
+		Answer(() => bag.GetInvenFromGUID(potion) == null);
+		Assert.Null(ItemSession.Server(s => me.Items.Find(i => i.Iid == potion)));
+		Tap(inven.equip, sword);
+		TownTests.Press(Object.FindObjectOfType<ItemToolTipController>(), "m_unEquipBtn");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return bag.GetInvenFromGUID(sword) != null; }, 300));
+		Assert.Equal(0, ItemSession.Server(s => me.Items.Find(i => i.Iid == sword).EquipCIdx));
 	}
 
 	// A tap on the bag's locked row that can be bought, then yes on the price prompt.
