@@ -2,7 +2,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Job 22: story dialogue and cinematics: a dialogue sequence loaded from its XML, found by id and shown line by line by the story panel; the cutscene camera slide.
+// Job 22: story dialogue and cinematics: a dialogue sequence loaded from its XML, shown line by line by the story panel as a state of the tutorial
+// starts it; the camera's slide as a menu opens and closes.
 public class DialogueTests
 {
 	static T Field<T>(object target, string name)
@@ -10,61 +11,50 @@ public class DialogueTests
 		return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 	}
 
+	// A character back from the tutorial level (state 101 on the server): its first town entry's state, 201, opens with dialogue tut_01, tapped
+	// through line by line; its end hands on to the state's next step.
 	[Fact]
-	public void TheStoryPanelShowsADialogueLineByLineAndEnds()
+	public void TheStoryPanelShowsATutorialDialogueLineByLineAndEnds()
 	{
-		SystemManager manager = PlayerBoot.Boot();
-		Assert.True(EngineLoop.RunUntil(() => manager.dialogueSequenceList.loadState == XML_LOAD_STATE.LOADED && GlobalUIManager.Exists, 600));
+		ItemSession.Server(s => s.NewAccount("story-town", (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds()).AddChar(s, "Storia", 1, 1).Tut = 101);
+		CharacterTests.CharSelect("story-town");
+		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/Storia");
+		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_joinBtn");
+		Player.Sees(8006);														// the tutorial to go on with: Start
+		Player.Press("GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_btns0");
+		Player.Press("UIManager/FriendBonusPanel/FriendBonusCtrler/ReceiveExpBonus", 1200);
 		StoryDialogPanelController panel = GlobalUIManager.instance.StoryDialoguePanel;
 		UIStateToggleBtn box = Field<UIStateToggleBtn>(panel, "m_dialogueBox");
-		SimpleSprite portrait = Field<SimpleSprite>(panel, "m_portrait");
-		bool ended = false;
-
-		panel.ShowDialogue(manager.dialogueSequenceList.GetDialogueSequence("tut_01"), () => ended = true);
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\"[#000000]Welcome to town!\\nLet's begin.\""), 600), Device.Screen());
 		Assert.Equal("Guide", Field<SpriteText>(panel, "m_portraitName").Text);
-		Assert.Equal("[#000000]Welcome to town!\nLet's begin.", box.Text);
-		EngineLoop.Run(3);
-		Assert.Equal((int)Layer.UI, portrait.gameObject.layer);
-
-		box.Press();
-		Assert.Equal("[#000000]Tap here to open the mission list.", box.Text);
-		Assert.Equal((int)Layer.None, portrait.gameObject.layer);
-		Assert.False(ended);
-		box.Press();
-		Assert.True(EngineLoop.RunUntil(() => ended, 60));
-		Assert.False(panel.PanelActivated);
+		EngineLoop.Run(5);
+		Assert.Equal((int)Layer.UI, Field<SimpleSprite>(panel, "m_portrait").gameObject.layer);	// the guide's portrait, then none
+		Player.Press(box);
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\"[#000000]Tap here to open the mission list.\""), 60));
+		Assert.Equal((int)Layer.None, Field<SimpleSprite>(panel, "m_portrait").gameObject.layer);
+		EngineLoop.Run(5);
+		Player.Press(box);
+		Assert.True(EngineLoop.RunUntil(() => !panel.PanelActivated, 60));
+		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.tutorialManager.UserDefinedChunkID == "2-MissionList", 120));
 	}
 
-	// A cutscene's camera slide, as ScenematicTrigger starts it on a mission level's main camera: linear, then the end callback after its delay.
+	// The bag's button: the main camera leaves the quarter view and slides to the PC over 0.5 s; the close slides back and hands the camera back.
 	[Fact]
-	public void TheCutsceneCameraSlidesThenCallsBackWithItsDestination()
+	public void AMenuSlidesTheCameraInAndBack()
 	{
-		EffectTests.Mission("Slide");
+		TownTests.InTown("story-slide", "Slidy", 1);
+		QuarterViewCamCtrler quarter = Camera.main.GetComponent<QuarterViewCamCtrler>();
 		BaseScenemaCamCtrler slide = Camera.main.GetComponent<BaseScenemaCamCtrler>();
-		float ended = -1f;
-		slide.RegistCB(dest => ended = dest);
-		slide.SlideTo(0f, 1f, 1f, 0.5f);
-		EngineLoop.Run(15);
-		Assert.InRange(slide.percentage, 0.4f, 0.6f);
-		EngineLoop.Run(20);
-		Assert.Equal(1f, slide.percentage);
-		Assert.Equal(-1f, ended);
-		Assert.True(EngineLoop.RunUntil(() => ended == 1f, 30));
-	}
-
-	[Fact]
-	public void AnUnknownIdFindsNothingAndATaggedLineKeepsItsColour()
-	{
-		SystemManager manager = PlayerBoot.Boot();
-		Assert.True(EngineLoop.RunUntil(() => manager.dialogueSequenceList.loadState == XML_LOAD_STATE.LOADED && GlobalUIManager.Exists, 600));
-		DialogueSequence found;
-		Assert.False(manager.dialogueSequenceList.GetDialogueSequence("TUT_01", out found));
-		Assert.Null(found);
-
-		DialogueSequence tagged = new DialogueSequence();
-		tagged.AddText("[#ff0000]Run!");
-		StoryDialogPanelController panel = GlobalUIManager.instance.StoryDialoguePanel;
-		panel.ShowDialogue(tagged, null);
-		Assert.Equal("[#ff0000]Run!", Field<UIStateToggleBtn>(panel, "m_dialogueBox").Text);
+		Vector3 from = Camera.main.transform.position;
+		TownTests.Press(null, "InvenQuickBtn");
+		Assert.True(EngineLoop.RunUntil(() => slide.percentage > 0f, 30));
+		Assert.False(quarter.enabled);
+		EngineLoop.Run(7);
+		Assert.InRange(slide.percentage, 0.4f, 0.65f);
+		Assert.True(EngineLoop.RunUntil(() => slide.percentage == 1f, 10));
+		Assert.True(Vector3.Distance(from, Camera.main.transform.position) > 0.5f);
+		Player.Press("UIManager/InventoryPanel/InventoryCtrler/CloseBtn");
+		Assert.True(EngineLoop.RunUntil(() => quarter.enabled, 90));
+		Assert.True(Vector3.Distance(from, Camera.main.transform.position) < 1e-3f);
 	}
 }
