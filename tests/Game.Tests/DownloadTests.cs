@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Job 3: download and load game data — from the start in package mode (as shipped): the download prompt, the packs from the packs' host, the bundles opened through their loaders; and an icon read from its pack.
+// Job 3: download and load game data — from the start in package mode (as shipped): the download prompt, the packs from the packs' host, the bundles opened through their loaders, an icon read from its pack.
 public class DownloadTests
 {
 	const string Prompt = "GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_btns";
@@ -71,29 +71,25 @@ public class DownloadTests
 		Assert.Null(Device.Press(Prompt + "1"));	// the tutorial skipped
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return manager.sceneMain is TownSceneMain && UIPanelManager.instance.CurrentPanel != null
 			&& UIPanelManager.instance.CurrentPanel.name == "FriendBonusPanel"; }, 1200));	// the town, its friends' bonus shown
+		Player.Press("UIManager/FriendBonusPanel/FriendBonusCtrler/ReceiveExpBonus");		// the bonus taken, then the arena list it brings up closed
+		Player.Press("UIManager/ArenaPanel/ArenaPanelController/CloseBtn");
+		// the sword's tooltip shows its big icon read from its icon pack; a second look takes the same from the loader's cache
+		InventoryCtrler inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
+		ItemToolTipController tip = Object.FindObjectOfType<ItemToolTipController>();
+		SimpleSprite icon = (SimpleSprite)typeof(ItemToolTipController).GetField("m_bigIcon", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tip);
+		FieldInfo texture = typeof(SpriteRoot).GetField("m_texture", BindingFlags.Instance | BindingFlags.NonPublic);
+		Texture[] shown = new Texture[2];
+		for (int i = 0; i < 2; i++)
+		{
+			texture.SetValue(icon, null);
+			InventoryTests.Tap(inven.inven, manager.userInfo.user.reactor.itemMgr.GetInvenFromItemCode(1001).iid);
+			Assert.True(EngineLoop.RunUntil(() => (shown[i] = (Texture)texture.GetValue(icon)) != null, 300));
+			Player.Press("UIManager/ItemTooltip/ItemToolTipController/CloseBtn");
+			Assert.True(EngineLoop.RunUntil(() => !tip.PanelActivated, 60));
+		}
+		Assert.Same(shown[0], shown[1]);
+		Player.Press("UIManager/InventoryPanel/InventoryCtrler/CloseBtn");
 		MissionTests.StartFromList(1, 1, null);
 		Assert.Equal("201", Application.loadedLevelName);
-	}
-
-	// An icon is read from its pack under the bundle root (a zip bundle made here), then answered from the loader's cache.
-	[Fact]
-	public void IconIsLoadedFromItsPackThenFromTheCache()
-	{
-		SystemManager manager = PlayerBoot.Boot();
-		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is LogoAndLoginSceneMain, 300));
-		string name = "icon" + System.Guid.NewGuid().ToString("N");
-		Directory.CreateDirectory(BundleLoadSystem.bundleRoot + "Icon");
-		string pack = BundleLoadSystem.bundleRoot + "Icon/" + name + "_t.bin";
-		using (ZipArchive zip = ZipFile.Open(pack, ZipArchiveMode.Create))
-			zip.CreateEntry("Icon/" + name + ".png");
-		BundleLoadSystem loader = manager.bundleLoadSystem;		// hands the load to its IconPackLoader, as the icon users call it
-
-		Object loaded = null, again = null;
-		loader.LoadIconData("Icon/" + name + ".png", obj => loaded = obj);
-		Assert.True(EngineLoop.RunUntil(() => loaded != null, 300));
-		Assert.IsAssignableFrom<Texture>(loaded);
-		File.Delete(pack);
-		loader.LoadIconData("Icon/" + name + ".png", obj => again = obj);
-		Assert.Same(loaded, again);
 	}
 }

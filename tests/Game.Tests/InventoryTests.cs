@@ -13,7 +13,7 @@ public class InventoryTests
 	}
 
 	// Taps the icon of the item in a column of the bag (its items or the worn ones) and waits for the tooltip.
-	static void Tap(HeroItemIconManager column, int iid)
+	internal static void Tap(HeroItemIconManager column, int iid)
 	{
 		foreach (UIIconSlot slot in column.GetComponentsInChildren<UIIconSlot>())
 			if (slot.icon is ItemIcon && ((ItemIcon)slot.icon).item_gu_id == iid) Player.Press(slot);
