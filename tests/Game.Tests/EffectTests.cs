@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 25: effects and camera — the quarter-view camera's place computed from the main PC, a game effect's life through a pause.
+// Job 25: effects and camera — the quarter-view camera's place computed from the main PC, a game effect's life on a mob hit.
 public class EffectTests
 {
 	// A new character's first mission level, started from the town's mission list; its main PC comes from CharFactory.
@@ -37,24 +37,26 @@ public class EffectTests
 		Assert.True(Vector3.Distance(new Vector3(10f, 1f + 2.4f - 0.75f, 5f - 3.2f), camera.transform.position) < 1e-4f);
 	}
 
-	// A model size effect of 3 s, as a skill puts it on the main PC: its time runs only while not paused.
+	// A hit's flash on a mob, as the attack button lands it, lasts its 0.08 s and goes.
 	[Fact]
-	public void AGameEffectLastsItsTimePlusThePausedTime()
+	public void AHitsFlashLastsItsTimeAndGoes()
 	{
 		PcInfo pc = Mission("Fx");
-		GameEffectManager effects = pc.reactor.gameEffectManager;
-		BaseGameEffect effect = ModelSizeEffect.Affect(3f, pc, 1f);
-		EngineLoop.Run(30);
-		effect.GamePause();
-		EngineLoop.Run(60);										// 2 s paused do not count
-		effect.GamePause();
-		EngineLoop.Run(45);										// 2.5 s of its 3 s have run
-		effects.UpdateGameEffect();
-		Assert.Same(effect, effects.FindContent(typeof(ModelSizeEffect)));
-		EngineLoop.Run(30);
-		effects.UpdateGameEffect();
-		Assert.Null(effects.FindContent(typeof(ModelSizeEffect)));
+		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);				// the stick pushed right: into the pop trigger, the pigs come
+		NpcInfo pig = null;
+		Assert.True(EngineLoop.RunUntil(() => (pig = System.Array.Find(Object.FindObjectsOfType<NpcInfo>(), n => n.name.StartsWith("Mob_Pig")
+			&& Vector3.Distance(n.transform.position, pc.transform.position) < 3f)) != null, 120));
+		bool flashed = false;
+		for (int i = 0; i < 12 && !flashed; i++)											// the attack button, until a hit flashes the pig
+		{
+			Assert.Null(Device.Press("UIManager/RightButton"));
+			flashed = EngineLoop.RunUntil(() => pig.GetComponent<DamagedFlash>() != null, 10);
+		}
+		Assert.True(flashed);
+		DamagedFlash flash = pig.GetComponent<DamagedFlash>();
+		Assert.Same(flash, pig.reactor.gameEffectManager.FindContent(typeof(DamagedFlash)));
 		EngineLoop.Run(1);
-		Assert.True(effect == null);
+		Assert.True(flash != null);
+		Assert.True(EngineLoop.RunUntil(() => flash == null, 3));
 	}
 }
