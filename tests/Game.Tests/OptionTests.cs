@@ -77,14 +77,14 @@ public class OptionTests
 			Assert.Equal(expected, sound.BGMVolume, 3);
 			TownTests.Press(option, "CloseBtn");
 			Assert.Equal(0, pages.CurrentPanel.index);
-			OptionManager saved = new OptionManager();
-			saved.Load();
-			Assert.Equal(expected, saved.SoundOption.BGMVolume, 3);
+			manager = PlayerBoot.Boot();											// the next start reads it back
+			EngineLoop.Run(1);
+			Assert.Equal(expected, manager.optionManager.SoundOption.BGMVolume, 3);
 		}
 		finally
 		{
-			sound.BGMVolume = before;
-			manager.optionManager.Save();
+			SystemManager.Instance.optionManager.SoundOption.BGMVolume = before;
+			SystemManager.Instance.optionManager.Save();
 		}
 	}
 }
