@@ -1,26 +1,9 @@
 using midetorJson;
-using UnityEngine;
 using Xunit;
 
-// Job 24: the JSON mapping library (midetorJSON over LitJson) and the Kakao reply parser.
+// Job 24: the JSON mapping library (midetorJSON over LitJson) and the Kakao reply parser (the Kakao sign-in's reply, mapped, is in LoginTests).
 public class JsonTests
 {
-	// The Kakao sign-in from the login select: the SDK bridge's reply about its local user is mapped into the Kakao manager's signed-in user.
-	[Fact]
-	public void TheKakaoSignInsReplyIsMappedIntoTheSignedInUser()
-	{
-		AgreementPanelController.Accepted = true;
-		SystemManager manager = PlayerBoot.Boot();
-		manager.serviceMgr.currentService = ServiceType.KakaoTalk;
-		Player.Press("UIManager/LogoPanel/TouchBtn");
-		Player.Press("UIManager/LoginSelectPanel/LoginSelectPanel/m_buttonGroupNormal/SNSLoginBtn");
-		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is CharSelectAndCreateSceneMain, 600));
-		KakaoManager kakao = manager.socialNetworkSystem.kakaoManager;
-		long id = AndroidMessageLayer.KakaoUserId;
-		Assert.Equal((id, id.ToString(), "Kakao" + id), (kakao.userLongID, kakao.userID, kakao.localUser.nickname));
-		Assert.True(kakao.localUser.verified);
-	}
-
 	// The library's own calls: a request to JSON and back; a friend list reply into its two lists; a reply that does not map is null.
 	[Fact]
 	public void ARequestMapsToJsonAndABadReplyMapsToNull()

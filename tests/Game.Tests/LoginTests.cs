@@ -52,6 +52,9 @@ public class LoginTests
 			GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
 			lock (state)
 				Assert.Equal(state.AccountByUid(AndroidMessageLayer.KakaoUserId.ToString()).SessionKey, manager.userInfo.sessionKey);
+			KakaoManager kakao = manager.socialNetworkSystem.kakaoManager;		// the bridge's reply about its user, mapped through the JSON library
+			long id = AndroidMessageLayer.KakaoUserId;
+			Assert.Equal((id, id.ToString(), "Kakao" + id, true), (kakao.userLongID, kakao.userID, kakao.localUser.nickname, kakao.localUser.verified));
 			return;
 		}
 		Assert.IsType<LogoAndLoginSceneMain>(manager.sceneMain);
