@@ -29,7 +29,7 @@ public static partial class PlayerBoot
 			"Sceneinfo/06_Arena", "Sceneinfo/07_BossEvent", "Sceneinfo/Jalvizo_chapter4_tutorial");
 		Lists(info, "m_1_ChapterTextInfo", "Sceneinfo/101");	// the other chapters' scenes, by stage
 		Lists(info, "m_2_ChapterTextInfo", "Sceneinfo/201", "Sceneinfo/202");
-		Lists(info, "m_3_ChapterTextInfo", "Sceneinfo/301", "Sceneinfo/302");
+		Lists(info, "m_3_ChapterTextInfo", "Sceneinfo/301", "Sceneinfo/302", "Sceneinfo/303", "Sceneinfo/304", "Sceneinfo/305", "Sceneinfo/306", "Sceneinfo/307");
 		Set(scene, "m_sceneInfoLoader", info);
 		Set(info, "m_chapterDataListLoader", chapters);
 		Set(scene, "m_sceneItemLoader", Lists(Child<SceneItemResourceLoader>(scene.gameObject, "SceneItemResourceLoader"), "m_textAsset", "si04info", "si05info"));

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public static partial class PlayerBoot
 {
-	// A mission level (chapter and stage, e.g. "205"): camera path, sound, result panels and HUD, and MissionSceneMain with its rule (rescue 2, at most 3 lost).
+	// A mission level (chapter and stage, e.g. "205"): camera path, sound, result panels and HUD, and MissionSceneMain with its rule (PlayerBoot.Rules.cs).
 	static void Mission(System.Type main = null)
 	{
 		Sound();
@@ -53,36 +53,13 @@ public static partial class PlayerBoot
 		Button((UIButton)Get(fail, "m_resurrectBtn"), fail, "OnResurrenctBtn");
 		Effects();
 		if (main != null) return;	// another mode's level: its own rule follows
-		Collect_Rescue_Rule rule = Object.FindObjectOfType<MissionSceneMain>().gameObject.AddComponent<Collect_Rescue_Rule>();
-		Set(rule, "m_requireRescueAmount", 2);
-		Set(rule, "m_limitDisableRescueCount", 3);
-		rule.gameObject.AddComponent<MissionRuleManager>();
-		RescueLevel(rule.GetComponent<MissionSceneMain>(), rule);
+		Rules(Object.FindObjectOfType<MissionSceneMain>());	// an ordinary mission's level: the rule its mission names
 	}
 
 	// The rescue level's placed parts: a pop trigger ahead of the start (two pigs that go for the PC), and three rescuables further on, each beset by a pig.
 	static void RescueLevel(MissionSceneMain main, Collect_Rescue_Rule rule)
 	{
-		Npcs(main.npcMgr);
-		GameObject trigger = Placed(main.gameObject, "NpcPopTrigger", new Vector3(6f, 0f, 0f));
-		trigger.transform.localScale = new Vector3(2f, 2f, 12f);
-		trigger.AddComponent<MeshRenderer>();
-		trigger.AddComponent<Collider>().isTrigger = true;
-		NpcPopTrigger pop = trigger.AddComponent<NpcPopTrigger>();
-		Set(pop, "m_bPopAndAttack", true);
-		foreach (string none in new string[] { "m_SinglePopList", "m_GroupPopList" }) Set(pop, none, new Transform[0]);
-		Set(pop, "m_PreCreateNpcs", new NpcCombatAgent[0]);
-		NpcPopInfo[] pops = new NpcPopInfo[2];
-		for (int i = 0; i < pops.Length; i++)
-		{
-			pops[i] = new NpcPopInfo();
-			pops[i].m_npcID = 1;	// NpcList: Mob_Pig
-			pops[i].m_paramID = 1;	// NpcParameter: its level 1 stats
-			pops[i].m_popTransform = Child<Transform>(main.gameObject, "PopPos" + i);
-			pops[i].m_popTransform.position = new Vector3(9f, 0f, i * 2f - 1f);
-		}
-		Set(pop, "m_singlePopInfomations", pops);
-		trigger.SetActive(true);
+		Wave(main, 6f, 1, 1);	// NpcList: Mob_Pig, at its level 1 stats
 		for (int i = 0; i < 3; i++)
 		{
 			SufferingNpcInfo rescuable = Npc<SufferingNpcInfo>(Placed(main.npcMgr.gameObject, "Rescuable" + i, new Vector3(22f, 0f, i * 4f - 3f)), 1, Char_Identity.Npc);
@@ -273,7 +250,7 @@ public static partial class PlayerBoot
 		main.gameObject.AddComponent<MissionRuleManager>();
 	}
 
-	// The infinite dungeon ("101", chapter 2's first stage): the mission level's objects with InfiniteDungeonSceneMain (green, the ground's tile and cliff materials, an environment per colour); Defeat_Elimination_Rule, a mob to beat.
+	// The infinite dungeon ("101", chapter 2's first stage): the mission level's objects with InfiniteDungeonSceneMain (green, the ground's tile and cliff materials, an environment per colour); Defeat_Elimination_Rule, the mobs of its wave to beat.
 	static void InfiniteDungeon()
 	{
 		Mission(typeof(InfiniteDungeonSceneMain));
@@ -296,11 +273,7 @@ public static partial class PlayerBoot
 			for (int t = 0; t < 3; t++) envs[i].m_textures[t] = new Texture2D(1, 1);
 		}
 		Set(main, "m_environmentData", envs);
-		GameObject mob = new GameObject("Mob");
-		mob.SetActive(false);
-		mob.transform.parent = main.npcMgr.transform;
-		Npc<NpcInfo>(mob, 1, Char_Identity.Mob);
-		mob.SetActive(true);
+		Wave(main, 6f, 1, 1);	// the mobs to beat: two pigs ahead of the start
 		main.gameObject.AddComponent<Defeat_Elimination_Rule>();
 		main.gameObject.AddComponent<MissionRuleManager>();
 	}

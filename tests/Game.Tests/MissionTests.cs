@@ -49,29 +49,149 @@ public class MissionTests
 		SystemManager.Instance.sceneMain.pause = false;
 	}
 
-	// A character's first mission (level "201": its scene holds a rescue rule, 2 rescues needed, 3 lost allowed) from the list: at level 1 with a level 1
-	// friend of its own helping, or at the level given with the friend named.
+	// The rescue mission (code 6, chapter 3's third stage, level "303": its scene holds a rescue rule, 2 rescues needed, 3 lost allowed), the missions before it
+	// cleared, from the list: at level 1 with a level 1 friend of its own helping, or at the level given with the friend named.
 	internal static GameServer.Account StartMission(string prefix, int level = 1, string helper = null)
 	{
-		TownTests.InTown("msn-" + prefix, "Rescuer", level, false, helper == null ? "Buddy" + prefix : null);
-		StartFromList(1, 1, helper ?? "Buddy" + prefix);
+		TownTests.InTown("msn-" + prefix, "Rescuer", level, false, helper == null ? "Buddy" + prefix : null, Opened(6));
+		StartFromList(3, 3, helper ?? "Buddy" + prefix);
 		return ItemSession.Server(s => s.AccountByUid("msn-" + prefix));
 	}
 
-	[Fact]
-	public void AMissionStartedFromTheListWithAHelperSpendsStaminaAndItsClearOpensTheNext()
+	// The server's record of a player who has cleared the missions before the one given: that one open.
+	internal static System.Action<GameServer.Account> Opened(int mCode)
 	{
-		GameServer.Account me = StartMission("Start", 5, "Mina");									// a level 5 character: Mina (level 5) may help
-		Collect_Rescue_Rule rule = Object.FindObjectOfType<Collect_Rescue_Rule>();
+		return a => { for (int m = 1; m <= mCode; m++) a.Chars[0].Missions[m] = m < mCode ? StageMissionState.Cleared : StageMissionState.Open; };
+	}
+
+	// A level 5 character with the missions before the one given cleared plays that one, started from the list with Mina helping; returns its account.
+	internal static GameServer.Account Play(string uid, int mCode)
+	{
+		TownTests.InTown(uid, "Player", 5, before: Opened(mCode));
+		StartFromList(GameServer.ServerState.Missions[mCode][0], GameServer.ServerState.Missions[mCode][1], "Mina");
+		return ItemSession.Server(s => s.AccountByUid(uid));
+	}
+
+	// The PC walked up to a mob by the joystick, the attack button tapped until it falls.
+	internal static void Beat(NpcInfo mob)
+	{
+		PcInfo pc = SystemManager.Instance.userInfo.user;
+		for (int i = 0; i < 60 && mob.alive; i++)
+		{
+			CombatTests.Walk(pc, mob.transform.position, 1.8f);
+			Assert.Null(Device.Press("UIManager/RightButton"));
+			EngineLoop.Run(10);
+		}
+		Assert.False(mob.alive);
+	}
+
+	// The mission won: its clear panel comes up, the server records the clear and opens the next mission.
+	internal static void Won(GameServer.Account me, int mCode)
+	{
+		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "MissionClear", 900), Device.Screen());
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => me.Chars[0].Missions[mCode]) == StageMissionState.Cleared; }, 300));
+		if (GameServer.ServerState.Missions.ContainsKey(mCode + 1)) Assert.Equal(StageMissionState.Open, ItemSession.Server(s => me.Chars[0].Missions[mCode + 1]));
+	}
+
+	static NpcInfo Mob(string name)
+	{
+		return GameObject.Find(name).GetComponent<NpcInfo>();
+	}
+
+	static NpcInfo[] Popped()
+	{
+		NpcInfo[] pigs = null;
+		Assert.True(EngineLoop.RunUntil(() => (pigs = Object.FindObjectsOfType<NpcInfo>().Where(n => n.name.StartsWith("Mob_Pig") && n.alive).ToArray()).Length > 0, 120));
+		return pigs;
+	}
+
+	// Forest Path (mission 1, level "201", "Defeat every monster"): started from the list with a helper for its stamina; the stick runs the PC into
+	// the wave, the attack button beats its pigs, and the clear opens the next mission.
+	[Fact]
+	public void AnEliminationMissionStartedWithAHelperSpendsStaminaAndIsWonWhenItsWaveIsBeaten()
+	{
+		TownTests.InTown("msn-Start", "Rescuer", 5);
+		StartFromList(1, 1, "Mina");											// a level 5 character: Mina (level 5) may help
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("msn-Start"));
 		UserInfoSystem user = SystemManager.Instance.userInfo;
 		Assert.Equal("201", Application.loadedLevelName);
-		Assert.Equal(30 - 5, user.selectedChar.stamina);
-		Assert.Equal(30 - 5, ItemSession.Server(s => me.Chars[0].Stamina));
+		Assert.IsType<Defeat_Elimination_Rule>(SystemManager.Instance.missionSceneMain.m_RuleMgr.rule);
+		Assert.Equal((30 - 5, 30 - 5), (user.selectedChar.stamina, ItemSession.Server(s => me.Chars[0].Stamina)));
 		Assert.Equal("Mina", user.charInfoSystem.friendsManager.GetSelectedFriend().nick);
-		rule.IncRescueCount();
-		rule.IncRescueCount();
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => me.Chars[0].Missions[1]) == StageMissionState.Cleared; }, 1000));
-		Assert.Equal(StageMissionState.Open, ItemSession.Server(s => me.Chars[0].Missions[2]));
+		CombatTests.Walk(user.user, new Vector3(7f, 0f, 0f), 1f);
+		foreach (NpcInfo pig in Popped()) Beat(pig);
+		Won(me, 1);
+	}
+
+	// Forest Camp (mission 2, level "202", "Find the lost potions"): each potion walked over counts, the third wins.
+	[Fact]
+	public void ACollectMissionIsWonByWalkingOverItsThreePotions()
+	{
+		GameServer.Account me = Play("msn-potion", 2);
+		Collect_Item_Rule rule = Object.FindObjectOfType<Collect_Item_Rule>();
+		for (int i = 0; i < 3; i++)
+		{
+			CombatTests.Walk(SystemManager.Instance.userInfo.user, GameObject.Find("Potion" + i).transform.position, 0.5f);
+			Assert.True(EngineLoop.RunUntil(() => rule.count == i + 1, 30));
+		}
+		Won(me, 2);
+	}
+
+	// Lord Hill (mission 7, level "304"): the pigs of its wave don't count, the lord does; the clear runs its end cutscene, which hands the PC back.
+	[Fact]
+	public void ADefeatOneMissionIsWonWhenItsLordFallsAndEndsWithItsCutscene()
+	{
+		GameServer.Account me = Play("msn-lord", 7);
+		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
+		Beat(Mob("Lord"));
+		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
+		Assert.True(EngineLoop.RunUntil(() => rules.missionSuccess == MissionRuleManager.MissionSuccessState.Dialog, 600));
+		Assert.False(Camera.main.GetComponent<QuarterViewCamCtrler>().enabled);		// the end cutscene's camera on its way
+		Won(me, 7);
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<MissionEndScenemaTrigger>() == null, 600));
+		Assert.True(Camera.main.GetComponent<QuarterViewCamCtrler>().enabled && SystemManager.Instance.PcControlEnable);
+	}
+
+	// Dug Field (mission 8, level "305"): the worker pigs are the kind to beat; the last worker wins.
+	[Fact]
+	public void ADefeatTypeMissionIsWonWhenEveryWorkerFalls()
+	{
+		GameServer.Account me = Play("msn-type", 8);
+		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);
+			Beat(Mob("Worker" + i));
+		}
+		Won(me, 8);
+	}
+
+	// Merchant Road (mission 9, level "306"): the merchant's keeper beaten, he follows the PC to the camp, and his arrival wins.
+	[Fact]
+	public void AnEscortMissionIsWonWhenTheFreedMerchantFollowsThePcToTheCamp()
+	{
+		GameServer.Account me = Play("msn-escort", 9);
+		Beat(Mob("Keeper"));
+		Prisoner merchant = Object.FindObjectOfType<Prisoner>();
+		Assert.True(EngineLoop.RunUntil(() => merchant.IsPrisonBreak, 30));
+		CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(24f, 0f, 0f), 1f);
+		Won(me, 9);
+		Assert.True(Vector3.Distance(merchant.transform.position, new Vector3(22f, 0f, 0f)) < 3f);
+	}
+
+	// Hidden Shrine (mission 10, level "307"): the way in runs a cutscene that shows the shrine and hands back to play; the shrine reached wins.
+	[Fact]
+	public void ASearchMissionShowsItsShrineByACutsceneAndIsWonWhenTheShrineIsReached()
+	{
+		GameServer.Account me = Play("msn-search", 10);
+		PcInfo pc = SystemManager.Instance.userInfo.user;
+		CombatTests.Walk(pc, new Vector3(4f, 0f, 0f), 1f);
+		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.scenemaRunning, 30));
+		Assert.False(SystemManager.Instance.PcControlEnable);
+		Assert.True(EngineLoop.RunUntil(() => !SystemManager.Instance.scenemaRunning, 600));
+		Assert.True(SystemManager.Instance.PcControlEnable);
+		CombatTests.Walk(pc, GameObject.Find("Shrine").transform.position, 1f);
+		Won(me, 10);
 	}
 
 	// The helper select lists the recommended helpers (level 20 and below) with the stamina the login's Where answer gives for them; a start with the
