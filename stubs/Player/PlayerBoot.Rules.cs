@@ -44,7 +44,7 @@ public static partial class PlayerBoot
 			EscortLevel(main);
 			break;
 		case "307":	// Hidden Shrine: the shrine to find, shown first by a cutscene; a wave on the way
-			Cutscene(main, new Vector3(3f, 0f, 0f));
+			Cutscene(main, new Vector3(2f, 0f, 0f));
 			Wave(main, 8f, 1);
 			GameObject shrine = Arrive(go, "Shrine", new Vector3(16f, 0f, 4f));
 			Set(go.AddComponent<Search_Region_Rule>(), "m_EndTrigger", shrine.GetComponent<MissionArriveTrigger>());

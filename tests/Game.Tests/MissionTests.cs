@@ -185,8 +185,8 @@ public class MissionTests
 	{
 		GameServer.Account me = Play("msn-search", 10);
 		PcInfo pc = SystemManager.Instance.userInfo.user;
-		CombatTests.Walk(pc, new Vector3(4f, 0f, 0f), 1f);
-		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.scenemaRunning, 30));
+		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 15);					// the stick pushed right: into the cutscene's trigger
+		Assert.True(SystemManager.Instance.scenemaRunning);
 		Assert.False(SystemManager.Instance.PcControlEnable);
 		Assert.True(EngineLoop.RunUntil(() => !SystemManager.Instance.scenemaRunning, 600));
 		Assert.True(SystemManager.Instance.PcControlEnable);
