@@ -211,7 +211,7 @@ public static partial class PlayerBoot
 		return loader;
 	}
 
-	// A door mission level ("302"): the mission level's objects with DoorMissionSceneMain and its start trigger; Defeat_Door_Rule with its timer and MobGen waves (two spawn points), the door and the one to defeat.
+	// A door mission level ("302"): the mission level's objects with DoorMissionSceneMain and its start trigger; Defeat_Door_Rule with its timer and MobGen waves (two spawn points behind the door), its laser turret, the door and the one to defeat.
 	static void Door()
 	{
 		Mission(typeof(DoorMissionSceneMain));
@@ -221,13 +221,11 @@ public static partial class PlayerBoot
 		Set(rule, "m_xmlLoader", MobGen(main));
 		Set(rule, "m_gameTimer", main.gameObject.AddComponent<GameTimer>());
 		Set(rule, "m_missionDesc", Object.FindObjectOfType<MissionDescriptionController>());
-		Set(rule, "m_mobGenTrans", new Transform[] { Child<Transform>(main.gameObject, "MobGen1"), Child<Transform>(main.gameObject, "MobGen2") });
-		Set(rule, "m_turrets", new LazerTurret[0]);
-		foreach (string one in new string[] { "Door:m_controlDoor", "Boss:m_targetOne" })
+		Set(rule, "m_mobGenTrans", new Transform[] { Placed(main.gameObject, "MobGen1", new Vector3(14f, 0f, 2f)).transform, Placed(main.gameObject, "MobGen2", new Vector3(14f, 0f, 6f)).transform });	// behind the door
+		Set(rule, "m_turrets", new LazerTurret[] { Turret(main.gameObject, new Vector3(8f, 2f, 4f)) });
+		foreach (string one in new string[] { "Door:m_controlDoor:11", "Boss:m_targetOne:16" })
 		{
-			GameObject go = new GameObject(one.Split(':')[0]);
-			go.SetActive(false);
-			go.transform.parent = main.npcMgr.transform;
+			GameObject go = Placed(main.npcMgr.gameObject, one.Split(':')[0], new Vector3(float.Parse(one.Split(':')[2]), 0f, 4f));
 			Set(rule, one.Split(':')[1], Npc<NpcInfo>(go, 1, one.StartsWith("Boss") ? Char_Identity.Mob : Char_Identity.Npc));
 			go.SetActive(true);
 		}

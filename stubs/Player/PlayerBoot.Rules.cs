@@ -164,4 +164,32 @@ public static partial class PlayerBoot
 		Set(end, "m_LookPoint", Child<Transform>(main, "LookPoint").gameObject);
 		Set(end, "m_PathPoint", Child<Transform>(main, "PathPoint").gameObject);
 	}
+
+	// The door level's laser turret (the door mission's rule starts it): it waits, turns a quarter to face its target, fires its two beams
+	// at it, and while they burn the door opens to the wave; its beam, eye shine and burn area are blank prefabs.
+	static LazerTurret Turret(GameObject main, Vector3 at)
+	{
+		GameObject go = Placed(main, "LazerTurret", at);
+		Transform[] eyes = { Child<Transform>(go, "Eye0"), Child<Transform>(go, "Eye1") };
+		eyes[0].localPosition = new Vector3(-0.5f, 0f, 0f);
+		eyes[1].localPosition = new Vector3(0.5f, 0f, 0f);
+		LazerTurret turret = go.AddComponent<LazerTurret>();
+		Set(turret, "m_eyes", eyes);
+		Set(turret, "m_beamRenderers", new Renderer[2]);
+		string beam = "Data/Common/Prefabs/Effect/LazerBeam";
+		if (((GameObject)Resources.Load(beam)).renderer == null) ((GameObject)Resources.Load(beam)).AddComponent<MeshRenderer>();
+		Set(turret, "m_beamEffectPath", beam);
+		Set(turret, "m_shiningEyeEffectPath", "Data/Common/Prefabs/Effect/LazerEye");
+		string area = "Data/Common/Prefabs/Effect/LazerArea";
+		if (((GameObject)Resources.Load(area)).GetComponent<DamageArea>() == null) ((GameObject)Resources.Load(area)).AddComponent<DamageArea>();
+		Set(turret, "m_damageAreaPath", area);
+		Set(turret, "m_waitInterval", 1f);
+		Set(turret, "m_beamSpeed", 3f);
+		GameObject ground = Placed(main, "BeamTarget", at + new Vector3(4f, 0f, 0f));	// what the beams burn, a quarter turn to the right
+		ground.transform.localScale = new Vector3(2f, 2f, 4f);
+		Set(turret, "m_beamTargetCollider", ground.AddComponent<Collider>());
+		ground.SetActive(true);
+		go.SetActive(true);
+		return turret;
+	}
 }

@@ -26,7 +26,7 @@ public class ModeTests
 	}
 
 	// A level 5 character in town with the missions before the one given cleared on the server, that mission started from the list with Mina helping.
-	static void FromList(string uid, int mCode)
+	internal static void FromList(string uid, int mCode)
 	{
 		TownTests.InTown(uid, "Moder", 5);
 		ItemSession.Server(s => { for (int m = 1; m <= mCode; m++) s.AccountByUid(uid).Chars[0].Missions[m] = m < mCode ? StageMissionState.Cleared : StageMissionState.Open; return mCode; });
@@ -73,22 +73,23 @@ public class ModeTests
 		Assert.Equal(MissionState.Fail, rule.missionState);
 	}
 
+	// The door mission (chapter 3's second stage, level "302"): the start trigger the PC stands on starts its turret, whose beams open the door to
+	// the wave behind it; a wave mob beaten by the attack button doesn't clear it, the boss does, and the timer stops.
 	[Fact]
 	public void DoorMissionRunsItsWavesFromTheDoorAndClearsOnlyWhenItsOneTargetFalls()
 	{
-		FromList("mode-door", 5);												// chapter 3's second stage, level "302"
+		FromList("mode-door", 5);
 		Assert.Equal("302", Application.loadedLevelName);
 		Defeat_Door_Rule rule = Object.FindObjectOfType<Defeat_Door_Rule>();
 		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
-		Assert.True(EngineLoop.RunUntil(() => rule.missionState == MissionState.Running, 300));	// the PC, at the start, stands on the start trigger
-		rule.DoWaveOnOff(true);													// a turret's beam opens the door: the wave comes in
-		Assert.True(EngineLoop.RunUntil(() => Mobs().Length == 3, 300));		// the boss and the wave's two
-		ArenaTests.Kill(Mobs().First(n => n.name != "Boss"));
+		Assert.True(EngineLoop.RunUntil(() => Mobs().Length == 3, 1800));		// the boss and the wave's two
+		MissionTests.Beat(Mobs().First(n => n.name != "Boss"));
 		Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);
-		ArenaTests.Kill(GameObject.Find("Boss").GetComponent<NpcInfo>());
+		MissionTests.Beat(GameObject.Find("Boss").GetComponent<NpcInfo>());
 		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
 		EngineLoop.Run(1);
 		Assert.False(((GameTimer)typeof(Defeat_Door_Rule).GetField("m_gameTimer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(rule)).IsRunning);
+		MissionTests.Won(ItemSession.Server(s => s.AccountByUid("mode-door")), 5);
 	}
 
 	// The town's boss rush list merges the server's list into the table's dungeons; a dungeon's enter, with Mina helping, starts its boss event (level 07_BossEvent).
@@ -114,6 +115,17 @@ public class ModeTests
 		Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);
 		ArenaTests.Kill(boss);
 		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
+	}
+
+	// The infinite dungeon (chapter 2's first stage, level "101") cleared by play: the stick runs the PC into its wave, the attack button beats its pigs.
+	[Fact]
+	public void InfiniteDungeonIsClearedWhenItsWaveIsBeaten()
+	{
+		FromList("mode-deep-win", 3);
+		CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(7f, 0f, 0f), 1f);
+		Assert.True(EngineLoop.RunUntil(() => Mobs().Length == 2, 120));
+		foreach (NpcInfo pig in Mobs()) MissionTests.Beat(pig);
+		MissionTests.Won(ItemSession.Server(s => s.AccountByUid("mode-deep-win")), 3);
 	}
 
 	[Fact]
