@@ -178,7 +178,7 @@ public static partial class PlayerBoot
 	{
 		Mission(typeof(GuardMissionSceneMain));
 		GuardMissionSceneMain main = Object.FindObjectOfType<GuardMissionSceneMain>();
-		main.m_mobGenTrans = new Transform[] { Child<Transform>(main.gameObject, "MobGen1"), Child<Transform>(main.gameObject, "MobGen2") };
+		main.m_mobGenTrans = new Transform[] { Placed(main.gameObject, "MobGen1", new Vector3(12f, 0f, 2f)).transform, Placed(main.gameObject, "MobGen2", new Vector3(12f, 0f, -2f)).transform };
 		main.gameObject.AddComponent<GameTimer>();
 		Npcs(main.npcMgr);
 		Protection_Guard_Rule rule = main.gameObject.AddComponent<Protection_Guard_Rule>();
@@ -188,9 +188,7 @@ public static partial class PlayerBoot
 		BaseCombatAgent[] agents = new BaseCombatAgent[3];
 		for (int i = 0; i < 3; i++)
 		{
-			GameObject tree = new GameObject("Tree" + (i + 1));
-			tree.SetActive(false);
-			tree.transform.parent = main.npcMgr.transform;
+			GameObject tree = Placed(main.npcMgr.gameObject, "Tree" + (i + 1), new Vector3(4f, 0f, i * 3f - 2.5f));	// in a row ahead of the start, the spawn points beyond
 			trees[i] = Npc<NpcInfo>(tree, 1, Char_Identity.Npc);
 			agents[i] = trees[i].m_combatAgent;
 			tree.SetActive(true);

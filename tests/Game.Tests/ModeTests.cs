@@ -48,27 +48,29 @@ public class ModeTests
 		return SystemManager.Instance.missionSceneMain.npcMgr.m_Generator.GetComponentsInChildren<NpcInfo>().Where(n => n.charIdentity == Char_Identity.Mob).ToArray();
 	}
 
+	// The wave's two mobs beaten by the attack button: no wave after the last, the mission is cleared.
 	[Fact]
 	public void GuardMissionSpawnsItsMobGenWaveAndClearsWhenTheLastWaveIsBeaten()
 	{
 		Protection_Guard_Rule rule = GuardMission("mode-guard");
 		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
-		ArenaTests.Kill(Mobs()[0]);
+		MissionTests.Beat(Mobs()[0]);
 		Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);
-		ArenaTests.Kill(Mobs().Single(n => n.alive));
-		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);	// no wave after the last: cleared
-		Assert.True(EngineLoop.RunUntil(() => rules.missionSuccess == MissionRuleManager.MissionSuccessState.Dialog, 300));
+		MissionTests.Beat(Mobs().Single(n => n.alive));
+		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
+		MissionTests.Won(ItemSession.Server(s => s.AccountByUid("mode-guard")), 4);
 		MissionTests.ClearPanel();
 		Assert.Equal(MissionState.Success, rule.missionState);
 	}
 
+	// The PC runs off, away from the trees: the wave's mobs beat a tree down, and the mission fails.
 	[Fact]
 	public void GuardMissionFailsWhenATreeFalls()
 	{
 		Protection_Guard_Rule rule = GuardMission("mode-tree");
-		NpcInfo tree = GameObject.Find("Tree1").GetComponent<NpcInfo>();
-		ArenaTests.Kill(tree, Mobs()[0].m_combatAgent);							// a mob's hit takes the tree's last HP
-		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "MissionFailPanel", 30));
+		CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(-20f, 0f, 0f), 1f);
+		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "MissionFailPanel", 1800));
+		Assert.Contains(Object.FindObjectsOfType<NpcInfo>(), n => n.name.StartsWith("Tree") && !n.alive);
 		SystemManager.Instance.sceneMain.pause = false;
 		Assert.Equal(MissionState.Fail, rule.missionState);
 	}
