@@ -178,7 +178,7 @@ public static partial class PlayerBoot
 	{
 		Mission(typeof(GuardMissionSceneMain));
 		GuardMissionSceneMain main = Object.FindObjectOfType<GuardMissionSceneMain>();
-		main.m_mobGenTrans = new Transform[] { Placed(main.gameObject, "MobGen1", new Vector3(12f, 0f, 2f)).transform, Placed(main.gameObject, "MobGen2", new Vector3(12f, 0f, -2f)).transform };
+		main.m_mobGenTrans = new Transform[] { Point(main.gameObject, "MobGen1", new Vector3(12f, 0f, 2f)), Point(main.gameObject, "MobGen2", new Vector3(12f, 0f, -2f)) };
 		main.gameObject.AddComponent<GameTimer>();
 		Npcs(main.npcMgr);
 		Protection_Guard_Rule rule = main.gameObject.AddComponent<Protection_Guard_Rule>();
@@ -219,7 +219,7 @@ public static partial class PlayerBoot
 		Set(rule, "m_xmlLoader", MobGen(main));
 		Set(rule, "m_gameTimer", main.gameObject.AddComponent<GameTimer>());
 		Set(rule, "m_missionDesc", Object.FindObjectOfType<MissionDescriptionController>());
-		Set(rule, "m_mobGenTrans", new Transform[] { Placed(main.gameObject, "MobGen1", new Vector3(14f, 0f, 2f)).transform, Placed(main.gameObject, "MobGen2", new Vector3(14f, 0f, 6f)).transform });	// behind the door
+		Set(rule, "m_mobGenTrans", new Transform[] { Point(main.gameObject, "MobGen1", new Vector3(14f, 0f, 2f)), Point(main.gameObject, "MobGen2", new Vector3(14f, 0f, 6f)) });	// behind the door
 		Set(rule, "m_turrets", new LazerTurret[] { Turret(main.gameObject, new Vector3(8f, 2f, 4f)) });
 		foreach (string one in new string[] { "Door:m_controlDoor:11", "Boss:m_targetOne:16" })
 		{
@@ -237,9 +237,9 @@ public static partial class PlayerBoot
 		Mission(typeof(BossEventSceneMain));
 		BossEventSceneMain main = Object.FindObjectOfType<BossEventSceneMain>();
 		Npcs(main.npcMgr);
-		Set(main, "m_bossPositions", new Transform[] { Child<Transform>(main.gameObject, "BossPos") });
-		Set(main, "m_subordinatesPosition", new Transform[] { Child<Transform>(main.gameObject, "PlatoonPos1"), Child<Transform>(main.gameObject, "PlatoonPos2") });
-		Set(main, "m_dropPosition", new Transform[] { Child<Transform>(main.gameObject, "DropPos1"), Child<Transform>(main.gameObject, "DropPos2") });
+		Set(main, "m_bossPositions", new Transform[] { Point(main.gameObject, "BossPos", new Vector3(12f, 0f, 2f)) });	// ahead of the start, the platoons on either side
+		Set(main, "m_subordinatesPosition", new Transform[] { Point(main.gameObject, "PlatoonPos1", new Vector3(6f, 0f, -4f)), Point(main.gameObject, "PlatoonPos2", new Vector3(6f, 0f, 4f)) });
+		Set(main, "m_dropPosition", new Transform[] { Point(main.gameObject, "DropPos1", new Vector3(6f, 0f, -3f)), Point(main.gameObject, "DropPos2", new Vector3(6f, 0f, 3f)) });
 		Set(main, "m_subordinateCashCount", 4);
 		Set(main, "m_fieldCount", 2);
 		main.gameObject.AddComponent<Defeat_List_Rule>();

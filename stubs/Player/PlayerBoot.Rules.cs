@@ -85,6 +85,14 @@ public static partial class PlayerBoot
 		trigger.SetActive(true);
 	}
 
+	// A point of the level (where mobs come in, a boss stands ...).
+	static Transform Point(GameObject parent, string name, Vector3 at)
+	{
+		Transform point = Child<Transform>(parent, name);
+		point.position = at;
+		return point;
+	}
+
 	// A character placed in the level (under the NPC manager), on at once.
 	static T Mob<T>(MissionSceneMain main, string name, Vector3 at, Char_Identity side) where T : NpcInfo
 	{

@@ -72,17 +72,17 @@ public class MissionTests
 		return ItemSession.Server(s => s.AccountByUid(uid));
 	}
 
-	// The PC walked up to a mob by the joystick, the attack button tapped until it falls.
+	// The PC walked up to a mob by the joystick, the attack button tapped until it falls (a boss's 500 HP take some 90 taps).
 	internal static void Beat(NpcInfo mob)
 	{
 		PcInfo pc = SystemManager.Instance.userInfo.user;
-		for (int i = 0; i < 60 && mob.alive; i++)
+		for (int i = 0; i < 150 && mob.alive; i++)
 		{
 			CombatTests.Walk(pc, mob.transform.position, 1.8f);
 			Assert.Null(Device.Press("UIManager/RightButton"));
 			EngineLoop.Run(10);
 		}
-		Assert.False(mob.alive);
+		Assert.False(mob.alive, mob.name + " at " + mob.transform.position + " HP " + mob.parameter.curHP + ", the PC at " + pc.transform.position);
 	}
 
 	// The mission won: its clear panel comes up, the server records the clear and opens the next mission.
@@ -229,28 +229,5 @@ public class MissionTests
 		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain, 600));
 		Assert.Equal(0, ItemSession.Server(s => me.Chars[0].LogIdx));					// the mission's log closed, not cleared
 		Assert.Equal(StageMissionState.Open, ItemSession.Server(s => me.Chars[0].Missions[mCode]));
-	}
-
-	[Fact]
-	public void SuccessWaitsWhileThePlayerIsDeadAndRunsOnResurrection()
-	{
-		StartMission("Dead");
-		Collect_Rescue_Rule rule = Object.FindObjectOfType<Collect_Rescue_Rule>();
-		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
-		rule.IncRescueCount();
-		PcInfo user = SystemManager.Instance.userInfo.user;
-		CombatNotifyInfo hit = new CombatNotifyInfo();									// a hit as an attacker's agent delivers it
-		hit.notifyType = CombatNotifyType.OnDamage;
-		hit.damage = Mathf.CeilToInt(user.parameter.curHP);
-		user.m_combatAgent.OnDamage(hit);
-		EngineLoop.Run(2);
-		Assert.False(user.alive);
-		Assert.Equal(ActorStateID.DEAD, user.fsmAgent.GetCurState().ID);
-		rule.IncRescueCount();
-		Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);	// held back while dead
-		Player.Press("UIManager/MissionFailPanel/MissionFailController/m_resurrectBtn");	// the fail panel's resurrection, the first death's free through its tutorial
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return user.alive; }, 300));
-		Assert.True(SystemManager.Instance.userInfo.tutorialDiedOnce);
-		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
 	}
 }

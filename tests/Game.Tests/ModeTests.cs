@@ -113,9 +113,9 @@ public class ModeTests
 		System.Collections.IDictionary field = (System.Collections.IDictionary)typeof(BossEventSceneMain).GetField("m_fieldSubordinates", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(SystemManager.Instance.missionSceneMain);
 		Assert.True(EngineLoop.RunUntil(() => rule.GetTargetHP(0) > 0 && field.Count == 2, 600));	// the boss, and two of the minions' pool dropped on the field
 		NpcInfo boss = Object.FindObjectsOfType<NpcInfo>().Single(n => rule.CheckValid(n));
-		ArenaTests.Kill(Object.FindObjectsOfType<NpcInfo>().First(n => n.name.StartsWith("Mob_Pig")));
+		MissionTests.Beat(Object.FindObjectsOfType<NpcInfo>().First(n => n.name.StartsWith("Mob_Pig") && n.alive));
 		Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);
-		ArenaTests.Kill(boss);
+		MissionTests.Beat(boss);
 		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
 	}
 
