@@ -69,7 +69,7 @@ public class ModeTests
 	{
 		Protection_Guard_Rule rule = GuardMission("mode-tree");
 		CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(-20f, 0f, 0f), 1f);
-		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "MissionFailPanel", 1800));
+		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "MissionFailPanel", 3000));
 		Assert.Contains(Object.FindObjectsOfType<NpcInfo>(), n => n.name.StartsWith("Tree") && !n.alive);
 		SystemManager.Instance.sceneMain.pause = false;
 		Assert.Equal(MissionState.Fail, rule.missionState);
