@@ -3,7 +3,8 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 6: mission — started from the town's mission list with a helper; a rescue mission lost by play, its fail panel's buttons; success held back while dead.
+// Job 6: mission — started from the town's mission list with a helper; each ordinary mission's rule won by play (defeat every monster, collect, defeat one
+// with its end cutscene, defeat a kind, escort, search a region past a cutscene; the rescue's win is CombatTests'), a rescue lost by its own rule, its fail panel's buttons.
 public class MissionTests
 {
 	// From the town's mission list: the chapter's page, the stage, Start; in the helper select the row of the friend named (the random helper's when none), Start;
