@@ -28,7 +28,7 @@ public static partial class PlayerBoot
 			}
 			Wave(main, 18f, 1);
 			break;
-		case "304":	// Lord Hill: the lord to beat, the pigs of its wave don't count; its end cutscene shows the hill
+		case "304":	// Lord Hill: the lord to beat, the pigs of its wave don't count; the clear runs its end cutscene
 			NpcInfo lord = Mob<NpcInfo>(main, "Lord", new Vector3(8f, 0f, 1f), Char_Identity.Mob);
 			Set(go.AddComponent<Defeat_One_Rule>(), "m_targetOne", lord);
 			Wave(main, 14f, 1, 1);
