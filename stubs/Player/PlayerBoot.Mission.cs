@@ -3,7 +3,7 @@ using UnityEngine;
 
 public static partial class PlayerBoot
 {
-	// A mission level (chapter and stage, e.g. "205"): camera path, sound, result panels and HUD, and MissionSceneMain with its rule (rescue 2, at most 3 lost).
+	// A mission level (chapter and stage, e.g. "205"): camera path, sound, result panels and HUD, and MissionSceneMain with its rule (PlayerBoot.Rules.cs).
 	static void Mission(System.Type main = null)
 	{
 		Sound();
@@ -53,36 +53,13 @@ public static partial class PlayerBoot
 		Button((UIButton)Get(fail, "m_resurrectBtn"), fail, "OnResurrenctBtn");
 		Effects();
 		if (main != null) return;	// another mode's level: its own rule follows
-		Collect_Rescue_Rule rule = Object.FindObjectOfType<MissionSceneMain>().gameObject.AddComponent<Collect_Rescue_Rule>();
-		Set(rule, "m_requireRescueAmount", 2);
-		Set(rule, "m_limitDisableRescueCount", 3);
-		rule.gameObject.AddComponent<MissionRuleManager>();
-		RescueLevel(rule.GetComponent<MissionSceneMain>(), rule);
+		Rules(Object.FindObjectOfType<MissionSceneMain>());	// an ordinary mission's level: the rule its mission names
 	}
 
 	// The rescue level's placed parts: a pop trigger ahead of the start (two pigs that go for the PC), and three rescuables further on, each beset by a pig.
 	static void RescueLevel(MissionSceneMain main, Collect_Rescue_Rule rule)
 	{
-		Npcs(main.npcMgr);
-		GameObject trigger = Placed(main.gameObject, "NpcPopTrigger", new Vector3(6f, 0f, 0f));
-		trigger.transform.localScale = new Vector3(2f, 2f, 12f);
-		trigger.AddComponent<MeshRenderer>();
-		trigger.AddComponent<Collider>().isTrigger = true;
-		NpcPopTrigger pop = trigger.AddComponent<NpcPopTrigger>();
-		Set(pop, "m_bPopAndAttack", true);
-		foreach (string none in new string[] { "m_SinglePopList", "m_GroupPopList" }) Set(pop, none, new Transform[0]);
-		Set(pop, "m_PreCreateNpcs", new NpcCombatAgent[0]);
-		NpcPopInfo[] pops = new NpcPopInfo[2];
-		for (int i = 0; i < pops.Length; i++)
-		{
-			pops[i] = new NpcPopInfo();
-			pops[i].m_npcID = 1;	// NpcList: Mob_Pig
-			pops[i].m_paramID = 1;	// NpcParameter: its level 1 stats
-			pops[i].m_popTransform = Child<Transform>(main.gameObject, "PopPos" + i);
-			pops[i].m_popTransform.position = new Vector3(9f, 0f, i * 2f - 1f);
-		}
-		Set(pop, "m_singlePopInfomations", pops);
-		trigger.SetActive(true);
+		Wave(main, 6f, 1, 1);	// NpcList: Mob_Pig, at its level 1 stats
 		for (int i = 0; i < 3; i++)
 		{
 			SufferingNpcInfo rescuable = Npc<SufferingNpcInfo>(Placed(main.npcMgr.gameObject, "Rescuable" + i, new Vector3(22f, 0f, i * 4f - 3f)), 1, Char_Identity.Npc);
@@ -201,7 +178,7 @@ public static partial class PlayerBoot
 	{
 		Mission(typeof(GuardMissionSceneMain));
 		GuardMissionSceneMain main = Object.FindObjectOfType<GuardMissionSceneMain>();
-		main.m_mobGenTrans = new Transform[] { Child<Transform>(main.gameObject, "MobGen1"), Child<Transform>(main.gameObject, "MobGen2") };
+		main.m_mobGenTrans = new Transform[] { Point(main.gameObject, "MobGen1", new Vector3(12f, 0f, 2f)), Point(main.gameObject, "MobGen2", new Vector3(12f, 0f, -2f)) };
 		main.gameObject.AddComponent<GameTimer>();
 		Npcs(main.npcMgr);
 		Protection_Guard_Rule rule = main.gameObject.AddComponent<Protection_Guard_Rule>();
@@ -211,10 +188,9 @@ public static partial class PlayerBoot
 		BaseCombatAgent[] agents = new BaseCombatAgent[3];
 		for (int i = 0; i < 3; i++)
 		{
-			GameObject tree = new GameObject("Tree" + (i + 1));
-			tree.SetActive(false);
-			tree.transform.parent = main.npcMgr.transform;
+			GameObject tree = Placed(main.npcMgr.gameObject, "Tree" + (i + 1), new Vector3(4f, 0f, i * 3f - 2.5f));	// in a row ahead of the start, the spawn points beyond
 			trees[i] = Npc<NpcInfo>(tree, 1, Char_Identity.Npc);
+			Set(trees[i], "m_paramIndex", 3);	// NpcParameter: a rescuable's stats, no attack
 			agents[i] = trees[i].m_combatAgent;
 			tree.SetActive(true);
 		}
@@ -234,7 +210,7 @@ public static partial class PlayerBoot
 		return loader;
 	}
 
-	// A door mission level ("302"): the mission level's objects with DoorMissionSceneMain and its start trigger; Defeat_Door_Rule with its timer and MobGen waves (two spawn points), the door and the one to defeat.
+	// A door mission level ("302"): the mission level's objects with DoorMissionSceneMain and its start trigger; Defeat_Door_Rule with its timer and MobGen waves (two spawn points behind the door), its laser turret, the door and the one to defeat.
 	static void Door()
 	{
 		Mission(typeof(DoorMissionSceneMain));
@@ -244,13 +220,11 @@ public static partial class PlayerBoot
 		Set(rule, "m_xmlLoader", MobGen(main));
 		Set(rule, "m_gameTimer", main.gameObject.AddComponent<GameTimer>());
 		Set(rule, "m_missionDesc", Object.FindObjectOfType<MissionDescriptionController>());
-		Set(rule, "m_mobGenTrans", new Transform[] { Child<Transform>(main.gameObject, "MobGen1"), Child<Transform>(main.gameObject, "MobGen2") });
-		Set(rule, "m_turrets", new LazerTurret[0]);
-		foreach (string one in new string[] { "Door:m_controlDoor", "Boss:m_targetOne" })
+		Set(rule, "m_mobGenTrans", new Transform[] { Point(main.gameObject, "MobGen1", new Vector3(14f, 0f, 2f)), Point(main.gameObject, "MobGen2", new Vector3(14f, 0f, 6f)) });	// behind the door
+		Set(rule, "m_turrets", new LazerTurret[] { Turret(main.gameObject, new Vector3(8f, 2f, 4f)) });
+		foreach (string one in new string[] { "Door:m_controlDoor:11", "Boss:m_targetOne:16" })
 		{
-			GameObject go = new GameObject(one.Split(':')[0]);
-			go.SetActive(false);
-			go.transform.parent = main.npcMgr.transform;
+			GameObject go = Placed(main.npcMgr.gameObject, one.Split(':')[0], new Vector3(float.Parse(one.Split(':')[2]), 0f, 4f));
 			Set(rule, one.Split(':')[1], Npc<NpcInfo>(go, 1, one.StartsWith("Boss") ? Char_Identity.Mob : Char_Identity.Npc));
 			go.SetActive(true);
 		}
@@ -264,16 +238,16 @@ public static partial class PlayerBoot
 		Mission(typeof(BossEventSceneMain));
 		BossEventSceneMain main = Object.FindObjectOfType<BossEventSceneMain>();
 		Npcs(main.npcMgr);
-		Set(main, "m_bossPositions", new Transform[] { Child<Transform>(main.gameObject, "BossPos") });
-		Set(main, "m_subordinatesPosition", new Transform[] { Child<Transform>(main.gameObject, "PlatoonPos1"), Child<Transform>(main.gameObject, "PlatoonPos2") });
-		Set(main, "m_dropPosition", new Transform[] { Child<Transform>(main.gameObject, "DropPos1"), Child<Transform>(main.gameObject, "DropPos2") });
+		Set(main, "m_bossPositions", new Transform[] { Point(main.gameObject, "BossPos", new Vector3(12f, 0f, 2f)) });	// ahead of the start, the platoons on either side
+		Set(main, "m_subordinatesPosition", new Transform[] { Point(main.gameObject, "PlatoonPos1", new Vector3(6f, 0f, -4f)), Point(main.gameObject, "PlatoonPos2", new Vector3(6f, 0f, 4f)) });
+		Set(main, "m_dropPosition", new Transform[] { Point(main.gameObject, "DropPos1", new Vector3(6f, 0f, -3f)), Point(main.gameObject, "DropPos2", new Vector3(6f, 0f, 3f)) });
 		Set(main, "m_subordinateCashCount", 4);
 		Set(main, "m_fieldCount", 2);
 		main.gameObject.AddComponent<Defeat_List_Rule>();
 		main.gameObject.AddComponent<MissionRuleManager>();
 	}
 
-	// The infinite dungeon ("101", chapter 2's first stage): the mission level's objects with InfiniteDungeonSceneMain (green, the ground's tile and cliff materials, an environment per colour); Defeat_Elimination_Rule, a mob to beat.
+	// The infinite dungeon ("101", chapter 2's first stage): the mission level's objects with InfiniteDungeonSceneMain (green, the ground's tile and cliff materials, an environment per colour); Defeat_Elimination_Rule, the mobs of its wave to beat.
 	static void InfiniteDungeon()
 	{
 		Mission(typeof(InfiniteDungeonSceneMain));
@@ -296,11 +270,7 @@ public static partial class PlayerBoot
 			for (int t = 0; t < 3; t++) envs[i].m_textures[t] = new Texture2D(1, 1);
 		}
 		Set(main, "m_environmentData", envs);
-		GameObject mob = new GameObject("Mob");
-		mob.SetActive(false);
-		mob.transform.parent = main.npcMgr.transform;
-		Npc<NpcInfo>(mob, 1, Char_Identity.Mob);
-		mob.SetActive(true);
+		Wave(main, 6f, 1, 1);	// the mobs to beat: two pigs ahead of the start
 		main.gameObject.AddComponent<Defeat_Elimination_Rule>();
 		main.gameObject.AddComponent<MissionRuleManager>();
 	}

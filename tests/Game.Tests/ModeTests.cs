@@ -3,7 +3,8 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 8: other modes — each entered from its town menu (the mission list's guard, door and infinite dungeon stages, the boss rush list's dungeon), the expedition (search) of a cleared stage.
+// Job 8: other modes — each entered from its town menu (the mission list's guard, door and infinite dungeon stages, the boss rush list's dungeon) and played
+// by the joystick and attack button, the expedition (search) of a cleared stage.
 public class ModeTests
 {
 	internal const string MissionList = "UIManager/MissionListPanel/MissionListPanelController/";
@@ -26,7 +27,7 @@ public class ModeTests
 	}
 
 	// A level 5 character in town with the missions before the one given cleared on the server, that mission started from the list with Mina helping.
-	static void FromList(string uid, int mCode)
+	internal static void FromList(string uid, int mCode)
 	{
 		TownTests.InTown(uid, "Moder", 5);
 		ItemSession.Server(s => { for (int m = 1; m <= mCode; m++) s.AccountByUid(uid).Chars[0].Missions[m] = m < mCode ? StageMissionState.Cleared : StageMissionState.Open; return mCode; });
@@ -48,47 +49,50 @@ public class ModeTests
 		return SystemManager.Instance.missionSceneMain.npcMgr.m_Generator.GetComponentsInChildren<NpcInfo>().Where(n => n.charIdentity == Char_Identity.Mob).ToArray();
 	}
 
+	// The wave's two mobs beaten by the attack button: no wave after the last, the mission is cleared.
 	[Fact]
 	public void GuardMissionSpawnsItsMobGenWaveAndClearsWhenTheLastWaveIsBeaten()
 	{
 		Protection_Guard_Rule rule = GuardMission("mode-guard");
 		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
-		ArenaTests.Kill(Mobs()[0]);
+		MissionTests.Beat(Mobs()[0]);
 		Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);
-		ArenaTests.Kill(Mobs().Single(n => n.alive));
-		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);	// no wave after the last: cleared
-		Assert.True(EngineLoop.RunUntil(() => rules.missionSuccess == MissionRuleManager.MissionSuccessState.Dialog, 300));
+		MissionTests.Beat(Mobs().Single(n => n.alive));
+		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
+		MissionTests.Won(ItemSession.Server(s => s.AccountByUid("mode-guard")), 4);
 		MissionTests.ClearPanel();
 		Assert.Equal(MissionState.Success, rule.missionState);
 	}
 
+	// The PC runs off, away from the trees: the wave's mobs beat a tree down, and the mission fails.
 	[Fact]
 	public void GuardMissionFailsWhenATreeFalls()
 	{
 		Protection_Guard_Rule rule = GuardMission("mode-tree");
-		NpcInfo tree = GameObject.Find("Tree1").GetComponent<NpcInfo>();
-		ArenaTests.Kill(tree, Mobs()[0].m_combatAgent);							// a mob's hit takes the tree's last HP
-		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "MissionFailPanel", 30));
+		CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(-20f, 0f, 0f), 1f);
+		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "MissionFailPanel", 3000));
+		Assert.Contains(Object.FindObjectsOfType<NpcInfo>(), n => n.name.StartsWith("Tree") && !n.alive);
 		SystemManager.Instance.sceneMain.pause = false;
 		Assert.Equal(MissionState.Fail, rule.missionState);
 	}
 
+	// The door mission (chapter 3's second stage, level "302"): the start trigger the PC stands on starts its turret, whose beams open the door to
+	// the wave behind it; a wave mob beaten by the attack button doesn't clear it, the boss does, and the timer stops.
 	[Fact]
 	public void DoorMissionRunsItsWavesFromTheDoorAndClearsOnlyWhenItsOneTargetFalls()
 	{
-		FromList("mode-door", 5);												// chapter 3's second stage, level "302"
+		FromList("mode-door", 5);
 		Assert.Equal("302", Application.loadedLevelName);
 		Defeat_Door_Rule rule = Object.FindObjectOfType<Defeat_Door_Rule>();
 		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
-		Assert.True(EngineLoop.RunUntil(() => rule.missionState == MissionState.Running, 300));	// the PC, at the start, stands on the start trigger
-		rule.DoWaveOnOff(true);													// a turret's beam opens the door: the wave comes in
-		Assert.True(EngineLoop.RunUntil(() => Mobs().Length == 3, 300));		// the boss and the wave's two
-		ArenaTests.Kill(Mobs().First(n => n.name != "Boss"));
+		Assert.True(EngineLoop.RunUntil(() => Mobs().Length == 3, 1800));		// the boss and the wave's two
+		MissionTests.Beat(Mobs().First(n => n.name != "Boss"));
 		Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);
-		ArenaTests.Kill(GameObject.Find("Boss").GetComponent<NpcInfo>());
+		MissionTests.Beat(GameObject.Find("Boss").GetComponent<NpcInfo>());
 		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
 		EngineLoop.Run(1);
 		Assert.False(((GameTimer)typeof(Defeat_Door_Rule).GetField("m_gameTimer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(rule)).IsRunning);
+		MissionTests.Won(ItemSession.Server(s => s.AccountByUid("mode-door")), 5);
 	}
 
 	// The town's boss rush list merges the server's list into the table's dungeons; a dungeon's enter, with Mina helping, starts its boss event (level 07_BossEvent).
@@ -110,10 +114,21 @@ public class ModeTests
 		System.Collections.IDictionary field = (System.Collections.IDictionary)typeof(BossEventSceneMain).GetField("m_fieldSubordinates", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(SystemManager.Instance.missionSceneMain);
 		Assert.True(EngineLoop.RunUntil(() => rule.GetTargetHP(0) > 0 && field.Count == 2, 600));	// the boss, and two of the minions' pool dropped on the field
 		NpcInfo boss = Object.FindObjectsOfType<NpcInfo>().Single(n => rule.CheckValid(n));
-		ArenaTests.Kill(Object.FindObjectsOfType<NpcInfo>().First(n => n.name.StartsWith("Mob_Pig")));
+		MissionTests.Beat(Object.FindObjectsOfType<NpcInfo>().First(n => n.name.StartsWith("Mob_Pig") && n.alive));
 		Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);
-		ArenaTests.Kill(boss);
+		MissionTests.Beat(boss);
 		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
+	}
+
+	// The infinite dungeon (chapter 2's first stage, level "101") cleared by play: the stick runs the PC into its wave, the attack button beats its pigs.
+	[Fact]
+	public void InfiniteDungeonIsClearedWhenItsWaveIsBeaten()
+	{
+		FromList("mode-deep-win", 3);
+		CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(7f, 0f, 0f), 1f);
+		Assert.True(EngineLoop.RunUntil(() => Mobs().Length == 2, 120));
+		foreach (NpcInfo pig in Mobs()) MissionTests.Beat(pig);
+		MissionTests.Won(ItemSession.Server(s => s.AccountByUid("mode-deep-win")), 3);
 	}
 
 	[Fact]
