@@ -1,5 +1,6 @@
 // The game server's stand-in: inventory, shops, billing, treasure boxes and evolution gubuns.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace GameServer
@@ -161,7 +162,7 @@ namespace GameServer
 				return Fail(NoChar);
 			if (req.isKey == 0 && c.User.ArenaKey < 1)
 				return new[] { new RecvTreasureOpen { ErrorNumber = NotEnoughKey, arenaKey = c.User.ArenaKey } };
-			int code = ServerState.Catalog.Keys.ElementAt((req.bCode + c.User.BoxesOpened) % ServerState.Catalog.Count);
+			int code = BoxReward(c.User, req.bCode);
 			Take(c.User, box, 1);
 			Item item = State.AddItem(c.User, code, 1);
 			if (item == null)
@@ -170,23 +171,35 @@ namespace GameServer
 				return new[] { new RecvTreasureOpen { ErrorNumber = (int)MissionEndError.Inven_Full, arenaKey = c.User.ArenaKey } };
 			}
 			c.User.ArenaKey -= req.isKey == 0 ? 1 : 0;
-			c.User.BoxesOpened++;
-			c.User.LastBoxTime = c.Now;
-			return new[] { new RecvTreasureOpen { arenaKey = c.User.ArenaKey, itemIdx = item.Iid, rwItem = code, rwPcs = 1, cnt = c.User.BoxesOpened, lastTime = c.Now } };
+			Opened(c, req.bCode);
+			return new[] { new RecvTreasureOpen { arenaKey = c.User.ArenaKey, itemIdx = item.Iid, rwItem = code, rwPcs = 1, cnt = c.User.BoxesOpened[req.bCode], lastTime = c.Now } };
 		}
 
-		// The opening combo, for each code of box in the bag (the menu matches a notice to its box by grade = the box's code).
+		// The opening combo of each code of box opened (the menu matches a notice to its box by grade = the box's code).
 		private object BoxNotice(Call c)
 		{
-			return c.User.Bag.Select(i => i.Code).Distinct().Select(code => new RecvTreasureNotice { grade = code, cnt = c.User.BoxesOpened, lastTime = c.User.LastBoxTime }).ToArray();
+			return c.User.BoxesOpened.Select(b => new RecvTreasureNotice { grade = b.Key, cnt = b.Value, lastTime = c.User.LastBoxTime[b.Key] }).ToArray();
 		}
 
 		private object BoxOpenWing(Call c)
 		{
 			int bCode = c.Data<ReqTreasureWingOpen>().bCode;
-			int code = ServerState.Catalog.Keys.ElementAt(Math.Abs(bCode) % ServerState.Catalog.Count);
+			int code = BoxReward(c.User, bCode);
 			Item item = c.Buy(1, State.WingBoxCaramel, code, 1);
+			Opened(c, bCode);
 			return new[] { new RecvTreasureWingOpen { dbCash = c.User.Caramel, rwItem = code, itemIdx = item.Iid } };
+		}
+
+		// A box's reward: the catalog item that its code and its opens so far pick, so that each open gives the next.
+		private static int BoxReward(Account a, int bCode)
+		{
+			return ServerState.Catalog.Keys.ElementAt(Math.Abs(bCode + a.BoxesOpened.GetValueOrDefault(bCode)) % ServerState.Catalog.Count);
+		}
+
+		private static void Opened(Call c, int bCode)
+		{
+			c.User.BoxesOpened[bCode] = c.User.BoxesOpened.GetValueOrDefault(bCode) + 1;
+			c.User.LastBoxTime[bCode] = c.Now;
 		}
 
 		// baseItem is the evolving item's code (the panel shows it and reads its table row by it); rate in hundredths of a percent, as the panel reads it;

@@ -87,8 +87,8 @@ namespace GameServer
 			Mail m = c.User.Mails.Find(o => o.Idx == postIdx);
 			if (m == null)
 				return Fail(NotExistItem);
-			if (m.Type == RecvMailType.Item)
-				c.Give(m.Code, m.Pcs);
+			if (m.Type == RecvMailType.Item && State.AddItem(c.User, m.Code, m.Pcs) == null)
+				return Fail(MailInvenFull);
 			else if (m.Type == RecvMailType.Ticket)
 				c.User.Ticket += m.Pcs;
 			else if (m.Type == RecvMailType.Tokens && m.Code == (int)RecvMailTokenType.Caramel)

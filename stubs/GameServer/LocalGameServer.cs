@@ -16,7 +16,7 @@ namespace GameServer
 		// Result codes: the client's own names where it has them (ResultCode, Packet_result, PktRecvErrorCode, IRCS ...).
 		public const int Success = 0, UnknownGubun = 1, BadRequest = 2, BadSession = -8888, NotEnoughKey = -1, Unpaid = -1, NotEnoughStamina = -2, NoChar = -10, Duplicate = -20,
 			NotEnoughCash = -100, NotEnoughLeaf = -101, NotExistItem = -200, ItemDiff = -201, NoLevelUp = -203, NotYet = -210, RewardTaken = -601,
-			AlreadyReceived = -700, NotFriend = -800, InvenFull = -1100;
+			AlreadyReceived = -700, NotFriend = -800, InvenFull = -1100, MailInvenFull = -300;
 
 		private static readonly object s_lock = new object();
 		private static LocalGameServer s_running;

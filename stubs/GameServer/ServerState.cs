@@ -1,4 +1,5 @@
 // The game server's stand-in: its in-memory state (accounts, characters, items, mail, shop ...), seeded plainly, no persistence.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -34,7 +35,8 @@ namespace GameServer
 			new LogoAndLoginSceneMain.RecvDailyRwd { daily_id = "3", need_day = "3", caramel = 5 },
 		};
 
-		public bool Maintenance;
+		public bool Maintenance = Environment.GetEnvironmentVariable("SERVER_MAINTENANCE") == "1";		// the SERVER_MAINTENANCE setting
+		public List<Account> Seeded = new List<Account>();
 		public List<Account> Accounts = new List<Account>();
 		public List<ShopEntry> Shop = new List<ShopEntry>();
 		public List<CashEntry> CashShop = new List<CashEntry>();
@@ -54,26 +56,35 @@ namespace GameServer
 			CashShop.Add(new CashEntry { ShopCode = 301, Type = ChargeType.Stamina, Pcs = 30, CashType = PaymentType.Caramel, Price = 3 });
 			CashShop.Add(new CashEntry { ShopCode = 401, Type = ChargeType.Ticket, Pcs = 5, CashType = PaymentType.Caramel, Price = 3 });
 			CashShop.Add(new CashEntry { ShopCode = 501, Type = ChargeType.Key, Pcs = 1, CashType = PaymentType.Leaf, Price = 300 });
-			// Two other players, so friends, rankings and arena enemies have someone to show.
-			Character mina = NewAccount("seed-mina", 0).AddChar(this, "Mina", 1, 5);
-			Character joon = NewAccount("seed-joon", 0).AddChar(this, "Joon", 2, 3);
+			// Two other players, so friends, rankings and arena enemies have someone to show: older Kakao accounts (the Kakao bridge's stand-in users
+			// 10002 and 10003, each other's Kakao friends, their tutorials done) that a session may sign in as.
+			Character mina = Seed("10002").AddChar(this, "Mina", 1, 5);
+			Character joon = Seed("10003").AddChar(this, "Joon", 2, 8);
+			mina.Tut = joon.Tut = 1006;
 			AddItem(Account(mina.UIdx), 1001, 1).EquipCIdx = mina.CIdx;
 			AddItem(Account(joon.UIdx), 1002, 1).EquipCIdx = joon.CIdx;
 			Account(mina.UIdx).ArenaPoint = 120;
 			Account(joon.UIdx).ArenaPoint = 80;
 		}
 
-		// A plain starting account: a little caramel and leaf, a few items, the two other players as friends, two mails; daily visits count from the next day.
+		// A seeded player's account, its Kakao id its uid.
+		private Account Seed(string kakaoId)
+		{
+			Account a = NewAccount(kakaoId, 0);
+			a.SnsId = kakaoId;
+			Seeded.Add(a);
+			return a;
+		}
+
+		// A plain starting account: a little caramel and leaf, a few items, the seeded players as friends, two mails; its first login is day 1 of its daily visits.
 		public Account NewAccount(string uid, int now)
 		{
-			Account a = new Account { UIdx = NextUIdx++, Uid = uid, Caramel = 10, Leaf = 500, InvenMax = InvenStart, Ticket = TicketMax, LastTicketCheck = now, ArenaKey = 1, RegDate = now, LastVisitDay = now / 86400 };
+			Account a = new Account { UIdx = NextUIdx++, Uid = uid, Caramel = 10, Leaf = 500, InvenMax = InvenStart, Ticket = TicketMax, LastTicketCheck = now, ArenaKey = 1, RegDate = now, LastVisitDay = now / 86400 - 1 };
 			Accounts.Add(a);
-			if (uid.StartsWith("seed-"))
-				return a;
 			AddItem(a, 1001, 1);
 			AddItem(a, 1002, 1);
 			AddItem(a, 2001, 5);
-			foreach (Account other in Accounts.Where(o => o.Uid.StartsWith("seed-")))
+			foreach (Account other in Seeded)
 			{
 				a.Friends.Add(other.UIdx);
 				a.FriendBonus.Add(new int[] { other.UIdx, 10 });
@@ -129,7 +140,7 @@ namespace GameServer
 		public List<string> Rewarded = new List<string>();      // SNS message / invitation rewards already given
 		public List<int> ArenaRewardsTaken = new List<int>();
 		public Dictionary<int, int> Orders = new Dictionary<int, int>();   // billing order -> shopCode, never paid here
-		public int BoxesOpened, LastBoxTime;
+		public Dictionary<int, int> BoxesOpened = new Dictionary<int, int>(), LastBoxTime = new Dictionary<int, int>();	// by box code
 
 		public IEnumerable<Item> Bag { get { return Items.Where(i => i.EquipCIdx == 0); } }
 

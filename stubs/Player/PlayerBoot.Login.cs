@@ -56,6 +56,7 @@ public static partial class PlayerBoot
 		DailyEventController daily = Panel<DailyEventController>(Child<UIPanel>(panels.gameObject, "DailyEventPanel"), 2);
 		Fill(daily, "m_rewardViews", 3);
 		Presses(daily, false, "OnOKBtn");
+		PortraitClip();
 		CharSelectPanel list = Link(Child<CharSelectPanel>(select.gameObject, "CharSelectCtrler"), 3);
 		Link(name, 2);
 		Link(create, 2);

@@ -54,8 +54,7 @@ public static partial class PlayerBoot
 		Set(invite, "m_friendListItemPath", Prefab("Prefabs/UI/Scene/04/ArenaFriendListItem", typeof(ArenaFriendListItem)));
 		Fill(invite, "m_rewardView", 3);
 		Presses(invite, false, "OnCloseBtn");
-		GameObject clip = Resources.Load("Prefabs/UI/Common/PortraitLoaderClip") as GameObject;	// a reward's icon (and a token mail's)
-		if (clip.GetComponent<PortraitLoader>() == null) Link(clip.AddComponent<PortraitLoader>(), 1, true);
+		PortraitClip();
 		invite.deactiveRendererWhenStart = true;
 		scenePanels[(int)DynamicPanels.ArenaFriendInvite] = invite;
 		// the mailbox: its list with a row prefab (sender, text, the item's icon, the get / accept / ticket buttons the mail's type switches between, delete)
@@ -92,6 +91,13 @@ public static partial class PlayerBoot
 	}
 
 	// Jalvizo_chapter4_tutorial, the first start's tutorial level: the mission level's objects with TutorialRule (which sends the player to town when the tutorial state ends) and the scene's start of tutorial state 101.
+	// The prefab of a reward's icon (and a token mail's): a PortraitLoader.
+	static void PortraitClip()
+	{
+		GameObject clip = Resources.Load("Prefabs/UI/Common/PortraitLoaderClip") as GameObject;
+		if (clip.GetComponent<PortraitLoader>() == null) Link(clip.AddComponent<PortraitLoader>(), 1, true);
+	}
+
 	static void Tutorial()
 	{
 		Mission(typeof(MissionSceneMain));

@@ -1,6 +1,8 @@
-// Stand-in for the Android Java bridge (AndroidMessageLayer / BaseAndroidBehavior): the main activity's Kakao SDK, Google Play billing, web view, push and tracker calls. Kakao sign-in signs in a local stand-in user (KakaoUserId) whose friends are KakaoFriends, every purchase answers failed (unpaid) unless a test sets PurchasesPaid.
+// Stand-in for the Android Java bridge (AndroidMessageLayer / BaseAndroidBehavior): the main activity's Kakao SDK, Google Play billing, web view, push and tracker calls. Kakao sign-in signs in a local stand-in user (KakaoUserId, the KAKAO_USER setting) whose friends are the other KakaoUsers,
+// and keeps its token in the device's data folder across launches; every purchase answers failed (unpaid).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
@@ -30,15 +32,14 @@ public class AndroidMessageLayer
 
 	public static AndroidMessageLayer instance { get { return s_instance; } }
 
-	// Only a test's own call may set this; by default every purchase answers "Failed".
-	public static bool PurchasesPaid = false;
-
 	// The device's id (a UUID from the machine's name); only a test's own call sets another, as another device.
 	public static string DeviceId = new Guid(MD5.HashData(Encoding.UTF8.GetBytes("android-" + Environment.MachineName))).ToString();
 
-	// The local stand-in Kakao user, and its Kakao friends (none by default; appUser: the friend uses this app).
-	public static long KakaoUserId = 10001;
-	public static readonly List<(long userId, string nickname, bool appUser)> KakaoFriends = new List<(long, string, bool)>();
+	// The local stand-in Kakao user (the KAKAO_USER setting, 10001 by default), and the stand-in's Kakao users: each one's friends are the others
+	// (appUser: plays this game; the server stand-in seeds Mina's and Joon's accounts under their Kakao ids).
+	public static long KakaoUserId = long.TryParse(Environment.GetEnvironmentVariable("KAKAO_USER"), out long id) ? id : 10001;
+	public static readonly (long userId, string nickname, bool appUser)[] KakaoUsers =
+		{ (10001, "Hana", false), (10002, "Mina", true), (10003, "Joon", true), (10004, "Sora", false), (10005, "Tae", false) };
 
 	public BaseAndroidBehavior AndroidBehavior;
 
@@ -70,30 +71,23 @@ public class AndroidMessageLayer
 		{
 		case "InApp_Purchase":
 		case "CallTstorePayment":
-			if (PurchasesPaid)
-			{
-				string productID = args.Length > 0 ? args[0] : GetStatic("com.ixnolor.Jalvizo.JalvizoStore.productID");
-				string now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds().ToString();
-				AnswerBehavior("IAP_PurchaseResult", "Purchase", "{\"productId\":\"" + productID + "\"}", string.Empty, now, "0/KRW");
-			}
-			else
-			{
-				AnswerBehavior("IAP_PurchaseResult", "Failed");
-			}
+			AnswerBehavior("IAP_PurchaseResult", "Failed");
 			break;
 		case "InApp_QueryPriceList":
 			AnswerBehavior("IAP_PriceQueryResult", string.Empty);
 			break;
 		case "KakaoInit":
+			// the token kept from an earlier launch (of this device and Kakao user) signs in at once
 			m_kakaoReceiver = args.Length > 0 ? args[0] : null;
-			m_kakaoSignedIn = false;
+			m_kakaoSignedIn = File.Exists(TokenFile) && File.ReadAllText(TokenFile) == DeviceId + " " + KakaoUserId;
+			if (m_kakaoSignedIn)
+				SignedIn();
 			AnswerKakao("OnKakaoCompleatInit", string.Empty);
 			break;
 		case "KakaoLogin":
 			m_kakaoSignedIn = true;
-			AnswerKakao("OnKakaoReceiveToken", string.Empty);
-			AnswerKakao("OnKakaoReceiveLocalUser", JsonSerializer.Serialize(new { user_id = KakaoUserId, nickname = "Kakao" + KakaoUserId,
-				hashed_talk_user_id = "talk" + KakaoUserId, profile_image_url = string.Empty, country_iso = "KR", status = 0, verified = true, message_blocked = false }));
+			File.WriteAllText(TokenFile, DeviceId + " " + KakaoUserId);
+			SignedIn();
 			break;
 		case "KakaoLogout":
 		case "KakaoUnregister":
@@ -103,13 +97,14 @@ public class AndroidMessageLayer
 				AnswerKakao("OnKakaoError", methodName + "," + c_kakaoError + ",not logged in");
 			else if (methodName == "KakaoRequestFriends")
 				AnswerKakao("OnKakaoReceiveFriends", JsonSerializer.Serialize(new {
-					app_friends_info = KakaoFriends.Where(f => f.appUser).Select(f => Friend(f.userId, f.nickname)).ToArray(),
-					friends_info = KakaoFriends.Where(f => !f.appUser).Select(f => Friend(f.userId, f.nickname)).ToArray() }));
+					app_friends_info = KakaoUsers.Where(f => f.appUser && f.userId != KakaoUserId).Select(f => Friend(f.userId, f.nickname)).ToArray(),
+					friends_info = KakaoUsers.Where(f => !f.appUser && f.userId != KakaoUserId).Select(f => Friend(f.userId, f.nickname)).ToArray() }));
 			else if (methodName == "KakaoSendMessage")
 				AnswerKakao("OnKakaoCompleteMessageSend", methodName + ",0,sent");
 			else
 			{
 				m_kakaoSignedIn = false;
+				File.Delete(TokenFile);
 				AnswerKakao(methodName == "KakaoLogout" ? "OnKakaoCompleatLogOut" : "OnKakaoCompleatUnregist", string.Empty);
 			}
 			break;
@@ -138,17 +133,28 @@ public class AndroidMessageLayer
 		return methodName == "hasKakaoTokens" && m_kakaoSignedIn;
 	}
 
+	// The Kakao SDK's token, kept in the app's data folder.
+	static string TokenFile { get { return Path.Combine(Application.persistentDataPath, "kakao_token"); } }
+
+	// The SDK's answers once signed in: the tokens, then the local user.
+	void SignedIn()
+	{
+		AnswerKakao("OnKakaoReceiveToken", string.Empty);
+		AnswerKakao("OnKakaoReceiveLocalUser", JsonSerializer.Serialize(new { user_id = KakaoUserId, nickname = Nickname(KakaoUserId),
+			hashed_talk_user_id = "talk" + KakaoUserId, profile_image_url = string.Empty, country_iso = "KR", status = 0, verified = true, message_blocked = false }));
+	}
+
+	// A stand-in user's nickname (the Facebook stand-ins sign in the same local user).
+	internal static string Nickname(long userId)
+	{
+		return KakaoUsers.Where(u => u.userId == userId).Select(u => u.nickname).FirstOrDefault() ?? "Kakao" + userId;
+	}
+
 	// One friend as the Kakao SDK lists it (supported_device is read only from friends_info).
 	static Dictionary<string, object> Friend(long userId, string nickname)
 	{
 		return new Dictionary<string, object> { { "user_id", userId }, { "nickname", nickname }, { "friend_nickname", nickname },
 			{ "hashed_talk_user_id", "talk" + userId }, { "profile_image_url", string.Empty }, { "message_blocked", false }, { "supported_device", true } };
-	}
-
-	string GetStatic(string key)
-	{
-		object value;
-		return m_statics.TryGetValue(key, out value) && value != null ? value.ToString() : string.Empty;
 	}
 
 	void AnswerBehavior(string methodName, params string[] param)

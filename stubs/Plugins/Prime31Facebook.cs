@@ -1,4 +1,5 @@
-// Stand-in for the Prime31 Facebook plug-in for Android (FacebookAndroid, FacebookManager events, FacebookP31 graph calls, Prime31.Utils, Prime31.HTTPVerb): no session ever opens; logins, dialogs and requests answer through the failure events and callbacks.
+// Stand-in for the Prime31 Facebook plug-in for Android (FacebookAndroid, FacebookManager events, FacebookP31 graph calls, Prime31.Utils, Prime31.HTTPVerb): the login opens a session of
+// the local stand-in user (the Kakao bridge's, with the same friends), whose graph answers "me", "me/friends" and pictures; posts, dialogs and new permissions are refused.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -73,25 +74,27 @@ public static class FacebookManager
 	public static event Action<string> reauthorizationFailedEvent;
 	public static event Action reauthorizationSucceededEvent;
 
-	internal static void LoginFailed(string error) { if (loginFailedEvent != null) loginFailedEvent(error); }
+	internal static void SessionOpened() { if (sessionOpenedEvent != null) sessionOpenedEvent(); }
 	internal static void DialogFailed(string error) { if (dialogFailedEvent != null) dialogFailedEvent(error); }
 	internal static void ReauthorizationFailed(string error) { if (reauthorizationFailedEvent != null) reauthorizationFailedEvent(error); }
 }
 
 public static class FacebookAndroid
 {
+	static bool s_session;
+
 	public static void init()
 	{
 	}
 
 	public static bool isSessionValid()
 	{
-		return false;
+		return s_session;
 	}
 
 	public static string getAccessToken()
 	{
-		return string.Empty;
+		return s_session ? "token-" + AndroidMessageLayer.KakaoUserId : string.Empty;
 	}
 
 	public static object getSessionPermissions()
@@ -99,25 +102,27 @@ public static class FacebookAndroid
 		return new List<object>();
 	}
 
-	// The login dialog is answered as cancelled by the user.
+	// The login dialog signs in the local stand-in user.
 	public static void loginWithPublishPermissions(string[] permissions)
 	{
-		FacebookManager.LoginFailed("User canceled log in operation");
+		s_session = true;
+		FacebookManager.SessionOpened();
 	}
 
 	// The audience is the project's own FacebookSessionDefaultAudience.
 	public static void reauthorizeWithPublishPermissions(string[] permissions, Enum defaultAudience)
 	{
-		FacebookManager.ReauthorizationFailed("Session is not open");
+		FacebookManager.ReauthorizationFailed("User canceled");
 	}
 
 	public static void logout()
 	{
+		s_session = false;
 	}
 
 	public static void showDialog(string dialogType, Dictionary<string, string> parameters)
 	{
-		FacebookManager.DialogFailed("Session is not open");
+		FacebookManager.DialogFailed("User canceled");
 	}
 }
 
@@ -129,9 +134,17 @@ public class FacebookP31
 
 	const string c_notLoggedIn = "An active access token must be used to query information about the current user.";
 
+	// The signed-in user's graph: its profile, its friends (those who play "installed"), a blank picture.
 	public void graphRequest(string graphPath, Prime31.HTTPVerb httpMethod, Dictionary<string, object> parameters, Action<string, object> completionHandler)
 	{
-		Fail(completionHandler);
+		if (!FacebookAndroid.isSessionValid())
+			Fail(completionHandler);
+		else if (graphPath == "me")
+			completionHandler(null, FB.Me());
+		else if (graphPath == "me/friends")
+			completionHandler(null, FB.Friends());
+		else
+			completionHandler(null, new Hashtable { { "data", new Hashtable { { "url", string.Empty } } } });
 	}
 
 	public void postMessage(string message, Action<string, object> completionHandler)

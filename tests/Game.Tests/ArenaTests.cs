@@ -58,7 +58,7 @@ public class ArenaTests
 	public void TicketGoesOnceADayToAFriendAsMail()
 	{
 		long me = 720000000 + System.Environment.TickCount % 10000000;
-		GameServer.Account friend = FriendTests.KakaoPlayer(me, "Ticketer", 5, "Palo"), mine = ItemSession.Server(s => s.AccountByUid(me.ToString()));
+		GameServer.Account friend = FriendTests.KakaoPlayer(me, "Ticketer", 5), mine = ItemSession.Server(s => s.AccountByUid(me.ToString()));
 		TownTests.Open<ArenaPanelController>("ArenaBtn", "ArenaPanel");
 		ArenaRankingItem row = null;
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => (row = UnityEngine.Object.FindObjectsOfType<ArenaRankingItem>().FirstOrDefault(r => r.uIdx == friend.UIdx)) != null, 300));
@@ -68,7 +68,6 @@ public class ArenaTests
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => friend.Mails.Any(m => m.FromIdx == mine.UIdx && m.Type == RecvMailType.Ticket)); }, 300));
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => row.Account.ArenaTicketSent, 60));
 		Assert.Equal(new[] { friend.UIdx }, ItemSession.Server(s => mine.TicketsSentTo.ToArray()));
-		AndroidMessageLayer.KakaoFriends.Clear();
 	}
 
 	// A hit from the player that takes all of the target's HP, as a player's skill delivers it.

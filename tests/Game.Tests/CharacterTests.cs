@@ -24,10 +24,13 @@ public class CharacterTests
 		return Object.FindObjectOfType<CharSelectPanel>();
 	}
 
-	// The list's create item, the name typed, the first job of the list created; its town join selects it.
+	// The new account's daily reward (day 1: its OK, the reward's OK), the list's create item, the name typed, the first job of the list created;
+	// its town join selects it.
 	internal static UserInfoSystem FirstCharacter(string device, string nick)
 	{
 		CharSelect(device);
+		Player.Press("UIManager/DailyEventPanel/DailyEventController/OKBtn");
+		Player.Press("UIManager/DailyEventRewardPanel/DailyEventRewardController/OKBtn");
 		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/CharListItemLast(Clone)");
 		Player.Type("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/m_inputField", nick);
 		Player.Press("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/CreateBtn");

@@ -56,6 +56,9 @@ public class DownloadTests
 		{
 			foreach (string press in new[] { "UIManager/LogoPanel/TouchBtn", "UIManager/LoginSelectPanel/LoginSelectPanel/m_guestBtn" })
 				Assert.Null(Device.Press(press));
+			if (login == 0)		// the new account's daily reward
+				foreach (string press in new[] { "UIManager/DailyEventPanel/DailyEventController/OKBtn", "UIManager/DailyEventRewardPanel/DailyEventRewardController/OKBtn" })
+					Player.Press(press);
 			Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is CharSelectAndCreateSceneMain && Device.Screen().Contains("CharListItemLast"), 600));
 			if (login == 1) break;
 			Assert.Null(Device.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_backBtn_Guest"));

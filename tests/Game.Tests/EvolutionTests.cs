@@ -5,14 +5,19 @@ using Xunit;
 // Job 12: evolution, with friends' help — the evolution panel's list (EvolutionPanel), start, ask a Kakao friend, a caramel helper, finish for caramel.
 public class EvolutionTests
 {
-	// A Kakao player (the evolution's friend list shows SNS friends) whose Kakao friend plays too: the evolution NPC's panel, the sword, evolve, start;
-	// the friend's row asks its help (a help mail to the friend); a caramel helper in a place; the finish now gives the evolved item.
+	// Joon, the seeded level 8 player (the evolution NPC's menu opens at level 7), signed in with his Kakao id (his first login's daily reward taken):
+	// the evolution's friend list shows SNS friends, his Kakao friend Mina plays too. The evolution NPC's panel, the sword, evolve, start; Mina's
+	// row asks her help (a help mail to her); a caramel helper in a place; the finish now gives the evolved item.
 	[Fact]
 	public void AnEvolutionStartedOnAnItemEndsWithTheEvolvedItemAndAKakaoFriendGetsAHelpMail()
 	{
-		long uid = 750000000 + System.Environment.TickCount % 10000000;
-		GameServer.Account friend = FriendTests.KakaoPlayer(uid, "Evolva", 7, "Palo");		// the evolution NPC's menu opens at level 7
-		GameServer.Account me = ItemSession.Server(s => s.AccountByUid(uid.ToString()));
+		TownTests.KakaoLogin("10003");
+		Player.Press("UIManager/DailyEventPanel/DailyEventController/OKBtn");
+		Player.Press("UIManager/DailyEventRewardPanel/DailyEventRewardController/OKBtn");
+		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/Joon");
+		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_joinBtn");
+		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain && ((TownSceneMain)SystemManager.Instance.sceneMain).ready, 600));
+		GameServer.Account friend = ItemSession.Server(s => s.AccountByUid("10002")), me = ItemSession.Server(s => s.AccountByUid("10003"));
 		TownTests.Npc(MENU_TYPE.Evolution);
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "EvolutionPanel"; }, 600));
 		EvolutionPanel panel = Object.FindObjectOfType<EvolutionPanel>();
@@ -59,6 +64,5 @@ public class EvolutionTests
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => me.Evolutions.Count) == 0; }, 300));
 		Assert.Equal(10 - 2 - 5, ItemSession.Server(s => me.Caramel));		// the helper's 2 and the finish's 5
 		Assert.Equal(1003, ItemSession.Server(s => me.Items.Single(i => i.Iid == sword).Code));
-		AndroidMessageLayer.KakaoFriends.Clear();
 	}
 }

@@ -8,17 +8,12 @@ public class FriendTests
 {
 	static FriendsManager Friends { get { return SystemManager.Instance.userInfo.charInfoSystem.friendsManager; } }
 
-	// A Kakao player in town (the Kakao button's login, a character of the level given) whose Kakao friend plays too: an account of its own, its
-	// character (a Hunter) of the same level; returns the friend's account.
-	internal static GameServer.Account KakaoPlayer(long uid, string nick, int level, string friend)
+	// A Kakao player in town (the Kakao button's login, a character of the level given): its Kakao friends who play are the seeded players Mina and
+	// Joon (accounts of their Kakao ids); returns Mina's account.
+	internal static GameServer.Account KakaoPlayer(long uid, string nick, int level)
 	{
-		long pal = uid + 1;
-		GameServer.Account other = ItemSession.Server(s => s.NewAccount(pal.ToString(), 0));
-		ItemSession.Server(s => { other.SnsId = pal.ToString(); return other.AddChar(s, friend, 2, level); });
-		AndroidMessageLayer.KakaoFriends.Clear();
-		AndroidMessageLayer.KakaoFriends.Add((pal, "Pal", true));
 		TownTests.InTown(uid.ToString(), nick, level, true);
-		return other;
+		return ItemSession.Server(s => s.AccountByUid("10002"));
 	}
 
 	// The town's friend NPC opens the friend list.
@@ -120,8 +115,6 @@ public class FriendTests
 	public void InvitationIsListedAndRewardedOnceWhenComplete()
 	{
 		long me = 710000000 + System.Environment.TickCount % 10000000;
-		AndroidMessageLayer.KakaoFriends.Clear();
-		AndroidMessageLayer.KakaoFriends.Add((9001, "Nine", false));
 		TownTests.InTown(me.ToString(), "Inviter", 5, true);
 		GameServer.Account account = ItemSession.Server(s => s.AccountByUid(me.ToString()));
 		TownTests.Press(null, "m_InviteBtn");
@@ -130,36 +123,34 @@ public class FriendTests
 		TownTests.Press(row, "m_inviteBtn");
 		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 60));
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => account.Rewarded.Contains("invite:9001")); }, 600));
-		Assert.Equal(new[] { "9001" }, ItemSession.Server(s => account.Invited.ToArray()));
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => account.Rewarded.Count) == 1; }, 600));
+		string invited = Assert.Single(ItemSession.Server(s => account.Invited.ToArray()));	// one of the Kakao friends who don't play
+		Assert.Contains(long.Parse(invited), new long[] { 10001, 10004, 10005 });
+		Assert.Equal("invite:" + invited, ItemSession.Server(s => account.Rewarded[0]));
 		Assert.Single(ItemSession.Server(s => account.Mails.Where(m => m.Name == "Reward" && m.Code == 2001 && m.Pcs == 3).ToArray()));
 		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 60));	// the reward's notice, then the friend's button off
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
 		Assert.False(row.transform.Find("m_inviteBtn").GetComponent<UIButton>().controlIsEnabled);
-		AndroidMessageLayer.KakaoFriends.Clear();
 	}
 
-	// A Kakao player whose Kakao friend plays too (an account of its own): after the Kakao button's login the bridge lists the friend as an app friend,
-	// character select's town join links it, the town's friend list reaches FriendsManager with it as a Kakao friend, and the friend list panel's Kakao tab lists it.
+	// A Kakao player whose Kakao friends Mina and Joon play too: after the Kakao button's login the bridge lists them as app friends, character select's
+	// town join links them, the town's friend list reaches FriendsManager with them as Kakao friends, and the friend list panel's Kakao tab lists them.
 	[Fact]
 	public void KakaoFriendWithAnAccountIsLinkedAtTownJoinAndReachesFriendsManager()
 	{
-		long me = 700000000 + System.Environment.TickCount % 100000000, pal = me + 1;
-		int palUIdx = KakaoPlayer(me, "K" + me, 5, "K" + pal).UIdx;
+		long me = 700000000 + System.Environment.TickCount % 100000000;
+		int mina = KakaoPlayer(me, "K" + me, 5).UIdx;
 		SystemManager manager = SystemManager.Instance;
-		Assert.True(manager.socialNetworkSystem.snsManager.appFriends.Contain(pal));
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return Friends.HasAccount(palUIdx); }, 600));
-		Assert.Equal(AccountType.Kakao, Friends.GetAccount(palUIdx).accountType);
-		Assert.Equal(pal, Friends.GetAccount(palUIdx).FacebookID);
+		Assert.True(manager.socialNetworkSystem.snsManager.appFriends.Contain(10002));
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return Friends.HasAccount(mina) && Friends.GetAccount(mina).accountType == AccountType.Kakao; }, 600));
+		Assert.Equal(10002, Friends.GetAccount(mina).FacebookID);
 
-		// The town's friend NPC opens the friend list; its Kakao tab lists the friend's character alone.
+		// The town's friend NPC opens the friend list; its Kakao tab lists the two Kakao friends' characters.
 		FriendListController panel = OpenFriendList();
-		Assert.Equal(3, panel.GetComponentsInChildren<FriendListItem>().Length);		// Pal and the two friends every account starts with
 		TownTests.Press(panel, "FacebookFriendsBtn");
 		EngineLoop.Run(2);
-		FriendListItem row = Assert.Single(panel.GetComponentsInChildren<FriendListItem>());
-		Assert.Equal("K" + pal + " (Hunter)", row.transform.Find("m_nameText").GetComponent<SpriteText>().Text);
-		Assert.Equal(AccountType.Kakao, ((FriendIdPair)row.GetComponent<UIListItemContainer>().Data).data.m_accountType);
-		AndroidMessageLayer.KakaoFriends.Clear();
+		FriendListItem[] rows = panel.GetComponentsInChildren<FriendListItem>();
+		Assert.Equal(new[] { "Joon (Hunter)", "Mina (Fighter)" }, rows.Select(r => r.transform.Find("m_nameText").GetComponent<SpriteText>().Text).OrderBy(n => n));
+		Assert.All(rows, row => Assert.Equal(AccountType.Kakao, ((FriendIdPair)row.GetComponent<UIListItemContainer>().Data).data.m_accountType));
 	}
 }

@@ -117,7 +117,7 @@ public class InventoryTests
 		UserInfoSystem user = TownTests.InTown("inven-expand", "Expa");
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("inven-expand"));
 		InventoryCtrler inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
-		Expand(inven, () => GlobalUIManager.instance.MessageBox.isShown);		// 1000 leaf, the purse holds 500: the charge prompt, yes
+		Expand(inven, () => GlobalUIManager.instance.MessageBox.isShown);		// 1000 leaf, the purse holds 600: the charge prompt, yes
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
 		ChargePanelController charge = GlobalUIManager.instance.ChargePanel;
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return charge.PanelActivated; }, 300));

@@ -20,7 +20,7 @@ public class ItemLevelUpTests
 		TownTests.Press(lvUp, "m_yesBtn");
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return bag.GetInvenFromGUID(sword).level == 1; }, 300));
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("lvup-sword"));
-		Assert.Equal((1, 500 - 36, 500 - 36), ItemSession.Server(s => (me.Items.Find(i => i.Iid == sword).Level, me.Leaf, user.leaf)));	// the price shown, taken on both sides
+		Assert.Equal((1, 600 - 36, 600 - 36), ItemSession.Server(s => (me.Items.Find(i => i.Iid == sword).Level, me.Leaf, user.leaf)));	// the price shown, taken on both sides (of 500 and day 1's 100 leaf)
 		TownTests.Press(lvUp, "m_OkBtn");									// the result's OK closes the panel
 		Assert.True(EngineLoop.RunUntil(() => !lvUp.PanelActivated, 60));
 	}

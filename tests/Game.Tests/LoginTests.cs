@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 2: log in — agreement, logo touch, login select, guest and developer sign-in at the game server, Kakao sign-in, cancelled Facebook sign-in.
+// Job 2: log in — agreement, logo touch, login select, guest and developer sign-in at the game server, Kakao sign-in kept across launches, Facebook sign-in.
 public class LoginTests
 {
 	const string Agreement = "UIManager/AgreementPanel/AgreementPanelController/", Select = "UIManager/LoginSelectPanel/LoginSelectPanel/";
@@ -31,30 +31,25 @@ public class LoginTests
 		}
 	}
 
-	// The Kakao bridge's stand-in signs in its local user, who logs in at the game server with the Kakao id and moves on to
-	// character select; the Facebook plug-in's stand-in answers cancelled: no login request, no popup, the login scene stays.
+	// The Kakao bridge's stand-in (KakaoTalk) and the Facebook plug-in's (GameForge) sign in their local user, who logs in at the game server with
+	// the SNS id and moves on to character select. The Kakao sign-in is kept: the next launch's logo tap alone logs in again.
 	[Theory]
 	[InlineData(ServiceType.KakaoTalk, "m_buttonGroupNormal")]
 	[InlineData(ServiceType.GameForge, "m_buttonGroupGameForge")]
-	public void SNSSignInLogsInWithTheSNSIdOrStaysWhenCancelled(ServiceType service, string group)
+	public void SNSSignInLogsInWithTheSNSIdAndAKakaoSignInLastsToTheNextLaunch(ServiceType service, string group)
 	{
+		AndroidMessageLayer.DeviceId = "login-" + service;
+		AndroidMessageLayer.KakaoUserId = 10001;
 		AgreementPanelController.Accepted = true;
-		SystemManager manager = PlayerBoot.Boot();
-		manager.serviceMgr.currentService = service;
-		long before = manager.userInfo.sessionKey;
-		Player.Press("UIManager/LogoPanel/TouchBtn");
-		Player.Press(Select + group + "/SNSLoginBtn");
-		EngineLoop.Run(60);
-		Assert.False(GlobalUIManager.instance.MessageBox.isShown);
-		if (service == ServiceType.KakaoTalk)
+		for (int launch = 1; launch <= (service == ServiceType.KakaoTalk ? 2 : 1); launch++)
 		{
+			SystemManager manager = PlayerBoot.Boot();
+			manager.serviceMgr.currentService = service;
+			Player.Press("UIManager/LogoPanel/TouchBtn");
+			if (launch == 1)
+				Player.Press(Select + group + "/SNSLoginBtn");
 			Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is CharSelectAndCreateSceneMain, 600));
-			GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
-			lock (state)
-				Assert.Equal(state.AccountByUid(AndroidMessageLayer.KakaoUserId.ToString()).SessionKey, manager.userInfo.sessionKey);
-			return;
+			Assert.Equal(ItemSession.Server(s => s.AccountByUid("10001").SessionKey), manager.userInfo.sessionKey);
 		}
-		Assert.IsType<LogoAndLoginSceneMain>(manager.sceneMain);
-		Assert.Equal(before, manager.userInfo.sessionKey);
 	}
 }

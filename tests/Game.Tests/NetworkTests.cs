@@ -9,6 +9,8 @@ public class NetworkTests
 	public void ConnectFailedReachesThePanelWhenTheServerIsDown()
 	{
 		CharacterTests.CharSelect("net-down");
+		Player.Press("UIManager/DailyEventPanel/DailyEventController/OKBtn");
+		Player.Press("UIManager/DailyEventRewardPanel/DailyEventRewardController/OKBtn");
 		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/CharListItemLast(Clone)");
 		Player.Type("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/m_inputField", "Nobody");
 		Player.Press("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/CreateBtn");

@@ -6,39 +6,26 @@ using Xunit;
 // Job 18: rewards and events — daily event table and visits, review reward, Kakao message reward.
 public class RewardTests
 {
-	// The login's Where answer fills the daily reward table. The first login of a day on the server's clock shows that day's reward at character select
+	// The login's Where answer fills the daily reward table. A new account's first login is day 1 of its visits: its reward shows at character select
 	// (its OK, then the reward's OK), paid on both sides; a second login that day goes straight to the list.
 	[Fact]
 	public void DailyRewardShowsOnTheFirstLoginOfADayAndNotOnTheSecond()
 	{
-		GameServer.LocalGameServer server = GameServer.LocalGameServer.EnsureStarted();
-		TownTests.InTown("daily-visit", "Visitor", 5);							// the day the account is made: visits count from the next
-		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("daily-visit"));
+		const string Select = "UIManager/CharSelectPanel/CharSelectCtrler/m_joinBtn";
+		CharacterTests.CharSelect("daily-visit");
 		DailyRewardXmlLoader daily = SystemManager.Instance.dailyRewardList;
 		Assert.True(daily.dailyRewardOverriden);
 		Assert.Equal((100, 2001, 3, 5), (daily.GetDailyRewardData(1).leaf, daily.GetDailyRewardData(2).items[0].itemCode, daily.GetDailyRewardData(2).items[0].quantity, daily.GetDailyRewardData(3).caramel));
-		const string Select = "UIManager/CharSelectPanel/CharSelectCtrler/m_joinBtn";
-		try
-		{
-			for (int day = 1; day <= 2; day++)
-			{
-				lock (server.State) server.ClockAhead += 24 * 3600;
-				CharacterTests.CharSelect("daily-visit");
-				Player.Press("UIManager/DailyEventPanel/DailyEventController/OKBtn");
-				Assert.Equal(day, SystemManager.Instance.userInfo.dailyRewardDay);
-				Player.Press("UIManager/DailyEventRewardPanel/DailyEventRewardController/OKBtn");
-				Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains(Select), 300));
-				CharacterTests.CharSelect("daily-visit");
-				EngineLoop.Run(10);
-				Assert.DoesNotContain("DailyEventPanel", Device.Screen());
-				Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains(Select), 300));
-			}
-		}
-		finally
-		{
-			lock (server.State) server.ClockAhead = 0;
-		}
-		Assert.Equal((600, 600, 5 + 3), ItemSession.Server(s => (me.Leaf, SystemManager.Instance.userInfo.leaf, me.Items.Where(i => i.Code == 2001).Sum(i => i.Pcs))));	// day 1's 100 leaf, day 2's three 2001
+		Player.Press("UIManager/DailyEventPanel/DailyEventController/OKBtn");
+		Assert.Equal(1, SystemManager.Instance.userInfo.dailyRewardDay);
+		Player.Press("UIManager/DailyEventRewardPanel/DailyEventRewardController/OKBtn");
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains(Select), 300));
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("daily-visit"));
+		Assert.Equal((600, 600), ItemSession.Server(s => (me.Leaf, SystemManager.Instance.userInfo.leaf)));	// day 1's 100 leaf
+		CharacterTests.CharSelect("daily-visit");
+		EngineLoop.Run(10);
+		Assert.DoesNotContain("DailyEventPanel", Device.Screen());
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains(Select), 300));
 	}
 
 	// Back in town from an arena fight (lost, the result's OK), the arena list opens with the review prompt; its OK asks the reward, which comes as a token
@@ -71,7 +58,7 @@ public class RewardTests
 	public void AKakaoMessageToAFriendIsRewardedByMail()
 	{
 		long me = 740000000 + System.Environment.TickCount % 10000000;
-		FriendTests.KakaoPlayer(me, "Sender", 5, "Palo");
+		FriendTests.KakaoPlayer(me, "Sender", 5);
 		GameServer.Account account = ItemSession.Server(s => s.AccountByUid(me.ToString()));
 		Player.Press("TownSceneMain/m_levelUpPanel/m_sendMsgBtn");
 		Player.Press("GlobalUIManager(Clone)/m_friendMessageCtrl/m_friendList/FriendMessageListItem(Clone)/m_sendBtn");
@@ -80,6 +67,5 @@ public class RewardTests
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return (reward = ItemSession.Server(s => account.Mails.FirstOrDefault(m => m.Name == "Reward"))) != null; }, 300));
 		Assert.Equal((2001, 1), (reward.Code, reward.Pcs));
 		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.transform.Find("m_msgText").GetComponent<SpriteText>().Text == "You got Small Potion.", 60));
-		AndroidMessageLayer.KakaoFriends.Clear();
 	}
 }

@@ -20,22 +20,14 @@ public class TownTests
 	// The account's state a player's earlier play would leave, where given, is set on the server before the login.
 	internal static UserInfoSystem InTown(string uid, string nick, int level, bool kakao = false, string friend = null, System.Action<GameServer.Account> before = null)
 	{
-		int now = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameServer.LocalGameServer.EnsureStarted().ClockAhead;	// today's visit counted
-		ItemSession.Server(s => s.NewAccount(uid, now).AddChar(s, nick, 1, level).Tut = 1006);
+		int now = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		ItemSession.Server(s => { GameServer.Account a = s.NewAccount(uid, now); a.LastVisitDay = now / 86400; return a.AddChar(s, nick, 1, level).Tut = 1006; });	// today's visit counted
 		if (before != null)
 			ItemSession.Server(s => { before(s.AccountByUid(uid)); return 0; });
 		if (friend != null)		// and a friend of the same level, a player of its own
 			ItemSession.Server(s => { s.AccountByUid(uid).Friends.Add(s.NewAccount(uid + "-friend", now).AddChar(s, friend, 1, level).UIdx); return 0; });
 		if (kakao)
-		{
-			AndroidMessageLayer.KakaoUserId = long.Parse(uid);
-			AgreementPanelController.Accepted = true;
-			SystemManager manager = PlayerBoot.Boot();
-			manager.serviceMgr.currentService = ServiceType.KakaoTalk;
-			Player.Press("UIManager/LogoPanel/TouchBtn");
-			Player.Press("UIManager/LoginSelectPanel/LoginSelectPanel/m_buttonGroupNormal/SNSLoginBtn");
-			Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is CharSelectAndCreateSceneMain && manager.socialNetworkSystem.updateSNSFrndIsReady, 600));
-		}
+			KakaoLogin(uid);
 		else
 			CharacterTests.CharSelect(uid);
 		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/" + nick);
@@ -43,6 +35,18 @@ public class TownTests
 		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain && ((TownSceneMain)SystemManager.Instance.sceneMain).ready, 600));
 		EngineLoop.Run(30);
 		return SystemManager.Instance.userInfo;
+	}
+
+	// The Kakao button's login of the Kakao bridge's user given (a number), on a device of its own, as far as character select with its Kakao friends listed.
+	internal static void KakaoLogin(string uid)
+	{
+		AndroidMessageLayer.KakaoUserId = long.Parse(uid);
+		AndroidMessageLayer.DeviceId = "kakao-" + uid;
+		AgreementPanelController.Accepted = true;
+		SystemManager manager = PlayerBoot.Boot();
+		Player.Press("UIManager/LogoPanel/TouchBtn");
+		Player.Press("UIManager/LoginSelectPanel/LoginSelectPanel/m_buttonGroupNormal/SNSLoginBtn");
+		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is CharSelectAndCreateSceneMain && manager.socialNetworkSystem.updateSNSFrndIsReady, 600));
 	}
 
 	// A tap on the control of that name under the object given (the scene's names: a field's name, or a town button's).

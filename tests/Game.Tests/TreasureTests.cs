@@ -32,11 +32,11 @@ public class TreasureTests
 		int comboMax = (int)SystemManager.Instance.itemTbl.GetItem(2001).m_evolCooltime;
 		Assert.Equal(first.cnt < comboMax ? "x" + first.cnt : "MAX", Object.FindObjectOfType<TreasureBoxMenuView>().transform.Find("m_openCombo").GetComponent<SpriteText>().Text);
 		Assert.Equal((int)TreasureOpenError.NOT_ENOUGH_KEY, Open(view, () => GlobalUIManager.instance.MessageBox.isShown).ErrorNumber);
-		Assert.Equal(first.cnt, ItemSession.Server(s => me.BoxesOpened));
+		Assert.Equal(first.cnt, ItemSession.Server(s => me.BoxesOpened[2001]));
 	}
 
 	[Fact]
-	public void TheMenuOffersTheWingBoxForCaramelUntilTheUserRunsShort()
+	public void TheMenuOffersTheWingBoxForCaramelUntilTheUserRunsShortEachOpenAnotherItem()
 	{
 		UserInfoSystem user = TownTests.InTown("box-wing", "Winger");
 		TownTests.Press(null, "TreasureBtn");
@@ -44,6 +44,7 @@ public class TreasureTests
 		TreasureBoxMenuView wing = View(3002);
 		MessageController box = GlobalUIManager.instance.MessageBox;
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("box-wing"));
+		System.Collections.Generic.List<int> got = new System.Collections.Generic.List<int>();
 		for (int caramel = 5; caramel >= 0; caramel -= 5)
 		{
 			TownTests.Press(wing, "m_openBtn");								// the price prompt, then Yes: the wing open and its result
@@ -51,9 +52,11 @@ public class TreasureTests
 			TownTests.Press(box, "m_btns0");
 			Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return user.caramel == caramel && UIPanelManager.instance.CurrentPanel.name == "TreasureResultPanel"; }, 600));
 			Assert.Equal(caramel, ItemSession.Server(s => me.Caramel));
-			RecvTreasureWingOpen got = (RecvTreasureWingOpen)typeof(TreasureBoxMenuController).GetField("m_recvWingData", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Object.FindObjectOfType<TreasureBoxMenuController>());
-			Assert.Equal(got.rwItem, ItemSession.Server(s => me.Items.Find(i => i.Iid == got.itemIdx).Code));
+			RecvTreasureWingOpen open = (RecvTreasureWingOpen)typeof(TreasureBoxMenuController).GetField("m_recvWingData", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Object.FindObjectOfType<TreasureBoxMenuController>());
+			Assert.Equal(open.rwItem, ItemSession.Server(s => me.Items.Find(i => i.Iid == open.itemIdx).Code));
+			got.Add(open.rwItem);
 		}
+		Assert.NotEqual(got[0], got[1]);											// each open gives another item
 		TownTests.Press(wing, "m_openBtn");
 		TownTests.Press(box, "m_btns0");									// too little caramel: the charge prompt, nothing sent
 		Assert.Equal("Not enough caramel. Charge now?", box.transform.Find("m_msgText").GetComponent<SpriteText>().Text);
@@ -79,7 +82,7 @@ public class TreasureTests
 		Assert.Null(bag.GetInvenFromGUID(chest));
 		Assert.Equal(0, user.arenaKey);
 		Assert.Equal((0, false), ItemSession.Server(s => (me.ArenaKey, me.Items.Exists(i => i.Iid == chest))));
-		Assert.Equal(1, ItemSession.Server(s => me.BoxesOpened));
+		Assert.Equal(1, ItemSession.Server(s => me.BoxesOpened[3001]));
 	}
 
 	// The menu's view of the box of that code.
