@@ -90,7 +90,6 @@ public static partial class PlayerBoot
 		Button(notes[(int)TownNoticeIcon.Mail], mailNpc, "RequestMenu");
 	}
 
-	// Jalvizo_chapter4_tutorial, the first start's tutorial level: the mission level's objects with TutorialRule (which sends the player to town when the tutorial state ends) and the scene's start of tutorial state 101.
 	// The prefab of a reward's icon (and a token mail's): a PortraitLoader.
 	static void PortraitClip()
 	{
@@ -98,6 +97,7 @@ public static partial class PlayerBoot
 		if (clip.GetComponent<PortraitLoader>() == null) Link(clip.AddComponent<PortraitLoader>(), 1, true);
 	}
 
+	// Jalvizo_chapter4_tutorial, the first start's tutorial level: the mission level's objects with TutorialRule (which sends the player to town when the tutorial state ends) and the scene's start of tutorial state 101.
 	static void Tutorial()
 	{
 		Mission(typeof(MissionSceneMain));

@@ -51,6 +51,18 @@ public class MailTests
 		Assert.Equal(ItemSession.Server(s => me.Ticket), SystemManager.Instance.userInfo.ticket);
 	}
 
+	// An item mail into a bag the server holds full: the answer the mailbox reads for it shows the bag-full popup; the mail stays.
+	[Fact]
+	public void AnItemMailIntoAFullBagShowsTheBagFullPopupAndStays()
+	{
+		MailListItem[] rows = Mailbox("mail-full", "Fullie");
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("mail-full"));
+		ItemSession.Server(s => me.InvenMax = me.Bag.Count());		// the bag as full as earlier play would leave it
+		TownTests.Press(rows.Single(r => r.ItemCode == 3001), "m_getButton");
+		Player.Sees(3002);
+		Assert.Equal(2, ItemSession.Server(s => me.Mails.Count));
+	}
+
 	[Fact]
 	public void DeletedMailIsGoneFromTheServer()
 	{
