@@ -81,8 +81,11 @@ public static partial class PlayerBoot
 		Child<Joystick>(hud, "LeftJoyStick");
 		Child<UIButton>(hud, "RightButton").gameObject.AddComponent<Button2D>();
 		// the expedition's run and its clear (its drops' row prefab), panels of the scene the mission list links
-		ExpeditionClearController clear = Panel<ExpeditionClearController>(Child<UIPanel>(panels.gameObject, "ExpeditionClearPanel"), 1);
-		Relink(clear, "m_townInfoPanel", info);
+		UIPanel clearPanel = Child<UIPanel>(panels.gameObject, "ExpeditionClearPanel");
+		ExpeditionClearController clear = Child<ExpeditionClearController>(clearPanel.gameObject, "ExpeditionClearController");
+		Set(clear, "m_mainPanel", clearPanel);
+		Set(clear, "m_townInfoPanel", info);	// the town's info, linked before the rest: no blank of its own
+		Link(clear, 1);
 		Set(clear, "m_listItem_Path", Prefab("Prefabs/UI/Town/ExpeditionDropItem", typeof(ItemStatCompIcon)));
 		Presses(clear, false, "OnOk");
 		Set(Panel<ExpeditionPanelController>(Child<UIPanel>(panels.gameObject, "ExpeditionPanel"), 1), "m_charModels_Path", FriendModels());
