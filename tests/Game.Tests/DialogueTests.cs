@@ -16,7 +16,8 @@ public class DialogueTests
 	[Fact]
 	public void TheStoryPanelShowsATutorialDialogueLineByLineAndEnds()
 	{
-		ItemSession.Server(s => s.NewAccount("story-town", (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds()).AddChar(s, "Storia", 1, 1).Tut = 101);
+		int now = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		ItemSession.Server(s => { GameServer.Account a = s.NewAccount("story-town", now); a.LastVisitDay = now / 86400; return a.AddChar(s, "Storia", 1, 1).Tut = 101; });	// today's visit counted
 		CharacterTests.CharSelect("story-town");
 		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/Storia");
 		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_joinBtn");
