@@ -792,10 +792,9 @@ public enum TutorialNotifyInfoType
 {
 	StateUpdate,
 	StateCommitted,
-	TextCommitted,
 	Unknown = -1,
 	NEW_CHUNK = StateUpdate, InChunk = StateUpdate, CHUNK_ENTER = StateUpdate, OnInState = StateUpdate, Enable = StateUpdate, Tutorial = StateUpdate, Bubble = StateUpdate,
-	BUTTON_CLICK = StateUpdate, Begin_Request_Packet = StateUpdate, DESTINATION_POINTING = StateUpdate,
+	BUTTON_CLICK = StateUpdate, Begin_Request_Packet = StateUpdate, DESTINATION_POINTING = StateUpdate, TextCommitted = StateUpdate,
 }
 
 public struct ReqTutorialStatus

@@ -60,6 +60,7 @@ public static partial class PlayerBoot
 		Link(name, 2);
 		Link(create, 2);
 		Link(delete, 2);
+		((SpriteText)Get(delete, "m_inputDesc")).Text = "삭제하려면 €€€ 를 입력하세요.";	// the scene's line under the field: what to type to delete
 		Button((UIButton)Get(list, "m_joinBtn"), list, "OnSelectBtn");
 		Button((UIButton)Get(list, "m_backBtn_Guest"), list, "OnBackBtn");
 		Buttons(list.gameObject, list, "NoticeBtn:OnNoticeBtn");
