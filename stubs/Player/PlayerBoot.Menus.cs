@@ -96,8 +96,53 @@ public static partial class PlayerBoot
 	{
 		Mission(typeof(MissionSceneMain));
 		MissionSceneMain main = Object.FindObjectOfType<MissionSceneMain>();
-		main.gameObject.AddComponent<TutorialRule>();
+		TutorialRule rule = main.gameObject.AddComponent<TutorialRule>();
 		main.gameObject.AddComponent<MissionRuleManager>();
 		main.gameObject.AddComponent<TutorialSceneTest>();
+		// the rule's parts: the zoom cutscene (the camera in to the hero and back, fired by the rule alone), the stick's back, the attack button, the first skill's slot,
+		// and the stone of the sun ahead, where the player's walk moves the tutorial on and two pigs pop (each death one step: the attack's, the skill's)
+		Npcs(main.npcMgr);
+		TutorialScenematicTrigger zoom = Placed(main.gameObject, "ZoomIn", Vector3.zero).AddComponent<TutorialScenematicTrigger>();
+		zoom.gameObject.AddComponent<Collider>();
+		Set(zoom, "m_ignoreContact", true);
+		ScenemaControllInfo shot = new ScenemaControllInfo();
+		shot.cameraCtrl = new CameraTriggerControllInfo();
+		shot.cameraCtrl.m_lookType = CameraTriggerLookType.hero;
+		shot.actorCtrl = new ScenemaActorControllInfo();
+		Set(shot.actorCtrl, "m_controllInfos", new ActorControllUnit[0]);
+		zoom.ctrlInfos = new ScenemaControllInfo[] { shot };
+		foreach (string path in new string[] { "m_movePath", "m_lookPath" }) Set(zoom, path, new Transform[] { Child<Transform>(zoom.gameObject, path + 0), Child<Transform>(zoom.gameObject, path + 1) });
+		zoom.gameObject.SetActive(true);
+		Set(rule, "m_scenemaTrigger", zoom);
+		UIStateToggleBtn back = Child<UIStateToggleBtn>(Object.FindObjectOfType<Joystick>().gameObject, "JoystickBack");
+		back.gameObject.AddComponent<MeshRenderer>();
+		Set(rule, "m_joystickBack", back);
+		Set(rule, "m_attackBtn", Object.FindObjectOfType<Button2D>());
+		Set(rule, "m_firstSkill", GameObject.Find("SkillIconManager").transform.Find("Slot0").GetComponent<UIIconSlot>());
+		GameObject stone = Placed(main.gameObject, "StoneOfSun", new Vector3(8f, 0f, 0f));
+		stone.AddComponent<MeshRenderer>();
+		stone.AddComponent<Collider>().isTrigger = true;
+		stone.AddComponent<SimpleTutorialTrigger>();
+		stone.SetActive(true);
+		Set(rule, "m_stoneOfSun", stone);
+		GameObject pop = Placed(main.gameObject, "NpcPopTrigger", new Vector3(8f, 0f, 0f));
+		pop.AddComponent<MeshRenderer>();
+		pop.AddComponent<Collider>().isTrigger = true;
+		NpcPopTrigger pigs = pop.AddComponent<NpcPopTrigger>();
+		Set(pigs, "observer", pop.AddComponent<TutorialAliveObserver>());
+		Set(pigs, "m_bPopAndAttack", true);
+		foreach (string none in new string[] { "m_SinglePopList", "m_GroupPopList" }) Set(pigs, none, new Transform[0]);
+		Set(pigs, "m_PreCreateNpcs", new NpcCombatAgent[0]);
+		NpcPopInfo[] pops = new NpcPopInfo[2];
+		for (int i = 0; i < pops.Length; i++)
+		{
+			pops[i] = new NpcPopInfo();
+			pops[i].m_npcID = 1;	// NpcList: Mob_Pig, at its level 1
+			pops[i].m_paramID = 1;
+			pops[i].m_popTransform = Child<Transform>(main.gameObject, "PopPos" + i);
+			pops[i].m_popTransform.position = new Vector3(11f, 0f, i * 2f - 1f);
+		}
+		Set(pigs, "m_singlePopInfomations", pops);
+		pop.SetActive(true);
 	}
 }

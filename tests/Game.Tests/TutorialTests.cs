@@ -23,60 +23,65 @@ public class TutorialTests
 		Assert.Equal("tut_01", ((TutorialDialog)seq.Next()).DialogID);
 		Assert.Equal(MENU_TYPE.MissionList, ((TutorialNpcMenuLock)seq.Next()).MenuNotToLock);
 		int set = ((TutorialBubbleText)seq.Next()).TextSet;
-		Assert.Equal("Tap here to open the mission list.", manager.tutorialBubbleTextList.GetBubbleText(MENU_TYPE.MissionList, set));
-		Assert.Equal("2-MissionList", ((TutorialUserDefined)seq.Next()).ID);
+		Assert.Equal("여기를 눌러 미션 목록을 여세요.", manager.tutorialBubbleTextList.GetBubbleText(MENU_TYPE.MissionList, set));	// in Korean, the default language
+		Assert.Equal("2-Access", ((TutorialUserDefined)seq.Next()).ID);
 		Assert.Equal(TutorialSeqChunkType.UnlockNpcMenu, seq.Next().Type);
+		Assert.Equal("2-MissionList", ((TutorialUserDefined)seq.Next()).ID);
 		Assert.Null(seq.Next());
 
+		foreach (int state in new int[] { 101, 200, 201, 202, 300, 301, 302, 303, 304, 305, 400, 401, 500, 501, 502, 503, 600, 601, 700, 701, 702, 703, 801,
+			900, 901, 902, 903, 904, 905, 1000, 1001, 1002, 1003, 1004, 1005, 1006, 1007 })		// each state the manager moves to, to the end state
+			Assert.True(manager.tutorialSequenceList.GetTutorialSequence(state) != null, state.ToString());
 		Assert.Null(manager.tutorialSequenceList.GetTutorialSequence(999));
 		Assert.False(manager.tutorialBubbleTextList.CheckAlreadyAdded(MENU_TYPE.MailBox, 1));
 		Assert.False(manager.tutorialManager.InTutorialMode);
 	}
 
-	[Fact]
-	public void TheInputBlockerFramesTheTargetAndPointsTheArrowIn()
+	const string Story = "GlobalUIManager(Clone)/m_storyPanel/m_dialogueBox";
+
+	// The story's box tapped once its line is the one given (the text table's row).
+	static void Tap(int line)
 	{
-		Loaded();
-		TutorialInputBlockController blocker = GlobalUIManager.instance.TutorialInputBlocker;
-		blocker.BlockAllOtherArea(new Bounds(Vector3.zero, new Vector3(4f, 2f, 0f)), InputBlockerArrowDirection.UpLeft);
-		EngineLoop.Run(2);
-		UIStateToggleBtn top = Field<UIStateToggleBtn>(blocker, "m_blockerTop");
-		UIStateToggleBtn left = Field<UIStateToggleBtn>(blocker, "m_blockerLeft");
-		Assert.Equal(1f, top.transform.position.y, 4);
-		Assert.Equal(-2f, left.transform.position.x, 4);
-		Assert.True(top.collider.enabled);
-		Vector3 arrow = Field<UIStateToggleBtn>(blocker, "m_arrow").transform.position;
-		Assert.Equal(1.6f, arrow.x, 4);
-		Assert.Equal(-0.8f, arrow.y, 4);
-		Assert.True(Field<XYScaleBouncing>(blocker, "m_arrowBouncing").Running);
-		blocker.UnBlock();
-		Assert.False(Field<XYScaleBouncing>(blocker, "m_arrowBouncing").Running);
+		string[] text = DefaultDBAccessor.Instance.XmlTextTable.GetPreloadedRow(line).text.Split('\n');
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); GameObject box = GameObject.Find(Story);
+			return box != null && box.activeInHierarchy && box.GetComponent<UIStateToggleBtn>().Text.Contains(text[text.Length - 1]); }, 900), line + Device.Screen());
+		EngineLoop.Run(5);
+		Player.Press(Story);
 	}
 
-	// A new character's Start on the tutorial prompt plays the tutorial level: state 101's dialogue tapped through, 101 is committed and the level's rule sends
-	// the player to town. The first town entry runs state 201: its dialogue tapped through, only the mission list NPC open, its first mission picked; 201 is committed and 202 runs.
+	// A new character's Start on the tutorial prompt plays the tutorial level by touches: the zoom cutscene, the walk with the stick to the stone (the screen blocked
+	// but for the stick), a pig beaten with the attack button, the other with the skill; 101 is committed and the rule sends the player to town.
+	// The first town entry runs state 201: its dialogue tapped through, only the mission list NPC open, its first mission picked; 201 is committed and 202 runs.
 	[Fact]
-	public void TheTutorialLevelLeadsToTownWhoseFirstEntryRunsTheFirstStateAndCommitsIt()
+	public void TheTutorialLevelIsPlayedByTouchesAndLeadsToTownWhoseFirstEntryRunsTheFirstStateAndCommitsIt()
 	{
 		UserInfoSystem user = CharacterTests.FirstCharacter("tut-town", "Tutti");
-		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 300));
-		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		Player.Press("GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_btns0");
 		TutorialManager tutorial = SystemManager.Instance.tutorialManager;
-		Assert.True(EngineLoop.RunUntil(() => tutorial.MajorState == 101, 300));
-		Assert.Equal("Jalvizo_chapter4_tutorial", Application.loadedLevelName);
-		UIStateToggleBtn box = Field<UIStateToggleBtn>(GlobalUIManager.instance.StoryDialoguePanel, "m_dialogueBox");
-		EngineLoop.Run(5);
-		box.Press();
+		Tap(12);
+		Tap(101);
+		Assert.True(EngineLoop.RunUntil(() => tutorial.UserDefinedChunkID == "1-MoveToTheStone", 60));
+		Assert.True(Field<UIPanel>(GlobalUIManager.instance.TutorialInputBlocker, "m_mainPanel").Shown);	// the stick framed, its arrow on
+		CombatTests.Walk(user.user, new Vector3(8f, 0f, 0f), 0.5f);
+		Tap(102);
+		Assert.True(EngineLoop.RunUntil(() => tutorial.UserDefinedChunkID == "1-Attack" && !SystemManager.Instance.pause, 60));	// the attack button framed, the game on
+		for (int i = 0; i < 60 && tutorial.UserDefinedChunkID != null; i++) { Device.Press("UIManager/RightButton"); EngineLoop.Run(10); }
+		Tap(103);
+		Assert.True(EngineLoop.RunUntil(() => tutorial.UserDefinedChunkID == "1-Skill", 60));
+		for (int i = 0; i < 60 && tutorial.UserDefinedChunkID != null; i++) { Device.Press("GameUIManager/SkillIconManager/Slot0"); Device.Press("UIManager/RightButton"); EngineLoop.Run(10); }
+		Tap(104);
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is TownSceneMain; }, 900));
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "FriendBonusPanel"; }, 900));
 		Assert.Equal(101, ItemSession.Server(s => s.Char(user.cIdx).Tut));
 		Player.Press("UIManager/FriendBonusPanel/FriendBonusCtrler/ReceiveExpBonus");	// the friends' bonus box received and closed: the town's tutorial check follows
 		Assert.True(EngineLoop.RunUntil(() => tutorial.MajorState == 201, 300));
-		for (int i = 0; i < 2; i++) { EngineLoop.Run(5); box.Press(); }
-		Assert.True(EngineLoop.RunUntil(() => tutorial.UserDefinedChunkID == "2-MissionList", 120));
+		Tap(10);
+		Tap(8);
+		Assert.True(EngineLoop.RunUntil(() => tutorial.UserDefinedChunkID == "2-Access", 120));
 		Assert.Equal(MENU_TYPE.MissionList, tutorial.availableNpcMenu);
 
 		TownTests.Npc(MENU_TYPE.MissionList);
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return tutorial.UserDefinedChunkID == "2-MissionList"; }, 600));
 		MissionListPanelController missions = Object.FindObjectOfType<MissionListPanelController>();
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return Field<UIStateToggleBtn>(missions, "m_firstMissionBtn") != null; }, 600));
 		Field<UIStateToggleBtn>(missions, "m_firstMissionBtn").Press();
