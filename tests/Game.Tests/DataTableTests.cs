@@ -19,11 +19,11 @@ public class DataTableTests
 
 		DefaultDBAccessor db = DefaultDBAccessor.Instance;
 		Assert.True(db.UIStringTable.HasPreloaded);
-		Assert.Equal("{0}d {1}h {2}m {3}s left", db.UIStringTable.GetPreloadedRow(4201).text);
-		Assert.Equal("Fighter", db.JobInfoTable.GetPreloadedRow(1).name);
+		Assert.Equal("{0}일 {1}시간 {2}분 {3}초 남음", db.UIStringTable.GetPreloadedRow(4201).text);
+		Assert.Equal("파이터", db.JobInfoTable.GetPreloadedRow(1).name);
 		string itemName = null;
 		db.ItemInfoTable.Query(1001, info => itemName = info.name);
-		Assert.Equal("Wooden Sword", itemName);
+		Assert.Equal("나무 검", itemName);
 
 		ItemTableData sword = manager.itemTbl.GetItem(1001);
 		Assert.Equal(10f, sword.m_attack);
@@ -31,7 +31,7 @@ public class DataTableTests
 		Assert.Equal(2u, sword.m_ingredients[0].n);
 		Assert.Equal(1001u, manager.itemTbl.GetBaseItemFromCode(1003));
 		// "#1" in the skill list is row 1 of the xmltext table.
-		Assert.Equal("Slash", manager.SkillList.GetSkillDataInfo(101).m_name);
+		Assert.Equal("베기", manager.SkillList.GetSkillDataInfo(101).m_name);
 	}
 
 	[Fact]

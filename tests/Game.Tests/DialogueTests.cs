@@ -21,13 +21,13 @@ public class DialogueTests
 		bool ended = false;
 
 		panel.ShowDialogue(manager.dialogueSequenceList.GetDialogueSequence("tut_01"), () => ended = true);
-		Assert.Equal("Guide", Field<SpriteText>(panel, "m_portraitName").Text);
-		Assert.Equal("[#000000]Welcome to town!\nLet's begin.", box.Text);
+		Assert.Equal("안내원", Field<SpriteText>(panel, "m_portraitName").Text);
+		Assert.Equal("[#000000]마을에 온 것을 환영해요!\n시작해 볼까요?", box.Text);
 		EngineLoop.Run(3);
 		Assert.Equal((int)Layer.UI, portrait.gameObject.layer);
 
 		box.Press();
-		Assert.Equal("[#000000]Tap here to open the mission list.", box.Text);
+		Assert.Equal("[#000000]여기를 눌러 미션 목록을 여세요.", box.Text);
 		Assert.Equal((int)Layer.None, portrait.gameObject.layer);
 		Assert.False(ended);
 		box.Press();

@@ -30,7 +30,7 @@ public class EvolutionTests
 		Assert.Equal((sword, 3), ItemSession.Server(s => (evol.Iid, me.Items.Where(i => i.Code == 2001).Sum(i => i.Pcs))));	// two of the five potions spent
 		UIStateToggleBtn time = panel.transform.Find("m_remainingTime").GetComponent<UIStateToggleBtn>();
 		Assert.True(EngineLoop.RunUntil(() => time.Text != "", 300));			// the panel shows the evolution in progress, at the server's rate
-		Assert.Equal("Success rate " + evol.Rate + "%", panel.transform.Find("m_possibility").GetComponent<SpriteText>().Text);
+		Assert.Equal("성공 확률 " + evol.Rate + "%", panel.transform.Find("m_possibility").GetComponent<SpriteText>().Text);
 
 		TownTests.Press(panel, "m_addFriendButtons0");					// a friend's place: the Kakao friend's row asks its help
 		EvolutionFriendController help = Object.FindObjectOfType<EvolutionFriendController>();

@@ -158,7 +158,7 @@ public class FriendTests
 		TownTests.Press(panel, "FacebookFriendsBtn");
 		EngineLoop.Run(2);
 		FriendListItem row = Assert.Single(panel.GetComponentsInChildren<FriendListItem>());
-		Assert.Equal("K" + pal + " (Hunter)", row.transform.Find("m_nameText").GetComponent<SpriteText>().Text);
+		Assert.Equal("K" + pal + " (헌터)", row.transform.Find("m_nameText").GetComponent<SpriteText>().Text);
 		Assert.Equal(AccountType.Kakao, ((FriendIdPair)row.GetComponent<UIListItemContainer>().Data).data.m_accountType);
 		AndroidMessageLayer.KakaoFriends.Clear();
 	}

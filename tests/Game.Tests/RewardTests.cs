@@ -79,7 +79,7 @@ public class RewardTests
 		GameServer.Mail reward = null;
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return (reward = ItemSession.Server(s => account.Mails.FirstOrDefault(m => m.Name == "Reward"))) != null; }, 300));
 		Assert.Equal((2001, 1), (reward.Code, reward.Pcs));
-		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.transform.Find("m_msgText").GetComponent<SpriteText>().Text == "You got Small Potion.", 60));
+		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.transform.Find("m_msgText").GetComponent<SpriteText>().Text == "작은 물약을 얻었습니다.", 60));
 		AndroidMessageLayer.KakaoFriends.Clear();
 	}
 }

@@ -47,7 +47,7 @@ public class TreasureTests
 		for (int caramel = 5; caramel >= 0; caramel -= 5)
 		{
 			TownTests.Press(wing, "m_openBtn");								// the price prompt, then Yes: the wing open and its result
-			Assert.Equal("Open this box for 5 caramel?", box.transform.Find("m_msgText").GetComponent<SpriteText>().Text);
+			Assert.Equal("5 캐러멜로 이 상자를 열까요?", box.transform.Find("m_msgText").GetComponent<SpriteText>().Text);
 			TownTests.Press(box, "m_btns0");
 			Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return user.caramel == caramel && UIPanelManager.instance.CurrentPanel.name == "TreasureResultPanel"; }, 600));
 			Assert.Equal(caramel, ItemSession.Server(s => me.Caramel));
@@ -56,7 +56,7 @@ public class TreasureTests
 		}
 		TownTests.Press(wing, "m_openBtn");
 		TownTests.Press(box, "m_btns0");									// too little caramel: the charge prompt, nothing sent
-		Assert.Equal("Not enough caramel. Charge now?", box.transform.Find("m_msgText").GetComponent<SpriteText>().Text);
+		Assert.Equal("캐러멜이 부족합니다. 지금 충전할까요?", box.transform.Find("m_msgText").GetComponent<SpriteText>().Text);
 	}
 
 	// The chest a new account's welcome mail brings: received from the mailbox (the town's mail notice), then the inventory, the chest's tooltip and its
