@@ -91,6 +91,13 @@ public class TutorialTests
 		GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
 		lock (state)																// the commit stored, the wallet answered
 			Assert.Equal((201, state.Account(user.uIdx).Caramel), (state.Char(user.cIdx).Tut, user.caramel));
+
+		// 202: the mission's start, a helper picked, the helper select's start: 202 is committed
+		Player.Press("UIManager/MissionListPanel/MissionListPanelController/m_missionStartBtn");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return tutorial.UserDefinedChunkID == "2-FriendStart"; }, 600));	// the helper select in: its first row picked, its start framed
+		TownTests.Press(Object.FindObjectOfType<FriendMissionSelectListController>(), "m_startButton");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => s.Char(user.cIdx).Tut) == 202; }, 600));
+		Assert.False(tutorial.InTutorialMode);
 	}
 
 	static T Field<T>(object target, string name)
