@@ -179,6 +179,11 @@ namespace GameServer
 			Character ch = c.NeedChar();
 			ch.Tut = req.tut;
 			ch.Die = req.die;
+			// the stage that comes next hands out its item (TutorialManager's codes of the job): the equip stage's weapon, the item level-up's (at level 4), the evolution's
+			int given = req.tut == 301 ? 210999 : req.tut == 901 ? 120999 : req.tut == 1001 ? 120998 : 0;
+			Item item = given == 0 ? null : State.AddItem(c.User, given + ch.Job * 1000, 1);
+			if (item != null && req.tut == 901)
+				item.Level = 4;
 			return new[] { new RecvTutorialStatus { leaf = c.User.Leaf, caramel = c.User.Caramel } };
 		}
 

@@ -12,6 +12,10 @@ namespace GameServer
 		{
 			{ 1001, new[] { 10, 1, 1003, 50, 36 } }, { 1002, new[] { 8, 1, 0, 0, 0 } }, { 1003, new[] { 50, 1, 0, 0, 41 } }, { 2001, new[] { 2, 99, 0, 0, 0 } },
 			{ 3001, new[] { 5, 99, 0, 0, 0 } },
+			// the tutorial's items of each job (the fighter's, the guardian's, the assassin's): the equip stage's, the item level-up's, the evolution's and its result
+			{ 211999, new[] { 10, 1, 0, 0, 36 } }, { 121999, new[] { 10, 1, 0, 0, 36 } }, { 121998, new[] { 10, 1, 131999, 100, 0 } }, { 131999, new[] { 10, 1, 0, 0, 0 } },
+			{ 212999, new[] { 10, 1, 0, 0, 36 } }, { 122999, new[] { 10, 1, 0, 0, 36 } }, { 122998, new[] { 10, 1, 132999, 100, 0 } }, { 132999, new[] { 10, 1, 0, 0, 0 } },
+			{ 213999, new[] { 10, 1, 0, 0, 36 } }, { 123999, new[] { 10, 1, 0, 0, 36 } }, { 123998, new[] { 10, 1, 133999, 100, 0 } }, { 133999, new[] { 10, 1, 0, 0, 0 } },
 		};
 		// Mission codes of Resources/DB/MissionDescTBL.csv and their drops (Resources/Xml/MissionDropInfo.xml): code -> { chapter, stage, stage drops..., explore drop }.
 		public static readonly Dictionary<int, int[]> Missions = new Dictionary<int, int[]>
