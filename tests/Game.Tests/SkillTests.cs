@@ -5,7 +5,7 @@ using Xunit;
 // Job 13: skills — the skill NPC's panel (SkillPanelController) lists the skills and learns one by its leaf button.
 public class SkillTests
 {
-	// A level 3 character whose active skill the server holds at level 3: the skill NPC's panel learns the passive one for its leaf and keeps the active one's buy locked.
+	// A level 3 character whose active skill the server holds at level 3: the skill NPC's panel learns the passive one for its leaf and keeps the active one's buy locked (it is at its limit).
 	[Fact]
 	public void ASkillLevelsUpForItsLeafPriceAndNotPastTheCharacterLevel()
 	{
@@ -25,7 +25,7 @@ public class SkillTests
 		Assert.Equal(500 - ItemSession.Server(s => s.SkillUpLeaf), ItemSession.Server(s => me.Leaf));
 		Assert.Equal((1, 3), ItemSession.Server(s => (me.Chars[0].Skills[102], me.Chars[0].Skills[101])));
 
-		row = Object.FindObjectsOfType<SkillListItem>().Single(r => r.SkillCode == 101);	// level 4 needs a level 4 character
+		row = Object.FindObjectsOfType<SkillListItem>().Single(r => r.SkillCode == 101);	// at its limit (3): mastered
 		Assert.False(row.transform.Find("m_leafBuyButton").GetComponent<UIButton>().controlIsEnabled);
 	}
 }
