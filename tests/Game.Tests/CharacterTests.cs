@@ -55,7 +55,7 @@ public class CharacterTests
 		Assert.Equal(2, Field<UIScrollList>(Object.FindObjectOfType<CharSelectPanel>(), "m_list").Count);
 	}
 
-	// The tutorial prompt closed, back to the list, the character picked, the delete button, its popup's OK and the typed confirm: the server and
+	// The tutorial prompt closed, back to the list, the character picked, the delete button, its popup's OK and the confirm typed as its line asks: the server and
 	// the list keep none (the list only its create item).
 	[Fact]
 	public void DeletedCharacterLeavesTheServerAndTheList()
@@ -67,6 +67,7 @@ public class CharacterTests
 		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/Delia");
 		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_deleteBtn");
 		Player.Press("GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_btns0");
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("m_inputDesc  SpriteText  \"삭제하려면 \u20ac\u20ac\u20ac 를 입력하세요.\""), 60), Device.Screen());	// the line says what to type
 		Player.Type("UIManager/CharDeleteConfirmPanel/CharDeleteConfirmPanelCtrler/m_inputField", "\u20ac\u20ac\u20ac");
 		Player.Press("UIManager/CharDeleteConfirmPanel/CharDeleteConfirmPanelCtrler/OKBtn");
 		ClientLoginCharData data;
