@@ -40,11 +40,17 @@ public class InventoryTests
 		int sword = bag.GetInvenFromItemCode(1001).iid, shield = bag.GetInvenFromItemCode(1002).iid, potion = bag.GetInvenFromItemCode(2001).iid, leaf = user.leaf;
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("inven-sell"));
 
-		Tap(inven, sword, "m_equipBtn");
+		Tap(inven.inven, sword);
+		System.Func<string> stats = () => Object.FindObjectOfType<ItemToolTipController>().transform.Find("m_description2").GetComponent<SpriteText>().Text;
+		Assert.True(EngineLoop.RunUntil(() => stats().Contains("공격 속도 +1"), 60), stats());		// a weapon's tooltip tells its attack speed
+		TownTests.Press(Object.FindObjectOfType<ItemToolTipController>(), "m_equipBtn");
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return bag.GetInvenCount() == 2; }, 300));
 		EngineLoop.Run(10);
 		Assert.NotEqual(0, ItemSession.Server(s => me.Items.Find(i => i.Iid == sword).EquipCIdx));	// worn at the server
-		Tap(inven, shield, "m_sellBtn");
+		Tap(inven.inven, shield);
+		Assert.True(EngineLoop.RunUntil(() => stats().Contains("방어력 +5"), 60), stats());
+		Assert.DoesNotContain("공격 속도", stats());									// and the armour's none
+		TownTests.Press(Object.FindObjectOfType<ItemToolTipController>(), "m_sellBtn");
 		Answer(() => bag.GetInvenCount() == 1);								// the price prompt: OK
 		Assert.Equal(leaf + 8, user.leaf);								// 1002 sells for 8
 		Tap(inven, potion, "m_sellBtn");								// a stack of five: two less than all, then the price prompt
