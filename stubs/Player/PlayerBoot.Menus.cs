@@ -109,6 +109,7 @@ public static partial class PlayerBoot
 		shot.cameraCtrl = new CameraTriggerControllInfo();
 		shot.cameraCtrl.m_lookType = CameraTriggerLookType.hero;
 		shot.actorCtrl = new ScenemaActorControllInfo();
+		Set(shot.actorCtrl, "m_controllType", ActorControllType.hero);	// the hero, standing, with nothing to say
 		Set(shot.actorCtrl, "m_controllInfos", new ActorControllUnit[0]);
 		zoom.ctrlInfos = new ScenemaControllInfo[] { shot };
 		foreach (string path in new string[] { "m_movePath", "m_lookPath" }) Set(zoom, path, new Transform[] { Child<Transform>(zoom.gameObject, path + 0), Child<Transform>(zoom.gameObject, path + 1) });
