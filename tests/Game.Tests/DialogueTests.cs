@@ -26,17 +26,17 @@ public class DialogueTests
 		Player.Press("UIManager/FriendBonusPanel/FriendBonusCtrler/ReceiveExpBonus", 1200);
 		StoryDialogPanelController panel = GlobalUIManager.instance.StoryDialoguePanel;
 		UIStateToggleBtn box = Field<UIStateToggleBtn>(panel, "m_dialogueBox");
-		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\"[#000000]Welcome to town!\\nLet's begin.\""), 600), Device.Screen());
-		Assert.Equal("Guide", Field<SpriteText>(panel, "m_portraitName").Text);
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\"[#000000]마을에 온 것을 환영해요!\\n시작해 볼까요?\""), 600), Device.Screen());
+		Assert.Equal("안내원", Field<SpriteText>(panel, "m_portraitName").Text);
 		EngineLoop.Run(5);
 		Assert.Equal((int)Layer.UI, Field<SimpleSprite>(panel, "m_portrait").gameObject.layer);	// the guide's portrait, then none
 		Player.Press(box);
-		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\"[#000000]Tap here to open the mission list.\""), 60));
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\"[#000000]여기를 눌러 미션 목록을 여세요.\""), 60));
 		Assert.Equal((int)Layer.None, Field<SimpleSprite>(panel, "m_portrait").gameObject.layer);
 		EngineLoop.Run(5);
 		Player.Press(box);
 		Assert.True(EngineLoop.RunUntil(() => !panel.PanelActivated, 60));
-		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.tutorialManager.UserDefinedChunkID == "2-MissionList", 120));
+		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.tutorialManager.UserDefinedChunkID == "2-Access", 120));
 	}
 
 	// The bag's button: the main camera leaves the quarter view and slides to the PC over 0.5 s; the close slides back and hands the camera back.

@@ -150,7 +150,7 @@ public class FriendTests
 		TownTests.Press(panel, "FacebookFriendsBtn");
 		EngineLoop.Run(2);
 		FriendListItem[] rows = panel.GetComponentsInChildren<FriendListItem>();
-		Assert.Equal(new[] { "Joon (Hunter)", "Mina (Fighter)" }, rows.Select(r => r.transform.Find("m_nameText").GetComponent<SpriteText>().Text).OrderBy(n => n));
+		Assert.Equal(new[] { "Joon (헌터)", "Mina (파이터)" }, rows.Select(r => r.transform.Find("m_nameText").GetComponent<SpriteText>().Text).OrderBy(n => n));
 		Assert.All(rows, row => Assert.Equal(AccountType.Kakao, ((FriendIdPair)row.GetComponent<UIListItemContainer>().Data).data.m_accountType));
 	}
 }

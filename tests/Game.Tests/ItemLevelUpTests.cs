@@ -37,7 +37,7 @@ public class ItemLevelUpTests
 		ItemLvUpCtrler lvUp = Object.FindObjectOfType<ItemLvUpCtrler>();
 		TownTests.Press(lvUp, "m_yesBtn");
 		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 60));
-		Assert.Equal("You need 16 more leaf. Charge now?", GlobalUIManager.instance.MessageBox.transform.Find("m_msgText").GetComponent<SpriteText>().Text);	// 36 less the 20 held
+		Assert.Equal("잎사귀가 16 더 필요합니다. 지금 충전할까요?", GlobalUIManager.instance.MessageBox.transform.Find("m_msgText").GetComponent<SpriteText>().Text);	// 36 less the 20 held
 		EngineLoop.Run(30);
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("lvup-short"));
 		Assert.Equal((0, 20), ItemSession.Server(s => (me.Items.Find(i => i.Iid == sword).Level, me.Leaf)));
