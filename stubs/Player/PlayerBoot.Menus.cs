@@ -22,7 +22,12 @@ public static partial class PlayerBoot
 		SkillPrefab(FileSystemUtil.m_FriendSkillPath, 101);	// the helpers' active skill, which a started mission's helper loads
 		// the arena, opened by the town's arena button: the paged ranking (a row for each player, the last row's invite), its tabs, the reward info popup, the recommended weapon and armour
 		ArenaRewardInfoPanelCtrler rewards = Panel<ArenaRewardInfoPanelCtrler>(Child<UIPanel>(panels.gameObject, "ArenaRewardInfoPanel"), 2);
-		foreach (RewardForRankingView bracket in Fill(rewards, "m_views", 3)) Fill((Component)Get(bracket, "m_rewardView"), "m_icons", 3);	// a bracket's rewards
+		foreach (RewardForRankingView bracket in Fill(rewards, "m_views", 3))	// a bracket's own rewards
+		{
+			ArenaRewardView view = (ArenaRewardView)Get(bracket, "m_rewardView");
+			if (view.transform.parent != bracket.transform) Set(bracket, "m_rewardView", view = Link(Child<ArenaRewardView>(bracket.gameObject, "m_rewardView"), 1));
+			Fill(view, "m_icons", 3);
+		}
 		Presses(rewards, false, "OnCloseBtn");
 		rewards.deactiveRendererWhenStart = true;
 		UIPanel arenaPanel = Child<UIPanel>(panels.gameObject, "ArenaPanel");
@@ -40,6 +45,8 @@ public static partial class PlayerBoot
 		Button((UIRadioBtn)Get(arena, "m_friendRankingTab"), arena, "OnFriendRankingTab");
 		Button((UIRadioBtn)Get(arena, "m_globalRankingTab"), arena, "OnGlobalRankingTab");
 		Presses(arena, false, "OnStartBtn", "OnCloseBtn", "OnRewardInfoBtn");
+		Label<TicketText>(Child<UIStateToggleBtn>(arena.gameObject, "Ticket"));	// the tickets a fight spends, the keys it wins
+		Label<ArenaKeyText>((Component)Get(arena, "m_key"));
 		arena.deactiveRendererWhenStart = true;
 		arenaPanel.gameObject.SetActive(true);
 		scenePanels[(int)DynamicPanels.Arena] = arena;

@@ -27,6 +27,8 @@ public static partial class PlayerBoot
 		Presses(pause, false, "OnResumeBtn");
 		Set(info, "m_charName", Child<SpriteText>(info.gameObject, "m_charName"));
 		Set(info, "m_charLevel", Child<SpriteText>(info.gameObject, "m_charLevel"));
+		Gauge<HeroLifeGage>(info.gameObject, "HeroLifeGage");	// the HUD's HP and MP bars
+		Gauge<HeroMPGage>(info.gameObject, "HeroMPGage");
 		GameObject hud = panels.gameObject;	// the HUD's controller on the UI manager's object, where the arena's panels look it up
 		BaseUiController baseUi = hud.AddComponent<BaseUiController>();
 		Set(baseUi, "m_scanPanels", false);

@@ -15,11 +15,16 @@ public static partial class PlayerBoot
 		Set(main, "m_CamVib", main.CamVib);
 		Set(main, "m_fogImpact", main.fogImpact);
 		Link(main, 3);
-		for (int i = 0; i < 10; i++) Child<Transform>(main.citizenPosProvider.gameObject, "CitizenPos" + i);
+		for (int i = 0; i < 10; i++) Child<Transform>(main.citizenPosProvider.gameObject, "CitizenPos" + i).position = Quaternion.Euler(0f, 36f * i, 0f) * new Vector3(0f, 0f, 14f);	// the citizens' spots, spread in a ring beyond the menu NPCs
 		FriendBonusCtrler bonus = (FriendBonusCtrler)Get(main, "m_friendBonusBox");
 		Set(bonus, "m_listItemPath", Prefab("Prefabs/UI/Town/FriendBonusListItem", typeof(FriendBonusListItem)));
 		Presses(bonus, false, "OnReceiveExpBonus");
+		foreach (string splash in new string[] { "m_levelUpPanel", "m_newTownPanel" }) Splash((LevelUpPanel)Get(main, splash));
 		TownInfoController info = (TownInfoController)Get(main, "m_townInfoController");
+		Label<HeroLeafText>((Component)Get(info, "m_leafMoney"));	// the info bar's money and gauges
+		Label<HeroCaramelText>((Component)Get(info, "m_Caramel"));
+		Gauge<HeroStaminaGage>(info.gameObject, "StaminaGage");
+		Gauge<HeroTicketGage>(info.gameObject, "TicketGage");
 		Presses(info, false, "OnInvenQuickBtn", "OnTreasureBtn", "OnMissionQuickBtn", "OnBossRushBtn", "OnOptionBtn", "OnUserInfoBtn");
 		foreach (string popup in new string[] { "m_userInfoPanel:OnOKBtn", "m_newTownPanel:OnMigrateBtn" })	// the profile and new town popups, hidden until asked for
 		{
@@ -35,13 +40,13 @@ public static partial class PlayerBoot
 		TreasureBoxMenuController boxes = Panel<TreasureBoxMenuController>(Child<UIPanel>(panels.gameObject, "TreasureBoxMenuPanel"), 2);
 		Set(boxes, "m_viewListItemPath", Prefab("Prefabs/UI/Scene/04/TreasureBoxMenuItem", typeof(TreasureBoxMenuView)));
 		TreasureBoxMenuView.Data box = new TreasureBoxMenuView.Data();
-		box.code = 2001;
+		box.code = 3001;
 		TreasureBoxMenuView.Data wing = new TreasureBoxMenuView.Data { boxType = TreasureBoxMenuView.Data.BoxType.Wing, code = 3002, defaultPayType = TreasureBoxMenuView.Data.PayType.Caramel, isCashBox = true };
 		Set(boxes, "m_boxData", new TreasureBoxMenuView.Data[] { box, wing });	// the box the bag holds, opened with a key; the wing box, bought with caramel
 		scenePanels[(int)DynamicPanels.TreasureQuick] = boxes;
 		Presses(boxes, false, "OnCloseBtn");
 		// the boss rush list (its row prefab, its info popup), the options with their pages, the arena's review prompt: panels of the scene
-		BossRushInfoPanelController rushInfo = Panel<BossRushInfoPanelController>(Child<UIPanel>(panels.gameObject, "BossRushInfoPanel"), 1);
+		BossRushInfoPanelController rushInfo = Panel<BossRushInfoPanelController>(Child<UIPanel>(panels.gameObject, "BossRushInfoPanel"), 2);
 		rushInfo.deactiveRendererWhenStart = true;	// hidden until a boss's info is asked for
 		Presses(rushInfo, false, "OnCloseBtn");
 		scenePanels[(int)DynamicPanels.BossRushPanel] = Panel<BossRushPanelController>(Child<UIPanel>(panels.gameObject, "BossRushPanel"), 2);
@@ -276,6 +281,7 @@ public static partial class PlayerBoot
 		{
 			if (dialog is EvolutionConfirmController) Own(dialog, "m_itemFrom", "m_itemTo", "m_ingredientView");
 			if (dialog is EvolutionResultController) Own(dialog, "m_itemView", "m_ingredients");
+			if (dialog is TreasureResultPanelController) Own(dialog, "m_resultItem");
 			Link(dialog, 3, true);
 			if (dialog is EvolutionFriendController) Button(Control(dialog, "m_addCashFriendBtn"), (MonoBehaviour)dialog, "OnImmediateFriend");
 			if (dialog is EvolutionResultController || dialog is BaseTreasureResultController) Button(Control(dialog, "m_okBtn"), (MonoBehaviour)dialog, "OnCloseBtn");
@@ -355,5 +361,51 @@ public static partial class PlayerBoot
 			foreach (System.Type part in parts) Link(Child(slot.gameObject, part.Name, part, true), 1, true);
 		}
 		return Link(grid, 2, true);
+	}
+
+	// A splash of the town (level-up, new town): its SNS buttons inside its panel, hidden until shown, with its delay and show time.
+	static void Splash(LevelUpPanel splash)
+	{
+		Transform panel = ((Component)Get(splash, "m_lvupPanel")).transform;
+		SNSButtonSelector sns = (SNSButtonSelector)Get(splash, "m_snsButtons");
+		sns.transform.parent = panel;
+		SnsButtons(sns, (UIButton)Get(splash, "m_sendMsgBtn"), (UIButton)Get(splash, "m_sendMsgBtn_facebook"));
+		Set(splash, "m_showingPreDelay", 0.5f);
+		Set(splash, "m_showingSeconds", 2.5f);
+	}
+
+	// An SNSButtonSelector's buttons, each under it, shown for its SNS: the Kakao one, the Facebook one.
+	static void SnsButtons(SNSButtonSelector selector, params AutoSpriteControlBase[] buttons)
+	{
+		System.Type type = Field(selector, "m_snsBtnPairs").FieldType.GetElementType();
+		System.Array pairs = System.Array.CreateInstance(type, buttons.Length);
+		for (int i = 0; i < buttons.Length; i++)
+		{
+			buttons[i].transform.parent = selector.transform;
+			pairs.SetValue(System.Activator.CreateInstance(type, true), i);
+			Set(pairs.GetValue(i), "buttonObject", buttons[i].gameObject);
+			Set(pairs.GetValue(i), "snsType", (SNSType)i);
+		}
+		Set(selector, "m_snsBtnPairs", pairs);
+	}
+
+	// A count shown on a control: its counter script, with the label it writes.
+	static T Label<T>(Component on) where T : PointText
+	{
+		if (on.GetComponentInChildren<SpriteText>() == null) Child<SpriteText>(on.gameObject, "Text");
+		return on.gameObject.AddComponent<T>();
+	}
+
+	// A gauge: a bar with its label (its values), or a recharging count on a toggle with its bar below (the bar's label the time to the next charge).
+	static T Gauge<T>(GameObject parent, string name) where T : StatUpdate
+	{
+		bool bar = typeof(Gage).IsAssignableFrom(typeof(T));
+		GameObject go = (bar ? (Component)Child<UIProgressBar>(parent, name) : Child<UIStateToggleBtn>(parent, name)).gameObject;
+		go.SetActive(false);
+		if (!bar) Child<SpriteText>(go, "Count");
+		Child<SpriteText>(bar ? go : Child<UIProgressBar>(go, "Bar").gameObject, "Text");
+		T gauge = go.AddComponent<T>();
+		go.SetActive(true);
+		return gauge;
 	}
 }
