@@ -48,6 +48,7 @@ public static partial class PlayerBoot
 		// the boss rush list (its row prefab, its info popup), the options with their pages, the arena's review prompt: panels of the scene
 		BossRushInfoPanelController rushInfo = Panel<BossRushInfoPanelController>(Child<UIPanel>(panels.gameObject, "BossRushInfoPanel"), 2);
 		rushInfo.deactiveRendererWhenStart = true;	// hidden until a boss's info is asked for
+		Fill(rushInfo, "m_itemViews", 3);	// the items the boss may drop
 		Presses(rushInfo, false, "OnCloseBtn");
 		scenePanels[(int)DynamicPanels.BossRushPanel] = Panel<BossRushPanelController>(Child<UIPanel>(panels.gameObject, "BossRushPanel"), 2);
 		Presses(scenePanels[(int)DynamicPanels.BossRushPanel], false, "OnCloseBtn");
