@@ -19,6 +19,7 @@ public static partial class PlayerBoot
 		Button((UIStateToggleBtn)Get(helpers, "m_levelCheckBox"), helpers, "OnCheckFriendLevelFilter");
 		Presses(helpers, false, "OnCloseBtn");
 		scenePanels[(int)DynamicPanels.FriendMissionSelect] = helpers;
+		Notified(helpers);
 		SkillPrefab(FileSystemUtil.m_FriendSkillPath, 101);	// the helpers' active skill, which a started mission's helper loads
 		// the arena, opened by the town's arena button: the paged ranking (a row for each player, the last row's invite), its tabs, the reward info popup, the recommended weapon and armour
 		ArenaRewardInfoPanelCtrler rewards = Panel<ArenaRewardInfoPanelCtrler>(Child<UIPanel>(panels.gameObject, "ArenaRewardInfoPanel"), 2);
@@ -76,7 +77,10 @@ public static partial class PlayerBoot
 		Presses(mail, false, "OnCloseBtn");
 		mail.deactiveRendererWhenStart = true;
 		scenePanels[(int)DynamicPanels.MailBox] = mail;
-		// the menu NPCs in a ring around the start, one for each menu, with the icon of their name card
+		// the menu NPCs in a ring around the start, one for each menu, with the icon of their name card (the card's prefab: its menu and lock icons, its bubble)
+		GameObject card = Resources.Load("Prefabs/UI/Town/MenuNPCNameCard") as GameObject;
+		if (card.GetComponent<MenuNPCNameCard>() == null) ((Component)Get(Link(card.AddComponent<MenuNPCNameCard>(), 1, true), "m_menuIcon")).gameObject.AddComponent<MeshRenderer>();
+		Set(main.npcMgr, "m_menuNPCNameCard_UI_Path", "Prefabs/UI/Town/MenuNPCNameCard");
 		MenuNPCNameCard.Icon[] icons = { MenuNPCNameCard.Icon.Mission, MenuNPCNameCard.Icon.Skill, MenuNPCNameCard.Icon.Inventory, MenuNPCNameCard.Icon.Shop, MenuNPCNameCard.Icon.Friend, MenuNPCNameCard.Icon.Mailbox, MenuNPCNameCard.Icon.Evolution };
 		NpcInfo mailNpc = null;
 		for (MENU_TYPE menu = MENU_TYPE.MissionList; menu <= MENU_TYPE.Evolution; menu++)

@@ -44,6 +44,11 @@ public static partial class PlayerBoot
 		SkillIconManager skillIcons = Child<SkillIconManager>(ui, "SkillIconManager");
 		for (int i = 0; i < 3; i++) Button(Child<UIIconSlot>(skillIcons.gameObject, "Slot" + i), skillIcons, "OnIconClick_" + (i + 1));
 		foreach (int code in new int[] { 101, 102 }) SkillPrefab(FileSystemUtil.skillIconPath + "Skill_Icon_", code);
+		foreach (int code in new int[] { 101, 102 })	// a skill's icon, which its slot greys out while MP is short
+		{
+			GameObject icon = Resources.Load(FileSystemUtil.skillIconPath + "Skill_Icon_" + code.ToString("0000")) as GameObject;
+			if (icon.GetComponent<UIIcon>() == null) icon.AddComponent<UIIcon>();
+		}
 		ItemIcons();	// the arms a character may wear
 		MissionFailController fail = Child<MissionFailController>(Child<UIPanel>(panels.gameObject, "MissionFailPanel").gameObject, "MissionFailController");
 		Set(fail, "m_baseController", baseUi);
@@ -126,14 +131,18 @@ public static partial class PlayerBoot
 			Set(effect, "m_text", text);
 			Set(effect, "m_alphaChanger", Child(number, "AlphaChanger", typeof(VertexAlphaChanger), true));
 		}
-		for (int i = 0; i < hits.Length; i++)
-		{
-			GameObject hit = Resources.Load(hits[i] = "Data/Common/Prefabs/Effect/Hit_" + i) as GameObject;
-			if (hit.GetComponent<ComplexEffect>() == null) { hit.AddComponent<ComplexEffect>(); Child(hit, "Model", typeof(Animation), true); }
-		}
+		for (int i = 0; i < hits.Length; i++) hits[i] = Effect("Data/Common/Prefabs/Effect/Hit_" + i);
 		Set(Child<DamageEffectManager>(go, "DamageEffectManager"), "m_DamageEffects_Paths", numbers);
 		Set(Child<ComplexEffectManager>(go, "ComplexEffectManager"), "m_effect_Paths", hits);
 		go.SetActive(true);
+	}
+
+	// An effect's prefab: blank, with its ComplexEffect and its model's animation.
+	static string Effect(string path)
+	{
+		GameObject effect = Resources.Load(path) as GameObject;
+		if (effect.GetComponent<ComplexEffect>() == null) { effect.AddComponent<ComplexEffect>(); Child(effect, "Model", typeof(Animation), true); }
+		return path;
 	}
 
 	// A skill's prefab (the player's Skill_Icon_nnnn, a friend's Friend_Skill_nnnn): the skill with its parameters read from the active skill table by its code.
@@ -142,7 +151,8 @@ public static partial class PlayerBoot
 		GameObject go = Resources.Load(path + code.ToString("0000")) as GameObject;
 		if (go.GetComponent<BaseSkill>() != null) return;
 		BaseSkill skill = go.AddComponent<BaseSkill>();
-		Set(skill, "m_aniEffectPaths", new string[0]);
+		Set(skill, "m_aniEffectPaths", new string[] { Effect("Data/Common/Prefabs/Effect/Skill_" + code.ToString("0000")) });	// its effect, played where it strikes
+		Set(skill, "m_effectType", EffectType.Complex);
 		Set(skill, "m_loadParamsFromXML", true);
 		Set(skill, "m_skillCode", code);
 		Set(skill, "m_aniID", CHAR_ANI_INDEX.Skill_1);
@@ -313,6 +323,8 @@ public static partial class PlayerBoot
 		Set(npcs, "m_useSectorCollide", false);
 		Set(npcs, "m_dropItemObjPath", Drop<DropItemTrigger>("Data/Common/Prefabs/Drop/Item"));
 		Set(npcs, "m_dropCoinPath", new string[] { Drop<DropCoinTrigger>("Data/Common/Prefabs/Drop/Coin1"), Drop<DropCoinTrigger>("Data/Common/Prefabs/Drop/Coin2"), Drop<DropCoinTrigger>("Data/Common/Prefabs/Drop/Coin3") });
+		int[] coinValues = { 1, 5, 10 };	// the leaf each coin pays
+		for (int i = 0; i < coinValues.Length; i++) Set((Resources.Load("Data/Common/Prefabs/Drop/Coin" + (i + 1)) as GameObject).GetComponent<DropCoinTrigger>(), "m_coinValue", coinValues[i]);
 		Set(npcs.m_Generator = npcs.gameObject.AddComponent<NpcGenerator>(), "m_NpcMgr", npcs);
 		foreach (string mob in new string[] { "Mob_Pig", "Mob_ForestLord" })
 		{

@@ -124,6 +124,7 @@ public static partial class PlayerBoot
 		}
 		Set(missions, "m_missionListItemPath", "Prefabs/UI/Town/MissionListItem");
 		scenePanels[(int)DynamicPanels.MissionList] = missions;
+		Notified(missions);
 		Menus(panels, main, scenePanels);
 		Set(dynamic, "m_panels", scenePanels);
 		Set(dynamic, "m_inventoryPanelPackPath", Pack("Prefabs/UI/Packs/InventoryPack", "InventoryPanel", typeof(InventoryCtrler), "ItemTooltip", typeof(ItemToolTipController), "TreasureOpenPanel", typeof(TreasureOpenPanelController)));
@@ -278,8 +279,10 @@ public static partial class PlayerBoot
 			Set(ctrl, "m_buttonsDisabledOnEmptyList", new UIButton[] { Control(ctrl, "InfoBtn") });
 		}
 		Link(ctrl, 4, true);
+		Notified(ctrl);
 		foreach (Component dialog in dialogs)
 		{
+			Notified(dialog);
 			if (dialog is EvolutionConfirmController) Own(dialog, "m_itemFrom", "m_itemTo", "m_ingredientView");
 			if (dialog is EvolutionResultController) Own(dialog, "m_itemView", "m_ingredients");
 			if (dialog is TreasureResultPanelController) Own(dialog, "m_resultItem");
@@ -303,6 +306,12 @@ public static partial class PlayerBoot
 				Button(Control(confirm, "m_" + press.Split(':')[0].ToLower() + "Btn"), confirm, press.Split(':')[1]);
 			Switch(confirm, "m_confirmBtnSwitch", "m_evolveBtn", "m_cancelBtn", "m_unlockBtn");
 		}
+	}
+
+	// A panel that takes the tutorial's steps (its class answers them) gets its notices, as the scene wired it.
+	static void Notified(Component panel)
+	{
+		if (panel.GetType().GetMethod("OnTutorialNotify").DeclaringType != typeof(BasePanelController)) Set(panel, "m_receiveTutorialNotify", true);
 	}
 
 	// Views a dialog holds of its own (where Link would link the panel's of the same type): each a linked child, two of an array.

@@ -15,23 +15,27 @@ public class TreasureTests
 	[Fact]
 	public void OpeningABoxSpendsItAndAKeyAndTheNoticeCountsIt()
 	{
-		TownTests.InTown("box-open", "Boxer");
+		TownTests.InTown("box-open", "Boxer", 1, before: a => GameServer.LocalGameServer.EnsureStarted().State.AddItem(a, 3001, 5));	// five chests in the bag
 		TownTests.Press(null, "TreasureBtn");									// the town's treasure menu: the bag and the notice from the server
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "TreasureBoxMenuPanel"; }, 600));
-		Assert.True(EngineLoop.RunUntil(() => View(2001) != null, 60));
-		TreasureBoxMenuView view = View(2001);
+		Assert.True(EngineLoop.RunUntil(() => View(3001) != null, 60));
+		TreasureBoxMenuView view = View(3001);
 		Assert.Equal("x5", view.transform.Find("m_boxCountText").GetComponent<SpriteText>().Text);	// the box's view counts the bag's five
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("box-open"));
-		int box = ItemSession.Server(s => me.Items.Find(i => i.Code == 2001).Iid);
+		int box = ItemSession.Server(s => me.Items.Find(i => i.Code == 3001).Iid);
 		RecvTreasureOpen first = Open(view, () => UIPanelManager.instance.CurrentPanel.name == "TreasureResultPanel");	// the opening (for the main PC's job) shown, then its result
 		Assert.Equal(0, first.ErrorNumber);
 		Assert.Equal(0, first.arenaKey);			// the one key is spent
 		Assert.Equal(first.rwItem, ItemSession.Server(s => me.Items.Find(i => i.Iid == first.itemIdx).Code));
 		Assert.Equal(4, ItemSession.Server(s => me.Items.Find(i => i.Iid == box).Pcs));
+		string reward = null;														// the result panel shows the reward's name
+		DefaultDBAccessor.Instance.ItemInfoTable.Query(first.rwItem, info => reward = info.name);
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<TreasureResultPanelController>().transform.Find("m_resultItem/m_itemName").GetComponent<SpriteText>().Text == reward, 60));
 		EngineLoop.Run(10);																// the menu's notice, matched to the box by its code: the combo counts the opening
-		int comboMax = (int)SystemManager.Instance.itemTbl.GetItem(2001).m_evolCooltime;
+		int comboMax = (int)SystemManager.Instance.itemTbl.GetItem(3001).m_evolCooltime;
 		Assert.Equal(first.cnt < comboMax ? "x" + first.cnt : "MAX", Object.FindObjectOfType<TreasureBoxMenuView>().transform.Find("m_openCombo").GetComponent<SpriteText>().Text);
-		Assert.Equal((int)TreasureOpenError.NOT_ENOUGH_KEY, Open(view, () => GlobalUIManager.instance.MessageBox.isShown).ErrorNumber);
+		TownTests.Press(view, "m_openBtn");												// the chest takes a key and none is left: the key charge prompt, nothing sent
+		Player.Sees(1105);
 		Assert.Equal(first.cnt, ItemSession.Server(s => me.BoxesOpened));
 	}
 
