@@ -113,13 +113,13 @@ public static partial class PlayerBoot
 		return go;
 	}
 
-	// The level's EffectManager: the damage numbers (a kind for each: the player's, an enemy's, a friend's, a miss ...) and the hit effects, blank prefabs.
+	// The level's EffectManager: the damage numbers (a kind for each: the player's, an enemy's, a friend's, a miss ..., a mystery box's text) and the hit effects, blank prefabs.
 	static void Effects()
 	{
 		GameObject go = new GameObject("EffectManager");
 		go.SetActive(false);
 		go.AddComponent<EffectManager>();
-		string[] numbers = new string[6], hits = new string[6];
+		string[] numbers = new string[7], hits = new string[6];
 		for (int i = 0; i < numbers.Length; i++)
 		{
 			GameObject number = Resources.Load(numbers[i] = "Data/Common/Prefabs/Effect/DamageNumber_" + i) as GameObject;
@@ -178,11 +178,23 @@ public static partial class PlayerBoot
 		Fill(rank, "m_rankingChangeView", 2);
 		Fill(rank, "m_rankingChangeViewPanel", 2);
 		Button((UIButton)Get(rank, "m_okBtn"), rank, "OnOK");
-		main.m_mobGenTrans = new Transform[] { Child<Transform>(main.gameObject, "MobGen1"), Child<Transform>(main.gameObject, "MobGen2"), Child<Transform>(main.gameObject, "MobGen3") };
+		main.m_mobGenTrans = new Transform[3];
+		for (int i = 0; i < 3; i++)	// the spawn points, around the arena's middle
+			(main.m_mobGenTrans[i] = Child<Transform>(main.gameObject, "MobGen" + (i + 1))).position = Quaternion.Euler(0f, 120f * i, 0f) * new Vector3(0f, 0f, 8f);
 		main.gameObject.AddComponent<GameTimer>();
 		Npcs(main.npcMgr);
 		Set(main.npcMgr, "m_dropStarPaths", new string[] { Drop<DropStarTrigger>("Data/Common/Prefabs/Drop/Star") });	// the star a mob drops, one for the combo bound
 		Arena_Rule rule = main.gameObject.AddComponent<Arena_Rule>();
+		Set(rule, "m_missionState", MissionState.None);	// it waits for the enemy PCs' loading, then counts down
+		GameObject box = Resources.Load("Data/Common/Prefabs/Arena/MysteryBox") as GameObject;	// the mystery box: its trigger, and the size a job grows to with its attack buff
+		if (box.GetComponent<MysteryBoxTrigger>() == null)
+		{
+			box.AddComponent<Collider>();
+			Set(Link(box.AddComponent<MysteryBoxTrigger>(), 1, true), "m_sizeUpValue", new float[] { 1.3f, 1.3f, 1.3f, 1.3f });
+		}
+		Set(rule, "m_mysteryBoxPath", "Data/Common/Prefabs/Arena/MysteryBox");
+		GameObject buff = Resources.Load("Prefabs/UI/Scene/Arena/BuffIcon") as GameObject;	// a buff's icon on the arena's info, its picture and time left
+		if (buff.GetComponent<BuffIcon>() == null) Link(buff.AddComponent<BuffIcon>(), 2, true);
 		Set(rule, "m_useCashMode", true);	// the mobs and the enemy PCs are loaded ahead, the enemy PCs kept hidden until their wave
 		Set(rule, "m_xmlLoader", Child<ArenaDataLoader>(main.gameObject, "ArenaDataLoader"));
 		Set(Get(rule, "m_xmlLoader"), "m_dataURL", "Xml/ArenaData");
@@ -453,7 +465,7 @@ public static partial class PlayerBoot
 		Set(info, "m_Sound", go.AddComponent<CharSoundManager>());
 		Set(info.soundMgr, "m_audioClips", Clips((int)EnumCharSoundType.Total));	// its footstep, death cry and last attack's shout
 		info.m_SelfTransform = go.transform;
-		Link(go.AddComponent<ActorCostumeChanger>(), 1, asset);
+		Link((ActorCostumeChanger)go.AddComponent(typeof(EnemyPCInfo).IsAssignableFrom(typeof(I)) ? typeof(EnemyCostumeChanger) : typeof(ActorCostumeChanger)), 1, asset);	// an enemy PC's arms itself
 		Set(info, "m_baseArmPath", "BaseArm_" + job);
 		Arm(Resources.Load("Data/Common/Prefabs/Char/Item/BaseArm_" + job) as GameObject);
 		Bound<BoundCheck>("TargetBoundaryBase");	// the PC's menu reach
