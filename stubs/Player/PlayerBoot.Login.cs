@@ -23,7 +23,15 @@ public static partial class PlayerBoot
 		AgreementPanelController agree = Panel<AgreementPanelController>(agreement, 1);
 		Set(main, "m_agreementPanel", agree);
 		Fill(agree, "m_agreeBtns", 2);
-		Fill(agree, "m_agreements", 2);
+		string[] terms = { "Text/TermsOfService", "Text/PrivacyPolicy" };	// the two terms' views, each its text from the data file, a list row a chunk of lines
+		ScrolledTextView[] views = (ScrolledTextView[])Fill(agree, "m_agreements", 2);
+		for (int i = 0; i < views.Length; i++)
+		{
+			Set(views[i], "m_textPath", terms[i]);
+			Set(views[i], "m_loadFromWeb", false);
+		}
+		GameObject row = Resources.Load("Prefabs/UI/Common/ScrollTextItem") as GameObject;
+		if (row.GetComponent<UIListItemContainer>() == null) Child(row.AddComponent<UIListItemContainer>().gameObject, "Text", typeof(SpriteText), true);
 		Buttons(agree.gameObject, agree, "OKBtn:OnAgree");
 		Buttons(Child<UIPanel>(panels.gameObject, "LogoPanel").gameObject, main, "TouchBtn:OnLogoTouch");	// a tap anywhere on the logo
 		LoginSelectPanel select = (LoginSelectPanel)Get(main, "m_loginSelectCtrler");
@@ -62,6 +70,9 @@ public static partial class PlayerBoot
 		Link(delete, 2);
 		Button((UIButton)Get(list, "m_joinBtn"), list, "OnSelectBtn");
 		Button((UIButton)Get(list, "m_backBtn_Guest"), list, "OnBackBtn");
+		SNSButtonSelector back = (SNSButtonSelector)Get(list, "m_backBtn_Kakao");	// after an SNS login: the back button of its SNS
+		SnsButtons(back, Child<UIButton>(back.gameObject, "KakaoBackBtn"), Child<UIButton>(back.gameObject, "FacebookBackBtn"));
+		foreach (UIButton btn in back.GetComponentsInChildren<UIButton>()) Button(btn, list, "OnBackBtn");
 		Buttons(list.gameObject, list, "NoticeBtn:OnNoticeBtn");
 		List((UIScrollList)Get(list, "m_list"), list, "OnSelectList");
 		List((UIScrollList)Get(create, "m_list"), create, "OnJobSelectList");

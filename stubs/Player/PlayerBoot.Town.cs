@@ -26,6 +26,7 @@ public static partial class PlayerBoot
 		Gauge<HeroStaminaGage>(info.gameObject, "StaminaGage");
 		Gauge<HeroTicketGage>(info.gameObject, "TicketGage");
 		Presses(info, false, "OnInvenQuickBtn", "OnTreasureBtn", "OnMissionQuickBtn", "OnBossRushBtn", "OnOptionBtn", "OnUserInfoBtn");
+		((UIStateToggleBtn)Get(Get(info, "m_userInfoPanel"), "m_picToPublic")).states = new string[] { "False", "True" };	// the profile's picture shown to all, or not
 		foreach (string popup in new string[] { "m_userInfoPanel:OnOKBtn", "m_newTownPanel:OnMigrateBtn" })	// the profile and new town popups, hidden until asked for
 		{
 			BasePanelController panel = (BasePanelController)Get(info, popup.Split(':')[0]);
