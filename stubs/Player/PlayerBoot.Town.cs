@@ -398,6 +398,8 @@ public static partial class PlayerBoot
 			Set(pairs.GetValue(i), "snsType", (SNSType)i);
 		}
 		Set(selector, "m_snsBtnPairs", pairs);
+		selector.gameObject.SetActive(false);	// enabled again with its pairs: it shows the SNS's own
+		selector.gameObject.SetActive(true);
 	}
 
 	// A count shown on a control: its counter script, with the label it writes.
