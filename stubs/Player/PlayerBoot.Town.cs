@@ -379,6 +379,7 @@ public static partial class PlayerBoot
 	{
 		Transform panel = ((Component)Get(splash, "m_lvupPanel")).transform;
 		SNSButtonSelector sns = (SNSButtonSelector)Get(splash, "m_snsButtons");
+		if (sns.transform.parent != splash.transform) Set(splash, "m_snsButtons", sns = Child<SNSButtonSelector>(splash.gameObject, "m_snsButtons"));	// its own, not the other splash's
 		sns.transform.parent = panel;
 		SnsButtons(sns, (UIButton)Get(splash, "m_sendMsgBtn"), (UIButton)Get(splash, "m_sendMsgBtn_facebook"));
 		Set(splash, "m_showingPreDelay", 0.5f);

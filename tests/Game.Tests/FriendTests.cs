@@ -10,14 +10,14 @@ public class FriendTests
 
 	// A Kakao player in town (the Kakao button's login, a character of the level given) whose Kakao friend plays too: an account of its own, its
 	// character (a Hunter) of the same level; returns the friend's account.
-	internal static GameServer.Account KakaoPlayer(long uid, string nick, int level, string friend)
+	internal static GameServer.Account KakaoPlayer(long uid, string nick, int level, string friend, System.Action<GameServer.Account> before = null)
 	{
 		long pal = uid + 1;
 		GameServer.Account other = ItemSession.Server(s => s.NewAccount(pal.ToString(), 0));
 		ItemSession.Server(s => { other.SnsId = pal.ToString(); return other.AddChar(s, friend, 2, level); });
 		AndroidMessageLayer.KakaoFriends.Clear();
 		AndroidMessageLayer.KakaoFriends.Add((pal, "Pal", true));
-		TownTests.InTown(uid.ToString(), nick, level, true);
+		TownTests.InTown(uid.ToString(), nick, level, true, before: before);
 		return other;
 	}
 

@@ -71,9 +71,10 @@ public class RewardTests
 	public void AKakaoMessageToAFriendIsRewardedByMail()
 	{
 		long me = 740000000 + System.Environment.TickCount % 10000000;
-		FriendTests.KakaoPlayer(me, "Sender", 5, "Palo");
+		FriendTests.KakaoPlayer(me, "Sender", 5, "Palo", a => a.Chars[0].Exp = GameServer.ServerState.ExpFor(6) - 10);
 		GameServer.Account account = ItemSession.Server(s => s.AccountByUid(me.ToString()));
-		Player.Press("TownSceneMain/m_levelUpPanel/m_sendMsgBtn");
+		Player.Press("UIManager/FriendBonusPanel/FriendBonusCtrler/ReceiveExpBonus");	// the friends' bonus levels the character up: the splash's Kakao button
+		Player.Press("TownSceneMain/m_levelUpPanel/m_lvupPanel/m_snsButtons/m_sendMsgBtn");
 		Player.Press("GlobalUIManager(Clone)/m_friendMessageCtrl/m_friendList/FriendMessageListItem(Clone)/m_sendBtn");
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
 		GameServer.Mail reward = null;
