@@ -39,7 +39,7 @@ public class CombatTests
 	public void ARescueMissionIsWonByTouches()
 	{
 		GameServer.Account me = MissionTests.StartMission("Touch");
-		int mCode = SceneController.Instance.m_select_mCode;
+		int mCode = SceneController.Instance.m_select_mCode, leaf = ItemSession.Server(s => me.Leaf);
 		PcInfo pc = SystemManager.Instance.userInfo.user;
 		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);				// the stick pushed right: the PC runs right, into the pop trigger
 		Assert.True(pc.transform.position.x > 4f && Mathf.Abs(pc.transform.position.z) < 0.01f);
@@ -74,6 +74,9 @@ public class CombatTests
 		Assert.True(SoundManager.Instance.audio.isPlaying);
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => me.Chars[0].Missions[mCode]) == StageMissionState.Cleared; }, 300));
 		Assert.Equal(StageMissionState.Open, ItemSession.Server(s => me.Chars[0].Missions[mCode + 1]));
+		int earned = ItemSession.Server(s => me.Leaf) - leaf;								// the coins picked up pay their leaf, shown on the clear panel
+		Assert.True(earned > 0);
+		Assert.Equal(earned + " leaf", Object.FindObjectOfType<MissionClearController>().transform.Find("m_leafText").GetComponent<SpriteText>().Text);
 		Player.Press("UIManager/MissionClear/MissionClearController/m_OKBtn");					// the result taken: back to town
 		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain, 300));
 	}
