@@ -101,6 +101,11 @@ public class ModeTests
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return (row = Object.FindObjectOfType<BossRushListItem>()) != null; }, 3000));
 		BossRushData dungeon = SystemManager.Instance.bossRushData.GetBossRushData(10001);
 		Assert.Equal((5, 1, true), (dungeon.m_levelReq, dungeon.m_remainEnterCount, dungeon.m_available));
+		TownTests.Press(row, "m_infoBtn");																// its info popup: the boss's name, closed
+		BossRushInfoPanelController info = Object.FindObjectOfType<BossRushInfoPanelController>();
+		Assert.True(EngineLoop.RunUntil(() => info.PanelActivated, 60));
+		Assert.Equal(dungeon.m_name, info.transform.Find("m_title").GetComponent<UIStateToggleBtn>().Text);
+		TownTests.Press(info, "CloseBtn");
 		TownTests.Press(row, "m_enterBtn");
 		MissionTests.Helper("Mina");
 		Assert.Equal("07_BossEvent", Application.loadedLevelName);

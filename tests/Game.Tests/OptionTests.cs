@@ -47,6 +47,7 @@ public class OptionTests
 			TownTests.Press(GlobalUIManager.instance.LanguageSelect.GetComponentsInChildren<LanguageListItem>()[1], "m_selectBtn");
 			Assert.Equal(LOCALIZATION_CLIENT_TYPE.English, manager.multiLanguage.currentLanguage);
 			Assert.Equal("_en", manager.multiLanguage.fileSuffix);
+			Player.Press("GlobalUIManager(Clone)/LanguageChangedPanelCtrlerPanel/LanguageChangedPanelCtrler/OKBtn");	// the "language changed" popup, taken
 			manager = PlayerBoot.Boot();
 			EngineLoop.Run(1);
 			Assert.Equal(LOCALIZATION_CLIENT_TYPE.English, manager.multiLanguage.currentLanguage);
