@@ -215,7 +215,7 @@ public static partial class PlayerBoot
 		}
 		Set(rule, "m_arenaRewardPanel", Link(rewards, 2));
 		Presses(rewards, false, "OnKeepGoing", "OnStop");
-		Fill(rule, "m_mysteryCenter", 1);
+		((Transform[])Fill(rule, "m_mysteryCenter", 1))[0].localScale = new Vector3(12f, 1f, 12f);	// the mystery boxes' ground: the arena's middle, its scale their spread
 		Link(rule, 3);
 		rule.gameObject.AddComponent<MissionRuleManager>();
 	}
