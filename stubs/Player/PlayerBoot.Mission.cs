@@ -27,6 +27,8 @@ public static partial class PlayerBoot
 		Presses(pause, false, "OnResumeBtn");
 		Set(info, "m_charName", Child<SpriteText>(info.gameObject, "m_charName"));
 		Set(info, "m_charLevel", Child<SpriteText>(info.gameObject, "m_charLevel"));
+		Gauge<HeroLifeGage>(info.gameObject, "HeroLifeGage");	// the HUD's HP and MP bars
+		Gauge<HeroMPGage>(info.gameObject, "HeroMPGage");
 		GameObject hud = panels.gameObject;	// the HUD's controller on the UI manager's object, where the arena's panels look it up
 		BaseUiController baseUi = hud.AddComponent<BaseUiController>();
 		Set(baseUi, "m_scanPanels", false);
@@ -42,6 +44,11 @@ public static partial class PlayerBoot
 		SkillIconManager skillIcons = Child<SkillIconManager>(ui, "SkillIconManager");
 		for (int i = 0; i < 3; i++) Button(Child<UIIconSlot>(skillIcons.gameObject, "Slot" + i), skillIcons, "OnIconClick_" + (i + 1));
 		foreach (int code in new int[] { 101, 102 }) SkillPrefab(FileSystemUtil.skillIconPath + "Skill_Icon_", code);
+		foreach (int code in new int[] { 101, 102 })	// a skill's icon, which its slot greys out while MP is short
+		{
+			GameObject icon = Resources.Load(FileSystemUtil.skillIconPath + "Skill_Icon_" + code.ToString("0000")) as GameObject;
+			if (icon.GetComponent<UIIcon>() == null) icon.AddComponent<UIIcon>();
+		}
 		ItemIcons();	// the arms a character may wear
 		MissionFailController fail = Child<MissionFailController>(Child<UIPanel>(panels.gameObject, "MissionFailPanel").gameObject, "MissionFailController");
 		Set(fail, "m_baseController", baseUi);
@@ -83,13 +90,13 @@ public static partial class PlayerBoot
 		return go;
 	}
 
-	// The level's EffectManager: the damage numbers (a kind for each: the player's, an enemy's, a friend's, a miss ...) and the hit effects, blank prefabs.
+	// The level's EffectManager: the damage numbers (a kind for each: the player's, an enemy's, a friend's, a miss ..., a mystery box's text) and the hit effects, blank prefabs.
 	static void Effects()
 	{
 		GameObject go = new GameObject("EffectManager");
 		go.SetActive(false);
 		go.AddComponent<EffectManager>();
-		string[] numbers = new string[6], hits = new string[6];
+		string[] numbers = new string[7], hits = new string[6];
 		for (int i = 0; i < numbers.Length; i++)
 		{
 			GameObject number = Resources.Load(numbers[i] = "Data/Common/Prefabs/Effect/DamageNumber_" + i) as GameObject;
@@ -101,14 +108,18 @@ public static partial class PlayerBoot
 			Set(effect, "m_text", text);
 			Set(effect, "m_alphaChanger", Child(number, "AlphaChanger", typeof(VertexAlphaChanger), true));
 		}
-		for (int i = 0; i < hits.Length; i++)
-		{
-			GameObject hit = Resources.Load(hits[i] = "Data/Common/Prefabs/Effect/Hit_" + i) as GameObject;
-			if (hit.GetComponent<ComplexEffect>() == null) { hit.AddComponent<ComplexEffect>(); Child(hit, "Model", typeof(Animation), true); }
-		}
+		for (int i = 0; i < hits.Length; i++) hits[i] = Effect("Data/Common/Prefabs/Effect/Hit_" + i);
 		Set(Child<DamageEffectManager>(go, "DamageEffectManager"), "m_DamageEffects_Paths", numbers);
 		Set(Child<ComplexEffectManager>(go, "ComplexEffectManager"), "m_effect_Paths", hits);
 		go.SetActive(true);
+	}
+
+	// An effect's prefab: blank, with its ComplexEffect and its model's animation.
+	static string Effect(string path)
+	{
+		GameObject effect = Resources.Load(path) as GameObject;
+		if (effect.GetComponent<ComplexEffect>() == null) { effect.AddComponent<ComplexEffect>(); Child(effect, "Model", typeof(Animation), true); }
+		return path;
 	}
 
 	// A skill's prefab (the player's Skill_Icon_nnnn, a friend's Friend_Skill_nnnn): the skill with its parameters read from the active skill table by its code.
@@ -117,7 +128,8 @@ public static partial class PlayerBoot
 		GameObject go = Resources.Load(path + code.ToString("0000")) as GameObject;
 		if (go.GetComponent<BaseSkill>() != null) return;
 		BaseSkill skill = go.AddComponent<BaseSkill>();
-		Set(skill, "m_aniEffectPaths", new string[0]);
+		Set(skill, "m_aniEffectPaths", new string[] { Effect("Data/Common/Prefabs/Effect/Skill_" + code.ToString("0000")) });	// its effect, played where it strikes
+		Set(skill, "m_effectType", EffectType.Complex);
 		Set(skill, "m_loadParamsFromXML", true);
 		Set(skill, "m_skillCode", code);
 		Set(skill, "m_aniID", CHAR_ANI_INDEX.Skill_1);
@@ -143,11 +155,23 @@ public static partial class PlayerBoot
 		Fill(rank, "m_rankingChangeView", 2);
 		Fill(rank, "m_rankingChangeViewPanel", 2);
 		Button((UIButton)Get(rank, "m_okBtn"), rank, "OnOK");
-		main.m_mobGenTrans = new Transform[] { Child<Transform>(main.gameObject, "MobGen1"), Child<Transform>(main.gameObject, "MobGen2"), Child<Transform>(main.gameObject, "MobGen3") };
+		main.m_mobGenTrans = new Transform[3];
+		for (int i = 0; i < 3; i++)	// the spawn points, around the arena's middle
+			(main.m_mobGenTrans[i] = Child<Transform>(main.gameObject, "MobGen" + (i + 1))).position = Quaternion.Euler(0f, 120f * i, 0f) * new Vector3(0f, 0f, 8f);
 		main.gameObject.AddComponent<GameTimer>();
 		Npcs(main.npcMgr);
 		Set(main.npcMgr, "m_dropStarPaths", new string[] { Drop<DropStarTrigger>("Data/Common/Prefabs/Drop/Star") });	// the star a mob drops, one for the combo bound
 		Arena_Rule rule = main.gameObject.AddComponent<Arena_Rule>();
+		Set(rule, "m_missionState", MissionState.None);	// it waits for the enemy PCs' loading, then counts down
+		GameObject box = Resources.Load("Data/Common/Prefabs/Arena/MysteryBox") as GameObject;	// the mystery box: its trigger, and the size a job grows to with its attack buff
+		if (box.GetComponent<MysteryBoxTrigger>() == null)
+		{
+			box.AddComponent<Collider>();
+			Set(Link(box.AddComponent<MysteryBoxTrigger>(), 1, true), "m_sizeUpValue", new float[] { 1.3f, 1.3f, 1.3f, 1.3f });
+		}
+		Set(rule, "m_mysteryBoxPath", "Data/Common/Prefabs/Arena/MysteryBox");
+		GameObject buff = Resources.Load("Prefabs/UI/Scene/Arena/BuffIcon") as GameObject;	// a buff's icon on the arena's info, its picture and time left
+		if (buff.GetComponent<BuffIcon>() == null) Link(buff.AddComponent<BuffIcon>(), 2, true);
 		Set(rule, "m_useCashMode", true);	// the mobs and the enemy PCs are loaded ahead, the enemy PCs kept hidden until their wave
 		Set(rule, "m_xmlLoader", Child<ArenaDataLoader>(main.gameObject, "ArenaDataLoader"));
 		Set(Get(rule, "m_xmlLoader"), "m_dataURL", "Xml/ArenaData");
@@ -168,7 +192,7 @@ public static partial class PlayerBoot
 		}
 		Set(rule, "m_arenaRewardPanel", Link(rewards, 2));
 		Presses(rewards, false, "OnKeepGoing", "OnStop");
-		Fill(rule, "m_mysteryCenter", 1);
+		((Transform[])Fill(rule, "m_mysteryCenter", 1))[0].localScale = new Vector3(12f, 1f, 12f);	// the mystery boxes' ground: the arena's middle, its scale their spread
 		Link(rule, 3);
 		rule.gameObject.AddComponent<MissionRuleManager>();
 	}
@@ -281,6 +305,8 @@ public static partial class PlayerBoot
 		Set(npcs, "m_useSectorCollide", false);
 		Set(npcs, "m_dropItemObjPath", Drop<DropItemTrigger>("Data/Common/Prefabs/Drop/Item"));
 		Set(npcs, "m_dropCoinPath", new string[] { Drop<DropCoinTrigger>("Data/Common/Prefabs/Drop/Coin1"), Drop<DropCoinTrigger>("Data/Common/Prefabs/Drop/Coin2"), Drop<DropCoinTrigger>("Data/Common/Prefabs/Drop/Coin3") });
+		int[] coinValues = { 1, 5, 10 };	// the leaf each coin pays
+		for (int i = 0; i < coinValues.Length; i++) Set((Resources.Load("Data/Common/Prefabs/Drop/Coin" + (i + 1)) as GameObject).GetComponent<DropCoinTrigger>(), "m_coinValue", coinValues[i]);
 		Set(npcs.m_Generator = npcs.gameObject.AddComponent<NpcGenerator>(), "m_NpcMgr", npcs);
 		foreach (string mob in new string[] { "Mob_Pig", "Mob_ForestLord" })
 		{
@@ -409,7 +435,7 @@ public static partial class PlayerBoot
 		Set(info, "m_Sound", go.AddComponent<CharSoundManager>());
 		Set(info.soundMgr, "m_audioClips", Clips((int)EnumCharSoundType.Total));	// its footstep, death cry and last attack's shout
 		info.m_SelfTransform = go.transform;
-		Link(go.AddComponent<ActorCostumeChanger>(), 1, asset);
+		Link((ActorCostumeChanger)go.AddComponent(typeof(EnemyPCInfo).IsAssignableFrom(typeof(I)) ? typeof(EnemyCostumeChanger) : typeof(ActorCostumeChanger)), 1, asset);	// an enemy PC's arms itself
 		Set(info, "m_baseArmPath", "BaseArm_" + job);
 		Arm(Resources.Load("Data/Common/Prefabs/Char/Item/BaseArm_" + job) as GameObject);
 		Bound<BoundCheck>("TargetBoundaryBase");	// the PC's menu reach

@@ -10,9 +10,9 @@ public class FriendTests
 
 	// A Kakao player in town (the Kakao button's login, a character of the level given): its Kakao friends who play are the seeded players Mina and
 	// Joon (accounts of their Kakao ids); returns Mina's account.
-	internal static GameServer.Account KakaoPlayer(long uid, string nick, int level)
+	internal static GameServer.Account KakaoPlayer(long uid, string nick, int level, System.Action<GameServer.Account> before = null)
 	{
-		TownTests.InTown(uid.ToString(), nick, level, true);
+		TownTests.InTown(uid.ToString(), nick, level, true, before: before);
 		return ItemSession.Server(s => s.AccountByUid("10002"));
 	}
 
