@@ -1,5 +1,6 @@
-// The device's part of the start: the screen a player reads, and the taps, typed text and touches a player gives.
+// The device's part of the start: the screen a player reads, and the taps, typed text, touches and idle time a player gives.
 using System.Collections.Generic;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 
@@ -22,7 +23,9 @@ public static class Device
 		else if (verb == "type" && rest.Contains(" ")) said = Type(rest.Substring(0, rest.IndexOf(' ')), rest.Substring(rest.IndexOf(' ') + 1));
 		else if (verb == "touch" && n != null && n.Length == 2) said = Drag(new Vector2(n[0], n[1]), new Vector2(n[0], n[1]), 0);
 		else if (verb == "drag" && n != null && n.Length == 5) said = Drag(new Vector2(n[0], n[1]), new Vector2(n[2], n[3]), (int)n[4]);
-		else return "unknown command: " + line.Trim() + " (screen, press PATH, type PATH TEXT, touch X Y, drag X1 Y1 X2 Y2 FRAMES, frames N, quit)";
+		else if (verb == "pinch" && n != null && n.Length == 5) said = Pinch(new Vector2(n[0], n[1]), n[2], n[3], (int)n[4]);
+		else if (verb == "wait" && n != null && n.Length == 1 && n[0] >= 0) { Time.Pass(n[0]); said = null; }
+		else return "unknown command: " + line.Trim() + " (screen, press PATH, type PATH TEXT, touch X Y, drag X1 Y1 X2 Y2 FRAMES, pinch X Y FROM TO FRAMES, wait SECONDS, frames N, quit)";
 		if (said == null) EngineLoop.Run(FramesBetween);
 		return said ?? "ok";
 	}
@@ -36,15 +39,14 @@ public static class Device
 		return n;
 	}
 
-	// Taps a control on screen (a button calls what the scene wired to it, a toggle toggles, a list item selects); null when done, else why not.
+	// Taps a control on screen at its place (a button calls what the scene wired to it, a toggle toggles, a list item selects); null when done, else why not.
+	// An exception in what the tap calls is logged, as the frame loop logs one, and the device goes on.
 	public static string Press(string path)
 	{
 		Component control = Find(path);
 		if (control == null) return "no control on screen at " + path;
-		if (control is AutoSpriteControlBase) ((AutoSpriteControlBase)control).Press();
-		else if (control is UIListItemContainer) ((UIListItemContainer)control).Press();
-		else return path + " is a label, not a control";
-		return null;
+		if (!(control is AutoSpriteControlBase) && !(control is UIListItemContainer)) return path + " is a label, not a control";
+		return Tap(path, control, () => { if (control is AutoSpriteControlBase) ((AutoSpriteControlBase)control).Press(); else ((UIListItemContainer)control).Press(); });
 	}
 
 	// Enters text in a text field as the keyboard does, through the field's own checks.
@@ -52,7 +54,27 @@ public static class Device
 	{
 		UITextField field = Find(path) as UITextField;
 		if (field == null) return "no text field on screen at " + path;
-		field.Type(text);
+		return Tap(path, field, () => field.Type(text));
+	}
+
+	// The UI's hit test at the control's place: the nearest collider shown there takes the tap (nearer is a lower z); null when the control is that one.
+	static string Tap(string path, Component control, System.Action act)
+	{
+		Vector3 at = Area(control).center;
+		KeyValuePair<string, Component> front = new KeyValuePair<string, Component>(path, control);
+		float z = Area(control).min.z;
+		foreach (KeyValuePair<string, Component> one in Shown())
+		{
+			Bounds b = Area(one.Value);
+			if (!(one.Value is SpriteText) && one.Value.collider != null && b.min.z < z && at.x >= b.min.x && at.x <= b.max.x && at.y >= b.min.y && at.y <= b.max.y)
+			{
+				front = one;
+				z = b.min.z;
+			}
+		}
+		if (front.Value != control) return path + " is under " + front.Key + ": the tap does not reach it";
+		try { act(); }
+		catch (System.Exception e) { Debug.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e); }
 		return null;
 	}
 
@@ -72,18 +94,42 @@ public static class Device
 		return null;
 	}
 
+	// Two fingers about a point, apart by one distance, moving to the other over the frames given (along x), then up.
+	public static string Pinch(Vector2 at, float from, float to, int frames)
+	{
+		float last = from;
+		for (int i = 0; i <= frames + 1; i++)
+		{
+			float apart = i == 0 ? from : from + (to - from) * Mathf.Min(1f, (float)i / Mathf.Max(1, frames));
+			TouchPhase phase = i == 0 ? TouchPhase.Began : i > frames ? TouchPhase.Ended : TouchPhase.Moved;
+			Vector2 half = new Vector2(apart / 2f, 0f), moved = new Vector2((apart - last) / 2f, 0f);
+			Input.touches = new Touch[] { Touch(1, phase, at - half, Vector2.zero - moved), Touch(2, phase, at + half, moved) };
+			EngineLoop.Frame();
+			last = apart;
+		}
+		Input.touches = new Touch[0];
+		return null;
+	}
+
 	static void Finger(TouchPhase phase, Vector2 at, Vector2 delta)
 	{
+		Input.touches = new Touch[] { Touch(0, phase, at, delta) };
+		EngineLoop.Frame();
+	}
+
+	static Touch Touch(int finger, TouchPhase phase, Vector2 at, Vector2 delta)
+	{
 		Touch touch = new Touch();
+		touch.fingerId = finger;
 		touch.phase = phase;
 		touch.position = at;
 		touch.deltaPosition = delta;
 		touch.tapCount = 1;
-		Input.touches = new Touch[] { touch };
-		EngineLoop.Frame();
+		return touch;
 	}
 
-	// What a player sees: each panel shown with its visible controls and labels (path, kind, text).
+	// What a player sees: each panel shown with its visible controls and labels (path, kind, state or value, texts), then the characters in view with their
+	// screen places (a link the scene left blank, the base class itself, is none).
 	public static string Screen()
 	{
 		StringBuilder text = new StringBuilder();
@@ -95,13 +141,32 @@ public static class Device
 		{
 			if (one.Key == null) { text.AppendLine(group = "panel " + Group(one.Value)); continue; }
 			if (group == null) text.AppendLine(group = "outside panels");
-			SpriteText label = one.Value as SpriteText ?? one.Value.GetComponentInChildren<SpriteText>();
 			AutoSpriteControlBase control = one.Value as AutoSpriteControlBase;
-			string state = control is UIStateToggleBtn ? " state " + ((UIStateToggleBtn)control).StateNum : control is UIRadioBtn ? " " + ((UIRadioBtn)control).Value : "";
-			text.AppendLine("  " + one.Key + "  " + one.Value.GetType().Name + state + (control != null && !control.controlIsEnabled ? " (disabled)" : "")
-				+ (label != null && label.Text != "" ? "  \"" + label.Text.Replace("\n", "\\n") + "\"" : ""));
+			string state = control is UIStateToggleBtn ? " state " + ((UIStateToggleBtn)control).StateNum : control is UIRadioBtn ? " " + ((UIRadioBtn)control).Value
+				: control is UIProgressBar ? " value " + ((UIProgressBar)control).Value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) : "";
+			text.AppendLine("  " + one.Key + "  " + one.Value.GetType().Name + state + (control != null && !control.controlIsEnabled ? " (disabled)" : "") + Labels(one.Value));
+		}
+		Camera view = Camera.main;
+		foreach (BaseCharInfo one in view != null ? Object.FindObjectsOfType<BaseCharInfo>() : new BaseCharInfo[0])
+		{
+			Vector3 at = view.WorldToScreenPoint(one.transform.position);
+			if (one.GetType() == typeof(BaseCharInfo) || at.z <= 0f || at.x < 0f || at.y < 0f || at.x > UnityEngine.Screen.width || at.y > UnityEngine.Screen.height) continue;
+			if (group != "characters in view") text.AppendLine(group = "characters in view");
+			Manuable menu = one.GetComponent<Manuable>();
+			text.AppendLine("  " + Path(one.transform) + "  " + one.GetType().Name + "  \"" + one.charName + "\"" + (menu != null && menu.menuIcon != MenuNPCNameCard.Icon.None ? " card " + menu.menuIcon : "") + Labels(one)
+				+ "  at " + Mathf.RoundToInt(at.x) + " " + Mathf.RoundToInt(at.y));
 		}
 		return text.Length > 0 ? text.ToString().TrimEnd() : "nothing on screen";
+	}
+
+	// The texts shown on a label, or under a control, list row or character (a control under it shows its own).
+	static string Labels(Component one)
+	{
+		string said = "";
+		foreach (SpriteText label in one.GetComponentsInChildren<SpriteText>())
+			if (label.Text != "" && Visible(label) && (label == one || (!(one is SpriteText) && Control(label.transform) == Control(one.transform))))
+				said += "  \"" + label.Text.Replace("\n", "\\n") + "\"";
+		return said;
 	}
 
 	static Component Find(string path)
@@ -119,14 +184,33 @@ public static class Device
 		foreach (Transform t in Object.FindObjectsOfType<Transform>())
 		{
 			Component c = t.GetComponent<AutoSpriteControlBase>() ?? (Component)t.GetComponent<UIListItemContainer>() ?? t.GetComponent<SpriteText>();
-			if (c == null || !Visible(c)) continue;
-			if (c is SpriteText && (((SpriteText)c).Text == "" || Control(t.parent) != null)) continue;	// a control's label shows with its control
+			if (c == null || !Visible(c) || !OnScreen(Area(c))) continue;
+			if (c is SpriteText && (((SpriteText)c).Text == "" || Control(t) != null || Character(t))) continue;	// a control's or character's label shows with it
 			string path = Path(t);
 			int count;
 			seen[path] = count = seen.TryGetValue(path, out count) ? count + 1 : 1;
 			shown.Add(new KeyValuePair<string, Component>(count > 1 ? path + "#" + count : path, c));
 		}
 		return shown;
+	}
+
+	// Where a part shows in the UI's space (the screen's centre at 0, 0; a pixel a unit): its collider's box, or a unit's box at its place; a list's row where
+	// its list shows it (the list scrolls it in).
+	static Bounds Area(Component c)
+	{
+		Transform t = c.transform;
+		Vector3 at = t.position;
+		for (Transform up = t; up.parent != null; up = up.parent)
+			if (up.parent.GetComponent<UIScrollList>() != null) at -= up.parent.TransformPoint(up.localPosition) - up.parent.position;
+		Bounds box = c.collider != null ? c.collider.bounds : new Bounds(t.position, Vector3.one);
+		return new Bounds(box.center - t.position + at, box.size);
+	}
+
+	// A part moved beyond the screen's edges is not seen.
+	static bool OnScreen(Bounds b)
+	{
+		float w = UnityEngine.Screen.width / 2f, h = UnityEngine.Screen.height / 2f;
+		return b.max.x >= -w && b.min.x <= w && b.max.y >= -h && b.min.y <= h;
 	}
 
 	static string Group(Component c)
@@ -137,7 +221,7 @@ public static class Device
 
 	static bool Visible(Component c)
 	{
-		if ((c is Behaviour && !((Behaviour)c).enabled) || (c.collider != null && !c.collider.enabled)) return false;
+		if ((c is Behaviour && !((Behaviour)c).enabled) || (c.collider != null && !c.collider.enabled) || (c is SpriteText && c.renderer != null && !c.renderer.enabled)) return false;
 		for (Transform t = c.transform; t != null; t = t.parent)
 		{
 			UIPanelBase panel = t.GetComponent<UIPanelBase>();
@@ -154,7 +238,14 @@ public static class Device
 		return null;
 	}
 
-	static Component Control(Transform t)
+	static bool Character(Transform t)
+	{
+		for (; t != null; t = t.parent)
+			if (t.GetComponent<BaseCharInfo>() != null) return true;
+		return false;
+	}
+
+	static Transform Control(Transform t)
 	{
 		for (; t != null; t = t.parent)
 			if (t.GetComponent<AutoSpriteControlBase>() != null || t.GetComponent<UIListItemContainer>() != null) return t;

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.WWW: a real HTTP request through HttpClient (GET, or POST with bytes and headers) started at construction and finished on a thread pool thread; file:// URLs read the file.
+// A request to this machine (file://, a local listener such as the game server's stand-in) is answered before the constructor returns, so the frames after it see the same answer on every run.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -36,6 +37,9 @@ namespace UnityEngine
 			List<KeyValuePair<string, string>> headerList = headers != null ? new List<KeyValuePair<string, string>>(headers) : null;
 			CancellationToken token = m_cancel.Token;
 			Task.Run(() => Fetch(url, postData, headerList, token));
+			Uri uri;
+			if (Uri.TryCreate(url, UriKind.Absolute, out uri) && (uri.IsFile || uri.IsLoopback))
+				m_finished.Wait(TimeSpan.FromSeconds(30));
 		}
 
 

@@ -10,7 +10,7 @@ public class StaminaTests
 	[Fact]
 	public void StartsShortOfStaminaOrTicketsShowTheirPromptsAndTheTimersGiveThemBackOnTheServersClock()
 	{
-		int now = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		int now = GameServer.LocalGameServer.EnsureStarted().Now;
 		UserInfoSystem user = TownTests.InTown("stamina-short", "Tired", 5, before: a =>
 		{
 			(a.Chars[0].Stamina, a.Chars[0].LastStaminaCheck, a.Ticket, a.LastTicketCheck) = (4, now - 300 + 10, 0, now - 600 + 10);

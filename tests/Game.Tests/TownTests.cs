@@ -20,7 +20,7 @@ public class TownTests
 	// The account's state a player's earlier play would leave, where given, is set on the server before the login.
 	internal static UserInfoSystem InTown(string uid, string nick, int level, bool kakao = false, string friend = null, System.Action<GameServer.Account> before = null)
 	{
-		int now = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + GameServer.LocalGameServer.EnsureStarted().ClockAhead;	// today's visit counted
+		int now = GameServer.LocalGameServer.EnsureStarted().Now;	// today's visit counted
 		ItemSession.Server(s => s.NewAccount(uid, now).AddChar(s, nick, 1, level).Tut = 1006);
 		if (before != null)
 			ItemSession.Server(s => { before(s.AccountByUid(uid)); return 0; });
