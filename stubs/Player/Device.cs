@@ -44,6 +44,9 @@ public static class Device
 	public static string Press(string path)
 	{
 		Component control = Find(path);
+		List<KeyValuePair<string, GameObject>> gui = GUIButtons();
+		int button = gui.FindIndex(b => b.Key == path);
+		if (control == null && button >= 0) { EngineLoop.GUIPass(gui[button].Value, gui.FindAll(b => b.Value == gui[button].Value).IndexOf(gui[button])); return null; }
 		if (control == null) return "no control on screen at " + path;
 		if (!(control is AutoSpriteControlBase) && !(control is UIListItemContainer)) return path + " is a label, not a control";
 		return Tap(path, control, () => { if (control is AutoSpriteControlBase) ((AutoSpriteControlBase)control).Press(); else ((UIListItemContainer)control).Press(); });
@@ -146,6 +149,9 @@ public static class Device
 				: control is UIProgressBar ? " value " + ((UIProgressBar)control).Value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) : "";
 			text.AppendLine("  " + one.Key + "  " + one.Value.GetType().Name + state + (control != null && !control.controlIsEnabled ? " (disabled)" : "") + Labels(one.Value));
 		}
+		List<KeyValuePair<string, GameObject>> gui = GUIButtons();
+		for (int i = 0; i < gui.Count; i++)
+			text.AppendLine((i == 0 ? "GUI\n" : "") + "  " + gui[i].Key + "  GUILayout.Button  \"" + GUILayout.buttons[i].Value + "\"");
 		Camera view = Camera.main;
 		foreach (BaseCharInfo one in view != null ? Object.FindObjectsOfType<BaseCharInfo>() : new BaseCharInfo[0])
 		{
@@ -167,6 +173,16 @@ public static class Device
 			if (label.Text != "" && Visible(label) && (label == one || (!(one is SpriteText) && Control(label.transform) == Control(one.transform))))
 				said += "  \"" + label.Text.Replace("\n", "\\n") + "\"";
 		return said;
+	}
+
+	// The buttons the behaviours' OnGUI lays out, by their object's path and number there ("/GUI0", "/GUI1" ...).
+	static List<KeyValuePair<string, GameObject>> GUIButtons()
+	{
+		EngineLoop.GUIPass(null, 0);
+		List<KeyValuePair<string, GameObject>> found = new List<KeyValuePair<string, GameObject>>();
+		foreach (KeyValuePair<GameObject, string> b in GUILayout.buttons)
+			found.Add(new KeyValuePair<string, GameObject>(Path(b.Key.transform) + "/GUI" + found.FindAll(f => f.Value == b.Key).Count, b.Key));
+		return found;
 	}
 
 	static Component Find(string path)

@@ -1,4 +1,6 @@
-// Stand-in for the immediate-mode GUI: nothing is drawn here (OnGUI is never called), buttons are not pressed.
+// Stand-in for the immediate-mode GUI: nothing is drawn here; OnGUI runs when the device looks or taps (EngineLoop.GUIPass), GUILayout's buttons are recorded
+// and the one tapped reports its press.
+using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum TextAnchor { MiddleCenter = 4 }
@@ -41,7 +43,17 @@ namespace UnityEngine
 	{
 		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
 		public static void Label(string text, params GUILayoutOption[] options) { }
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+		// Stand-in only: the buttons the GUI pass laid out, each with the object whose OnGUI laid it out, and the one tapped in it (by its object and number there).
+		public static readonly List<KeyValuePair<GameObject, string>> buttons = new List<KeyValuePair<GameObject, string>>();
+		internal static GameObject s_owner, s_tapOwner;
+		internal static int s_tap;
+
+		public static bool Button(string text, params GUILayoutOption[] options)
+		{
+			if (s_owner == null) return false;
+			buttons.Add(new KeyValuePair<GameObject, string>(s_owner, text));
+			return s_owner == s_tapOwner && buttons.FindAll(b => b.Key == s_owner).Count - 1 == s_tap;
+		}
 		public static void Space(float pixels) { }
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
 		public static void EndHorizontal() { }

@@ -65,6 +65,14 @@ namespace UnityEngine
 	{
 	}
 
+	public class BoxCollider : Collider
+	{
+		public Vector3 center;
+		public Vector3 size = Vector3.one;
+		internal override Vector3 LocalCenter { get { return center; } }
+		internal override Vector3 LocalSize { get { return size; } }
+	}
+
 	// Moves its transform as asked, with no collisions; it always stands on the ground.
 	public class CharacterController : Collider
 	{

@@ -18,7 +18,8 @@ static class Player
 {
 	public static void Press(string path, int frames = 600)
 	{
-		Assert.True(EngineLoop.RunUntil(() => Device.Press(path) == null, frames), path + " is not on screen:\n" + Device.Screen());
+		string said = null;
+		Assert.True(EngineLoop.RunUntil(() => (said = Device.Press(path)) == null, frames), said + ":\n" + Device.Screen());
 	}
 
 	public static void Type(string path, string text)
