@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.WWW: a real HTTP request through HttpClient (GET, or POST with bytes and headers) started at construction and finished on a thread pool thread; file:// URLs read the file.
-// A request to this machine (file://, a local listener such as the game server's stand-in) is answered before the constructor returns, so the frames after it see the same answer on every run.
+// A request to this machine (file://, a local listener such as the game server's stand-in) is answered before the next frame runs, so the frames after it see
+// the same answer on every run.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,6 +26,7 @@ namespace UnityEngine
 		Texture2D m_texture;
 		AssetBundle m_assetBundle;
 		bool m_assetBundleMade;
+		int m_localFrame = -1;
 
 		public WWW(string url) : this(url, null, (IEnumerable<KeyValuePair<string, string>>)null) { }
 
@@ -39,17 +41,20 @@ namespace UnityEngine
 			Task.Run(() => Fetch(url, postData, headerList, token));
 			Uri uri;
 			if (Uri.TryCreate(url, UriKind.Absolute, out uri) && (uri.IsFile || uri.IsLoopback))
-				m_finished.Wait(TimeSpan.FromSeconds(30));
+				m_localFrame = Time.frameCount;
 		}
 
 
 		// Asked while the request runs, this waits up to one frame's time for it, so frames that poll a pending request keep pace with real time.
+		// A request to this machine is not done in the frame it was made in, and done in the next (which waits for its answer).
 		public bool isDone
 		{
 			get
 			{
+				if (m_localFrame == Time.frameCount)
+					return false;
 				if (!m_finished.IsSet)
-					m_finished.Wait(TimeSpan.FromSeconds(EngineLoop.FrameTime));
+					m_finished.Wait(TimeSpan.FromSeconds(m_localFrame >= 0 ? 30 : EngineLoop.FrameTime));
 				lock (m_lock) return m_done;
 			}
 		}

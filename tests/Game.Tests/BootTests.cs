@@ -36,6 +36,6 @@ public class BootTests
 		string[] said = System.Array.FindAll(output.ToString().Split('\n'), line => line.StartsWith("> "));
 		Assert.Equal("> panel GlobalUIManager(Clone)/MessageControllerPanel", said[0]);
 		Assert.Contains(">   UIManager/LoginSelectPanel/LoginSelectPanel/m_guestBtn  UIButton", said);
-		Assert.Equal(new[] { "> no control on screen at nowhere", "> unknown command: jump (screen, press PATH, type PATH TEXT, touch X Y, drag X1 Y1 X2 Y2 FRAMES, frames N, quit)" }, said[^2..]);
+		Assert.Equal(new[] { "> no control on screen at nowhere", "> unknown command: jump (screen, press PATH, type PATH TEXT, touch X Y, drag X1 Y1 X2 Y2 FRAMES, pinch X Y FROM TO FRAMES, wait SECONDS, frames N, quit)" }, said[^2..]);
 	}
 }

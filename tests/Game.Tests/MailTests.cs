@@ -16,7 +16,7 @@ public class MailTests
 	internal static MailListItem[] Mailbox()
 	{
 		TownTests.Press(Object.FindObjectOfType<NoticeIconController>(), "m_icons0");
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel.name == "MailboxPanel"; }, 600));
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "MailboxPanel"; }, 600));
 		return Object.FindObjectOfType<MailboxController>().GetComponentsInChildren<MailListItem>();
 	}
 

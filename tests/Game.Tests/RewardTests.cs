@@ -56,6 +56,7 @@ public class RewardTests
 		int caramel = user.caramel;
 		Player.Press("UIManager/SuggestReviewPanel/SuggestReviewPanelController/OKBtn");
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => me.Mails.Any(m => m.Type == RecvMailType.Tokens)); }, 300));
+		EngineLoop.Run(1);													// the answer, read on the device in the next frame
 		Assert.Equal("r88509_140221", SystemManager.Instance.localUserInfo.Info.lastReviewClientVer);
 		Assert.Equal((caramel, caramel), ItemSession.Server(s => (me.Caramel, user.caramel)));
 		Player.Sees(9103);													// the thanks, OK; the list closed; the mailbox's reward row, get

@@ -5,6 +5,7 @@ using Xunit;
 // Job 14: shops — item shop (through its panel and tooltip), the arena's recommended items, cash shop and charging (store purchase; the billing stand-in answers unpaid).
 public class ShopTests
 {
+	const string Notice = "GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_btns0";
 	const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
 
 	// Taps the shop's icon of the item, then the tooltip's buy button.
@@ -40,6 +41,7 @@ public class ShopTests
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return user.caramel == 0; }, 300));
 		Assert.Equal((0, 1), ItemSession.Server(s => (me.Caramel, me.Items.Count(i => i.Code == 1003))));
+		Player.Press(Notice);													// the purchase's notice, OK
 		int items = ItemSession.Server(s => me.Items.Count);
 		Player.Press(Recommended);
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
@@ -70,6 +72,7 @@ public class ShopTests
 			TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
 			Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return user.leaf == 500 + 500 * i; }, 300));
 			Assert.Equal((10 - 5 * i, 500 + 500 * i), ItemSession.Server(s => (me.Caramel, me.Leaf)));
+			Player.Press(Notice);
 		}
 		Player.Press(Charge + "Leaf/m_chargeLeafButtons0/m_button");
 		Player.Sees(1501);
