@@ -159,9 +159,10 @@ namespace GameServer
 			return JsonMapper.ToJson(new CryptedPacket { pack = PacketDef.Encrypt(json) });
 		}
 
-		// The stand-in's clock: the real time it started at, moved on with the device's clock (frames and waits), ClockAhead seconds on (a test moves it forward).
+		// The stand-in's clock: today's start (UTC) when the process began, moved on with the device's clock (frames and waits), ClockAhead seconds on (a test
+		// moves it forward); so a session run again the same day sees the same times.
 		public int ClockAhead;
-		private readonly long m_startTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - (long)UnityEngine.Time.deviceTime;
+		private readonly long m_startTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400 * 86400 - (long)UnityEngine.Time.deviceTime;
 		public int Now { get { return (int)(m_startTime + (long)UnityEngine.Time.deviceTime) + ClockAhead; } }
 
 		private RecvDataDefault Handle(ReqDataDefault req)

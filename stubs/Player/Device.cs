@@ -153,15 +153,17 @@ public static class Device
 		for (int i = 0; i < gui.Count; i++)
 			text.AppendLine((i == 0 ? "GUI\n" : "") + "  " + gui[i].Key + "  GUILayout.Button  \"" + GUILayout.buttons[i].Value + "\"");
 		Camera view = Camera.main;
+		List<string> characters = new List<string>();
 		foreach (BaseCharInfo one in view != null ? Object.FindObjectsOfType<BaseCharInfo>() : new BaseCharInfo[0])
 		{
 			Vector3 at = view.WorldToScreenPoint(one.transform.position);
 			if (one.GetType() == typeof(BaseCharInfo) || at.z <= 0f || at.x < 0f || at.y < 0f || at.x > UnityEngine.Screen.width || at.y > UnityEngine.Screen.height) continue;
-			if (group != "characters in view") text.AppendLine(group = "characters in view");
 			Manuable menu = one.GetComponent<Manuable>();
-			text.AppendLine("  " + Path(one.transform) + "  " + one.GetType().Name + "  \"" + one.charName + "\"" + (menu != null && menu.menuIcon != MenuNPCNameCard.Icon.None ? " card " + menu.menuIcon : "") + Labels(one)
+			characters.Add("  " + Path(one.transform) + "  " + one.GetType().Name + "  \"" + one.charName + "\"" + (menu != null && menu.menuIcon != MenuNPCNameCard.Icon.None ? " card " + menu.menuIcon : "") + Labels(one)
 				+ "  at " + Mathf.RoundToInt(at.x) + " " + Mathf.RoundToInt(at.y));
 		}
+		characters.Sort(System.StringComparer.Ordinal);
+		if (characters.Count > 0) text.AppendLine("characters in view\n" + string.Join("\n", characters));
 		return text.Length > 0 ? text.ToString().TrimEnd() : "nothing on screen";
 	}
 

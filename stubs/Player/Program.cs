@@ -10,6 +10,7 @@ public static class Program
 		int frames = 300;
 		foreach (string arg in args) if (char.IsDigit(arg[0])) frames = int.Parse(arg);
 		Application.platform = System.Array.IndexOf(args, "editor") >= 0 ? RuntimePlatform.WindowsEditor : RuntimePlatform.Android;
+		Random.seed = 1;	// the same session file gives the same run
 		if (System.Array.IndexOf(args, "stream") >= 0) PlayerBoot.Stream();
 		else PlayerBoot.Boot(true);
 		for (int i = 0; i < frames && !Application.isQuitting; i++)
