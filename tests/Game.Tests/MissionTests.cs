@@ -128,6 +128,8 @@ public class MissionTests
 		Assert.Equal(ActorStateID.DEAD, user.fsmAgent.GetCurState().ID);
 		rule.IncRescueCount();
 		Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);	// held back while dead
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("m_inputBlocker/m_mainPanel/m_blockerTop"), 300));	// the tutorial's blocker over all but the resurrection
+		Assert.Contains(" is under GlobalUIManager(Clone)/m_inputBlocker/m_mainPanel/m_blocker", Device.Press("UIManager/MissionFailPanel/MissionFailController/m_gotoTownBtn"));
 		Player.Press("UIManager/MissionFailPanel/MissionFailController/m_resurrectBtn");	// the fail panel's resurrection, the first death's free through its tutorial
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return user.alive; }, 300));
 		Assert.True(SystemManager.Instance.userInfo.tutorialDiedOnce);

@@ -36,6 +36,7 @@ public class StaminaTests
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns1");
 		Assert.Equal((4, 0), ItemSession.Server(s => (s.AccountByUid("stamina-short").Chars[0].Stamina, s.AccountByUid("stamina-short").Ticket)));
 
-		Assert.True(EngineLoop.RunUntil(() => stats.stamina == 5 && user.ticket == 1, 30 * 10 + 60));
+		Assert.Equal("ok", Device.Command("wait 10"));									// the phone left ten seconds: both clocks on
+		Assert.Equal((5, 1), (stats.stamina, user.ticket));
 	}
 }
