@@ -44,10 +44,14 @@ public static class Device
 	public static string Press(string path)
 	{
 		Component control = Find(path);
-		List<KeyValuePair<string, GameObject>> gui = GUIButtons();
-		int button = gui.FindIndex(b => b.Key == path);
-		if (control == null && button >= 0) { EngineLoop.GUIPass(gui[button].Value, gui.FindAll(b => b.Value == gui[button].Value).IndexOf(gui[button])); return null; }
-		if (control == null) return "no control on screen at " + path;
+		if (control == null)
+		{
+			List<KeyValuePair<string, GameObject>> gui = GUIButtons();
+			int button = gui.FindIndex(b => b.Key == path);
+			if (button < 0) return "no control on screen at " + path;
+			EngineLoop.GUIPass(gui[button].Value, gui.FindAll(b => b.Value == gui[button].Value).IndexOf(gui[button]));	// an OnGUI button reports its press
+			return null;
+		}
 		if (!(control is AutoSpriteControlBase) && !(control is UIListItemContainer)) return path + " is a label, not a control";
 		return Tap(path, control, () => { if (control is AutoSpriteControlBase) ((AutoSpriteControlBase)control).Press(); else ((UIListItemContainer)control).Press(); });
 	}
@@ -100,18 +104,24 @@ public static class Device
 	// Two fingers about a point, apart by one distance, moving to the other over the frames given (along x), then up.
 	public static string Pinch(Vector2 at, float from, float to, int frames)
 	{
+		Fingers(TouchPhase.Began, at, from, 0f);
 		float last = from;
-		for (int i = 0; i <= frames + 1; i++)
+		for (int i = 1; i <= frames; i++)
 		{
-			float apart = i == 0 ? from : from + (to - from) * Mathf.Min(1f, (float)i / Mathf.Max(1, frames));
-			TouchPhase phase = i == 0 ? TouchPhase.Began : i > frames ? TouchPhase.Ended : TouchPhase.Moved;
-			Vector2 half = new Vector2(apart / 2f, 0f), moved = new Vector2((apart - last) / 2f, 0f);
-			Input.touches = new Touch[] { Touch(1, phase, at - half, Vector2.zero - moved), Touch(2, phase, at + half, moved) };
-			EngineLoop.Frame();
+			float apart = from + (to - from) * i / frames;
+			Fingers(TouchPhase.Moved, at, apart, apart - last);
 			last = apart;
 		}
+		Fingers(TouchPhase.Ended, at, to, 0f);
 		Input.touches = new Touch[0];
 		return null;
+	}
+
+	static void Fingers(TouchPhase phase, Vector2 at, float apart, float moved)
+	{
+		Vector2 half = new Vector2(apart / 2f, 0f), step = new Vector2(moved / 2f, 0f);
+		Input.touches = new Touch[] { Touch(1, phase, at - half, Vector2.zero - step), Touch(2, phase, at + half, step) };
+		EngineLoop.Frame();
 	}
 
 	static void Finger(TouchPhase phase, Vector2 at, Vector2 delta)
