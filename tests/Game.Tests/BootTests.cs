@@ -19,23 +19,25 @@ public class BootTests
 		Assert.Equal("01_LogoAndLogin", Application.loadedLevelName);
 	}
 
-	// The start (in package mode, on a device that holds no packs yet) runs the commands standard input gives it after the boot frames: the screen,
-	// the download prompt's Yes, a tap on the logo, and one line for an unknown path or command.
+	// The start (in package mode, on a device that holds no packs yet) runs the README's session from standard input after the boot frames: the download,
+	// the agreement, a guest login, a new character, the tutorial skipped, the town's inventory; an unknown path or command answers in one line.
 	[Fact]
-	public void TheStartRunsThePlayersCommands()
+	public void TheStartRunsTheReadmesSession()
 	{
-		AgreementPanelController.Accepted = true;
 		if (System.IO.Directory.Exists(Application.persistentDataPath + "/Animus.app")) System.IO.Directory.Delete(Application.persistentDataPath + "/Animus.app", true);
+		string readme = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "../../../../../README.md"));
+		string session = readme.Split("```")[1].Trim();
 		System.IO.TextWriter console = System.Console.Out;
 		System.IO.StringWriter output = new System.IO.StringWriter();
-		System.Console.SetIn(new System.IO.StringReader("screen\npress GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_btns0\nframes 600\n"
-			+ "press UIManager/LogoPanel/TouchBtn\nscreen\npress nowhere\njump\nquit\nscreen\n"));
+		System.Console.SetIn(new System.IO.StringReader(session.Replace("\nquit", "\npress nowhere\njump\nquit") + "\nscreen\n"));
 		System.Console.SetOut(output);
 		try { Program.Main(new[] { "150" }); }
 		finally { System.Console.SetOut(console); }
 		string[] said = System.Array.FindAll(output.ToString().Split('\n'), line => line.StartsWith("> "));
 		Assert.Equal("> panel GlobalUIManager(Clone)/MessageControllerPanel", said[0]);
-		Assert.Contains(">   UIManager/LoginSelectPanel/LoginSelectPanel/m_guestBtn  UIButton", said);
+		Assert.Contains(">   GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_msgText  SpriteText  \"Play the tutorial now?\"", said);
+		Assert.Contains(">   UIManager/InventoryPanel/InventoryCtrler/CloseBtn  UIButton", said);
+		Assert.Contains(said, line => line.StartsWith(">   TownSceneMain/NpcManager/MissionListNpc  NpcInfo  \"MissionListNpc\" card Mission  at "));	// the town's NPCs in view
 		Assert.Equal(new[] { "> no control on screen at nowhere", "> unknown command: jump (screen, press PATH, type PATH TEXT, touch X Y, drag X1 Y1 X2 Y2 FRAMES, pinch X Y FROM TO FRAMES, wait SECONDS, frames N, quit)" }, said[^2..]);
 	}
 }
