@@ -24,6 +24,8 @@ public class BootTests
 	[Fact]
 	public void TheStartRunsTheReadmesSession()
 	{
+		AndroidMessageLayer.DeviceId = "readme-session";											// a device of its own, not yet agreed
+		AgreementPanelController.Accepted = false;
 		if (System.IO.Directory.Exists(Application.persistentDataPath + "/Animus.app")) System.IO.Directory.Delete(Application.persistentDataPath + "/Animus.app", true);
 		string readme = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "../../../../../README.md"));
 		string session = readme.Split("```")[1].Trim();

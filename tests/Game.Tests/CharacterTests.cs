@@ -40,13 +40,13 @@ public class CharacterTests
 	[Fact]
 	public void FirstCharacterIsCreatedWithItsNameAndSelected()
 	{
-		UserInfoSystem user = FirstCharacter("char-first", "Hana");
+		UserInfoSystem user = FirstCharacter("char-first", "Hanul");
 
 		GameServer.ServerState state = GameServer.LocalGameServer.EnsureStarted().State;
 		lock (state)
 		{
 			GameServer.Character made = state.AccountByUid("char-first").Chars[0];
-			Assert.Equal("Hana", made.Nick);
+			Assert.Equal("Hanul", made.Nick);
 			Assert.Equal(1, made.Job);
 			Assert.Equal(made.CIdx, user.cIdx);
 		}
