@@ -7,32 +7,35 @@ public class BootTests
 	[Fact]
 	public void TheIntroShowsItsLogoThenMovesOnToTheLoginsLogoPanel()
 	{
+		AgreementPanelController.Accepted = true;
 		PlayerBoot.Boot();
 		IntroSceneMain intro = Object.FindObjectOfType<IntroSceneMain>();
 		GUITexture logo = intro.transform.Find("Logo").GetComponent<GUITexture>();
 		Assert.True(EngineLoop.RunUntil(() => logo.texture != null, 60));
 		Assert.DoesNotContain("UIManager/LogoPanel", Device.Screen());
-		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("UIManager/LogoPanel/TouchBtn"), 300));
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("UIManager/LogoPanel/TouchBtn"), 300), Device.Screen());
 		Assert.Equal("01_LogoAndLogin", Application.loadedLevelName);
 	}
 
-	// The start (in package mode, on a device that holds no packs yet) runs the commands standard input gives it after the boot frames: the screen,
-	// the download prompt's Yes, a tap on the logo, and one line for an unknown path or command.
+	// The start (in package mode, on a device that holds no packs yet) runs the README's session from standard input after the boot frames: the download,
+	// the agreement, a guest login, a new character, the tutorial skipped, the town's inventory, printing what the README shows.
 	[Fact]
-	public void TheStartRunsThePlayersCommands()
+	public void TheStartRunsTheReadmesSession()
 	{
-		AgreementPanelController.Accepted = true;
+		AndroidMessageLayer.DeviceId = "readme-session";											// a device of its own, not yet agreed
+		AgreementPanelController.Accepted = false;
 		if (System.IO.Directory.Exists(Application.persistentDataPath + "/Animus.app")) System.IO.Directory.Delete(Application.persistentDataPath + "/Animus.app", true);
+		string readme = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "../../../../../README.md"));
+		string session = readme.Split("```")[1].Trim();
 		System.IO.TextWriter console = System.Console.Out;
 		System.IO.StringWriter output = new System.IO.StringWriter();
-		System.Console.SetIn(new System.IO.StringReader("screen\npress GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_btns0\nframes 600\n"
-			+ "press UIManager/LogoPanel/TouchBtn\nscreen\npress nowhere\njump\nquit\nscreen\n"));
+		System.Console.SetIn(new System.IO.StringReader(session));
 		System.Console.SetOut(output);
 		try { Program.Main(new[] { "150" }); }
 		finally { System.Console.SetOut(console); }
 		string[] said = System.Array.FindAll(output.ToString().Split('\n'), line => line.StartsWith("> "));
-		Assert.Equal("> panel GlobalUIManager(Clone)/MessageControllerPanel", said[0]);
-		Assert.Contains(">   UIManager/LoginSelectPanel/LoginSelectPanel/m_guestBtn  UIButton", said);
-		Assert.Equal(new[] { "> no control on screen at nowhere", "> unknown command: jump (screen, press PATH, type PATH TEXT, touch X Y, drag X1 Y1 X2 Y2 FRAMES, frames N, quit)" }, said[^2..]);
+		foreach (string shown in readme.Split("```")[3].Trim().Split('\n'))				// each line the README shows printed, in the order shown
+			if (shown != "...")
+				said = said[(System.Array.IndexOf(said, shown) is int at && at >= 0 ? at : throw new Xunit.Sdk.XunitException(shown + " not printed"))..];
 	}
 }

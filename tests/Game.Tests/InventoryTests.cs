@@ -122,7 +122,8 @@ public class InventoryTests
 	// A tap on the bag's locked row that can be bought, then yes on the price prompt.
 	static void Expand(InventoryCtrler inven, System.Func<bool> done)
 	{
-		foreach (InventoryLockItem row in inven.GetComponentsInChildren<InventoryLockItem>()) TownTests.Press(row, "m_blocker");
+		foreach (InventoryLockItem row in inven.GetComponentsInChildren<InventoryLockItem>())	// the rows in turn until one asks
+			if (!GlobalUIManager.instance.MessageBox.isShown) TownTests.Press(row, "m_blocker");
 		Answer(done);
 	}
 

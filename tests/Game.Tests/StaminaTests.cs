@@ -10,7 +10,7 @@ public class StaminaTests
 	[Fact]
 	public void StartsShortOfStaminaOrTicketsShowTheirPromptsAndTheTimersGiveThemBackOnTheServersClock()
 	{
-		int now = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		int now = GameServer.LocalGameServer.EnsureStarted().Now;
 		UserInfoSystem user = TownTests.InTown("stamina-short", "Tired", 5, before: a =>
 		{
 			(a.Chars[0].Stamina, a.Chars[0].LastStaminaCheck, a.Ticket, a.LastTicketCheck) = (4, now - 300 + 10, 0, now - 600 + 10);
@@ -36,6 +36,7 @@ public class StaminaTests
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns1");
 		Assert.Equal((4, 0), ItemSession.Server(s => (s.AccountByUid("stamina-short").Chars[0].Stamina, s.AccountByUid("stamina-short").Ticket)));
 
-		Assert.True(EngineLoop.RunUntil(() => stats.stamina == 5 && user.ticket == 1, 30 * 10 + 60));
+		Assert.Equal("ok", Device.Command("wait 10"));									// the phone left ten seconds: both clocks on
+		Assert.Equal((5, 1), (stats.stamina, user.ticket));
 	}
 }

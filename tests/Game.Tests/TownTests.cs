@@ -20,7 +20,7 @@ public class TownTests
 	// The account's state a player's earlier play would leave, where given, is set on the server before the login.
 	internal static UserInfoSystem InTown(string uid, string nick, int level, bool kakao = false, string friend = null, System.Action<GameServer.Account> before = null)
 	{
-		int now = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		int now = GameServer.LocalGameServer.EnsureStarted().Now;
 		ItemSession.Server(s => { GameServer.Account a = s.NewAccount(uid, now); a.LastVisitDay = now / 86400; return a.AddChar(s, nick, 1, level).Tut = 1006; });	// today's visit counted
 		if (before != null)
 			ItemSession.Server(s => { before(s.AccountByUid(uid)); return 0; });
@@ -82,9 +82,9 @@ public class TownTests
 	[Fact]
 	public void ChangingTownPaysTheMigrationPriceAndReloads()
 	{
-		UserInfoSystem user = InTown("town-change", "Tomo");
+		UserInfoSystem user = InTown("town-change", "Tomo", 10);			// the new town opens at level 10
 		Assert.Equal(30, user.selectedChar.staminaMax);
-		PcParameter stats = (PcParameter)SystemManager.Instance.characterSceneMain.mainPC.parameter;	// level 1: its attack, defence and MP through the passive skills' rows
+		PcParameter stats = (PcParameter)SystemManager.Instance.characterSceneMain.mainPC.parameter;	// its attack, defence and MP through the passive skills' rows
 		Assert.True(stats.AttackPointBase > 0 && stats.DefencePointBase > 0 && stats.maxMP > 0);
 		int caramel = user.caramel;
 		Press(Object.FindObjectOfType<TownInfoController>(), "m_newTownBtn");		// the new town button, then its panel's migrate
@@ -98,16 +98,9 @@ public class TownTests
 			Assert.Equal(user.caramel, state.AccountByUid("town-change").Caramel);
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "03_Loading", 300));
 
-		// In the new town a second move is refused: nothing is paid on either side and both keep the new town.
+		// In the new town, the new town button is gone.
 		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain && ((TownSceneMain)SystemManager.Instance.sceneMain).ready, 600));
 		Assert.Equal("04_Town_2", Application.loadedLevelName);
-		caramel = user.caramel;
-		Press(Object.FindObjectOfType<TownInfoController>(), "m_newTownBtn");
-		Press(Object.FindObjectOfType<NewTownPanelController>(), "MigrateBtn");
-		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return GlobalUIManager.instance.MessageBox.isShown; }, 300));
-		Assert.Equal(DefaultDBAccessor.Instance.PopupTable.GetPreloadedRow(5008).text, GlobalUIManager.instance.MessageBox.transform.Find("m_msgText").GetComponent<SpriteText>().Text);	// the refusal's popup
-		lock (state)
-			Assert.Equal((caramel, 1), (state.AccountByUid("town-change").Caramel, state.AccountByUid("town-change").TownCode));
-		Assert.Equal((caramel, 1), (user.caramel, user.townCode));
+		Assert.StartsWith("no control on screen", Device.Press("TownSceneMain/m_townInfoController/m_newTownBtn"));
 	}
 }

@@ -27,6 +27,7 @@ public class TutorialTests
 		Assert.Equal("2-Access", ((TutorialUserDefined)seq.Next()).ID);
 		Assert.Equal(TutorialSeqChunkType.UnlockNpcMenu, seq.Next().Type);
 		Assert.Equal("2-MissionList", ((TutorialUserDefined)seq.Next()).ID);
+		Assert.Equal(TutorialSeqChunkType.UnlockUI, seq.Next().Type);				// the blocker let go once the first mission is picked
 		Assert.Null(seq.Next());
 
 		foreach (int state in new int[] { 101, 200, 201, 202, 300, 301, 302, 303, 304, 305, 400, 401, 500, 501, 502, 503, 600, 601, 700, 701, 702, 703, 801,
@@ -84,7 +85,8 @@ public class TutorialTests
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return tutorial.UserDefinedChunkID == "2-MissionList"; }, 600));
 		MissionListPanelController missions = Object.FindObjectOfType<MissionListPanelController>();
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return Field<UIStateToggleBtn>(missions, "m_firstMissionBtn") != null; }, 600));
-		Field<UIStateToggleBtn>(missions, "m_firstMissionBtn").Press();
+		EngineLoop.Run(2);																// the blocker over all but the first mission, a frame on
+		Player.Press(Field<UIStateToggleBtn>(missions, "m_firstMissionBtn"));
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return tutorial.MajorState == 202; }, 600));
 		Assert.Equal(MENU_TYPE.None, tutorial.availableNpcMenu);
 		Assert.Equal(201, user.tutorialStateFromServer);
