@@ -1,6 +1,7 @@
 using UnityEngine;
+using System.Collections.Generic;
 
-// A bomb thrown by a BombSkill: flies in an arc to its point, then shows the skill's explosion and hides.
+// A bomb thrown by a BombSkill: flies in an arc to its point, then shows the skill's explosion, hits what its thrower may attack within its range, and hides.
 public class Bomb : MonoBehaviour
 {
 	[SerializeField]
@@ -10,6 +11,8 @@ public class Bomb : MonoBehaviour
 
 	private BombSkill m_ownerSkill;
 
+	private float m_range;
+	private Char_Identity m_ownerIdentity;
 	private bool m_flying = false;
 	private float m_flyStart;
 	private Vector3 m_from;
@@ -23,6 +26,8 @@ public class Bomb : MonoBehaviour
 
 	public void Initialize(float range, Char_Identity ownerIdentity)
 	{
+		m_range = range;
+		m_ownerIdentity = ownerIdentity;
 		m_flying = false;
 	}
 
@@ -53,7 +58,16 @@ public class Bomb : MonoBehaviour
 	void Explode()
 	{
 		if (m_ownerSkill != null)
+		{
 			AniEffect.Generate(transform.position, Quaternion.identity, m_ownerSkill.GetExplodeEffectPath());
+			HashSet<BaseCombatAgent> targets = new HashSet<BaseCombatAgent>();
+			SystemManager.Instance.characterSceneMain.npcMgr.ScanInRange(transform.position, m_range, targets);
+			BaseCharInfo thrower = m_ownerSkill.ownerChar;
+			bool vib = false;
+			foreach (BaseCombatAgent target in targets)	// each one hit as by the skill itself: its damage, number and hit effects
+				if (target.m_CharInfo.CanAttackable(m_ownerIdentity))
+					thrower.m_combatAgent.OnMeleeSkillOne(target, thrower.GetWeapon(0), m_ownerSkill, ref vib);
+		}
 		foreach (Renderer r in GetComponentsInChildren<Renderer>())
 			r.enabled = false;
 	}

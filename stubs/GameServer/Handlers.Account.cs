@@ -228,7 +228,7 @@ namespace GameServer
 
 		private static RecvSkillInfoData[] Skills(Character ch)
 		{
-			return ch.Skills.Select(s => new RecvSkillInfoData { code = s.Key, level = s.Value, sType = s.Key == ServerState.SkillCodes[0] ? Skill_Type.ACTIVE : Skill_Type.PASSIVE }).ToArray();
+			return ch.Skills.Where(s => s.Value > 0 || ServerState.Passive(s.Key)).Select(s => new RecvSkillInfoData { code = s.Key, level = s.Value, sType = ServerState.Passive(s.Key) ? Skill_Type.PASSIVE : Skill_Type.ACTIVE }).ToArray();	// the active skills learned
 		}
 	}
 }

@@ -143,7 +143,7 @@ namespace GameServer
 			Character ch = c.NeedChar();
 			return ch.Skills.Select(s => new RecvSkillListData
 			{
-				code = s.Key, sType = s.Key == ServerState.SkillCodes[0] ? 0 : 1, level = s.Value, name = string.Empty, msg = string.Empty,
+				code = s.Key, sType = ServerState.Passive(s.Key) ? 1 : 0, level = s.Value, name = string.Empty, msg = string.Empty,
 				reqLevel = s.Value + 1, leaf = State.SkillUpLeaf * (s.Value + 1), caramel = State.SkillUpCaramel,
 			}).ToArray();
 		}

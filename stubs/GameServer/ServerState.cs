@@ -20,6 +20,9 @@ namespace GameServer
 			{ 3, new[] { 2, 1, 2001, 1002 } }, { 4, new[] { 3, 1, 1002, 2001 } }, { 5, new[] { 3, 2, 1003, 1001 } },
 		};
 		public static readonly int[] SkillCodes = { 101, 102 };
+		// Each job's own active skills (Resources/Xml/SkillList.xml), learned in the skill panel from level 0: job -> codes.
+		public static readonly Dictionary<int, int[]> JobSkills = new Dictionary<int, int[]> { { 1, new[] { 1101, 1102 } }, { 2, new[] { 2101 } }, { 3, new[] { 3101 } }, { 4, new int[0] } };
+		public static bool Passive(int code) { return code == SkillCodes[1]; }
 
 		// The constants the "Where" answer hands the client, used by the handlers too.
 		public int TicketMax = 5, SearchTickets = 1, ArenaTickets = 1, MissionStamina = 5, StaminaMax = 30, MaxLevel = 30;
@@ -136,8 +139,7 @@ namespace GameServer
 		public Character AddChar(ServerState s, string nick, int job, int level)
 		{
 			Character c = new Character { CIdx = s.NextCIdx++, UIdx = UIdx, Nick = nick, Job = job, Level = level, Exp = ServerState.ExpFor(level), Stamina = s.StaminaMax, RegDate = RegDate };
-			foreach (int code in ServerState.SkillCodes)
-				c.Skills[code] = code == ServerState.SkillCodes[0] ? 1 : 0;
+			c.NewSkills();
 			c.Missions[1] = StageMissionState.Open;
 			Chars.Add(c);
 			if (string.IsNullOrEmpty(Name))
@@ -152,6 +154,14 @@ namespace GameServer
 		public string Nick;
 		public Dictionary<int, int> Skills = new Dictionary<int, int>();   // code -> level
 		public Dictionary<int, StageMissionState> Missions = new Dictionary<int, StageMissionState>();
+
+		// A new character's skills: the common strike learned, the passive and its job's own not yet.
+		public void NewSkills()
+		{
+			Skills.Clear();
+			foreach (int code in ServerState.SkillCodes.Concat(ServerState.JobSkills[Job]))
+				Skills[code] = code == ServerState.SkillCodes[0] ? 1 : 0;
+		}
 	}
 
 	public class Item

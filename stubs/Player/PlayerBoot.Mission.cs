@@ -41,7 +41,7 @@ public static partial class PlayerBoot
 		// the HUD's skill slots (CombatSkillManager finds them by name), each tap running its skill
 		SkillIconManager skillIcons = Child<SkillIconManager>(ui, "SkillIconManager");
 		for (int i = 0; i < 3; i++) Button(Child<UIIconSlot>(skillIcons.gameObject, "Slot" + i), skillIcons, "OnIconClick_" + (i + 1));
-		foreach (int code in new int[] { 101, 102 }) SkillPrefab(FileSystemUtil.skillIconPath + "Skill_Icon_", code);
+		foreach (int code in SkillCodes) SkillPrefab(FileSystemUtil.skillIconPath + "Skill_Icon_", code);
 		ItemIcons();	// the arms a character may wear
 		MissionFailController fail = Child<MissionFailController>(Child<UIPanel>(panels.gameObject, "MissionFailPanel").gameObject, "MissionFailController");
 		Set(fail, "m_baseController", baseUi);
@@ -139,12 +139,13 @@ public static partial class PlayerBoot
 	{
 		GameObject go = Resources.Load(path + code.ToString("0000")) as GameObject;
 		if (go.GetComponent<BaseSkill>() != null) return;
-		BaseSkill skill = go.AddComponent<BaseSkill>();
+		BaseSkill skill = (BaseSkill)go.AddComponent(SkillClass(code));
 		Set(skill, "m_aniEffectPaths", new string[0]);
 		Set(skill, "m_loadParamsFromXML", true);
 		Set(skill, "m_skillCode", code);
 		Set(skill, "m_aniID", CHAR_ANI_INDEX.Skill_1);
 		Set(skill, "m_damageZonePath", FileSystemUtil.m_boundPath + Bound<SkillBound>("SkillBoundary"));	// the reach it hits in
+		SkillValues(skill, code);
 	}
 
 	// 06_Arena: the mission level's objects with ArenaSceneMain (three spawn points) and the arena's result panel; Arena_Rule with its timer, wave data loader and panels.
@@ -324,7 +325,7 @@ public static partial class PlayerBoot
 			GameObject go = Resources.Load("Data/Common/Prefabs/Char/PC/Enemy/Enemy_" + enemy.jobString) as GameObject;
 			if (go.GetComponent<EnemyPCInfo>() == null) Npc<EnemyPCInfo>(go, job, Char_Identity.Mob);
 		}
-		SkillPrefab(FileSystemUtil.m_FriendSkillPath, 101);	// the friends' and enemy PCs' active skill
+		foreach (int code in SkillCodes) SkillPrefab(FileSystemUtil.m_FriendSkillPath, code);	// the friends' and enemy PCs' skills
 	}
 
 	// A drop's prefab: blank, with its collider, landing sound and trigger.
@@ -427,7 +428,7 @@ public static partial class PlayerBoot
 		// the clips' event frames: each attack's hit, the skill's hit (a full action), the run's footstep
 		AnimationEventConnector events = model.gameObject.AddComponent<AnimationEventConnector>();
 		Set(events, "m_AttackAniEvents", new AttackAniEventInfo[] { AniEvent<AttackAniEventInfo>(CHAR_ANI_INDEX.AN_ATK_01), AniEvent<AttackAniEventInfo>(CHAR_ANI_INDEX.AN_ATK_02) });
-		Set(events, "m_SkillAniEventFrams", new SkillAniEventInfo[] { AniEvent<SkillAniEventInfo>(CHAR_ANI_INDEX.Skill_1) });
+		Set(events, "m_SkillAniEventFrams", SkillAniEvents());
 		Set(events, "m_FootStepAniEventFrams", new DefaultAniEventInfo[] { AniEvent<DefaultAniEventInfo>(CHAR_ANI_INDEX.Run) });
 		Transform bone = model.transform;
 		foreach (string part in Find_char_bone_names.Bone_String[(int)Bone_ID.ApproxBody_SPINE].Split('/')) bone = (Transform)Child(bone.gameObject, part, typeof(Transform), asset);

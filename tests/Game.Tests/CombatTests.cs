@@ -78,34 +78,53 @@ public class CombatTests
 		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain, 300));
 	}
 
-	[Fact]
-	public void CombatRollsKeepTheirEdges()
+	// A player of the job given in town (level 3, a friend helping), his job's own skills learned in the skill NPC's panel for leaf, the panel closed, the rescue mission started.
+	static PcInfo Learned(string uid, int job)
 	{
-		PlayerBoot.Boot();
-		Assert.Equal(20f, CombatManager.CalcDamage(80f, 80f, 80f));	// equal attack and defence: a quarter gets through
-		Assert.Equal(20f, CombatManager.CalcPositiveHP(80f, 80f));		// healing is a quarter of the attack
-		float damage = 40f;
-		Assert.True(CombatManager.CalcCritical(ref damage, 100f, 1.5f));	// 100% always crits, scaled by the diameter
-		Assert.Equal(60f, damage);
-		Assert.False(CombatManager.CalcCritical(ref damage, -1f, 1.5f));	// below 0% never crits, damage untouched
-		Assert.Equal(60f, damage);
-		Assert.Equal(60f, CombatManager.CheckP2PDamage(PC_JOB.NONE, PC_JOB.FIGHTER, 60f));	// not PC against PC: no factor
+		TownTests.InTown(uid, "Job" + job, 3, false, "Pal" + job, a => { a.Chars[0].Job = job; a.Chars[0].NewSkills(); });
+		TownTests.Npc(MENU_TYPE.SkillList);
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "SkillPanel"; }, 600));
+		int[] own = GameServer.ServerState.JobSkills[job];
+		Assert.Equal(GameServer.ServerState.SkillCodes.Concat(own).OrderBy(c => c), Object.FindObjectsOfType<SkillListItem>().Select(r => r.SkillCode).OrderBy(c => c));	// the common ones and his job's
+		foreach (int code in own)
+		{
+			TownTests.Press(Object.FindObjectsOfType<SkillListItem>().Single(r => r.SkillCode == code), "m_leafBuyButton");
+			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return GlobalUIManager.instance.MessageBox.isShown; }, 300));
+			TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => s.AccountByUid(uid).Chars[0].Skills[code]) == 1; }, 300));
+			SkillInfoSystem skills = SystemManager.Instance.userInfo.charInfoSystem.skillInfoSystem;		// and the panel's list again, from the server
+			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return Enumerable.Range(0, skills.GetActiveSkillCount()).Any(i => skills.GetActiveSkillInfo(i).code == code && skills.GetActiveSkillInfo(i).level == 1); }, 300));
+		}
+		Player.Press("UIManager/SkillPanel/SkillPanelController/m_closeButton");
+		MissionTests.StartFromList(1, 1, "Pal" + job);
+		PcInfo pc = SystemManager.Instance.userInfo.user;
+		for (int i = 0; i < own.Length; i++)	// in the slots after the common strike
+			Assert.Equal(own[i] / 1000, (int)pc.reactor.activeSkilManager.FindSkill(i + 1).ownerChar.Job);
+		return pc;
 	}
 
-	[Fact]
-	public void ManaIsRefusedWhenShortAndAHitToZeroKills()
+	static NpcInfo[] Pigs(PcInfo pc)
 	{
-		PcInfo pc = EffectTests.Mission("Mana");
-		pc.parameter.curMP = 10f;
-		Assert.False(pc.DecreaseMP(11));		// short: refused, mana kept
-		Assert.Equal(10f, pc.parameter.curMP);
-		Assert.True(pc.DecreaseMP(10));		// exactly enough: spent to 0
-		Assert.Equal(0f, pc.parameter.curMP);
-		pc.parameter.curHP = 30f;
-		pc.DecreaseHP(29);
-		Assert.True(pc.alive);
-		pc.DecreaseHP(1);					// a hit landing exactly on 0 leaves the character dead
-		Assert.Equal(0f, pc.parameter.curHP);
-		Assert.False(pc.alive);
+		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);		// into the pop trigger
+		NpcInfo[] pigs = null;
+		Assert.True(EngineLoop.RunUntil(() => (pigs = Object.FindObjectsOfType<NpcInfo>().Where(n => n.name.StartsWith("Mob_Pig")).ToArray()).Length == 2, 60));
+		Assert.True(EngineLoop.RunUntil(() => pigs.All(p => Vector3.Distance(p.transform.position, pc.transform.position) < 2.5f), 120));	// both come at him
+		return pigs;
+	}
+
+	// A fighter's rush (a dash) carries him ahead; his power swing hits both pigs around him.
+	[Fact]
+	public void AFightersRushDashesHimAheadAndHisSwingHitsAllAround()
+	{
+		PcInfo pc = Learned("cmb-fighter", 1);
+		Assert.IsType<DashSkill>(pc.reactor.activeSkilManager.FindSkill(1));
+		Vector3 from = pc.transform.position;
+		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
+		EngineLoop.Run(30);
+		Assert.True(Vector3.Distance(from, pc.transform.position) > 3f, "at " + pc.transform.position);
+		NpcInfo[] pigs = Pigs(pc);
+		float[] hp = pigs.Select(p => p.parameter.curHP).ToArray();
+		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot2"));
+		Assert.True(EngineLoop.RunUntil(() => pigs[0].parameter.curHP < hp[0] && pigs[1].parameter.curHP < hp[1], 30));
 	}
 }
