@@ -43,7 +43,7 @@ public static partial class PlayerBoot
 				Set(skill, "m_bullet", bullet);
 				break;
 			case 3101:
-				Set(skill, "m_attackableRange", 6f);
+				Set(skill, "m_attackableRange", 3f);	// thrown 3 ahead (or at the target), bursting 3 around
 				Set(skill, "m_effactableRange", 3f);
 				Set(skill, "m_aniEffectPaths", new string[] { "Data/Common/Prefabs/Effect/Explode" });
 				GameObject bomb = Resources.Load("Data/Common/Prefabs/Char/Skill/Bomb/FireBomb") as GameObject;

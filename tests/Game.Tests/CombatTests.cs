@@ -127,4 +127,17 @@ public class CombatTests
 		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot2"));
 		Assert.True(EngineLoop.RunUntil(() => pigs[0].parameter.curHP < hp[0] && pigs[1].parameter.curHP < hp[1], 30));
 	}
+
+	// A mage's fire bomb flies to the pigs and bursts on both.
+	[Fact]
+	public void AMagesBombBurstsOnThePigsAroundWhereItLands()
+	{
+		PcInfo pc = Learned("cmb-mage", 3);
+		Assert.IsType<BombSkill>(pc.reactor.activeSkilManager.FindSkill(1));
+		NpcInfo[] pigs = Pigs(pc);
+		float[] hp = pigs.Select(p => p.parameter.curHP).ToArray();
+		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<Bomb>() != null, 10));
+		Assert.True(EngineLoop.RunUntil(() => pigs[0].parameter.curHP < hp[0] && pigs[1].parameter.curHP < hp[1], 60));
+	}
 }
