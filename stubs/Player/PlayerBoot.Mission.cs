@@ -266,8 +266,10 @@ public static partial class PlayerBoot
 		BossEventSceneMain main = Object.FindObjectOfType<BossEventSceneMain>();
 		Npcs(main.npcMgr);
 		Set(main, "m_bossPositions", new Transform[] { Child<Transform>(main.gameObject, "BossPos") });
+		((Transform[])Get(main, "m_bossPositions"))[0].position = new Vector3(5f, 0f, 3f);	// the boss ahead of the start, the platoons behind: inside the NPC manager's sectors (not on their edges)
 		Set(main, "m_subordinatesPosition", new Transform[] { Child<Transform>(main.gameObject, "PlatoonPos1"), Child<Transform>(main.gameObject, "PlatoonPos2") });
 		Set(main, "m_dropPosition", new Transform[] { Child<Transform>(main.gameObject, "DropPos1"), Child<Transform>(main.gameObject, "DropPos2") });
+		foreach (string field in new string[] { "m_subordinatesPosition", "m_dropPosition" }) foreach (Transform at in (Transform[])Get(main, field)) at.position = new Vector3(-3f, 0f, at.name.EndsWith("1") ? 2f : -2f);
 		Set(main, "m_subordinateCashCount", 4);
 		Set(main, "m_fieldCount", 2);
 		main.gameObject.AddComponent<Defeat_List_Rule>();
@@ -318,6 +320,7 @@ public static partial class PlayerBoot
 			GameObject go = Resources.Load("Data/Common/Prefabs/Char/Mob/" + mob) as GameObject;
 			if (go.GetComponent<NpcInfo>() == null) Npc<NpcInfo>(go, 1, Char_Identity.Mob);
 		}
+		SkilledMobs();
 		for (int job = 1; job <= 4; job++)
 		{
 			EnemyPCLoadParameter enemy = new EnemyPCLoadParameter();
@@ -345,9 +348,9 @@ public static partial class PlayerBoot
 	}
 
 	// An NPC character (a mob, a guarded tree, an enemy PC): the character parts with the NPC's FSM and combat agent.
-	static T Npc<T>(GameObject go, int job, Char_Identity side) where T : NpcInfo
+	static T Npc<T>(GameObject go, int job, Char_Identity side, bool stepWalked = false) where T : NpcInfo
 	{
-		T npc = Character<T, ActorController, MobFSMAgent>(go, job);
+		T npc = stepWalked ? Character<T, StepWalkedActorController, MobFSMAgent>(go, job) : Character<T, ActorController, MobFSMAgent>(go, job);	// a mob whose skills walk it steps by its controller
 		Set(npc, "m_pathAgent", go.AddComponent<NavPathAgent>());
 		Set(npc, "m_charIdentity", side);
 		npc.m_combatAgent = go.AddComponent<NpcCombatAgent>();

@@ -61,4 +61,72 @@ public static partial class PlayerBoot
 		for (int i = 0; i < clips.Length; i++) events[i] = AniEvent<SkillAniEventInfo>(clips[i]);
 		return events;
 	}
+
+	// The mobs with skills (NpcList.xml 11 to 17, the boss rush's dungeons send them): each skill class on the mob it is named for, or its kind
+	// (the base dash on the thief, as the thief's twister is one; the base jump on the fat worker, as the fat man's fly attack is one; the base summon on the lizard, as its own summon is one).
+	static void SkilledMobs()
+	{
+		Mob("Boss_SteamPsycho", typeof(SteamPsychoChop), typeof(SteamPsychoJump), typeof(SteamJumpSkill));
+		Mob("Boss_Psyco", typeof(PsycoCrazy), typeof(PowerSmash));
+		Mob("Boss_BlackFatman", typeof(BlackFatmanFyah));
+		Mob("Mob_FatWorker", typeof(FatWorkerChop), typeof(MobJumpSkill));
+		Mob("Mob_Thief", typeof(ThiefWheelwind), typeof(MobDashSkill));
+		Mob("Mob_Catmummy", typeof(CatmummyHeal));
+		Mob("Mob_Lizard", typeof(LizardPinWheel), typeof(MobSummonSkill));
+	}
+
+	// A mob's prefab: the NPC's parts, its left hand (where a chop lands) and fire bone (where fire comes from), and its skill objects, each on its own clip.
+	static void Mob(string name, params System.Type[] skills)
+	{
+		GameObject go = Resources.Load("Data/Common/Prefabs/Char/Mob/" + name) as GameObject;
+		if (go.GetComponent<NpcInfo>() != null) return;
+		Npc<NpcInfo>(go, 1, Char_Identity.Mob, name.Contains("Psyc"));	// the psychos' skills walk them on
+		foreach (int bone in new int[] { (int)Bone_ID.lFingerA, (int)Find_char_bone.fire })
+		{
+			Transform at = go.transform.Find("Model");
+			foreach (string part in Find_char_bone_names.Bone_String[bone].Split('/')) at = at.Find(part) ?? Child(at.gameObject, part, typeof(Transform), true).transform;
+		}
+		GameObject[] objects = new GameObject[skills.Length];
+		for (int i = 0; i < skills.Length; i++) objects[i] = MobSkill(name, skills[i], CHAR_ANI_INDEX.Skill_1 + i);
+		Set(go.GetComponent<NpcCombatAgent>(), "m_skillPfs", objects);
+	}
+
+	// A mob's skill object (Prefabs/Char/Skill/Mob/...): the class with its clip, reach, effects (the first its own, then the burns by the target's job) and the values it reads.
+	static GameObject MobSkill(string mob, System.Type type, CHAR_ANI_INDEX clip)
+	{
+		GameObject go = Resources.Load("Prefabs/Char/Skill/Mob/" + mob + "_" + type.Name) as GameObject;
+		BaseSkill skill = (BaseSkill)go.AddComponent(type);
+		Set(skill, "m_aniID", clip);
+		Set(skill, "m_effectType", EffectType.Complex);
+		Set(skill, "m_aniEffectPaths", new string[] { "Data/Common/Prefabs/Effect/Hit_1", "Data/Common/Prefabs/Effect/Hit_2", "Data/Common/Prefabs/Effect/Hit_3", "Data/Common/Prefabs/Effect/Hit_4" });
+		Set(skill, "m_coolTime", 3f);
+		Set(skill, "m_damageZonePath", FileSystemUtil.m_boundPath + Bound<SkillBound>("SkillBoundary"));
+		if (skill is MobBaseSkill) Set(skill, "m_range", 3f);
+		if (skill is MobDashSkill) { Set(skill, "m_moveStartFrame", 3); Set(skill, "m_moveEndFrame", 18); }
+		if (skill is MobSummonSkill) Set(skill, "m_summonObjectPath", "Data/Common/Prefabs/Char/Mob/Summon/" + mob);
+		if (skill is FatWorkerChop) Set(skill, "m_effectStartFrame", 5);
+		if (skill is PsycoCrazy || skill is SteamPsychoChop) Set(skill, "m_effectStartFrames", new int[] { 5 });
+		if (skill is BlackFatmanFyah)	// fire from the 4th frame to the 20th, each second a hit that sets the PC burning: a tick each second for 4 seconds, 10% of a hit
+		{
+			Set(skill, "m_startFiringFrame", 4);
+			Set(skill, "m_stopFiringFrame", 20);
+			Set(Get(skill, "m_fireDamageZone"), "m_interval", 1f);
+		}
+		if (skill is CatmummyHeal)	// a heal of the mobs around, by the caster's defence
+		{
+			Set(skill, "m_skillBenefitType", SkillBenefitType.Positive);
+			Set(skill, "m_damageFormulaType", SkillDamageFormulaType.Default_Heal);
+		}
+		if (skill is SteamPsychoChop)	// its box reach, with the barrier it raises while it walks
+		{
+			GameObject box = Resources.Load(FileSystemUtil.m_boundPath + "BarrierBoxBoundary") as GameObject;
+			if (box.GetComponent<BarrierBoxBound>() == null)
+			{
+				Child(box, "Box", typeof(MeshRenderer), true).gameObject.AddComponent<Collider>();	// the box it tests against
+				Set(box.AddComponent<BarrierBoxBound>(), "m_barrier", Child(box, "Barrier", typeof(Collider), true));
+			}
+			Set(skill, "m_damageZonePath", FileSystemUtil.m_boundPath + "BarrierBoxBoundary");
+		}
+		return go;
+	}
 }

@@ -140,4 +140,36 @@ public class CombatTests
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<Bomb>() != null, 10));
 		Assert.True(EngineLoop.RunUntil(() => pigs[0].parameter.curHP < hp[0] && pigs[1].parameter.curHP < hp[1], 60));
 	}
+
+	// The boss rush dungeon of the name given, entered from the town's list by a level 3 fighter with a friend; run until its boss is in.
+	internal static NpcInfo Dungeon(string uid, string name)
+	{
+		TownTests.InTown(uid, "Rusher", 3, false, "Pal" + uid);
+		TownTests.Press(null, "BossRushBtn");
+		BossRushListItem row = null;
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return (row = Object.FindObjectsOfType<BossRushListItem>().FirstOrDefault(r => r.GetComponentsInChildren<SpriteText>().Any(t => t.Text == name))) != null; }, 3000));
+		TownTests.Press(row, "m_enterBtn");
+		MissionTests.Helper("Pal" + uid);
+		Defeat_List_Rule rule = Object.FindObjectOfType<Defeat_List_Rule>();
+		Assert.True(EngineLoop.RunUntil(() => rule.GetTargetHP(0) > 0, 600));
+		return Object.FindObjectsOfType<NpcInfo>().Single(n => rule.CheckValid(n));
+	}
+
+	// The black fatman's fire sets the PC burning: its ticks, each a number over him.
+	[Fact]
+	public void TheBlackFatmansFireSetsThePcBurning()
+	{
+		NpcInfo boss = Dungeon("cmb-fire", "Black Furnace");
+		PcInfo pc = SystemManager.Instance.userInfo.user;
+		Walk(pc, boss.transform.position, 1.8f);
+		for (int i = 0; i < 40 && pc.GetComponent<FireBurningDOT>() == null; i++)	// hit until it answers with its fire
+		{
+			Assert.Null(Device.Press("UIManager/RightButton"));
+			EngineLoop.Run(15);
+		}
+		Assert.NotNull(pc.GetComponent<FireBurningDOT>());
+		float hp = pc.parameter.curHP;					// each 2 seconds a tick of a tenth of its hit, its number over him
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<DamageEffect>().Any(d => d.enabled && d.Text == "1"), 70));
+		Assert.True(pc.parameter.curHP < hp);
+	}
 }
