@@ -399,9 +399,10 @@ public static partial class PlayerBoot
 		{
 			GameObject go = Resources.Load("Data/Common/Prefabs/Char/PC/PC_" + job) as GameObject;
 			if (go.GetComponent<PcInfo>() != null) continue;
-			PcInfo pc = Pc<PcInfo, UserController, PcFSMAgent, PcCombatAgent>(go, job);	// moved by the player's joystick and attack button
+			PcInfo pc = job == 3 ? Pc<PcInfo, UserController, PcFSMAgent, WizardPcCombatAgent>(go, job) : Pc<PcInfo, UserController, PcFSMAgent, PcCombatAgent>(go, job);	// moved by the player's joystick and attack button; the mage's bullets hit by his wizard's agent
 			Set(pc.actorCtrler, "m_character", go.GetComponent<CharacterController>());
-			FriendInfo friend = Pc<FriendInfo, PcController, FriendFSMAgent, FriendCombatAgent>(Resources.Load("Data/Common/Prefabs/Char/PC/Friend/Friend_" + job) as GameObject, job);
+			GameObject helper = Resources.Load("Data/Common/Prefabs/Char/PC/Friend/Friend_" + job) as GameObject;
+			FriendInfo friend = job == 3 ? Pc<FriendInfo, PcController, FriendFSMAgent, WizardFriendCombatAgent>(helper, job) : Pc<FriendInfo, PcController, FriendFSMAgent, FriendCombatAgent>(helper, job);
 			Set(friend.fsmAgent, "m_autoAttack", true);	// fights what comes near its master
 			Set(Character<CitizenCharInfo, ActorController, CitizenFSMAgent>(Resources.Load("Data/Common/Prefabs/Char/PC/Citizen/Citizen_" + job) as GameObject, job).gameObject.AddComponent<Manuable>(), "m_menuType", MENU_TYPE.CitizenMenu_01);
 		}

@@ -7,15 +7,15 @@ public static partial class PlayerBoot
 	// The skills a prefab is made for: the common strike and passive, then each job's own (Resources/Xml/SkillList.xml; code / 1000 is the job).
 	static readonly int[] SkillCodes = { 101, 102, 1101, 1102, 2101, 3101 };
 
-	// The class each skill's prefab holds: the fighter's rush (a dash) and power swing (all around him), the hunter's pain shot (a bullet), the mage's fire bomb.
+	// The class each skill's prefab holds: the fighter's rush (a dash) and power swing (all around him), the hunter's acorn bomb, the mage's fire shot (a bullet).
 	static System.Type SkillClass(int code)
 	{
 		switch (code)
 		{
 			case 1101: return typeof(DashSkill);
 			case 1102: return typeof(CylinderAreaSkill);
-			case 2101: return typeof(BulletSkill);
-			case 3101: return typeof(BombSkill);
+			case 2101: return typeof(BombSkill);
+			case 3101: return typeof(BulletSkill);
 		}
 		return typeof(BaseSkill);
 	}
@@ -34,21 +34,22 @@ public static partial class PlayerBoot
 				Set(skill, "m_range", 4f);
 				break;
 			case 2101:
-				Set(skill, "m_aniID", CHAR_ANI_INDEX.RA_SKILL_PAINSHOT);
-				Set(skill, "m_attackableRange", 8f);
-				Set(skill, "m_bulletMoveTime", 0.3f);
-				Set(skill, "m_aniEffectPaths", new string[] { "Data/Common/Prefabs/Effect/Hit_1" });
-				GameObject bullet = Resources.Load("Data/Common/Prefabs/Char/Skill/Bullet/PainShot") as GameObject;
-				if (bullet.GetComponent<SkillBullet>() == null) { bullet.AddComponent<SphereCollider>(); bullet.AddComponent<SkillBullet>(); }
-				Set(skill, "m_bullet", bullet);
-				break;
-			case 3101:
+				Set(skill, "m_aniID", CHAR_ANI_INDEX.RA_SKILL_SKYPIERCE);
 				Set(skill, "m_attackableRange", 3f);	// thrown 3 ahead (or at the target), bursting 3 around
 				Set(skill, "m_effactableRange", 3f);
 				Set(skill, "m_aniEffectPaths", new string[] { "Data/Common/Prefabs/Effect/Explode" });
-				GameObject bomb = Resources.Load("Data/Common/Prefabs/Char/Skill/Bomb/FireBomb") as GameObject;
+				GameObject bomb = Resources.Load("Data/Common/Prefabs/Char/Skill/Bomb/AcornBomb") as GameObject;
 				if (bomb.GetComponent<Bomb>() == null) { bomb.AddComponent<MeshRenderer>(); bomb.AddComponent<Bomb>(); }
 				Set(skill, "m_bomb", bomb);
+				break;
+			case 3101:
+				Set(skill, "m_aniID", CHAR_ANI_INDEX.Skill_1);
+				Set(skill, "m_attackableRange", 8f);
+				Set(skill, "m_bulletMoveTime", 0.3f);
+				Set(skill, "m_aniEffectPaths", new string[] { "Data/Common/Prefabs/Effect/Hit_1" });
+				GameObject bullet = Resources.Load("Data/Common/Prefabs/Char/Skill/Bullet/FireShot") as GameObject;
+				if (bullet.GetComponent<SkillBullet>() == null) { bullet.AddComponent<SphereCollider>(); bullet.AddComponent<SkillBullet>(); }
+				Set(skill, "m_bullet", bullet);
 				break;
 		}
 	}

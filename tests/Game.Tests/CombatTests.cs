@@ -128,17 +128,33 @@ public class CombatTests
 		Assert.True(EngineLoop.RunUntil(() => pigs[0].parameter.curHP < hp[0] && pigs[1].parameter.curHP < hp[1], 30));
 	}
 
-	// A mage's fire bomb flies to the pigs and bursts on both.
+	// A hunter's acorn bomb flies to the pigs and bursts on both.
 	[Fact]
-	public void AMagesBombBurstsOnThePigsAroundWhereItLands()
+	public void AHuntersBombBurstsOnThePigsAroundWhereItLands()
 	{
-		PcInfo pc = Learned("cmb-mage", 3);
+		PcInfo pc = Learned("cmb-hunter", 2);
 		Assert.IsType<BombSkill>(pc.reactor.activeSkilManager.FindSkill(1));
 		NpcInfo[] pigs = Pigs(pc);
 		float[] hp = pigs.Select(p => p.parameter.curHP).ToArray();
 		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<Bomb>() != null, 10));
 		Assert.True(EngineLoop.RunUntil(() => pigs[0].parameter.curHP < hp[0] && pigs[1].parameter.curHP < hp[1], 60));
+	}
+
+	// A mage's fire shot flies at a pig out of his reach, and hits it.
+	[Fact]
+	public void AMagesShotHitsAPigAtRange()
+	{
+		PcInfo pc = Learned("cmb-mage", 3);
+		Assert.IsType<BulletSkill>(pc.reactor.activeSkilManager.FindSkill(1));
+		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);		// into the pop trigger
+		NpcInfo[] pigs = null;
+		Assert.True(EngineLoop.RunUntil(() => (pigs = Object.FindObjectsOfType<NpcInfo>().Where(n => n.name.StartsWith("Mob_Pig")).ToArray()).Length == 2, 60));
+		float hp = pigs.Min(p => p.parameter.curHP);
+		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<SkillBullet>() != null, 10));
+		Assert.True(EngineLoop.RunUntil(() => Shown(0).Length + Shown(3).Length > 0, 30));		// the player's number: his shot's hit
+		Assert.Contains(pigs, p => p.parameter.curHP < hp && Vector3.Distance(p.transform.position, pc.transform.position) > 3f);
 	}
 
 	// The boss rush dungeon of the name given, entered from the town's list by a level 3 fighter with a friend; run until its boss is in.
