@@ -60,6 +60,9 @@ namespace GameServer
 			// Two other players, so friends, rankings and arena enemies have someone to show.
 			Character mina = NewAccount("seed-mina", 0).AddChar(this, "Mina", 1, 5);
 			Character joon = NewAccount("seed-joon", 0).AddChar(this, "Joon", 2, 3);
+			foreach (Character seed in new[] { mina, joon })
+				foreach (int code in JobSkills[seed.Job])
+					seed.Skills[code] = 1;		// their own job's skills learned
 			AddItem(Account(mina.UIdx), 1001, 1).EquipCIdx = mina.CIdx;
 			AddItem(Account(joon.UIdx), 1002, 1).EquipCIdx = joon.CIdx;
 			Account(mina.UIdx).ArenaPoint = 120;

@@ -78,10 +78,10 @@ public class CombatTests
 		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain, 300));
 	}
 
-	// A player of the job given in town (level 3, a friend helping), his job's own skills learned in the skill NPC's panel for leaf, the panel closed, the rescue mission started.
+	// A player of the job given in town (level 5), his job's own skills learned in the skill NPC's panel for leaf, the panel closed, the rescue mission started with Mina (a fighter) helping.
 	static PcInfo Learned(string uid, int job)
 	{
-		TownTests.InTown(uid, "Job" + job, 3, false, "Pal" + job, a => { a.Chars[0].Job = job; a.Chars[0].NewSkills(); });
+		TownTests.InTown(uid, "Job" + job, 5, false, null, a => { a.Chars[0].Job = job; a.Chars[0].NewSkills(); });
 		TownTests.Npc(MENU_TYPE.SkillList);
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "SkillPanel"; }, 600));
 		int[] own = GameServer.ServerState.JobSkills[job];
@@ -96,7 +96,7 @@ public class CombatTests
 			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return Enumerable.Range(0, skills.GetActiveSkillCount()).Any(i => skills.GetActiveSkillInfo(i).code == code && skills.GetActiveSkillInfo(i).level == 1); }, 300));
 		}
 		Player.Press("UIManager/SkillPanel/SkillPanelController/m_closeButton");
-		MissionTests.StartFromList(1, 1, "Pal" + job);
+		MissionTests.StartFromList(1, 1, "Mina");
 		PcInfo pc = SystemManager.Instance.userInfo.user;
 		for (int i = 0; i < own.Length; i++)	// in the slots after the common strike
 			Assert.Equal(own[i] / 1000, (int)pc.reactor.activeSkilManager.FindSkill(i + 1).ownerChar.Job);
@@ -126,6 +126,8 @@ public class CombatTests
 		float[] hp = pigs.Select(p => p.parameter.curHP).ToArray();
 		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot2"));
 		Assert.True(EngineLoop.RunUntil(() => pigs[0].parameter.curHP < hp[0] && pigs[1].parameter.curHP < hp[1], 30));
+		FriendInfo mina = SystemManager.Instance.userInfo.charInfoSystem.friendsManager.friendPcInfo;	// Mina fights with her own
+		Assert.True(EngineLoop.RunUntil(() => !pigs.All(p => p.alive) || new[] { 1, 2 }.Any(i => mina.reactor.activeSkilManager.FindSkill(i).running), 300));
 	}
 
 	// A hunter's acorn bomb flies to the pigs and bursts on both.
@@ -184,8 +186,11 @@ public class CombatTests
 			EngineLoop.Run(15);
 		}
 		Assert.NotNull(pc.GetComponent<FireBurningDOT>());
-		float hp = pc.parameter.curHP;					// each 2 seconds a tick of a tenth of its hit, its number over him
-		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<DamageEffect>().Any(d => d.enabled && d.Text == "1"), 70));
-		Assert.True(pc.parameter.curHP < hp);
+		BaseSkill fire = boss.reactor.activeSkilManager.FindSkill(0);		// each 2 seconds a tick of a tenth of its hit (1 at least), its number over him
+		int tick = Mathf.Max(1, (int)(fire.CalcDamage(CombatManager.CalcDamage(boss.parameter.AttackPointMax, boss.parameter.AttackPointMax, pc.parameter.DefencePoint) * boss.m_combatAgent.GetCriticalDamageDiameter()) / 10f));
+		float hp = pc.parameter.curHP;
+		int dropped = 0;
+		Assert.True(EngineLoop.RunUntil(() => { float now = pc.parameter.curHP; dropped = (int)(hp - now); hp = now; return dropped > 0 && dropped <= tick; }, 90));
+		Assert.Contains(Object.FindObjectsOfType<DamageEffect>(), d => d.enabled && d.Text == dropped.ToString());
 	}
 }
