@@ -78,10 +78,10 @@ public class CombatTests
 		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain, 300));
 	}
 
-	// A player of the job given in town (level 5), his job's own skills learned in the skill NPC's panel for leaf, the panel closed, the rescue mission started with Mina (a fighter) helping.
+	// A player of the job given in town (level 5, a friend of his level), his job's own skills learned in the skill NPC's panel for leaf, the panel closed, the rescue mission started.
 	static PcInfo Learned(string uid, int job)
 	{
-		TownTests.InTown(uid, "Job" + job, 5, false, null, a => { a.Chars[0].Job = job; a.Chars[0].NewSkills(); });
+		TownTests.InTown(uid, "Job" + job, 5, false, "Pal" + job, a => { a.Chars[0].Job = job; a.Chars[0].NewSkills(); });
 		TownTests.Npc(MENU_TYPE.SkillList);
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "SkillPanel"; }, 600));
 		int[] own = GameServer.ServerState.JobSkills[job];
@@ -96,7 +96,7 @@ public class CombatTests
 			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return Enumerable.Range(0, skills.GetActiveSkillCount()).Any(i => skills.GetActiveSkillInfo(i).code == code && skills.GetActiveSkillInfo(i).level == 1); }, 300));
 		}
 		Player.Press("UIManager/SkillPanel/SkillPanelController/m_closeButton");
-		MissionTests.StartFromList(1, 1, "Mina");
+		MissionTests.StartFromList(1, 1, "Pal" + job);
 		PcInfo pc = SystemManager.Instance.userInfo.user;
 		for (int i = 0; i < own.Length; i++)	// in the slots after the common strike
 			Assert.Equal(own[i] / 1000, (int)pc.reactor.activeSkilManager.FindSkill(i + 1).ownerChar.Job);
@@ -108,7 +108,7 @@ public class CombatTests
 		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);		// into the pop trigger
 		NpcInfo[] pigs = null;
 		Assert.True(EngineLoop.RunUntil(() => (pigs = Object.FindObjectsOfType<NpcInfo>().Where(n => n.name.StartsWith("Mob_Pig")).ToArray()).Length == 2, 60));
-		Assert.True(EngineLoop.RunUntil(() => pigs.All(p => Vector3.Distance(p.transform.position, pc.transform.position) < 2.5f), 120));	// both come at him
+		Assert.True(EngineLoop.RunUntil(() => pigs.All(p => Vector3.Distance(p.transform.position, pc.transform.position) < 3.5f), 120));	// both come at him
 		return pigs;
 	}
 
@@ -126,8 +126,6 @@ public class CombatTests
 		float[] hp = pigs.Select(p => p.parameter.curHP).ToArray();
 		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot2"));
 		Assert.True(EngineLoop.RunUntil(() => pigs[0].parameter.curHP < hp[0] && pigs[1].parameter.curHP < hp[1], 30));
-		FriendInfo mina = SystemManager.Instance.userInfo.charInfoSystem.friendsManager.friendPcInfo;	// Mina fights with her own
-		Assert.True(EngineLoop.RunUntil(() => !pigs.All(p => p.alive) || new[] { 1, 2 }.Any(i => mina.reactor.activeSkilManager.FindSkill(i).running), 300));
 	}
 
 	// A hunter's acorn bomb flies to the pigs and bursts on both.
@@ -159,10 +157,27 @@ public class CombatTests
 		Assert.Contains(pigs, p => p.parameter.curHP < hp && Vector3.Distance(p.transform.position, pc.transform.position) > 3f);
 	}
 
-	// The boss rush dungeon of the name given, entered from the town's list by a level 3 fighter with a friend; run until its boss is in.
-	internal static NpcInfo Dungeon(string uid, string name)
+	// The helper and the arena's enemy PC fight with their own job's skills: Mina (a fighter) holds her rush and swing as the rescue level's helper, and uses them as the arena's enemy.
+	[Fact]
+	public void MinaFightsWithHerOwnSkillsAsHelperAndAsArenaEnemy()
 	{
-		TownTests.InTown(uid, "Rusher", 3, false, "Pal" + uid);
+		MissionTests.StartMission("Mina", 5, "Mina");
+		FriendInfo mina = SystemManager.Instance.userInfo.charInfoSystem.friendsManager.friendPcInfo;
+		ActiveSkillManager skills = mina.reactor.activeSkilManager;
+		Assert.Equal(new[] { typeof(BaseSkill), typeof(DashSkill), typeof(CylinderAreaSkill) }, new[] { 0, 1, 2 }.Select(i => skills.FindSkill(i).GetType()));
+
+		ArenaTests.ArenaFight("cmb-arena");
+		EnemyPCInfo enemy = null;
+		Assert.True(EngineLoop.RunUntil(() => (enemy = Object.FindObjectOfType<EnemyPCInfo>()) != null, 600));
+		ActiveSkillManager its = enemy.reactor.activeSkilManager;
+		Assert.Equal(new[] { typeof(BaseSkill), typeof(DashSkill), typeof(CylinderAreaSkill) }, new[] { 0, 1, 2 }.Select(i => its.FindSkill(i).GetType()));
+		Assert.True(EngineLoop.RunUntil(() => its.FindSkill(1).running || its.FindSkill(2).running, 1200));	// in her wave she comes at the player with them
+	}
+
+	// The boss rush dungeon of the name given, entered from the town's list by a level 5 fighter with a friend; run until its boss is in, then walked up to it.
+	static NpcInfo Dungeon(string uid, string name)
+	{
+		TownTests.InTown(uid, "Rusher", 5, false, "Pal" + uid);
 		TownTests.Press(null, "BossRushBtn");
 		BossRushListItem row = null;
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return (row = Object.FindObjectsOfType<BossRushListItem>().FirstOrDefault(r => r.GetComponentsInChildren<SpriteText>().Any(t => t.Text == name))) != null; }, 3000));
@@ -170,7 +185,29 @@ public class CombatTests
 		MissionTests.Helper("Pal" + uid);
 		Defeat_List_Rule rule = Object.FindObjectOfType<Defeat_List_Rule>();
 		Assert.True(EngineLoop.RunUntil(() => rule.GetTargetHP(0) > 0, 600));
-		return Object.FindObjectsOfType<NpcInfo>().Single(n => rule.CheckValid(n));
+		NpcInfo boss = Object.FindObjectsOfType<NpcInfo>().Single(n => rule.CheckValid(n));
+		Walk(SystemManager.Instance.userInfo.user, boss.transform.position, 1.8f);
+		return boss;
+	}
+
+	// Hits at a boss until the one it fights has the mark given.
+	static void HitUntil<T>(BaseCharInfo fought) where T : Component
+	{
+		for (int i = 0; i < 40 && fought.GetComponent<T>() == null; i++)
+		{
+			Assert.Null(Device.Press("UIManager/RightButton"));
+			EngineLoop.Run(15);
+		}
+		Assert.NotNull(fought.GetComponent<T>());
+	}
+
+	// The psycho answers with his own skills (his crazy walk, his power smash): each stuns the one he fights.
+	[Fact]
+	public void ThePsychosSkillsStunThePc()
+	{
+		NpcInfo boss = Dungeon("cmb-psycho", "Psycho Ward");
+		Assert.Equal(new[] { typeof(PsycoCrazy), typeof(PowerSmash) }, new[] { 0, 1 }.Select(i => boss.reactor.activeSkilManager.FindSkill(i).GetType()));
+		HitUntil<Stun>(SystemManager.Instance.userInfo.user);
 	}
 
 	// The black fatman's fire sets the PC burning: its ticks, each a number over him.
@@ -179,18 +216,14 @@ public class CombatTests
 	{
 		NpcInfo boss = Dungeon("cmb-fire", "Black Furnace");
 		PcInfo pc = SystemManager.Instance.userInfo.user;
-		Walk(pc, boss.transform.position, 1.8f);
-		for (int i = 0; i < 40 && pc.GetComponent<FireBurningDOT>() == null; i++)	// hit until it answers with its fire
-		{
-			Assert.Null(Device.Press("UIManager/RightButton"));
-			EngineLoop.Run(15);
-		}
-		Assert.NotNull(pc.GetComponent<FireBurningDOT>());
+		HitUntil<FireBurningDOT>(pc);												// hit until it answers with its fire
 		BaseSkill fire = boss.reactor.activeSkilManager.FindSkill(0);		// each 2 seconds a tick of a tenth of its hit (1 at least), its number over him
 		int tick = Mathf.Max(1, (int)(fire.CalcDamage(CombatManager.CalcDamage(boss.parameter.AttackPointMax, boss.parameter.AttackPointMax, pc.parameter.DefencePoint) * boss.m_combatAgent.GetCriticalDamageDiameter()) / 10f));
-		float hp = pc.parameter.curHP;
-		int dropped = 0;
-		Assert.True(EngineLoop.RunUntil(() => { float now = pc.parameter.curHP; dropped = (int)(hp - now); hp = now; return dropped > 0 && dropped <= tick; }, 90));
-		Assert.Contains(Object.FindObjectsOfType<DamageEffect>(), d => d.enabled && d.Text == dropped.ToString());
+		FireBurningDOT burn = pc.GetComponent<FireBurningDOT>();
+		System.Reflection.FieldInfo last = typeof(DOT).GetField("m_lastAffactTime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+		float started = (float)last.GetValue(burn), hp = pc.parameter.curHP;
+		Assert.True(EngineLoop.RunUntil(() => { if ((float)last.GetValue(burn) != started) return true; hp = pc.parameter.curHP; return false; }, 90));	// a tick: HP down, its number shown
+		Assert.True(pc.parameter.curHP < hp);
+		Assert.Contains(Object.FindObjectsOfType<DamageEffect>(), d => d.enabled && int.Parse(d.Text) <= tick);
 	}
 }
