@@ -3,7 +3,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 7: combat — a mission fought by touches (joystick, attack button, a skill, the friend, mobs that hit back), the combat rolls, the HP / MP rules.
+// Job 7: combat — a mission fought by touches (joystick, attack button, a skill, the friend, mobs that hit back); each job's own skills learned and used; the mobs' skills, the burn's ticks; the helper's and the enemy PC's own skills.
 public class CombatTests
 {
 	// The joystick dragged from the lower left of the screen toward a place, a stretch at a time, until the PC stands that near it.
@@ -121,7 +121,7 @@ public class CombatTests
 		Vector3 from = pc.transform.position;
 		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
 		EngineLoop.Run(30);
-		Assert.True(Vector3.Distance(from, pc.transform.position) > 3f, "at " + pc.transform.position);
+		Assert.True(Vector3.Distance(from, pc.transform.position) > 3f);
 		NpcInfo[] pigs = Pigs(pc);
 		float[] hp = pigs.Select(p => p.parameter.curHP).ToArray();
 		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot2"));
@@ -224,6 +224,6 @@ public class CombatTests
 		float started = (float)last.GetValue(burn), hp = pc.parameter.curHP;
 		Assert.True(EngineLoop.RunUntil(() => { if ((float)last.GetValue(burn) != started) return true; hp = pc.parameter.curHP; return false; }, 90));	// a tick: HP down, its number shown
 		Assert.True(pc.parameter.curHP < hp);
-		Assert.Contains(Object.FindObjectsOfType<DamageEffect>(), d => d.enabled && int.Parse(d.Text) <= tick);
+		Assert.Contains(Object.FindObjectsOfType<DamageEffect>(), d => d.enabled && int.TryParse(d.Text, out int shown) && shown <= tick);
 	}
 }
