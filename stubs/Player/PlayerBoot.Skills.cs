@@ -43,7 +43,7 @@ public static partial class PlayerBoot
 				Set(skill, "m_bomb", bomb);
 				break;
 			case 3101:
-				Set(skill, "m_aniID", CHAR_ANI_INDEX.Skill_1);
+				Set(skill, "m_aniID", CHAR_ANI_INDEX.AN_SKILL_02);	// its own clip, not the common strike's
 				Set(skill, "m_attackableRange", 8f);
 				Set(skill, "m_bulletMoveTime", 0.3f);
 				Set(skill, "m_aniEffectPaths", new string[] { "Data/Common/Prefabs/Effect/Hit_1" });
