@@ -107,7 +107,7 @@ public static partial class PlayerBoot
 		if (skill is MobSummonSkill) Set(skill, "m_summonObjectPath", "Data/Common/Prefabs/Char/Mob/Summon/" + mob);
 		if (skill is FatWorkerChop) Set(skill, "m_effectStartFrame", 5);
 		if (skill is PsycoCrazy || skill is SteamPsychoChop) Set(skill, "m_effectStartFrames", new int[] { 5 });
-		if (skill is BlackFatmanFyah)	// fire from the 4th frame to the 20th, each second a hit that sets the PC burning: a tick each second for 4 seconds, 10% of a hit
+		if (skill is BlackFatmanFyah)	// fire from the 4th frame to the 20th, a hit each second that sets the PC burning (its own burn: a tick each 2 seconds for 4, a tenth of a hit)
 		{
 			Set(skill, "m_startFiringFrame", 4);
 			Set(skill, "m_stopFiringFrame", 20);
