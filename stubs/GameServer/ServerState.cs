@@ -26,6 +26,9 @@ namespace GameServer
 			{ 6, new[] { 3, 3, 2001, 1002 } }, { 7, new[] { 3, 4, 1003, 2001 } }, { 8, new[] { 3, 5, 2001, 1001 } }, { 9, new[] { 3, 6, 1001, 2001 } }, { 10, new[] { 3, 7, 1002, 1003 } },
 		};
 		public static readonly int[] SkillCodes = { 101, 102 };
+		// Each job's own active skills (Resources/Xml/SkillList.xml), learned in the skill panel from level 0: job -> codes.
+		public static readonly Dictionary<int, int[]> JobSkills = new Dictionary<int, int[]> { { 1, new[] { 1101, 1102 } }, { 2, new[] { 2101 } }, { 3, new[] { 3101 } }, { 4, new int[0] } };
+		public static bool Passive(int code) { return code == SkillCodes[1]; }
 
 		// The constants the "Where" answer hands the client, used by the handlers too.
 		public int TicketMax = 5, SearchTickets = 1, ArenaTickets = 1, MissionStamina = 5, StaminaMax = 30, MaxLevel = 30;
@@ -66,6 +69,9 @@ namespace GameServer
 			Character mina = Seed("10002").AddChar(this, "Mina", 1, 5);
 			Character joon = Seed("10003").AddChar(this, "Joon", 2, 8);
 			mina.Tut = joon.Tut = 1006;
+			foreach (Character seed in new[] { mina, joon })
+				foreach (int code in JobSkills[seed.Job])
+					seed.Skills[code] = 1;		// their own job's skills learned
 			AddItem(Account(mina.UIdx), 1001, 1).EquipCIdx = mina.CIdx;
 			AddItem(Account(joon.UIdx), 1002, 1).EquipCIdx = joon.CIdx;
 			Account(mina.UIdx).ArenaPoint = 120;
@@ -152,8 +158,7 @@ namespace GameServer
 		public Character AddChar(ServerState s, string nick, int job, int level)
 		{
 			Character c = new Character { CIdx = s.NextCIdx++, UIdx = UIdx, Nick = nick, Job = job, Level = level, Exp = ServerState.ExpFor(level), Stamina = s.StaminaMax, RegDate = RegDate };
-			foreach (int code in ServerState.SkillCodes)
-				c.Skills[code] = code == ServerState.SkillCodes[0] ? 1 : 0;
+			c.NewSkills();
 			c.Missions[1] = StageMissionState.Open;
 			Chars.Add(c);
 			if (string.IsNullOrEmpty(Name))
@@ -168,6 +173,14 @@ namespace GameServer
 		public string Nick;
 		public Dictionary<int, int> Skills = new Dictionary<int, int>();   // code -> level
 		public Dictionary<int, StageMissionState> Missions = new Dictionary<int, StageMissionState>();
+
+		// A new character's skills: the common strike learned, the passive and its job's own not yet.
+		public void NewSkills()
+		{
+			Skills.Clear();
+			foreach (int code in ServerState.SkillCodes.Concat(ServerState.JobSkills[Job]))
+				Skills[code] = code == ServerState.SkillCodes[0] ? 1 : 0;
+		}
 	}
 
 	public class Item

@@ -43,8 +43,8 @@ public static partial class PlayerBoot
 		// the HUD's skill slots (CombatSkillManager finds them by name), each tap running its skill
 		SkillIconManager skillIcons = Child<SkillIconManager>(ui, "SkillIconManager");
 		for (int i = 0; i < 3; i++) Button(Child<UIIconSlot>(skillIcons.gameObject, "Slot" + i), skillIcons, "OnIconClick_" + (i + 1));
-		foreach (int code in new int[] { 101, 102 }) SkillPrefab(FileSystemUtil.skillIconPath + "Skill_Icon_", code);
-		foreach (int code in new int[] { 101, 102 })	// a skill's icon, which its slot greys out while MP is short
+		foreach (int code in SkillCodes) SkillPrefab(FileSystemUtil.skillIconPath + "Skill_Icon_", code);
+		foreach (int code in SkillCodes)	// a skill's icon, which its slot greys out while MP is short
 		{
 			GameObject icon = Resources.Load(FileSystemUtil.skillIconPath + "Skill_Icon_" + code.ToString("0000")) as GameObject;
 			if (icon.GetComponent<UIIcon>() == null) icon.AddComponent<UIIcon>();
@@ -127,13 +127,14 @@ public static partial class PlayerBoot
 	{
 		GameObject go = Resources.Load(path + code.ToString("0000")) as GameObject;
 		if (go.GetComponent<BaseSkill>() != null) return;
-		BaseSkill skill = go.AddComponent<BaseSkill>();
+		BaseSkill skill = (BaseSkill)go.AddComponent(SkillClass(code));
 		Set(skill, "m_aniEffectPaths", new string[] { Effect("Data/Common/Prefabs/Effect/Skill_" + code.ToString("0000")) });	// its effect, played where it strikes
 		Set(skill, "m_effectType", EffectType.Complex);
 		Set(skill, "m_loadParamsFromXML", true);
 		Set(skill, "m_skillCode", code);
 		Set(skill, "m_aniID", CHAR_ANI_INDEX.Skill_1);
 		Set(skill, "m_damageZonePath", FileSystemUtil.m_boundPath + Bound<SkillBound>("SkillBoundary"));	// the reach it hits in
+		SkillValues(skill, code);
 	}
 
 	// 06_Arena: the mission level's objects with ArenaSceneMain (three spawn points) and the arena's result panel; Arena_Rule with its timer, wave data loader and panels.
@@ -313,6 +314,7 @@ public static partial class PlayerBoot
 			GameObject go = Resources.Load("Data/Common/Prefabs/Char/Mob/" + mob) as GameObject;
 			if (go.GetComponent<NpcInfo>() == null) Npc<NpcInfo>(go, 1, Char_Identity.Mob);
 		}
+		SkilledMobs();
 		for (int job = 1; job <= 4; job++)
 		{
 			EnemyPCLoadParameter enemy = new EnemyPCLoadParameter();
@@ -320,7 +322,7 @@ public static partial class PlayerBoot
 			GameObject go = Resources.Load("Data/Common/Prefabs/Char/PC/Enemy/Enemy_" + enemy.jobString) as GameObject;
 			if (go.GetComponent<EnemyPCInfo>() == null) Npc<EnemyPCInfo>(go, job, Char_Identity.Mob);
 		}
-		SkillPrefab(FileSystemUtil.m_FriendSkillPath, 101);	// the friends' and enemy PCs' active skill
+		foreach (int code in SkillCodes) SkillPrefab(FileSystemUtil.m_FriendSkillPath, code);	// the friends' and enemy PCs' skills
 	}
 
 	// A drop's prefab: blank, with its collider, landing sound and trigger.
@@ -340,12 +342,12 @@ public static partial class PlayerBoot
 	}
 
 	// An NPC character (a mob, a guarded tree, an enemy PC): the character parts with the NPC's FSM and combat agent.
-	static T Npc<T>(GameObject go, int job, Char_Identity side) where T : NpcInfo
+	static T Npc<T>(GameObject go, int job, Char_Identity side, bool stepWalked = false) where T : NpcInfo
 	{
-		T npc = Character<T, ActorController, MobFSMAgent>(go, job);
+		T npc = stepWalked ? Character<T, StepWalkedActorController, MobFSMAgent>(go, job) : Character<T, ActorController, MobFSMAgent>(go, job);	// a mob whose skills walk it steps by its controller
 		Set(npc, "m_pathAgent", go.AddComponent<NavPathAgent>());
 		Set(npc, "m_charIdentity", side);
-		npc.m_combatAgent = go.AddComponent<NpcCombatAgent>();
+		npc.m_combatAgent = (NpcCombatAgent)go.AddComponent(job == 3 ? typeof(WizardNPcCombatAgent) : typeof(NpcCombatAgent));	// an enemy mage's bullets hit by the wizard's agent
 		Set(go.AddComponent<Weapon>(), "m_SoundClips", Clips(3));	// its own arms: the swing, hit and critical sounds
 		go.AddComponent<CombatObserver>();
 		go.AddComponent<AniEventObserver>();
@@ -391,9 +393,10 @@ public static partial class PlayerBoot
 		{
 			GameObject go = Resources.Load("Data/Common/Prefabs/Char/PC/PC_" + job) as GameObject;
 			if (go.GetComponent<PcInfo>() != null) continue;
-			PcInfo pc = Pc<PcInfo, UserController, PcFSMAgent, PcCombatAgent>(go, job);	// moved by the player's joystick and attack button
+			PcInfo pc = job == 3 ? Pc<PcInfo, UserController, PcFSMAgent, WizardPcCombatAgent>(go, job) : Pc<PcInfo, UserController, PcFSMAgent, PcCombatAgent>(go, job);	// moved by the player's joystick and attack button; the mage's bullets hit by his wizard's agent
 			Set(pc.actorCtrler, "m_character", go.GetComponent<CharacterController>());
-			FriendInfo friend = Pc<FriendInfo, PcController, FriendFSMAgent, FriendCombatAgent>(Resources.Load("Data/Common/Prefabs/Char/PC/Friend/Friend_" + job) as GameObject, job);
+			GameObject helper = Resources.Load("Data/Common/Prefabs/Char/PC/Friend/Friend_" + job) as GameObject;
+			FriendInfo friend = job == 3 ? Pc<FriendInfo, PcController, FriendFSMAgent, WizardFriendCombatAgent>(helper, job) : Pc<FriendInfo, PcController, FriendFSMAgent, FriendCombatAgent>(helper, job);
 			Set(friend.fsmAgent, "m_autoAttack", true);	// fights what comes near its master
 			Set(Character<CitizenCharInfo, ActorController, CitizenFSMAgent>(Resources.Load("Data/Common/Prefabs/Char/PC/Citizen/Citizen_" + job) as GameObject, job).gameObject.AddComponent<Manuable>(), "m_menuType", MENU_TYPE.CitizenMenu_01);
 		}
@@ -423,7 +426,7 @@ public static partial class PlayerBoot
 		// the clips' event frames: each attack's hit, the skill's hit (a full action), the run's footstep
 		AnimationEventConnector events = model.gameObject.AddComponent<AnimationEventConnector>();
 		Set(events, "m_AttackAniEvents", new AttackAniEventInfo[] { AniEvent<AttackAniEventInfo>(CHAR_ANI_INDEX.AN_ATK_01), AniEvent<AttackAniEventInfo>(CHAR_ANI_INDEX.AN_ATK_02) });
-		Set(events, "m_SkillAniEventFrams", new SkillAniEventInfo[] { AniEvent<SkillAniEventInfo>(CHAR_ANI_INDEX.Skill_1) });
+		Set(events, "m_SkillAniEventFrams", SkillAniEvents());
 		Set(events, "m_FootStepAniEventFrams", new DefaultAniEventInfo[] { AniEvent<DefaultAniEventInfo>(CHAR_ANI_INDEX.Run) });
 		Transform bone = model.transform;
 		foreach (string part in Find_char_bone_names.Bone_String[(int)Bone_ID.ApproxBody_SPINE].Split('/')) bone = (Transform)Child(bone.gameObject, part, typeof(Transform), asset);

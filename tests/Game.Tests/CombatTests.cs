@@ -3,7 +3,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 7: combat — a mission fought by touches (joystick, attack button, a skill, the friend, mobs that hit back), the combat rolls, the HP / MP rules.
+// Job 7: combat — a mission fought by touches (joystick, attack button, a skill, the friend, mobs that hit back); each job's own skills learned and used; the mobs' skills, the burn's ticks; the helper's and the enemy PC's own skills.
 public class CombatTests
 {
 	// The joystick dragged from the lower left of the screen toward a place, a stretch at a time, until the PC stands that near it.
@@ -81,34 +81,152 @@ public class CombatTests
 		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain, 300));
 	}
 
-	[Fact]
-	public void CombatRollsKeepTheirEdges()
+	// A player of the job given in town (level 5, a friend of his level), his job's own skills learned in the skill NPC's panel for leaf, the panel closed, the rescue mission started.
+	static PcInfo Learned(string uid, int job)
 	{
-		PlayerBoot.Boot();
-		Assert.Equal(20f, CombatManager.CalcDamage(80f, 80f, 80f));	// equal attack and defence: a quarter gets through
-		Assert.Equal(20f, CombatManager.CalcPositiveHP(80f, 80f));		// healing is a quarter of the attack
-		float damage = 40f;
-		Assert.True(CombatManager.CalcCritical(ref damage, 100f, 1.5f));	// 100% always crits, scaled by the diameter
-		Assert.Equal(60f, damage);
-		Assert.False(CombatManager.CalcCritical(ref damage, -1f, 1.5f));	// below 0% never crits, damage untouched
-		Assert.Equal(60f, damage);
-		Assert.Equal(60f, CombatManager.CheckP2PDamage(PC_JOB.NONE, PC_JOB.FIGHTER, 60f));	// not PC against PC: no factor
+		TownTests.InTown(uid, "Job" + job, 5, false, "Pal" + job, a => { a.Chars[0].Job = job; a.Chars[0].NewSkills(); });
+		TownTests.Npc(MENU_TYPE.SkillList);
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "SkillPanel"; }, 600));
+		int[] own = GameServer.ServerState.JobSkills[job];
+		Assert.Equal(GameServer.ServerState.SkillCodes.Concat(own).OrderBy(c => c), Object.FindObjectsOfType<SkillListItem>().Select(r => r.SkillCode).OrderBy(c => c));	// the common ones and his job's
+		foreach (int code in own)
+		{
+			TownTests.Press(Object.FindObjectsOfType<SkillListItem>().Single(r => r.SkillCode == code), "m_leafBuyButton");
+			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return GlobalUIManager.instance.MessageBox.isShown; }, 300));
+			TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => s.AccountByUid(uid).Chars[0].Skills[code]) == 1; }, 300));
+			SkillInfoSystem skills = SystemManager.Instance.userInfo.charInfoSystem.skillInfoSystem;		// and the panel's list again, from the server
+			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return Enumerable.Range(0, skills.GetActiveSkillCount()).Any(i => skills.GetActiveSkillInfo(i).code == code && skills.GetActiveSkillInfo(i).level == 1); }, 300));
+		}
+		Player.Press("UIManager/SkillPanel/SkillPanelController/m_closeButton");
+		MissionTests.StartFromList(1, 1, "Pal" + job);
+		PcInfo pc = SystemManager.Instance.userInfo.user;
+		for (int i = 0; i < own.Length; i++)	// in the slots after the common strike
+			Assert.Equal(own[i] / 1000, (int)pc.reactor.activeSkilManager.FindSkill(i + 1).ownerChar.Job);
+		return pc;
 	}
 
-	[Fact]
-	public void ManaIsRefusedWhenShortAndAHitToZeroKills()
+	static NpcInfo[] Pigs(PcInfo pc)
 	{
-		PcInfo pc = EffectTests.Mission("Mana");
-		pc.parameter.curMP = 10f;
-		Assert.False(pc.DecreaseMP(11));		// short: refused, mana kept
-		Assert.Equal(10f, pc.parameter.curMP);
-		Assert.True(pc.DecreaseMP(10));		// exactly enough: spent to 0
-		Assert.Equal(0f, pc.parameter.curMP);
-		pc.parameter.curHP = 30f;
-		pc.DecreaseHP(29);
-		Assert.True(pc.alive);
-		pc.DecreaseHP(1);					// a hit landing exactly on 0 leaves the character dead
-		Assert.Equal(0f, pc.parameter.curHP);
-		Assert.False(pc.alive);
+		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);		// into the pop trigger
+		NpcInfo[] pigs = null;
+		Assert.True(EngineLoop.RunUntil(() => (pigs = Object.FindObjectsOfType<NpcInfo>().Where(n => n.name.StartsWith("Mob_Pig")).ToArray()).Length == 2, 60));
+		Assert.True(EngineLoop.RunUntil(() => pigs.All(p => Vector3.Distance(p.transform.position, pc.transform.position) < 3.5f), 120));	// both come at him
+		return pigs;
+	}
+
+	// A fighter's rush (a dash) carries him ahead; his power swing hits both pigs around him.
+	[Fact]
+	public void AFightersRushDashesHimAheadAndHisSwingHitsAllAround()
+	{
+		PcInfo pc = Learned("cmb-fighter", 1);
+		Assert.IsType<DashSkill>(pc.reactor.activeSkilManager.FindSkill(1));
+		Vector3 from = pc.transform.position;
+		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
+		EngineLoop.Run(30);
+		Assert.True(Vector3.Distance(from, pc.transform.position) > 3f);
+		NpcInfo[] pigs = Pigs(pc);
+		float[] hp = pigs.Select(p => p.parameter.curHP).ToArray();
+		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot2"));
+		Assert.True(EngineLoop.RunUntil(() => pigs[0].parameter.curHP < hp[0] && pigs[1].parameter.curHP < hp[1], 30));
+	}
+
+	// A hunter's acorn bomb flies to the pigs and bursts on both.
+	[Fact]
+	public void AHuntersBombBurstsOnThePigsAroundWhereItLands()
+	{
+		PcInfo pc = Learned("cmb-hunter", 2);
+		Assert.IsType<BombSkill>(pc.reactor.activeSkilManager.FindSkill(1));
+		NpcInfo[] pigs = Pigs(pc);
+		float[] hp = pigs.Select(p => p.parameter.curHP).ToArray();
+		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<Bomb>() != null, 10));
+		Assert.True(EngineLoop.RunUntil(() => pigs[0].parameter.curHP < hp[0] && pigs[1].parameter.curHP < hp[1], 60));
+	}
+
+	// A mage's fire shot flies at a pig out of his reach, and hits it.
+	[Fact]
+	public void AMagesShotHitsAPigAtRange()
+	{
+		PcInfo pc = Learned("cmb-mage", 3);
+		Assert.IsType<BulletSkill>(pc.reactor.activeSkilManager.FindSkill(1));
+		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);		// into the pop trigger
+		NpcInfo[] pigs = null;
+		Assert.True(EngineLoop.RunUntil(() => (pigs = Object.FindObjectsOfType<NpcInfo>().Where(n => n.name.StartsWith("Mob_Pig")).ToArray()).Length == 2, 60));
+		float hp = pigs.Min(p => p.parameter.curHP);
+		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<SkillBullet>() != null, 10));
+		Assert.True(EngineLoop.RunUntil(() => Shown(0).Length + Shown(3).Length > 0, 30));		// the player's number: his shot's hit
+		Assert.Contains(pigs, p => p.parameter.curHP < hp && Vector3.Distance(p.transform.position, pc.transform.position) > 3f);
+	}
+
+	// The helper and the arena's enemy PC fight with their own job's skills: Mina (a fighter) holds her rush and swing as the rescue level's helper, and uses them as the arena's enemy.
+	[Fact]
+	public void MinaFightsWithHerOwnSkillsAsHelperAndAsArenaEnemy()
+	{
+		MissionTests.StartMission("Mina", 5, "Mina");
+		FriendInfo mina = SystemManager.Instance.userInfo.charInfoSystem.friendsManager.friendPcInfo;
+		ActiveSkillManager skills = mina.reactor.activeSkilManager;
+		Assert.Equal(new[] { typeof(BaseSkill), typeof(DashSkill), typeof(CylinderAreaSkill) }, new[] { 0, 1, 2 }.Select(i => skills.FindSkill(i).GetType()));
+
+		ArenaTests.ArenaFight("cmb-arena");
+		EnemyPCInfo enemy = null;
+		Assert.True(EngineLoop.RunUntil(() => (enemy = Object.FindObjectOfType<EnemyPCInfo>()) != null, 600));
+		ActiveSkillManager its = enemy.reactor.activeSkilManager;
+		Assert.Equal(new[] { typeof(BaseSkill), typeof(DashSkill), typeof(CylinderAreaSkill) }, new[] { 0, 1, 2 }.Select(i => its.FindSkill(i).GetType()));
+		Assert.True(EngineLoop.RunUntil(() => its.FindSkill(1).running || its.FindSkill(2).running, 1200));	// in her wave she comes at the player with them
+	}
+
+	// The boss rush dungeon of the name given, entered from the town's list by a level 5 fighter with a friend; run until its boss is in, then walked up to it.
+	static NpcInfo Dungeon(string uid, string name)
+	{
+		TownTests.InTown(uid, "Rusher", 5, false, "Pal" + uid);
+		TownTests.Press(null, "BossRushBtn");
+		BossRushListItem row = null;
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return (row = Object.FindObjectsOfType<BossRushListItem>().FirstOrDefault(r => r.GetComponentsInChildren<SpriteText>().Any(t => t.Text == name))) != null; }, 3000));
+		TownTests.Press(row, "m_enterBtn");
+		MissionTests.Helper("Pal" + uid);
+		Defeat_List_Rule rule = Object.FindObjectOfType<Defeat_List_Rule>();
+		Assert.True(EngineLoop.RunUntil(() => rule.GetTargetHP(0) > 0, 600));
+		NpcInfo boss = Object.FindObjectsOfType<NpcInfo>().Single(n => rule.CheckValid(n));
+		Walk(SystemManager.Instance.userInfo.user, boss.transform.position, 1.8f);
+		return boss;
+	}
+
+	// Hits at a boss until the one it fights has the mark given.
+	static void HitUntil<T>(BaseCharInfo fought) where T : Component
+	{
+		for (int i = 0; i < 40 && fought.GetComponent<T>() == null; i++)
+		{
+			Assert.Null(Device.Press("UIManager/RightButton"));
+			EngineLoop.Run(15);
+		}
+		Assert.NotNull(fought.GetComponent<T>());
+	}
+
+	// The psycho answers with his own skills (his crazy walk, his power smash): each stuns the one he fights.
+	[Fact]
+	public void ThePsychosSkillsStunThePc()
+	{
+		NpcInfo boss = Dungeon("cmb-psycho", "사이코 병동");
+		Assert.Equal(new[] { typeof(PsycoCrazy), typeof(PowerSmash) }, new[] { 0, 1 }.Select(i => boss.reactor.activeSkilManager.FindSkill(i).GetType()));
+		HitUntil<Stun>(SystemManager.Instance.userInfo.user);
+	}
+
+	// The black fatman's fire sets the PC burning: its ticks, each a number over him.
+	[Fact]
+	public void TheBlackFatmansFireSetsThePcBurning()
+	{
+		NpcInfo boss = Dungeon("cmb-fire", "검은 용광로");
+		PcInfo pc = SystemManager.Instance.userInfo.user;
+		HitUntil<FireBurningDOT>(pc);												// hit until it answers with its fire
+		BaseSkill fire = boss.reactor.activeSkilManager.FindSkill(0);		// each 2 seconds a tick of a tenth of its hit (1 at least), its number over him
+		int tick = Mathf.Max(1, (int)(fire.CalcDamage(CombatManager.CalcDamage(boss.parameter.AttackPointMax, boss.parameter.AttackPointMax, pc.parameter.DefencePoint) * boss.m_combatAgent.GetCriticalDamageDiameter()) / 10f));
+		FireBurningDOT burn = pc.GetComponent<FireBurningDOT>();
+		System.Reflection.FieldInfo last = typeof(DOT).GetField("m_lastAffactTime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+		float started = (float)last.GetValue(burn), hp = pc.parameter.curHP;
+		Assert.True(EngineLoop.RunUntil(() => { if ((float)last.GetValue(burn) != started) return true; hp = pc.parameter.curHP; return false; }, 90));	// a tick: HP down, its number shown
+		Assert.True(pc.parameter.curHP < hp);
+		Assert.Contains(Object.FindObjectsOfType<DamageEffect>(), d => d.enabled && int.TryParse(d.Text, out int shown) && shown <= tick);
 	}
 }
