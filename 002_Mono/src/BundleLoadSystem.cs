@@ -841,8 +841,8 @@ public class BundleLoadSystem : MonoBehaviour
         }
 
 
-        //fileDownloaded 1 origin 
-        int index = GlobalUIManager.instance.DownloadProgress.fileDownloaded - 1;
+        //the list of the pack being written (PackNN.pak)
+        int index = int.Parse( m_curDownloadFilename.Substring( 4, 2 ) );
         Debug.Log("index = " + index);
         List<PackDataInfo> dataList = m_packedFileList[index].m_dataList;
 

@@ -221,7 +221,7 @@ public class CharCreateController : MonoBehaviour
 			{
 			case -1:
 				{
-					msgView.Popup( 6001, MSG_BTN_STYLE.OK );	
+					msgView.Popup( 6001, MSG_BTN_STYLE.OK, new MsgBtnCB[]{OnWrongNicknameConfirm} );	
 				}
 				break;
 			case -2:
