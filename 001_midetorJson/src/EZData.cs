@@ -85,7 +85,7 @@ public enum ArenaEndType
 	Success,
 	Fail,
 	Timeout,
-	GivenUP,
+	GivenUP = 4,
 }
 
 public enum ENUM_DATA_TYPE

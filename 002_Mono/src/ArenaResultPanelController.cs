@@ -100,7 +100,7 @@ public class ArenaResultPanelController : BaseSlideCamMenu, IMissionClearPanel
             reqData.score = m_curScore;
             reqData.rTime = (int)m_arenaRule.totalGameTime;
 
-            // Fail maps to 1, timeout to 2 and every other state (a win) to 0, as ArenaEndType has them.
+            // Fail maps to 1, timeout to 2 and every other state to 3.
             switch(m_lastActiveMissionState)
             {
                 case MissionState.Fail:
@@ -112,7 +112,7 @@ public class ArenaResultPanelController : BaseSlideCamMenu, IMissionClearPanel
                     break;
 
                 default:
-                    reqData.endType = (int)ArenaEndType.Success;
+                    reqData.endType = 3;
                     break;
             }
 

@@ -203,8 +203,6 @@ public class LogoAndLoginSceneMain : BaseSceneMain
 					SystemConstants.Cost.expeditionTicket = result.searchPT;
 					SystemConstants.Cost.arenaTicket = result.arenaPT;
 					SystemConstants.Cost.missionStamina = result.msnST;
-					SystemConstants.Cost.rcmdFriendStamina = result.rcmdST;
-					SystemConstants.Cost.uberRcmdFriendStamina = result.uberRcmdST;
 					SystemConstants.Time.ticketRecharge = result.PTregen;
 					SystemConstants.Time.staminaRecharge = result.STregen;
 					SystemConstants.User.maxLevel = result.maxLevel;
@@ -389,8 +387,6 @@ public class LogoAndLoginSceneMain : BaseSceneMain
 		public int searchPT;
 		public int arenaPT;
 		public int msnST;
-		public int rcmdST;
-		public int uberRcmdST;
 		public string url;
 		public int PTregen;
 		public int STregen;

@@ -9,8 +9,9 @@ public static class SystemConstants
 		public static int expeditionTicket = 0;
 		public static int arenaTicket = 0;
 		public static int missionStamina = 0;
-		public static int rcmdFriendStamina = 0;
-		public static int uberRcmdFriendStamina = 0;
+		// A start with a recommended helper: fixed for this client, not sent by the server.
+		public static int rcmdFriendStamina = 5;
+		public static int uberRcmdFriendStamina = 5;
 	}
 
 	/// <summary>

@@ -38,11 +38,13 @@ namespace GameServer
 			if (!known)
 				return Fail((int)MissionEndError.Invalid_mCode);
 			Refill(c.User, c.Now);
-			if (ch.Stamina < State.MissionStamina)
+			int cost = req.friend_cIdx == BaseFriendListPanel.c_cIdx_rcmdFriend ? SystemConstants.Cost.rcmdFriendStamina	// a recommended helper's cost is the client's constant
+				: req.friend_cIdx == BaseFriendListPanel.c_cIdx_uberRcmdFriend ? SystemConstants.Cost.uberRcmdFriendStamina : State.MissionStamina;
+			if (ch.Stamina < cost)
 				return Fail(NotEnoughStamina);
 			if (ch.Stamina >= State.StaminaMax)
 				ch.LastStaminaCheck = c.Now;
-			ch.Stamina -= State.MissionStamina;
+			ch.Stamina -= cost;
 			ch.LogIdx = State.NextLog++;
 			ch.LogMission = req.mCode;
 			Character f = req.friend_cIdx > 0 ? c.User.Friends.Select(State.Account).SelectMany(a => a.Chars).FirstOrDefault(o => o.CIdx == req.friend_cIdx) : Helper(c.User);

@@ -141,7 +141,7 @@ namespace GameServer
 			if (req.logIdx != ch.ArenaLog || ch.ArenaLog == 0)
 				return Fail(Duplicate, new[] { new RecvArenaEnd { dbKey = c.User.ArenaKey, dbAp = c.User.ArenaPoint } });
 			ch.ArenaLog = 0;
-			int addedKey = req.endType == 0 ? 1 : 0;
+			int addedKey = req.endType == 3 ? 1 : 0;		// the client sends 3 for a win (1 fail, 2 timeout, 4 given up)
 			c.User.ArenaKey += addedKey;
 			c.User.ArenaPoint += Math.Max(0, req.score);
 			c.User.ArenaScore = Math.Max(c.User.ArenaScore, req.score);

@@ -190,13 +190,13 @@ namespace GameServer
 			return answer;
 		}
 
-		// checkRev 0 tells an older client to update; a start with a recommended helper costs the mission's stamina, as MissionStart charges it.
+		// checkRev 0 tells an older client to update.
 		private LogoAndLoginSceneMain.urlAskPacket Where(bool currentRev)
 		{
 			ServerState s = State;
 			return new LogoAndLoginSceneMain.urlAskPacket
 			{
-				checkRev = currentRev ? 1 : 0, url = new Uri(Prefix).Authority, searchPT = s.SearchTickets, arenaPT = s.ArenaTickets, msnST = s.MissionStamina, rcmdST = s.MissionStamina, uberRcmdST = s.MissionStamina,
+				checkRev = currentRev ? 1 : 0, url = new Uri(Prefix).Authority, searchPT = s.SearchTickets, arenaPT = s.ArenaTickets, msnST = s.MissionStamina,
 				PTregen = 600, STregen = 300, maxLevel = s.MaxLevel, cashRes = s.ResurrectCaramel, cashItemInit = s.ItemResetCaramel,
 				cashEvolInit = s.EvolUnlockCaramel, cashEvolEnd = s.EvolEndCaramel, cashEvolHelp = s.EvolHelpCaramel, moon = s.TownChangeCaramel,
 				rankRefresh = 60, evolFailBns = 10, dailyRwd = JsonMapper.ToJson(s.DailyRewards),

@@ -74,15 +74,15 @@ public class MissionTests
 		Assert.Equal(StageMissionState.Open, ItemSession.Server(s => me.Chars[0].Missions[2]));
 	}
 
-	// The helper select lists the recommended helpers (level 20 and below) with the stamina the login's Where answer gives for them; a start with the
+	// The helper select lists the recommended helpers (level 20 and below) with the stamina SystemConstants gives them; a start with the
 	// random helper loads another player's character by its job as the mission's helper and costs the mission's stamina on both sides.
 	[Fact]
 	public void TheHelperSelectShowsEachHelpersStaminaAndTheRandomHelperComesAsAnotherPlayersCharacter()
 	{
 		UserInfoSystem user = TownTests.InTown("msn-random", "Lonely", 1);
 		Stage(1, 1);
-		Assert.Equal("x" + ItemSession.Server(s => s.MissionStamina), Pick(null, BaseFriendListPanel.c_cIdx_uberRcmdFriend));
-		Assert.Equal("x" + ItemSession.Server(s => s.MissionStamina), Pick(null, BaseFriendListPanel.c_cIdx_rcmdFriend));
+		Assert.Equal("x" + SystemConstants.Cost.uberRcmdFriendStamina, Pick(null, BaseFriendListPanel.c_cIdx_uberRcmdFriend));
+		Assert.Equal("x" + SystemConstants.Cost.rcmdFriendStamina, Pick(null, BaseFriendListPanel.c_cIdx_rcmdFriend));
 		Helper(null);
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("msn-random"));
 		Assert.Equal((25, 25), (user.selectedChar.stamina, ItemSession.Server(s => me.Chars[0].Stamina)));
