@@ -169,6 +169,7 @@ public static partial class PlayerBoot
 		main.m_mobGenTrans = new Transform[] { Child<Transform>(main.gameObject, "MobGen1"), Child<Transform>(main.gameObject, "MobGen2"), Child<Transform>(main.gameObject, "MobGen3") };
 		main.gameObject.AddComponent<GameTimer>();
 		Npcs(main.npcMgr);
+		Set(main.npcMgr, "m_infY", -1010f);	// the arena's sectors reach down to the cached enemy PCs, kept 1000 below (EnemyPcCashManager), so they are in one when they come up
 		Set(main.npcMgr, "m_dropStarPaths", new string[] { Drop<DropStarTrigger>("Data/Common/Prefabs/Drop/Star") });	// the star a mob drops, one for the combo bound
 		Arena_Rule rule = main.gameObject.AddComponent<Arena_Rule>();
 		Set(rule, "m_useCashMode", true);	// the mobs and the enemy PCs are loaded ahead, the enemy PCs kept hidden until their wave

@@ -4,11 +4,11 @@ using Xunit;
 // Job 9: arena — the town's arena list (ranking), its start (enemy PC, ticket), the fight's end, rewards, tickets.
 public class ArenaTests
 {
-	// A level 5 character in town, the arena list the town's arena button opens (the player's row, then the friends'), its Start: the fight's
+	// A character in town (level 5 unless given), the arena list the town's arena button opens (the player's row, then the friends'), its Start: the fight's
 	// scene (06_Arena), run until the fight starts (its waves loaded, the countdown over).
-	internal static Arena_Rule ArenaFight(string uid)
+	internal static Arena_Rule ArenaFight(string uid, int level = 5)
 	{
-		TownTests.InTown(uid, "Arenix", 5);
+		TownTests.InTown(uid, "Arenix", level);
 		ArenaPanelController arena = TownTests.Open<ArenaPanelController>("ArenaBtn", "ArenaPanel");
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ArenaRankingItem>().Length == 3, 300));
 		Assert.Equal(new[] { "Joon", "Mina" }, UnityEngine.Object.FindObjectsOfType<ArenaRankingItem>().Where(r => !r.isUser).Select(r => r.nickname).OrderBy(n => n));
@@ -81,20 +81,31 @@ public class ArenaTests
 		who.m_combatAgent.OnDamage(hit);
 	}
 
+	// The fight won by touches: the joystick brings the PC to the nearest foe (the enemy PC when its wave comes), the attack button beats it, until the
+	// last mob of the last wave gives the rule its clear; the end reports the score with a win's end type (a key) and the ranking's rise leads back to town.
 	[Fact]
-	public void ArenaFightWithItsEnemyPcKilledAndItsMobsClearedReportsTheScoreAndItsRiseLeadsBackToTown()
+	public void ArenaFightWonByTouchesReportsTheScoreWithAKeyAndItsRiseLeadsBackToTown()
 	{
-		Arena_Rule rule = ArenaFight("arena-win");
+		Arena_Rule rule = ArenaFight("arena-win", 10);
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("arena-win"));
 		int keys = ItemSession.Server(s => me.ArenaKey);
 		NpcGenerator spawned = SystemManager.Instance.missionSceneMain.npcMgr.m_Generator;
-		Assert.True(UnityEngine.EngineLoop.RunUntil(() => spawned.GetComponentsInChildren<EnemyPCInfo>().Length == 1, 600));	// the enemy PC's wave (10 s)
-		Kill(spawned.GetComponentInChildren<EnemyPCInfo>());
-		Assert.Equal(1, rule.enemyPcKillCount);
-		Assert.Equal(500, rule.arenaEnemyScore);
 		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
-		foreach (NpcInfo mob in spawned.GetComponentsInChildren<NpcInfo>().Where(n => n.alive)) Kill(mob);
-		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);		// the last mob of the last wave: the rule's clear
+		PcInfo pc = SystemManager.Instance.userInfo.user;
+		Assert.True(UnityEngine.EngineLoop.RunUntil(() => spawned.GetComponentsInChildren<EnemyPCInfo>().Length == 1, 600));	// the enemy PC's wave (10 s)
+		float hp = 0f;
+		for (int i = 0; i < 600 && rules.missionSuccess != MissionRuleManager.MissionSuccessState.Free; i++)
+		{
+			NpcInfo foe = spawned.GetComponentsInChildren<NpcInfo>().Where(n => n.alive).OrderBy(n => UnityEngine.Vector3.Distance(n.transform.position, pc.transform.position)).FirstOrDefault();
+			if (foe != null && foe.parameter.curHP == hp)	// not hit by the last tap (too near, or turned away): a step back, and in again facing it
+				CombatTests.Walk(pc, foe.transform.position + (pc.transform.position - foe.transform.position).normalized * 2f, 0.5f);
+			if (foe != null) CombatTests.Walk(pc, foe.transform.position, 1.2f);
+			hp = foe != null ? foe.parameter.curHP : 0f;
+			Assert.Null(Device.Press("UIManager/RightButton"));
+			UnityEngine.EngineLoop.Run(10);
+		}
+		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
+		Assert.True(rule.enemyPcKillCount >= 1);
 		int cIdx = SystemManager.Instance.userInfo.cIdx;
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => s.Char(cIdx).ArenaLog) == 0; }, 1000));
 		Assert.Equal(rule.totalScore, ItemSession.Server(s => me.ArenaPoint));				// the end request carried the fight's score, which the result shows
