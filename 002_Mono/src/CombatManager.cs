@@ -460,7 +460,7 @@ public class CombatManager : MonoBehaviour
 	{
 		// An empty result is refetched on every call, so a mission with no friendly units queries
 		// the rule manager each time.
-		if( m_scanList_UserFriendly.Count == 0 && SystemManager.Instance.missionSceneMain != null ) {
+		if( m_scanList_UserFriendly.Count == 0 ) {
 			SystemManager.Instance.missionSceneMain.m_RuleMgr.GetUserFriendlyList ( ref m_scanList_UserFriendly );
 		}
 		

@@ -144,7 +144,9 @@ public class LocalUserInfoSystem : MonoBehaviour
 				m_recentFriendList = new List<int>(recentFriendArray);
 
 				// Runs only when saved JSON parsed. CurrentCharInfo creates an entry for the
-				// current cIdx when none was saved, so this line adds it to the dictionary.
+				// current cIdx when none was saved, so this line adds it to the dictionary. It
+				// returns null when no character is current (cIdx zero or negative, as at a login
+				// to an account without one), and the chapter is then left as it was.
 				if (CurrentCharInfo != null)
 					m_lastChapterForEvent = CurrentCharInfo.select_chapter;
 			}

@@ -72,8 +72,8 @@ public void UpdateCtrl()
 }
 	
 /// <summary>
-/// Recomputes planes only when this transform moved; TestFrustumInside uses whatever planes were
-/// last computed.
+/// Recomputes planes only when this transform moved; TestFrustumInside computes them itself when
+/// none were computed yet (a sector can be tested before the first LateUpdate).
 /// </summary>
 public	void UpdateFrustumPlanes()
 {
