@@ -535,8 +535,13 @@ public class MissionListPanelController : BaseNetworkPanel
 
         int stageCount = currentChapter.Count;
         int openedStageCount = 0;
-        for (int i = 0; i < stageCount && i < m_missionInfos.Length; ++i)
+        for (int i = 0; i < m_missionInfos.Length; ++i)
         {
+            // Rows beyond the chapter's stage count are hidden, as the expedition slots are.
+            m_missionInfos[i].gameObject.SetActive(i < stageCount);
+            if (i >= stageCount)
+                continue;
+
             RecvMissionListData stageData = currentChapter.GetMission(i + 1).Data;
             MissionInfo stageInfo = m_missionInfos[i];
             stageInfo.SetMissionListCtrler(this);
@@ -602,10 +607,8 @@ public class MissionListPanelController : BaseNetworkPanel
         int stageCount = currentChapter.Count;
         int openedStageCount = 0;
 
-        for (int i = 0; i < stageCount && i < m_expeditionInfos.Length; ++i)
+        for (int i = 0; i < m_expeditionInfos.Length; ++i)
         {
-            // The loop condition already stops at stageCount, so this branch never runs.
-            // Expedition slots beyond the chapter's stage count keep their previous active state.
             if (i >= stageCount)
             {
                 m_expeditionInfos[i].gameObject.SetActive(false);
