@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -53,6 +54,26 @@ public class CharacterTests
 		ClientLoginCharData listed;
 		Assert.True(user.GetCharData(user.cIdx, out listed));
 		Assert.Equal(2, Field<UIScrollList>(Object.FindObjectOfType<CharSelectPanel>(), "m_list").Count);
+	}
+
+	// A name another player has (the stand-in's Mina): its popup's OK brings the name input back, empty, and another name makes the character.
+	[Fact]
+	public void TakenNameBringsTheNameInputBackForAnother()
+	{
+		CharSelect("char-taken");
+		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/CharListItemLast(Clone)");
+		Player.Type("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/m_inputField", "Mina");
+		Player.Press("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/CreateBtn");
+		Player.Press(Create + "m_createBtn");
+		Player.Sees(6001);
+		Player.Press("GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_btns0");
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("NameInputPanelCtrler/m_inputField  UITextField\n"), 60), Device.Screen());
+		Player.Type("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/m_inputField", "Tami");
+		Player.Press("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/CreateBtn");
+		Player.Press(Create + "m_createBtn");
+		UserInfoSystem user = SystemManager.Instance.userInfo;
+		Assert.True(EngineLoop.RunUntil(() => user.selectedChar != null && user.selectedChar.nick == "Tami", 600));
+		Assert.Equal("Tami", ItemSession.Server(s => s.AccountByUid("char-taken").Chars.Single().Nick));
 	}
 
 	// The tutorial prompt closed, back to the list, the character picked, the delete button, its popup's OK and the typed confirm: the server and

@@ -75,6 +75,24 @@ public class DownloadTests
 		Assert.Equal("201", Application.loadedLevelName);
 	}
 
+	// A download stopped after two packs (the player quits while the third comes): the next start asks for the other three, writes each by its own
+	// file list, and goes on to the agreement.
+	[Fact]
+	public void AStoppedDownloadResumesWithTheRestOfThePacks()
+	{
+		AgreementPanelController.Accepted = false;
+		Prompted();
+		Assert.Null(Device.Press(Prompt + "0"));
+		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.DownloadProgress.fileDownloaded == 3, 3000));
+		PlayerBoot.Boot(true);
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<GlobalUIManager>() != null && GlobalUIManager.instance.MessageBox.isShown, 600));
+		Assert.Null(Device.Press(Prompt + "0"));
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("AgreementPanel"), 3000));
+		Assert.Equal(3, GlobalUIManager.instance.DownloadProgress.fileMax);
+		foreach (string file in ((TextAsset)Resources.Load("Xml/Text/SplitInfo", typeof(TextAsset))).text.Split('\n').Where(line => line.Contains(":")))
+			Assert.Equal(long.Parse(file.Split(':')[0]), new FileInfo(BundleLoadSystem.bundleRoot + file.Split(':')[1]).Length);
+	}
+
 	// An icon is read from its pack under the bundle root (a zip bundle made here), then answered from the loader's cache.
 	[Fact]
 	public void IconIsLoadedFromItsPackThenFromTheCache()
