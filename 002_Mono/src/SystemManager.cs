@@ -187,6 +187,8 @@ public class SystemManager : MonoBehaviour
 	void StartSceneMain()
 	{
 		BaseSceneMain main = sceneMain;
+		if (main is TownSceneMain)
+			DoTriggerScenematic(true);
 		SceneController.Instance.OnSceneLoaded(main);
 		if (main != null)
 			main.OnLevelLoaded();
@@ -282,12 +284,15 @@ public class SystemManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Leaves the mission state behind before the town is loaded.
+	/// Leaves the mission state behind before the town is loaded: the PC stands (as a cutscene sets it) and its control stays off
+	/// until the town is in (StartSceneMain), so that no swing or press of the mission goes on into the loading level, which holds no
+	/// characters for its hit.
 	/// </summary>
 	public void Prepare2Town()
 	{
 		Time.timeScale = 1.0f;
-		DoTriggerScenematic(null);
+		DoTriggerScenematic(false);
+		m_userInfo.user.actorCtrler.aniStateController.SetCurrentAniChaine(CHAR_ANI_INDEX.STAND);
 		m_userInfo.charInfoSystem.friendsManager.ClearSelectedFriend();
 	}
 	#endregion
