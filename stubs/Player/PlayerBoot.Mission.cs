@@ -161,6 +161,7 @@ public static partial class PlayerBoot
 			(main.m_mobGenTrans[i] = Child<Transform>(main.gameObject, "MobGen" + (i + 1))).position = Quaternion.Euler(0f, 120f * i, 0f) * new Vector3(0f, 0f, 8f);
 		main.gameObject.AddComponent<GameTimer>();
 		Npcs(main.npcMgr);
+		Set(main.npcMgr, "m_infY", -1010f);	// the arena's sectors reach down to the cached enemy PCs, kept 1000 below (EnemyPcCashManager), so they are in one when they come up
 		Set(main.npcMgr, "m_dropStarPaths", new string[] { Drop<DropStarTrigger>("Data/Common/Prefabs/Drop/Star") });	// the star a mob drops, one for the combo bound
 		Arena_Rule rule = main.gameObject.AddComponent<Arena_Rule>();
 		Set(rule, "m_missionState", MissionState.None);	// it waits for the enemy PCs' loading, then counts down
