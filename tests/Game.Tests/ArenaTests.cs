@@ -70,14 +70,11 @@ public class ArenaTests
 		Assert.Equal(new[] { friend.UIdx }, ItemSession.Server(s => mine.TicketsSentTo.ToArray()));
 	}
 
-	// A hit from the player that takes all of the target's HP, as a player's skill delivers it.
-	internal static void Kill(BaseCharInfo who, BaseCombatAgent by = null)
+	// The player stands still: the foes' hits take his HP, and the fight is lost.
+	internal static void Lose()
 	{
-		CombatNotifyInfo hit = new CombatNotifyInfo();
-		hit.notifyType = CombatNotifyType.OnDamage;
-		hit.damage = UnityEngine.Mathf.CeilToInt(who.parameter.curHP);
-		hit.caller = by ?? SystemManager.Instance.userInfo.user.m_combatAgent;
-		who.m_combatAgent.OnDamage(hit);
+		PcInfo pc = SystemManager.Instance.userInfo.user;
+		Assert.True(UnityEngine.EngineLoop.RunUntil(() => !pc.alive, 20000));
 	}
 
 	// The fight won by touches: the joystick brings the PC to the nearest foe (the enemy PC when its wave comes), the attack button beats it, until the
@@ -118,10 +115,8 @@ public class ArenaTests
 	{
 		Arena_Rule rule = ArenaFight("arena-lost");
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("arena-lost"));
-		NpcInfo mob = null;
-		Assert.True(UnityEngine.EngineLoop.RunUntil(() => (mob = SystemManager.Instance.missionSceneMain.npcMgr.m_Generator.GetComponentInChildren<NpcInfo>()) != null, 300));
 		int keys = ItemSession.Server(s => me.ArenaKey), cIdx = SystemManager.Instance.userInfo.cIdx;
-		Kill(SystemManager.Instance.userInfo.user, mob.m_combatAgent);						// a mob's hit takes the player's last HP
+		Lose();
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => s.Char(cIdx).ArenaLog) == 0; }, 1000));
 		Assert.Equal(keys, ItemSession.Server(s => me.ArenaKey));								// a lost fight earns no key
 		Assert.Equal(MissionRuleManager.MissionSuccessState.None, SystemManager.Instance.missionSceneMain.m_RuleMgr.missionSuccess);

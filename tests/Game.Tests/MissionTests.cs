@@ -21,7 +21,7 @@ public class MissionTests
 		MissionListPanelController list = TownTests.Open<MissionListPanelController>("MissionQuickBtn", "MissionListPanel");
 		for (int i = 0; i < 2; i++) TownTests.Press(list, "PrevChapter");
 		for (int i = 1; i < chapter; i++) TownTests.Press(list, "NextChapter");
-		list.transform.Find("m_missionList").GetComponentsInChildren<MissionInfo>()[stage - 1].CoverBtn.Press();
+		Player.Press(list.transform.Find("m_missionList").GetComponentsInChildren<MissionInfo>()[stage - 1].CoverBtn);
 		TownTests.Press(list, "m_missionStartBtn");
 	}
 
@@ -39,7 +39,7 @@ public class MissionTests
 	{
 		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel.name == "FriendMissionSelectPanel", 300));
 		FriendMissionSelectListController helpers = Object.FindObjectOfType<FriendMissionSelectListController>();
-		helpers.GetComponentsInChildren<UIListItemContainer>().Single(row => nick == null ? ((FriendIdPair)row.Data).cIdx == kind : ((FriendIdPair)row.Data).data.nick == nick).Press();
+		Player.Press(helpers.GetComponentsInChildren<UIListItemContainer>().Single(row => nick == null ? ((FriendIdPair)row.Data).cIdx == kind : ((FriendIdPair)row.Data).data.nick == nick));
 		return helpers.transform.Find("m_missionCost").GetComponent<UIStateToggleBtn>().Text;
 	}
 

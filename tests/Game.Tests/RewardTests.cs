@@ -36,9 +36,7 @@ public class RewardTests
 		ArenaTests.ArenaFight("review-reward");
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("review-reward"));
 		UserInfoSystem user = SystemManager.Instance.userInfo;
-		NpcInfo mob = null;
-		Assert.True(EngineLoop.RunUntil(() => (mob = SystemManager.Instance.missionSceneMain.npcMgr.m_Generator.GetComponentInChildren<NpcInfo>()) != null, 300));
-		ArenaTests.Kill(user.user, mob.m_combatAgent);
+		ArenaTests.Lose();
 		Player.Press("UIManager/ArenaResultPanel/ArenaResultPanelController/OK");
 		int caramel = user.caramel;
 		Player.Press("UIManager/SuggestReviewPanel/SuggestReviewPanelController/OKBtn");
