@@ -281,7 +281,7 @@ public static class Device
 	}
 
 	// Names from the root down; the second child of a parent with the same name is "name#2", and so on.
-	static string Path(Transform t)
+	public static string Path(Transform t)
 	{
 		if (t.parent == null) return t.name;
 		int same = 0;

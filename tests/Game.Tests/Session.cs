@@ -28,18 +28,7 @@ static class Player
 	// A tap on the control a test found, at the path the screen lists it under.
 	public static void Press(Component control)
 	{
-		Press(Path(control.transform));
-	}
-
-	// Names from the root down; the second child of a parent with the same name is "name#2", and so on.
-	static string Path(Transform t)
-	{
-		if (t.parent == null) return t.name;
-		int same = 0;
-		foreach (Transform sibling in t.parent)
-			if (sibling == t) break;
-			else if (sibling.name == t.name) same++;
-		return Path(t.parent) + "/" + t.name + (same > 0 ? "#" + (same + 1) : "");
+		Press(Device.Path(control.transform));
 	}
 
 	public static void Type(string path, string text)
