@@ -32,6 +32,7 @@ static class Player
 	}
 
 	// Names from the root down; the second child of a parent with the same name is "name#2", and so on.
+	public static string PathOf(Transform t) { return Path(t); }
 	static string Path(Transform t)
 	{
 		if (t.parent == null) return t.name;

@@ -102,6 +102,59 @@ public class TutorialTests
 		Assert.False(tutorial.InTutorialMode);
 	}
 
+	// The story's boxes tapped through until the tutorial waits on the step given (or on none).
+	static void Step(string step)
+	{
+		TutorialManager tutorial = SystemManager.Instance.tutorialManager;
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); if (tutorial.UserDefinedChunkID == step) return true;
+			GameObject box = GameObject.Find(Story); if (box != null && box.activeInHierarchy) { EngineLoop.Run(5); Device.Press(Story); } return false; }, 1200),
+			step + " not reached; at " + tutorial.MajorState + " " + tutorial.UserDefinedChunkID + Device.Screen());
+	}
+
+	// A character whose server state is the one an earlier play left, at the level given, joined from character select with the tutorial's
+	// prompt answered Start: in town, the state's replay runs.
+	// The item the commit of that state handed out (given), where one was, is in its bag.
+	static UserInfoSystem At(string uid, int state, int level, int given = 0)
+	{
+		int now = GameServer.LocalGameServer.EnsureStarted().Now;
+		ItemSession.Server(s => { GameServer.Account a = s.NewAccount(uid, now); a.LastVisitDay = now / 86400; a.AddChar(s, "Tut" + state, 1, level).Tut = state;
+			return given == 0 ? null : s.AddItem(a, given, 1); });
+		CharacterTests.CharSelect(uid);
+		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/Tut" + state);
+		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_joinBtn");
+		Player.Press("GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_btns0");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is TownSceneMain && ((TownSceneMain)SystemManager.Instance.sceneMain).ready; }, 600));
+		Player.Press("UIManager/FriendBonusPanel/FriendBonusCtrler/ReceiveExpBonus");	// the friends' bonus received: the town's tutorial check follows
+		return SystemManager.Instance.userInfo;
+	}
+
+	[Fact]
+	public void Equip()
+	{
+		UserInfoSystem user = At("tut-3", 301, 2, 211999);
+		Step("3-Access");
+		TownTests.Npc(MENU_TYPE.Inventory);
+		Step("3-GetItem");
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");		// the item given: OK
+		Step("3-SelectItem");
+		Slot();
+		Step("3-Equip");
+		TownTests.Press(Object.FindObjectOfType<ItemToolTipController>(), "m_equipBtn");
+		Step("3-Close");
+		TownTests.Press(Object.FindObjectOfType<InventoryCtrler>(), "CloseBtn");
+		Step("4-Access");
+		System.Console.WriteLine("STATE " + SystemManager.Instance.tutorialManager.MajorState + " " + ItemSession.Server(s => s.Char(user.cIdx).Tut));
+	}
+
+	// The bag's slot the blocker leaves open, tapped (the others refuse the tap).
+	static void Slot()
+	{
+		EngineLoop.Run(5);
+		foreach (UIIconSlot slot in Object.FindObjectOfType<InventoryCtrler>().GetComponentsInChildren<UIIconSlot>())
+			if (Device.Press(Player.PathOf(slot.transform)) == null) return;
+		Assert.Fail("no slot open" + Device.Screen());
+	}
+
 	static T Field<T>(object target, string name)
 	{
 		return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
