@@ -52,6 +52,8 @@ public class UIPanelBase : MonoBehaviour, IUIObject
 		TransitionCompleteDelegate dels = m_tempDelegates;
 		m_tempDelegates = null;
 		if (dels != null) dels(this, m_transition);
+		foreach (UIPanelBase child in GetComponentsInChildren<UIPanelBase>())	// a popup panel within comes and goes with its panel
+			if (child != this && !child.IsTransitioning && child.m_tempDelegates != null) { dels = child.m_tempDelegates; child.m_tempDelegates = null; dels(child, m_transition); }
 	}
 }
 

@@ -168,6 +168,7 @@ public static partial class PlayerBoot
 		if (((System.Array)Get(row, "m_statePanels")).Length > 0) return path;
 		Fill(row, "m_statePanels", 3, true);
 		Link((Component)Get(row, "m_back"), 1, true);
+		Child(row.gameObject, "Radio", typeof(MeshRenderer), true);	// the row's radio mark, which the tutorial frames
 		return path;
 	}
 

@@ -118,7 +118,7 @@ public class TutorialTests
 	{
 		int now = GameServer.LocalGameServer.EnsureStarted().Now;
 		ItemSession.Server(s => { GameServer.Account a = s.NewAccount(uid, now); a.LastVisitDay = now / 86400; a.AddChar(s, "Tut" + state, 1, level).Tut = state;
-			return given == 0 ? null : s.AddItem(a, given, 1); });
+			MissionTests.Opened(state / 100)(a); return given == 0 ? null : s.AddItem(a, given, 1); });	// the missions of the stages before cleared
 		CharacterTests.CharSelect(uid);
 		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/Tut" + state);
 		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_joinBtn");
@@ -143,6 +143,18 @@ public class TutorialTests
 		Step("3-Close");
 		TownTests.Press(Object.FindObjectOfType<InventoryCtrler>(), "CloseBtn");
 		Step("4-Access");
+		TownTests.Npc(MENU_TYPE.MissionList);
+		Step("4-MissionSelect");
+		MissionListPanelController missions = Object.FindObjectOfType<MissionListPanelController>();
+		EngineLoop.Run(2);
+		Player.Press(Field<UIStateToggleBtn>(missions, "m_secondMissionBtn"));
+		Step("4-MissionList-Next");
+		TownTests.Press(missions, "m_missionStartBtn");
+		Step("4-FriendList");
+		Player.Press(Object.FindObjectOfType<FriendMissionSelectListController>().GetComponentInChildren<UIListItemContainer>());	// the framed row's mark
+		Step("4-MissionStart");
+		TownTests.Press(Object.FindObjectOfType<FriendMissionSelectListController>(), "m_startButton");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is MissionSceneMain && ((MissionSceneMain)SystemManager.Instance.sceneMain).ready; }, 600));
 		System.Console.WriteLine("STATE " + SystemManager.Instance.tutorialManager.MajorState + " " + ItemSession.Server(s => s.Char(user.cIdx).Tut));
 	}
 
