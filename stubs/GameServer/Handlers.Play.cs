@@ -158,7 +158,7 @@ namespace GameServer
 				return Fail(NotExistItem);
 			if (level >= 3 || ch.Level < level + 1)
 				return Fail(NoLevelUp);
-			int balance = c.Pay(req.cashType, req.cashType == 0 ? State.SkillUpLeaf * (level + 1) : State.SkillUpCaramel);
+			int balance = req.cashType == -1 ? 0 : c.Pay(req.cashType, req.cashType == 0 ? State.SkillUpLeaf * (level + 1) : State.SkillUpCaramel);	// -1: the tutorial's learn, free
 			ch.Skills[req.skillCode] = level + 1;
 			return new[] { new RecvSkillUpData { dbCash = balance } };
 		}

@@ -97,6 +97,7 @@ public static partial class PlayerBoot
 		Presses(clear, false, "OnOk");
 		Set(Panel<ExpeditionPanelController>(Child<UIPanel>(panels.gameObject, "ExpeditionPanel"), 1), "m_charModels_Path", FriendModels());
 		MissionListPanelController missions = Panel<MissionListPanelController>(Child<UIPanel>(panels.gameObject, "MissionListPanel"), 2);
+		missions.deactiveRendererWhenStart = true;	// hidden until its NPC opens it
 		Relink((Component)Get(missions, "m_DescTbl"), "m_missionDescScript", null);	// the town's description table writes no mission's running description
 		string[] page = { "MissionPage", "ExpeditionPage" };
 		for (int i = 0; i < page.Length; i++)	// the mission and expedition pages, each brought in by its tab
@@ -110,6 +111,8 @@ public static partial class PlayerBoot
 		Presses(missions, false, "OnPrevChapter", "OnNextChapter", "OnCloseBtn", "OnExpeditionDrop_1", "OnExpeditionDrop_2", "OnExpeditionDrop_3", "OnExpeditionDrop_4", "OnExpeditionDrop_5");
 		foreach (string slots in new string[] { "m_kakaoImgDownLoader", "m_fbImgDownLoader", "m_friendNames", "m_expeditionInfos" }) Fill(missions, slots, 3);
 		Fill(missions, "m_itemIconHolder", 5);
+		foreach (MissionInfo expedition in (MissionInfo[])Get(missions, "m_expeditionInfos")) Button(expedition.CoverBtn, expedition, "OnCorver");	// each expedition's stage picked by its button
+		Set(missions, "m_firstExpeditionBtn", ((MissionInfo[])Get(missions, "m_expeditionInfos"))[0].CoverBtn);	// the first one's, which the tutorial frames
 		foreach (string slots in new string[] { "m_kakaoImgDownLoader", "m_fbImgDownLoader" })
 			foreach (Component loader in (System.Array)Get(missions, slots)) Link(loader.gameObject.AddComponent<PortraitLoader>(), 1);	// a friend's picture on each
 		foreach (string table in new string[] { "m_DescTbl", "m_ChapterTbl" })	// the stage and chapter names' tables, preloaded as the scene's tables were
@@ -157,6 +160,7 @@ public static partial class PlayerBoot
 		}
 		leaf.Type = BuyButton.PurchaseType.Leaf;
 		caramel.Type = BuyButton.PurchaseType.Caramel;
+		caramel.name = "BuyButtonC";		// the name the skill tutorial finds it by
 		return path;
 	}
 

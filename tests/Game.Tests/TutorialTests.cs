@@ -102,13 +102,24 @@ public class TutorialTests
 		Assert.False(tutorial.InTutorialMode);
 	}
 
-	// The story's boxes tapped through until the tutorial waits on the step given (or on none).
+	// The story's boxes tapped through until the tutorial waits on the step given.
 	static void Step(string step)
 	{
+		Until(() => SystemManager.Instance.tutorialManager.UserDefinedChunkID == step, step);
+	}
+
+	// The story's boxes tapped through until the server holds the tutorial state given.
+	static void Stored(int state)
+	{
+		Until(() => ItemSession.Server(s => s.Char(SystemManager.Instance.userInfo.cIdx).Tut) == state, "state " + state);
+	}
+
+	static void Until(System.Func<bool> done, string what)
+	{
 		TutorialManager tutorial = SystemManager.Instance.tutorialManager;
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); if (tutorial.UserDefinedChunkID == step) return true;
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); if (done()) return true;
 			GameObject box = GameObject.Find(Story); if (box != null && box.activeInHierarchy) { EngineLoop.Run(5); Device.Press(Story); } return false; }, 1200),
-			step + " not reached; at " + tutorial.MajorState + " " + tutorial.UserDefinedChunkID + Device.Screen());
+			what + " not reached; at " + tutorial.MajorState + " " + tutorial.UserDefinedChunkID + Device.Screen());
 	}
 
 	// A character whose server state is the one an earlier play left, at the level given, joined from character select with the tutorial's
@@ -142,20 +153,67 @@ public class TutorialTests
 		TownTests.Press(Object.FindObjectOfType<ItemToolTipController>(), "m_equipBtn");
 		Step("3-Close");
 		TownTests.Press(Object.FindObjectOfType<InventoryCtrler>(), "CloseBtn");
-		Step("4-Access");
+		FriendMission(4, "m_secondMissionBtn");
+		System.Console.WriteLine("STATE " + SystemManager.Instance.tutorialManager.MajorState + " " + ItemSession.Server(s => s.Char(user.cIdx).Tut));
+	}
+
+	[Fact]
+	public void Skill()
+	{
+		UserInfoSystem user = At("tut-5", 501, 3);
+		Step("5-Access");
+		TownTests.Npc(MENU_TYPE.SkillList);
+		Step("5-SkillLearn");
+		EngineLoop.Run(2);
+		Player.Press(Object.FindObjectOfType<SkillPanelController>().GetComponentInChildren<SkillListItem>().transform.Find("BuyButtonC"));
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return GlobalUIManager.instance.MessageBox.isShown; }, 300));
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		Step("5-Close");
+		TownTests.Press(Object.FindObjectOfType<SkillPanelController>(), "m_closeButton");
+		Step("6-Access");
 		TownTests.Npc(MENU_TYPE.MissionList);
-		Step("4-MissionSelect");
+		Step("6-MissionSelect");
+		System.Console.WriteLine("STATE " + SystemManager.Instance.tutorialManager.MajorState + " " + ItemSession.Server(s => s.Char(user.cIdx).Tut));
+	}
+
+	const string MissionList = "UIManager/MissionListPanel/MissionListPanelController/";
+
+	[Fact]
+	public void Expedition()
+	{
+		UserInfoSystem user = At("tut-7", 701, 4);
+		Step("7-Access");
+		TownTests.Npc(MENU_TYPE.MissionList);
+		Step("7-Tab");
+		Player.Press(MissionList + "m_expeditionTab");
+		Step("7-Select");
+		EngineLoop.Run(2);
+		Player.Press(MissionList + "m_expeditionInfos0/m_cover");
+		Step("7-Start");
+		Player.Press(MissionList + "m_expeditionStartBtn");
+		Step("7-Result");
+		Player.Press("UIManager/ExpeditionClearPanel/ExpeditionClearController/Ok");
+		Stored(703);
+		System.Console.WriteLine("STATE " + SystemManager.Instance.tutorialManager.MajorState + " " + ItemSession.Server(s => s.Char(user.cIdx).Tut));
+	}
+
+	// A friend mission stage (4 or 6): the mission list's NPC, the mission framed, its start, the helper select's framed row, its start: the state is committed and the mission is in.
+	static void FriendMission(int stage, string mission)
+	{
+		Step(stage + "-Access");
+		TownTests.Npc(MENU_TYPE.MissionList);
+		Step(stage + "-MissionSelect");
 		MissionListPanelController missions = Object.FindObjectOfType<MissionListPanelController>();
 		EngineLoop.Run(2);
-		Player.Press(Field<UIStateToggleBtn>(missions, "m_secondMissionBtn"));
-		Step("4-MissionList-Next");
+		Player.Press(Field<UIStateToggleBtn>(missions, mission));
+		Step(stage + "-MissionList-Next");
 		TownTests.Press(missions, "m_missionStartBtn");
-		Step("4-FriendList");
+		Step(stage + "-FriendList");
 		Player.Press(Object.FindObjectOfType<FriendMissionSelectListController>().GetComponentInChildren<UIListItemContainer>());	// the framed row's mark
-		Step("4-MissionStart");
+		Step(stage + "-MissionStart");
 		TownTests.Press(Object.FindObjectOfType<FriendMissionSelectListController>(), "m_startButton");
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is MissionSceneMain && ((MissionSceneMain)SystemManager.Instance.sceneMain).ready; }, 600));
-		System.Console.WriteLine("STATE " + SystemManager.Instance.tutorialManager.MajorState + " " + ItemSession.Server(s => s.Char(user.cIdx).Tut));
+		Assert.Equal(stage * 100 + 1, ItemSession.Server(s => s.Char(SystemManager.Instance.userInfo.cIdx).Tut));
 	}
 
 	// The bag's slot the blocker leaves open, tapped (the others refuse the tap).
