@@ -55,7 +55,7 @@ namespace GameServer
 					result = item.Pcs;
 					break;
 				case InvenActionType.inchen:
-					if (item.Level >= 10 || (req.seq < 0 && !c.User.Items.Any(i => i.Code == (req.seq == -200 ? 600006 : 600005))))
+					if (item.Level >= 10 || (req.seq < -100 && !c.User.Items.Any(i => i.Code == (req.seq == -200 ? 600006 : 600005))))	// -100: the tutorial's, needing no stone
 						return Fail(NoLevelUp);
 					result = ServerState.Catalog[item.Code][4];
 					c.Pay(0, result);

@@ -197,6 +197,27 @@ public class TutorialTests
 		System.Console.WriteLine("STATE " + SystemManager.Instance.tutorialManager.MajorState + " " + ItemSession.Server(s => s.Char(user.cIdx).Tut));
 	}
 
+	[Fact]
+	public void LevelUp()
+	{
+		UserInfoSystem user = At("tut-9", 703, 5);
+		Step("9-Access");
+		TownTests.Npc(MENU_TYPE.Inventory);
+		Step("9-GetItem");
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");		// the item given: OK
+		Step("9-SelectItem");
+		Slot();
+		Step("9-LevelUp");
+		TownTests.Press(Object.FindObjectOfType<ItemToolTipController>(), "m_lvUpBtn");
+		Step("9-Upgrade");
+		ItemLvUpCtrler lvUp = Object.FindObjectOfType<ItemLvUpCtrler>();
+		TownTests.Press(lvUp, "m_yesBtn");
+		Step("9-Confirm");
+		TownTests.Press(lvUp, "m_OkBtn");
+		Stored(904);
+		System.Console.WriteLine("STATE " + SystemManager.Instance.tutorialManager.MajorState + " " + ItemSession.Server(s => s.Char(user.cIdx).Tut));
+	}
+
 	// A friend mission stage (4 or 6): the mission list's NPC, the mission framed, its start, the helper select's framed row, its start: the state is committed and the mission is in.
 	static void FriendMission(int stage, string mission)
 	{
