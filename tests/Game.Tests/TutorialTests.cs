@@ -218,6 +218,43 @@ public class TutorialTests
 		System.Console.WriteLine("STATE " + SystemManager.Instance.tutorialManager.MajorState + " " + ItemSession.Server(s => s.Char(user.cIdx).Tut));
 	}
 
+	[Fact]
+	public void Evolution()
+	{
+		UserInfoSystem user = At("tut-10", 904, 7);
+		Step("10-Access");
+		TownTests.Npc(MENU_TYPE.Evolution);
+		Step("10-GetItem");
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");		// the item given: OK
+		Step("10-Select");
+		EvolutionPanel panel = Object.FindObjectOfType<EvolutionPanel>();
+		EngineLoop.Run(5);
+		foreach (UIIconSlot slot in panel.GetComponentsInChildren<UIIconSlot>())
+			if (Device.Press(Player.PathOf(slot.transform)) == null) break;
+		Step("10-PutOnAnvil");
+		TownTests.Press(Object.FindObjectOfType<EvolutionConfirmController>(), "m_evolveBtn");
+		Step("10-StartEvolution");
+		TownTests.Press(panel, "m_startBtn");
+		Step("10-Friend");
+		TownTests.Press(panel, "m_addFriendButtons0");
+		Step("10-CaramelFriend");
+		EvolutionFriendController help = Object.FindObjectOfType<EvolutionFriendController>();
+		TownTests.Press(help, "m_addCashFriendBtn");
+		Step("10-FriendClose");
+		TownTests.Press(help, "m_closeBtn");
+		Step("10-Complete");
+		EngineLoop.Run(2);
+		if (Device.Press(Player.PathOf(panel.transform.Find("m_evCompleteBtn"))) != null)		// the framed finish: the finish now, its caramel asked
+		{
+			TownTests.Press(panel, "m_evImmediateBtn");
+			TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		}
+		Step("10-ResultConfirm");
+		TownTests.Press(Object.FindObjectOfType<EvolutionResultController>(), "m_okBtn");
+		Stored(TutorialManager.c_tutorialEndState);
+		System.Console.WriteLine("STATE " + SystemManager.Instance.tutorialManager.MajorState + " " + ItemSession.Server(s => s.Char(user.cIdx).Tut) + Device.Screen());
+	}
+
 	// A friend mission stage (4 or 6): the mission list's NPC, the mission framed, its start, the helper select's framed row, its start: the state is committed and the mission is in.
 	static void FriendMission(int stage, string mission)
 	{
