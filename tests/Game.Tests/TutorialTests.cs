@@ -1,9 +1,11 @@
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 19: tutorial: sequences and bubble texts from their XML, input blocking, status to the server (the tutorial level and the first town state).
+// Job 19: tutorial: sequences and bubble texts from their XML, input blocking, status to the server: the tutorial level, the first town states, then each
+// town stage from the state its earlier play left (equip, friend missions, skill learn, expedition, item level-up, evolution to the end state).
 public class TutorialTests
 {
 	static SystemManager Loaded()
@@ -123,24 +125,26 @@ public class TutorialTests
 	}
 
 	// A character whose server state is the one an earlier play left, at the level given, joined from character select with the tutorial's
-	// prompt answered Start: in town, the state's replay runs.
-	// The item the commit of that state handed out (given), where one was, is in its bag.
+	// prompt answered Start: in town, its friends' bonus taken, the town's tutorial check runs. The earlier play's missions are cleared (the
+	// tutorial's first, the second from stage 5 on, the third from stage 7 on) and the item the commit of that state handed out, where one was, is in its bag.
 	static UserInfoSystem At(string uid, int state, int level, int given = 0)
 	{
 		int now = GameServer.LocalGameServer.EnsureStarted().Now;
 		ItemSession.Server(s => { GameServer.Account a = s.NewAccount(uid, now); a.LastVisitDay = now / 86400; a.AddChar(s, "Tut" + state, 1, level).Tut = state;
-			MissionTests.Opened(state / 100)(a); return given == 0 ? null : s.AddItem(a, given, 1); });	// the missions of the stages before cleared
+			MissionTests.Opened(state < 500 ? 2 : state < 700 ? 3 : 4)(a); return given == 0 ? null : s.AddItem(a, given, 1); });
 		CharacterTests.CharSelect(uid);
 		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/Tut" + state);
 		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_joinBtn");
 		Player.Press("GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_btns0");
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is TownSceneMain && ((TownSceneMain)SystemManager.Instance.sceneMain).ready; }, 600));
-		Player.Press("UIManager/FriendBonusPanel/FriendBonusCtrler/ReceiveExpBonus");	// the friends' bonus received: the town's tutorial check follows
+		Player.Press("UIManager/FriendBonusPanel/FriendBonusCtrler/ReceiveExpBonus");
 		return SystemManager.Instance.userInfo;
 	}
 
+	// Equip (3-…) from 301, which the first mission's clear at level 2 leads to: the bag's NPC, the tutorial's weapon received, its slot and equip
+	// framed, the bag closed; then the friend mission (4-…): the second mission framed, its helper row, its start commits 401 and the mission runs.
 	[Fact]
-	public void Equip()
+	public void TheEquipStageEquipsTheTutorialsWeaponAndTheFriendMissionStageStartsTheSecondMission()
 	{
 		UserInfoSystem user = At("tut-3", 301, 2, 211999);
 		Step("3-Access");
@@ -152,13 +156,16 @@ public class TutorialTests
 		Step("3-Equip");
 		TownTests.Press(Object.FindObjectOfType<ItemToolTipController>(), "m_equipBtn");
 		Step("3-Close");
+		Assert.NotEqual(0, ItemSession.Server(s => s.AccountByUid("tut-3").Items.Single(i => i.Code == 211999).EquipCIdx));
 		TownTests.Press(Object.FindObjectOfType<InventoryCtrler>(), "CloseBtn");
 		FriendMission(4, "m_secondMissionBtn");
-		System.Console.WriteLine("STATE " + SystemManager.Instance.tutorialManager.MajorState + " " + ItemSession.Server(s => s.Char(user.cIdx).Tut));
+		Assert.Equal(2, SceneController.Instance.m_select_mCode);
 	}
 
+	// Skill learn (5-…) from 501: the skill NPC, the first row's caramel button framed, the skill learned free, the panel closed, 503 stored; the
+	// friend mission (6-…) then frames the mission list's third mission.
 	[Fact]
-	public void Skill()
+	public void TheSkillStageLearnsTheFirstSkillFreeAndLeadsToTheThirdMission()
 	{
 		UserInfoSystem user = At("tut-5", 501, 3);
 		Step("5-Access");
@@ -169,17 +176,19 @@ public class TutorialTests
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return GlobalUIManager.instance.MessageBox.isShown; }, 300));
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
 		Step("5-Close");
+		Assert.Equal((2, 10), ItemSession.Server(s => (s.Char(user.cIdx).Skills[101], s.Account(user.uIdx).Caramel)));
 		TownTests.Press(Object.FindObjectOfType<SkillPanelController>(), "m_closeButton");
 		Step("6-Access");
+		Assert.Equal(503, ItemSession.Server(s => s.Char(user.cIdx).Tut));
 		TownTests.Npc(MENU_TYPE.MissionList);
 		Step("6-MissionSelect");
-		System.Console.WriteLine("STATE " + SystemManager.Instance.tutorialManager.MajorState + " " + ItemSession.Server(s => s.Char(user.cIdx).Tut));
 	}
 
 	const string MissionList = "UIManager/MissionListPanel/MissionListPanelController/";
 
+	// The expedition (7-…) from 701: the mission list's NPC, its expedition tab, the first stage, the start, the result's OK: 703 stored.
 	[Fact]
-	public void Expedition()
+	public void TheExpeditionStageSendsTheFirstExpedition()
 	{
 		UserInfoSystem user = At("tut-7", 701, 4);
 		Step("7-Access");
@@ -194,17 +203,19 @@ public class TutorialTests
 		Step("7-Result");
 		Player.Press("UIManager/ExpeditionClearPanel/ExpeditionClearController/Ok");
 		Stored(703);
-		System.Console.WriteLine("STATE " + SystemManager.Instance.tutorialManager.MajorState + " " + ItemSession.Server(s => s.Char(user.cIdx).Tut));
+		Assert.False(SystemManager.Instance.tutorialManager.InTutorialMode);
 	}
 
+	// Item level-up (9-…) at level 5 after the expedition: the bag's NPC, the enchant weapon handed out at level 4, its slot, level-up and yes
+	// framed, the result's OK: the weapon at level 5 and 904 stored.
 	[Fact]
-	public void LevelUp()
+	public void TheItemLevelUpStageRaisesTheTutorialsWeaponToLevelFive()
 	{
 		UserInfoSystem user = At("tut-9", 703, 5);
 		Step("9-Access");
 		TownTests.Npc(MENU_TYPE.Inventory);
 		Step("9-GetItem");
-		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");		// the item given: OK
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
 		Step("9-SelectItem");
 		Slot();
 		Step("9-LevelUp");
@@ -215,22 +226,23 @@ public class TutorialTests
 		Step("9-Confirm");
 		TownTests.Press(lvUp, "m_OkBtn");
 		Stored(904);
-		System.Console.WriteLine("STATE " + SystemManager.Instance.tutorialManager.MajorState + " " + ItemSession.Server(s => s.Char(user.cIdx).Tut));
+		Assert.Equal(5, ItemSession.Server(s => s.AccountByUid("tut-9").Items.Single(i => i.Code == 121999).Level));
 	}
 
+	// Evolution (10-…) at level 7 after the item level-up: the evolution NPC, the evolution weapon received, put on the anvil and started, the
+	// caramel helper added free, the finish, the result's OK: the evolved weapon in the bag and the tutorial's end state stored.
 	[Fact]
-	public void Evolution()
+	public void TheEvolutionStageEvolvesTheTutorialsWeaponAndEndsTheTutorial()
 	{
 		UserInfoSystem user = At("tut-10", 904, 7);
 		Step("10-Access");
 		TownTests.Npc(MENU_TYPE.Evolution);
 		Step("10-GetItem");
-		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");		// the item given: OK
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
 		Step("10-Select");
 		EvolutionPanel panel = Object.FindObjectOfType<EvolutionPanel>();
 		EngineLoop.Run(5);
-		foreach (UIIconSlot slot in panel.GetComponentsInChildren<UIIconSlot>())
-			if (Device.Press(Player.PathOf(slot.transform)) == null) break;
+		Assert.Contains(panel.GetComponentsInChildren<UIIconSlot>(), slot => Device.Press(Player.PathOf(slot.transform)) == null);	// the framed slot
 		Step("10-PutOnAnvil");
 		TownTests.Press(Object.FindObjectOfType<EvolutionConfirmController>(), "m_evolveBtn");
 		Step("10-StartEvolution");
@@ -244,7 +256,7 @@ public class TutorialTests
 		TownTests.Press(help, "m_closeBtn");
 		Step("10-Complete");
 		EngineLoop.Run(2);
-		if (Device.Press(Player.PathOf(panel.transform.Find("m_evCompleteBtn"))) != null)		// the framed finish: the finish now, its caramel asked
+		if (Device.Press(Player.PathOf(panel.transform.Find("m_evCompleteBtn"))) != null)		// the evolution not yet done: the finish now, its caramel asked
 		{
 			TownTests.Press(panel, "m_evImmediateBtn");
 			TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
@@ -252,7 +264,8 @@ public class TutorialTests
 		Step("10-ResultConfirm");
 		TownTests.Press(Object.FindObjectOfType<EvolutionResultController>(), "m_okBtn");
 		Stored(TutorialManager.c_tutorialEndState);
-		System.Console.WriteLine("STATE " + SystemManager.Instance.tutorialManager.MajorState + " " + ItemSession.Server(s => s.Char(user.cIdx).Tut) + Device.Screen());
+		Assert.Single(ItemSession.Server(s => s.AccountByUid("tut-10").Items.Where(i => i.Code == 131999).ToArray()));
+		Assert.False(SystemManager.Instance.tutorialManager.InTutorialMode);
 	}
 
 	// A friend mission stage (4 or 6): the mission list's NPC, the mission framed, its start, the helper select's framed row, its start: the state is committed and the mission is in.
@@ -278,9 +291,7 @@ public class TutorialTests
 	static void Slot()
 	{
 		EngineLoop.Run(5);
-		foreach (UIIconSlot slot in Object.FindObjectOfType<InventoryCtrler>().GetComponentsInChildren<UIIconSlot>())
-			if (Device.Press(Player.PathOf(slot.transform)) == null) return;
-		Assert.Fail("no slot open" + Device.Screen());
+		Assert.Contains(Object.FindObjectOfType<InventoryCtrler>().GetComponentsInChildren<UIIconSlot>(), slot => Device.Press(Player.PathOf(slot.transform)) == null);
 	}
 
 	static T Field<T>(object target, string name)
