@@ -146,5 +146,5 @@ public enum Char_Identity
 	/// Max is 4 and marks the end; it is not a valid identity.
 	/// </summary>
 	Max,
-	RECOGNIZE_PEOPLE = Pc, NPC_NORMAL = Pc, USER = Pc, User = Pc, OWN_PC = Pc, Player = Pc, UNRECOGNIZE_PEOPLE = Npc, NPC_RARE = Npc, MONSTER = Mob, MOB = Mob, Guard = Mob,
+	RECOGNIZE_PEOPLE = Pc, NPC_NORMAL = Pc, USER = Pc, User = Pc, OWN_PC = Max, Player = Pc, UNRECOGNIZE_PEOPLE = Npc, NPC_RARE = Npc, MONSTER = Mob, MOB = Mob, Guard = Mob,
 }

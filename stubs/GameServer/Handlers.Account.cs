@@ -6,7 +6,7 @@ namespace GameServer
 {
 	public partial class LocalGameServer
 	{
-		private readonly Random m_random = new Random();
+		private readonly Random m_random = new Random(1);	// seeded as the start seeds the engine's Random
 
 		private object Login(Call c)
 		{
