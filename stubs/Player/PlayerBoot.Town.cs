@@ -46,6 +46,9 @@ public static partial class PlayerBoot
 		Set(boxes, "m_boxData", new TreasureBoxMenuView.Data[] { box, wing });	// the box the bag holds, opened with a key; the wing box, bought with caramel
 		scenePanels[(int)DynamicPanels.TreasureQuick] = boxes;
 		Presses(boxes, false, "OnCloseBtn");
+		TreasureBoxInfoController boxInfo = Panel<TreasureBoxInfoController>(Child<UIPanel>(panels.gameObject, "TreasureBoxInfoPanel"), 2);	// a box's info popup, which its row's info button finds under the panels
+		boxInfo.deactiveRendererWhenStart = true;
+		Presses(boxInfo, false, "OnCloseBtn");
 		// the boss rush list (its row prefab, its info popup), the options with their pages, the arena's review prompt: panels of the scene
 		BossRushInfoPanelController rushInfo = Panel<BossRushInfoPanelController>(Child<UIPanel>(panels.gameObject, "BossRushInfoPanel"), 2);
 		rushInfo.deactiveRendererWhenStart = true;	// hidden until a boss's info is asked for
