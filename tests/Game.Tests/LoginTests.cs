@@ -54,5 +54,18 @@ public class LoginTests
 			if (service == ServiceType.KakaoTalk)
 				Assert.Equal((10001L, "10001", "Hana", true), (kakao.userLongID, kakao.userID, kakao.localUser.nickname, kakao.localUser.verified));
 		}
+		if (service != ServiceType.GameForge) return;
+		// The Facebook user's first character into town (the tutorial skipped): the info bar asks its portrait and hides the new town button below level 10.
+		EngineLoop.Run(60);
+		foreach (string ok in new[] { "DailyEventPanel/DailyEventController/OKBtn", "DailyEventRewardPanel/DailyEventRewardController/OKBtn" })
+			Device.Press("UIManager/" + ok);		// the day's reward, unless the Kakao case took it on the same account
+		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/CharListItemLast(Clone)");
+		Player.Type("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/m_inputField", "Fabi");
+		Player.Press("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/CreateBtn");
+		Player.Press("UIManager/CharCreatePanel/CharCreateController/m_createBtn");
+		Player.Press("GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_btns1");
+		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain && ((TownSceneMain)SystemManager.Instance.sceneMain).ready, 600));
+		EngineLoop.Run(30);
+		Assert.StartsWith("no control on screen", Device.Press("TownSceneMain/m_townInfoController/m_newTownBtn"));
 	}
 }
