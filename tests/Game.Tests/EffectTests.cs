@@ -21,17 +21,7 @@ public class EffectTests
 		EngineLoop.Run(1);											// 1 above the PC, along (0, 0.6, -0.8) 6 units out
 		Assert.True(Vector3.Distance(new Vector3(10f, 4.6f, 0.2f), camera.transform.position) < 1e-4f);
 		Assert.True(Vector3.Distance(new Vector3(10f, 1f, 5f), ctrl.lookPos) < 1e-4f);
-		Touch[] pinch = new Touch[2];								// two fingers on the ground spread by 50 px: zoomed in from 6 to 4 units out, dropped by 6 / 8
-		for (int i = 0; i < 2; i++)
-		{
-			pinch[i].fingerId = i + 1;
-			pinch[i].phase = TouchPhase.Moved;
-			pinch[i].position = new Vector2(800f + i * 200f, 400f);
-			pinch[i].deltaPosition = new Vector2(i * 50f, 0f);
-		}
-		Input.touches = pinch;
-		EngineLoop.Run(1);
-		Input.touches = new Touch[0];
+		Assert.Null(Device.Pinch(new Vector2(900f, 400f), 200f, 250f, 1));	// two fingers on the ground spread by 50 px: zoomed in from 6 to 4 units out, dropped by 6 / 8
 		EngineLoop.Run(1);
 		Assert.Equal(4f, ctrl.m_camDistance);
 		Assert.True(Vector3.Distance(new Vector3(10f, 1f + 2.4f - 0.75f, 5f - 3.2f), camera.transform.position) < 1e-4f);
