@@ -59,6 +59,13 @@ public class TownTests
 	// arena list it brings up), the joystick walked next to the NPC, the action button pressed.
 	internal static void Npc(MENU_TYPE menu)
 	{
+		FirstPopups();
+		CombatTests.Walk(SystemManager.Instance.userInfo.user, System.Array.Find(Object.FindObjectsOfType<NpcInfo>(), n => n.menuable != null && n.menuable.menuType == menu).transform.position, 1.5f);
+		Assert.Null(Device.Press("BaseUI/RightButton"));
+	}
+
+	static void FirstPopups()
+	{
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); FriendBonusCtrler bonus = Object.FindObjectOfType<FriendBonusCtrler>();
 			return !SystemManager.Instance.userInfo.needToCheckFriendExp && (bonus == null || !bonus.IsOnRequest); }, 600));
 		if (Device.Press("UIManager/FriendBonusPanel/FriendBonusCtrler/ReceiveExpBonus") == null)
@@ -67,8 +74,21 @@ public class TownTests
 			EngineLoop.Run(5);
 			Player.Press("UIManager/ArenaPanel/ArenaPanelController/CloseBtn");
 		}
-		CombatTests.Walk(SystemManager.Instance.userInfo.user, System.Array.Find(Object.FindObjectsOfType<NpcInfo>(), n => n.menuable != null && n.menuable.menuType == menu).transform.position, 1.5f);
-		Assert.Null(Device.Press("BaseUI/RightButton"));
+	}
+
+	// A step of the stick, then the action button where no menu NPC is near: nothing opens and nothing throws (the PC looks for foes; the town has none).
+	[Fact]
+	public void TheActionButtonAwayFromTheMenuNpcsOpensNothing()
+	{
+		InTown("town-action", "Acto", 5);
+		FirstPopups();
+		System.IO.TextWriter err = System.Console.Error;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.Console.SetError(log);
+		try { Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 2); Assert.Null(Device.Press("BaseUI/RightButton")); EngineLoop.Run(10); }
+		finally { System.Console.SetError(err); }
+		Assert.DoesNotContain("Exception", log.ToString());
+		Assert.Null(UIPanelManager.instance.CurrentPanel);
 	}
 
 	// Presses a town quick-menu button and waits for the panel it opens to be current.
