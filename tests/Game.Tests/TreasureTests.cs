@@ -47,6 +47,9 @@ public class TreasureTests
 		TownTests.Press(null, "TreasureBtn");
 		Assert.True(EngineLoop.RunUntil(() => View(3002) != null, 600));
 		TreasureBoxMenuView wing = View(3002);
+		TownTests.Press(wing, "m_infoBtn");									// its info: the box's name, closed
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("TreasureBoxInfoController/m_itemName  UIStateToggleBtn state 0  \"날개 상자\""), 60));
+		Player.Press("UIManager/TreasureBoxInfoPanel/TreasureBoxInfoController/CloseBtn");
 		MessageController box = GlobalUIManager.instance.MessageBox;
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("box-wing"));
 		System.Collections.Generic.List<int> got = new System.Collections.Generic.List<int>();
