@@ -21,9 +21,7 @@ public static partial class PlayerBoot
 		Presses(bonus, false, "OnReceiveExpBonus");
 		foreach (string splash in new string[] { "m_levelUpPanel", "m_newTownPanel" }) Splash((LevelUpPanel)Get(main, splash));
 		TownInfoController info = (TownInfoController)Get(main, "m_townInfoController");
-		Renderer face = Child<MeshRenderer>(info.gameObject, "m_fbImgDownLoader");	// the info bar's own Facebook portrait, drawn on its picture's renderer
-		face.material = new Material(Shader.Find("Diffuse")) { mainTexture = new Texture2D(64, 64) };
-		Set(info, "m_fbImgDownLoader", face.gameObject.AddComponent<FbImgDownLoader>());
+		Set(info, "m_fbImgDownLoader", Child<FbImgDownLoader>(info.gameObject, "m_fbImgDownLoader"));	// the info bar's own Facebook portrait, not a friend slot's
 		Label<HeroLeafText>((Component)Get(info, "m_leafMoney"));	// the info bar's money and gauges
 		Label<HeroCaramelText>((Component)Get(info, "m_Caramel"));
 		Gauge<HeroStaminaGage>(info.gameObject, "StaminaGage");

@@ -55,7 +55,8 @@ public class LoginTests
 				Assert.Equal((10001L, "10001", "Hana", true), (kakao.userLongID, kakao.userID, kakao.localUser.nickname, kakao.localUser.verified));
 		}
 		if (service != ServiceType.GameForge) return;
-		// The Facebook user's first character into town (the tutorial skipped): the info bar asks its portrait and hides the new town button below level 10.
+		// The Facebook user's first character into town (the tutorial skipped): the info bar asks its portrait and hides the new town button below level 10;
+		// the arena list the friends' bonus brings up asks its rows' portraits and closes.
 		EngineLoop.Run(60);
 		foreach (string ok in new[] { "DailyEventPanel/DailyEventController/OKBtn", "DailyEventRewardPanel/DailyEventRewardController/OKBtn" })
 			Device.Press("UIManager/" + ok);		// the day's reward, unless the Kakao case took it on the same account
@@ -67,5 +68,7 @@ public class LoginTests
 		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain && ((TownSceneMain)SystemManager.Instance.sceneMain).ready, 600));
 		EngineLoop.Run(30);
 		Assert.StartsWith("no control on screen", Device.Press("TownSceneMain/m_townInfoController/m_newTownBtn"));
+		TownTests.FirstPopups();
+		Assert.True(EngineLoop.RunUntil(() => !Device.Screen().Contains("m_spinnerPanel"), 60));	// no request left waiting
 	}
 }

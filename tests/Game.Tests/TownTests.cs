@@ -64,7 +64,7 @@ public class TownTests
 		Assert.Null(Device.Press("BaseUI/RightButton"));
 	}
 
-	static void FirstPopups()
+	internal static void FirstPopups()
 	{
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); FriendBonusCtrler bonus = Object.FindObjectOfType<FriendBonusCtrler>();
 			return !SystemManager.Instance.userInfo.needToCheckFriendExp && (bonus == null || !bonus.IsOnRequest); }, 600));
