@@ -8,8 +8,8 @@ public static partial class PlayerBoot
 		BundleLoadSystem bundles = system.AddComponent<BundleLoadSystem>();
 		Set(bundles, "m_packageMode", packageMode);
 		Lists(bundles, "m_splitInfo", "SplitInfo");
-		// the packs' host: the start points the download at this machine, as it does the game server
-		Set(bundles, "m_arrDownloadURL", new string[] { GameServer.LocalGameServer.Packs, GameServer.LocalGameServer.Packs });
+		// the packs' host: the start points the download at this machine, as it does the game server, for each service the build may be made for (the code picks by service)
+		Set(bundles, "m_arrDownloadURL", new string[] { GameServer.LocalGameServer.Packs, GameServer.LocalGameServer.Packs, GameServer.LocalGameServer.Packs });
 		Set(bundles, "m_fontDataLoader", Lists(Child<FontPackLoader>(system, "FontPackLoader"), "m_textAsset", "GermanFont"));
 		Set(bundles, "m_shareDataLoader", Lists(Child<ShareDataBundleLoader>(system, "ShareDataBundleLoader"), "m_textAsset", "ShareDataInfo"));
 		Set(bundles, "m_uiDataLoader", Lists(Child<UIDataBundleLoader>(system, "UIDataBundleLoader"), "m_textAsset", "uisharepackinfo", "02selectuipackinfo", "04townuipackinfo", "05missionuipackinfo",
