@@ -139,12 +139,24 @@ public class FacebookP31
 	{
 		if (!FacebookAndroid.isSessionValid())
 			Fail(completionHandler);
-		else if (graphPath == "me")
-			completionHandler(null, FB.Me());
-		else if (graphPath == "me/friends")
-			completionHandler(null, FB.Friends());
 		else
-			completionHandler(null, new Hashtable { { "data", new Hashtable { { "url", string.Empty } } } });
+		{
+			object result = graphPath == "me" ? FB.Me() : graphPath == "me/friends" ? FB.Friends() : new Hashtable { { "data", new Hashtable { { "url", string.Empty } } } };
+			UnityEngine.GameObject answer = new UnityEngine.GameObject("FacebookGraphAnswer");	// answered on the next frame, as over the network: the caller notes what it asked after sending
+			UnityEngine.Object.DontDestroyOnLoad(answer);
+			answer.AddComponent<GraphAnswer>().answer = () => completionHandler(null, result);
+		}
+	}
+
+	sealed class GraphAnswer : UnityEngine.MonoBehaviour
+	{
+		public Action answer;
+
+		void Update()
+		{
+			Destroy(gameObject);
+			answer();
+		}
 	}
 
 	public void postMessage(string message, Action<string, object> completionHandler)
