@@ -21,6 +21,7 @@ public static partial class PlayerBoot
 		Presses(bonus, false, "OnReceiveExpBonus");
 		foreach (string splash in new string[] { "m_levelUpPanel", "m_newTownPanel" }) Splash((LevelUpPanel)Get(main, splash));
 		TownInfoController info = (TownInfoController)Get(main, "m_townInfoController");
+		Set(info, "m_fbImgDownLoader", Child<FbImgDownLoader>(info.gameObject, "m_fbImgDownLoader"));	// the info bar's own Facebook portrait, not a friend slot's
 		Label<HeroLeafText>((Component)Get(info, "m_leafMoney"));	// the info bar's money and gauges
 		Label<HeroCaramelText>((Component)Get(info, "m_Caramel"));
 		Gauge<HeroStaminaGage>(info.gameObject, "StaminaGage");
@@ -46,6 +47,9 @@ public static partial class PlayerBoot
 		Set(boxes, "m_boxData", new TreasureBoxMenuView.Data[] { box, wing });	// the box the bag holds, opened with a key; the wing box, bought with caramel
 		scenePanels[(int)DynamicPanels.TreasureQuick] = boxes;
 		Presses(boxes, false, "OnCloseBtn");
+		TreasureBoxInfoController boxInfo = Panel<TreasureBoxInfoController>(Child<UIPanel>(panels.gameObject, "TreasureBoxInfoPanel"), 2);	// a box's info popup, which its row's info button finds under the panels
+		boxInfo.deactiveRendererWhenStart = true;
+		Presses(boxInfo, false, "OnCloseBtn");
 		// the boss rush list (its row prefab, its info popup), the options with their pages, the arena's review prompt: panels of the scene
 		BossRushInfoPanelController rushInfo = Panel<BossRushInfoPanelController>(Child<UIPanel>(panels.gameObject, "BossRushInfoPanel"), 2);
 		rushInfo.deactiveRendererWhenStart = true;	// hidden until a boss's info is asked for
