@@ -80,8 +80,9 @@ namespace GameServer
 			{
 				end.mEndExp = 20;
 				ch.Missions[req.mCode] = StageMissionState.Cleared;
-				if (ServerState.Missions.ContainsKey(req.mCode + 1) && !ch.Missions.ContainsKey(req.mCode + 1))
-					ch.Missions[req.mCode + 1] = StageMissionState.Open;
+				int next = ServerState.Missions.Keys.SkipWhile(k => k != req.mCode).Skip(1).FirstOrDefault();		// the next in the missions' order
+				if (next != 0 && !ch.Missions.ContainsKey(next))
+					ch.Missions[next] = StageMissionState.Open;
 				RecvDropItemOpenData[] drops = string.IsNullOrEmpty(req.items) ? new RecvDropItemOpenData[0] : c.Parse<RecvDropItemOpenData[]>(req.items);
 				foreach (RecvDropItemOpenData drop in drops.Where(d => ServerState.Catalog.ContainsKey(d.code)))
 					if (State.AddItem(c.User, drop.code, Math.Max(1, drop.pcs)) == null)

@@ -21,9 +21,9 @@ namespace GameServer
 		// Mission codes of Resources/DB/MissionDescTBL.csv and their drops (Resources/Xml/MissionDropInfo.xml): code -> { chapter, stage, stage drops..., explore drop }.
 		public static readonly Dictionary<int, int[]> Missions = new Dictionary<int, int[]>
 		{
-			{ 1, new[] { 1, 1, 1001, 2001, 1002 } }, { 2, new[] { 1, 2, 2001, 1003 } },
-			{ 3, new[] { 2, 1, 2001, 1002 } }, { 4, new[] { 3, 1, 1002, 2001 } }, { 5, new[] { 3, 2, 1003, 1001 } },
-			{ 6, new[] { 3, 3, 2001, 1002 } }, { 7, new[] { 3, 4, 1003, 2001 } }, { 8, new[] { 3, 5, 2001, 1001 } }, { 9, new[] { 3, 6, 1001, 2001 } }, { 10, new[] { 3, 7, 1002, 1003 } },
+			{ 101, new[] { 1, 1, 1001, 2001, 1002 } }, { 102, new[] { 1, 2, 2001, 1003 } },
+			{ 103, new[] { 1, 3, 2001, 1002 } }, { 201, new[] { 2, 1, 1002, 2001 } }, { 202, new[] { 2, 2, 1003, 1001 } },
+			{ 203, new[] { 2, 3, 2001, 1002 } }, { 204, new[] { 2, 4, 1003, 2001 } }, { 205, new[] { 2, 5, 2001, 1001 } }, { 206, new[] { 2, 6, 1001, 2001 } }, { 207, new[] { 2, 7, 1002, 1003 } },
 		};
 		public static readonly int[] SkillCodes = { 101, 102 };
 		// Each job's own active skills (Resources/Xml/SkillList.xml), learned in the skill panel from level 0: job -> codes.
@@ -159,7 +159,7 @@ namespace GameServer
 		{
 			Character c = new Character { CIdx = s.NextCIdx++, UIdx = UIdx, Nick = nick, Job = job, Level = level, Exp = ServerState.ExpFor(level), Stamina = s.StaminaMax, RegDate = RegDate };
 			c.NewSkills();
-			c.Missions[1] = StageMissionState.Open;
+			c.Missions[101] = StageMissionState.Open;
 			Chars.Add(c);
 			if (string.IsNullOrEmpty(Name))
 				Name = nick;

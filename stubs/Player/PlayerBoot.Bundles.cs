@@ -27,9 +27,8 @@ public static partial class PlayerBoot
 		SceneInfomationLoader info = Lists(Child<SceneInfomationLoader>(scene.gameObject, "SceneInfomationLoader"), "m_commonTextInfo",
 			"Sceneinfo/02_CharSelectAndCreate", "Sceneinfo/03_Loading", "Sceneinfo/04_Town", "Sceneinfo/04_Town_2", "Sceneinfo/05_Mission",
 			"Sceneinfo/06_Arena", "Sceneinfo/07_BossEvent", "Sceneinfo/Jalvizo_chapter4_tutorial");
-		Lists(info, "m_1_ChapterTextInfo", "Sceneinfo/101");	// the other chapters' scenes, by stage
-		Lists(info, "m_2_ChapterTextInfo", "Sceneinfo/201", "Sceneinfo/202");
-		Lists(info, "m_3_ChapterTextInfo", "Sceneinfo/301", "Sceneinfo/302", "Sceneinfo/303", "Sceneinfo/304", "Sceneinfo/305", "Sceneinfo/306", "Sceneinfo/307");
+		Lists(info, "m_1_ChapterTextInfo", "Sceneinfo/101", "Sceneinfo/102", "Sceneinfo/103", "Sceneinfo/104", "Sceneinfo/105", "Sceneinfo/106", "Sceneinfo/107");	// the other chapters' scenes, by stage
+		Lists(info, "m_2_ChapterTextInfo", "Sceneinfo/201", "Sceneinfo/202", "Sceneinfo/203");
 		Set(scene, "m_sceneInfoLoader", info);
 		Set(info, "m_chapterDataListLoader", chapters);
 		Set(scene, "m_sceneItemLoader", Lists(Child<SceneItemResourceLoader>(scene.gameObject, "SceneItemResourceLoader"), "m_textAsset", "si04info", "si05info"));

@@ -18,7 +18,8 @@ public static partial class PlayerBoot
 		Set(ui.AddComponent<ResultPanelManager>(), "m_missionClearPanelObject", clear.gameObject);
 		Panel<EndCountdownController>(Child<UIPanel>(panels.gameObject, "EndCountdownPanel"), 1);
 		Link(Child<DropItemMsgController>(Child<UIPanel>(panels.gameObject, "DropItemMsgPanel").gameObject, "DropItemMsgController"), 1);	// the line an opened drop shows
-		Link(Child<MissionDescriptionController>(ui, "MissionDesc"), 1);
+		MissionDescriptionController desc = Link(Child<MissionDescriptionController>(ui, "MissionDesc"), 1);
+		Set(Get(desc, "m_DescTbl"), "m_missionDescScript", desc);	// the mission's description table hands its line to the HUD's description
 		InfoPanelController info = Child<InfoPanelController>(ui, "InfoPanel");
 		Set(info, "m_pauseBtn", Child<UIStateToggleBtn>(info.gameObject, "m_pauseBtn"));
 		Button((UIStateToggleBtn)Get(info, "m_pauseBtn"), info, "OnPauseBtn");	// the HUD's pause brings in the pause panel: resume, or quit (its m_quitBtn)
@@ -199,7 +200,7 @@ public static partial class PlayerBoot
 		rule.gameObject.AddComponent<MissionRuleManager>();
 	}
 
-	// A guard mission level ("301"): the mission level's objects with GuardMissionSceneMain (two spawn points); Protection_Guard_Rule with its timer and MobGen waves, guarding three trees.
+	// A guard mission level ("101"): the mission level's objects with GuardMissionSceneMain (two spawn points); Protection_Guard_Rule with its timer and MobGen waves, guarding three trees.
 	static void Guard()
 	{
 		Mission(typeof(GuardMissionSceneMain));
@@ -236,7 +237,7 @@ public static partial class PlayerBoot
 		return loader;
 	}
 
-	// A door mission level ("302"): the mission level's objects with DoorMissionSceneMain and its start trigger; Defeat_Door_Rule with its timer and MobGen waves (two spawn points behind the door), its laser turret, the door and the one to defeat.
+	// A door mission level ("102"): the mission level's objects with DoorMissionSceneMain and its start trigger; Defeat_Door_Rule with its timer and MobGen waves (two spawn points behind the door), its laser turret, the door and the one to defeat.
 	static void Door()
 	{
 		Mission(typeof(DoorMissionSceneMain));
@@ -273,7 +274,7 @@ public static partial class PlayerBoot
 		main.gameObject.AddComponent<MissionRuleManager>();
 	}
 
-	// The infinite dungeon ("101", chapter 2's first stage): the mission level's objects with InfiniteDungeonSceneMain (green, the ground's tile and cliff materials, an environment per colour); Defeat_Elimination_Rule, the mobs of its wave to beat.
+	// The infinite dungeon ("203", chapter 1's third stage): the mission level's objects with InfiniteDungeonSceneMain (green, the ground's tile and cliff materials, an environment per colour); Defeat_Elimination_Rule, the mobs of its wave to beat.
 	static void InfiniteDungeon()
 	{
 		Mission(typeof(InfiniteDungeonSceneMain));

@@ -28,28 +28,28 @@ public static partial class PlayerBoot
 			}
 			Wave(main, 18f, 1);
 			break;
-		case "304":	// Lord Hill: the lord to beat, the pigs of its wave don't count; the clear runs its end cutscene
+		case "104":	// Lord Hill: the lord to beat, the pigs of its wave don't count; the clear runs its end cutscene
 			NpcInfo lord = Mob<NpcInfo>(main, "Lord", new Vector3(8f, 0f, 1f), Char_Identity.Mob);
 			Set(go.AddComponent<Defeat_One_Rule>(), "m_targetOne", lord);
 			Wave(main, 14f, 1, 1);
 			EndCutscene(go);
 			break;
-		case "305":	// Dug Field: the worker pigs to beat, the plain pigs of its wave don't count
+		case "105":	// Dug Field: the worker pigs to beat, the plain pigs of its wave don't count
 			Set(go.AddComponent<Defeat_Type_Rule>(), "m_defeat_type", NPC_TYPE.Worker);
 			for (int i = 0; i < 3; i++)
 				Set(Mob<NpcInfo>(main, "Worker" + i, new Vector3(8f + i * 3f, 0f, i * 2f - 2.5f), Char_Identity.Mob), "m_npcType", NPC_TYPE.Worker);
 			Wave(main, 20f, 1, 1);
 			break;
-		case "306":	// Merchant Road: the merchant, kept by a pig, follows the PC once freed; the camp further on; a wave on the way
+		case "106":	// Merchant Road: the merchant, kept by a pig, follows the PC once freed; the camp further on; a wave on the way
 			EscortLevel(main);
 			break;
-		case "307":	// Hidden Shrine: the shrine to find, shown first by a cutscene; a wave on the way
+		case "107":	// Hidden Shrine: the shrine to find, shown first by a cutscene; a wave on the way
 			Cutscene(main, new Vector3(2f, 0f, 0f));
 			Wave(main, 8f, 1);
 			GameObject shrine = Arrive(go, "Shrine", new Vector3(16f, 0f, 4f));
 			Set(go.AddComponent<Search_Region_Rule>(), "m_EndTrigger", shrine.GetComponent<MissionArriveTrigger>());
 			break;
-		default:	// Pig Pen ("303"): rescue two villagers, at most three lost
+		default:	// Pig Pen ("103"): rescue two villagers, at most three lost
 			Collect_Rescue_Rule rule = go.AddComponent<Collect_Rescue_Rule>();
 			Set(rule, "m_requireRescueAmount", 2);
 			Set(rule, "m_limitDisableRescueCount", 3);

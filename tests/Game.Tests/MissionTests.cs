@@ -50,19 +50,19 @@ public class MissionTests
 		SystemManager.Instance.sceneMain.pause = false;
 	}
 
-	// The rescue mission (code 6, chapter 3's third stage, level "303": its scene holds a rescue rule, 2 rescues needed, 3 lost allowed), the missions before it
+	// The rescue mission (code 203, chapter 2's third stage, level "103": its scene holds a rescue rule, 2 rescues needed, 3 lost allowed), the missions before it
 	// cleared, from the list: at level 1 with a level 1 friend of its own helping, or at the level given with the friend named.
 	internal static GameServer.Account StartMission(string prefix, int level = 1, string helper = null)
 	{
-		TownTests.InTown("msn-" + prefix, "Rescuer", level, false, helper == null ? "Buddy" + prefix : null, Opened(6));
-		StartFromList(3, 3, helper ?? "Buddy" + prefix);
+		TownTests.InTown("msn-" + prefix, "Rescuer", level, false, helper == null ? "Buddy" + prefix : null, Opened(203));
+		StartFromList(2, 3, helper ?? "Buddy" + prefix);
 		return ItemSession.Server(s => s.AccountByUid("msn-" + prefix));
 	}
 
 	// The server's record of a player who has cleared the missions before the one given: that one open.
 	internal static System.Action<GameServer.Account> Opened(int mCode)
 	{
-		return a => { for (int m = 1; m <= mCode; m++) a.Chars[0].Missions[m] = m < mCode ? StageMissionState.Cleared : StageMissionState.Open; };
+		return a => { foreach (int m in GameServer.ServerState.Missions.Keys.Where(m => m <= mCode)) a.Chars[0].Missions[m] = m < mCode ? StageMissionState.Cleared : StageMissionState.Open; };
 	}
 
 	// A level 5 character with the missions before the one given cleared plays that one, started from the list with Mina helping; returns its account.
@@ -91,7 +91,8 @@ public class MissionTests
 	{
 		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "MissionClear", 900), Device.Screen());
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => me.Chars[0].Missions[mCode]) == StageMissionState.Cleared; }, 300));
-		if (GameServer.ServerState.Missions.ContainsKey(mCode + 1)) Assert.Equal(StageMissionState.Open, ItemSession.Server(s => me.Chars[0].Missions[mCode + 1]));
+		int next = GameServer.ServerState.Missions.Keys.SkipWhile(m => m != mCode).Skip(1).FirstOrDefault();	// the next in the missions' order
+		if (next != 0) Assert.Equal(StageMissionState.Open, ItemSession.Server(s => me.Chars[0].Missions[next]));
 	}
 
 	static NpcInfo Mob(string name)
@@ -106,7 +107,7 @@ public class MissionTests
 		return pigs;
 	}
 
-	// Forest Path (mission 1, level "201", "Defeat every monster"): started from the list with a helper for its stamina; the stick runs the PC into
+	// Forest Path (mission 101, level "201", "Defeat every monster"): started from the list with a helper for its stamina; the stick runs the PC into
 	// the wave, the attack button beats its pigs, and the clear opens the next mission.
 	[Fact]
 	public void AnEliminationMissionStartedWithAHelperSpendsStaminaAndIsWonWhenItsWaveIsBeaten()
@@ -121,70 +122,70 @@ public class MissionTests
 		Assert.Equal("Mina", user.charInfoSystem.friendsManager.GetSelectedFriend().nick);
 		CombatTests.Walk(user.user, new Vector3(7f, 0f, 0f), 1f);
 		foreach (NpcInfo pig in Popped()) Beat(pig);
-		Won(me, 1);
+		Won(me, 101);
 	}
 
-	// Forest Camp (mission 2, level "202", "Find the lost potions"): each potion walked over counts, the third wins.
+	// Forest Camp (mission 102, level "202", "Find the lost potions"): each potion walked over counts, the third wins.
 	[Fact]
 	public void ACollectMissionIsWonByWalkingOverItsThreePotions()
 	{
-		GameServer.Account me = Play("msn-potion", 2);
+		GameServer.Account me = Play("msn-potion", 102);
 		Collect_Item_Rule rule = Object.FindObjectOfType<Collect_Item_Rule>();
 		for (int i = 0; i < 3; i++)
 		{
 			CombatTests.Walk(SystemManager.Instance.userInfo.user, GameObject.Find("Potion" + i).transform.position, 0.5f);
 			Assert.True(EngineLoop.RunUntil(() => rule.count == i + 1, 30));
 		}
-		Won(me, 2);
+		Won(me, 102);
 	}
 
-	// Lord Hill (mission 7, level "304"): the pigs of its wave don't count, the lord does; the clear runs its end cutscene, which hands the PC back.
+	// Lord Hill (mission 204, level "104"): the pigs of its wave don't count, the lord does; the clear runs its end cutscene, which hands the PC back.
 	[Fact]
 	public void ADefeatOneMissionIsWonWhenItsLordFallsAndEndsWithItsCutscene()
 	{
-		GameServer.Account me = Play("msn-lord", 7);
+		GameServer.Account me = Play("msn-lord", 204);
 		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
 		Beat(Mob("Lord"));
 		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
 		Assert.True(EngineLoop.RunUntil(() => rules.missionSuccess == MissionRuleManager.MissionSuccessState.Dialog, 600));
 		Assert.False(Camera.main.GetComponent<QuarterViewCamCtrler>().enabled);		// the end cutscene's camera on its way
-		Won(me, 7);
+		Won(me, 204);
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<MissionEndScenemaTrigger>() == null, 600));
 		Assert.True(Camera.main.GetComponent<QuarterViewCamCtrler>().enabled && SystemManager.Instance.PcControlEnable);
 	}
 
-	// Dug Field (mission 8, level "305"): the worker pigs are the kind to beat; the last worker wins.
+	// Dug Field (mission 205, level "105"): the worker pigs are the kind to beat; the last worker wins.
 	[Fact]
 	public void ADefeatTypeMissionIsWonWhenEveryWorkerFalls()
 	{
-		GameServer.Account me = Play("msn-type", 8);
+		GameServer.Account me = Play("msn-type", 205);
 		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
 		for (int i = 0; i < 3; i++)
 		{
 			Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);
 			Beat(Mob("Worker" + i));
 		}
-		Won(me, 8);
+		Won(me, 205);
 	}
 
-	// Merchant Road (mission 9, level "306"): the merchant's keeper beaten, he follows the PC to the camp, and his arrival wins.
+	// Merchant Road (mission 206, level "106"): the merchant's keeper beaten, he follows the PC to the camp, and his arrival wins.
 	[Fact]
 	public void AnEscortMissionIsWonWhenTheFreedMerchantFollowsThePcToTheCamp()
 	{
-		GameServer.Account me = Play("msn-escort", 9);
+		GameServer.Account me = Play("msn-escort", 206);
 		Beat(Mob("Keeper"));
 		Prisoner merchant = Object.FindObjectOfType<Prisoner>();
 		Assert.True(EngineLoop.RunUntil(() => merchant.IsPrisonBreak, 30));
 		CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(24f, 0f, 0f), 1f);
-		Won(me, 9);
+		Won(me, 206);
 		Assert.True(Vector3.Distance(merchant.transform.position, new Vector3(22f, 0f, 0f)) < 3f);
 	}
 
-	// Hidden Shrine (mission 10, level "307"): the way in runs a cutscene that shows the shrine and hands back to play; the shrine reached wins.
+	// Hidden Shrine (mission 207, level "107"): the way in runs a cutscene that shows the shrine and hands back to play; the shrine reached wins.
 	[Fact]
 	public void ASearchMissionShowsItsShrineByACutsceneAndIsWonWhenTheShrineIsReached()
 	{
-		GameServer.Account me = Play("msn-search", 10);
+		GameServer.Account me = Play("msn-search", 207);
 		PcInfo pc = SystemManager.Instance.userInfo.user;
 		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 15);					// the stick pushed right: into the cutscene's trigger
 		Assert.True(SystemManager.Instance.scenemaRunning);
@@ -192,7 +193,7 @@ public class MissionTests
 		Assert.True(EngineLoop.RunUntil(() => !SystemManager.Instance.scenemaRunning, 600));
 		Assert.True(SystemManager.Instance.PcControlEnable);
 		CombatTests.Walk(pc, GameObject.Find("Shrine").transform.position, 1f);
-		Won(me, 10);
+		Won(me, 207);
 	}
 
 	// The helper select lists the recommended helpers (level 20 and below) with the stamina SystemConstants gives them; a start with the

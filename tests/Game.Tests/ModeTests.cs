@@ -13,7 +13,7 @@ public class ModeTests
 	[Fact]
 	public void ExpeditionOfAClearedStageSpendsATicketForItsDropAndLeaf()
 	{
-		UserInfoSystem user = TownTests.InTown("mode-search", "Seeker", 5, before: a => a.Chars[0].Missions[1] = StageMissionState.Cleared);	// as the mission tests play it
+		UserInfoSystem user = TownTests.InTown("mode-search", "Seeker", 5, before: a => a.Chars[0].Missions[101] = StageMissionState.Cleared);	// as the mission tests play it
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("mode-search"));
 		int drops = ItemSession.Server(s => me.Items.Count(i => i.Code == 1002)), leaf = user.leaf;
 		TownTests.Open<MissionListPanelController>("MissionQuickBtn", "MissionListPanel");
@@ -22,7 +22,7 @@ public class ModeTests
 		Player.Press("UIManager/ExpeditionClearPanel/ExpeditionClearController/Ok");		// the run's clear panel
 		int tickets = TicketRechargeSyncTimer.c_ticketMax - SystemConstants.Cost.expeditionTicket;
 		Assert.Equal((tickets, tickets), (user.ticket, ItemSession.Server(s => me.Ticket)));
-		Assert.Equal((drops + 1, user.leaf), ItemSession.Server(s => (me.Items.Count(i => i.Code == 1002), me.Leaf)));	// mission 1's explore drop, the leaf it paid
+		Assert.Equal((drops + 1, user.leaf), ItemSession.Server(s => (me.Items.Count(i => i.Code == 1002), me.Leaf)));	// mission 101's explore drop, the leaf it paid
 		Assert.True(user.leaf > leaf);
 	}
 
@@ -30,15 +30,15 @@ public class ModeTests
 	internal static void FromList(string uid, int mCode)
 	{
 		TownTests.InTown(uid, "Moder", 5);
-		ItemSession.Server(s => { for (int m = 1; m <= mCode; m++) s.AccountByUid(uid).Chars[0].Missions[m] = m < mCode ? StageMissionState.Cleared : StageMissionState.Open; return mCode; });
+		ItemSession.Server(s => { MissionTests.Opened(mCode)(s.AccountByUid(uid)); return mCode; });
 		MissionTests.StartFromList(GameServer.ServerState.Missions[mCode][0], GameServer.ServerState.Missions[mCode][1], "Mina");
 	}
 
-	// The guard mission (chapter 3's first stage, level "301": three trees to keep alive, the waves of Xml/MobGen), run until wave 1 has spawned its two mobs (at 0 s and 2 s).
+	// The guard mission (chapter 2's first stage, level "101": three trees to keep alive, the waves of Xml/MobGen), run until wave 1 has spawned its two mobs (at 0 s and 2 s).
 	static Protection_Guard_Rule GuardMission(string uid)
 	{
-		FromList(uid, 4);
-		Assert.Equal("301", Application.loadedLevelName);
+		FromList(uid, 201);
+		Assert.Equal("101", Application.loadedLevelName);
 		Protection_Guard_Rule rule = Object.FindObjectOfType<Protection_Guard_Rule>();
 		Assert.True(EngineLoop.RunUntil(() => rule.missionState == MissionState.Running && Mobs().Length == 2, 900));
 		return rule;
@@ -59,7 +59,7 @@ public class ModeTests
 		Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);
 		MissionTests.Beat(Mobs().Single(n => n.alive));
 		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
-		MissionTests.Won(ItemSession.Server(s => s.AccountByUid("mode-guard")), 4);
+		MissionTests.Won(ItemSession.Server(s => s.AccountByUid("mode-guard")), 201);
 		MissionTests.ClearPanel();
 		Assert.Equal(MissionState.Success, rule.missionState);
 	}
@@ -76,13 +76,13 @@ public class ModeTests
 		Assert.Equal(MissionState.Fail, rule.missionState);
 	}
 
-	// The door mission (chapter 3's second stage, level "302"): the start trigger the PC stands on starts its turret, whose beams open the door to
+	// The door mission (chapter 2's second stage, level "102"): the start trigger the PC stands on starts its turret, whose beams open the door to
 	// the wave behind it; a wave mob beaten by the attack button doesn't clear it, the boss does, and the timer stops.
 	[Fact]
 	public void DoorMissionRunsItsWavesFromTheDoorAndClearsOnlyWhenItsOneTargetFalls()
 	{
-		FromList("mode-door", 5);
-		Assert.Equal("302", Application.loadedLevelName);
+		FromList("mode-door", 202);
+		Assert.Equal("102", Application.loadedLevelName);
 		Defeat_Door_Rule rule = Object.FindObjectOfType<Defeat_Door_Rule>();
 		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
 		Assert.True(EngineLoop.RunUntil(() => Mobs().Length == 3, 1800));		// the boss and the wave's two
@@ -92,7 +92,7 @@ public class ModeTests
 		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
 		EngineLoop.Run(1);
 		Assert.False(((GameTimer)typeof(Defeat_Door_Rule).GetField("m_gameTimer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(rule)).IsRunning);
-		MissionTests.Won(ItemSession.Server(s => s.AccountByUid("mode-door")), 5);
+		MissionTests.Won(ItemSession.Server(s => s.AccountByUid("mode-door")), 202);
 	}
 
 	// The town's boss rush list merges the server's list into the table's dungeons; a dungeon's enter, with Mina helping, starts its boss event (level 07_BossEvent).
@@ -125,21 +125,21 @@ public class ModeTests
 		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
 	}
 
-	// The infinite dungeon (chapter 2's first stage, level "101") cleared by play: the stick runs the PC into its wave, the attack button beats its pigs.
+	// The infinite dungeon (chapter 1's third stage, level "203") cleared by play: the stick runs the PC into its wave, the attack button beats its pigs.
 	[Fact]
 	public void InfiniteDungeonIsClearedWhenItsWaveIsBeaten()
 	{
-		FromList("mode-deep-win", 3);
+		FromList("mode-deep-win", 103);
 		CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(7f, 0f, 0f), 1f);
 		Assert.True(EngineLoop.RunUntil(() => Mobs().Length == 2, 120));
 		foreach (NpcInfo pig in Mobs()) MissionTests.Beat(pig);
-		MissionTests.Won(ItemSession.Server(s => s.AccountByUid("mode-deep-win")), 3);
+		MissionTests.Won(ItemSession.Server(s => s.AccountByUid("mode-deep-win")), 103);
 	}
 
 	[Fact]
 	public void InfiniteDungeonDressesTheSharedGroundInItsColourAndGivesItBackOnQuitting()
 	{
-		FromList("mode-deep", 3);												// chapter 2's first stage, level "101"
+		FromList("mode-deep", 103);												// chapter 1's third stage, level "203"
 		InfiniteDungeonSceneMain main = Object.FindObjectOfType<InfiniteDungeonSceneMain>();
 		Assert.True(EngineLoop.RunUntil(() => main.isInitialized, 300));
 		System.Reflection.BindingFlags own = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;

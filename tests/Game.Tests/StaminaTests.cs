@@ -14,7 +14,7 @@ public class StaminaTests
 		UserInfoSystem user = TownTests.InTown("stamina-short", "Tired", 5, before: a =>
 		{
 			(a.Chars[0].Stamina, a.Chars[0].LastStaminaCheck, a.Ticket, a.LastTicketCheck) = (4, now - 300 + 10, 0, now - 600 + 10);
-			a.Chars[0].Missions[1] = StageMissionState.Cleared;
+			a.Chars[0].Missions[101] = StageMissionState.Cleared;
 		});
 		PcParameter stats = (PcParameter)user.user.parameter;
 		Assert.True(EngineLoop.RunUntil(() => stats.stamina == 4, 60));				// the town's stamina check

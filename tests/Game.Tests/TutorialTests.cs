@@ -131,7 +131,7 @@ public class TutorialTests
 	{
 		int now = GameServer.LocalGameServer.EnsureStarted().Now;
 		ItemSession.Server(s => { GameServer.Account a = s.NewAccount(uid, now); a.LastVisitDay = now / 86400; a.AddChar(s, "Tut" + state, 1, level).Tut = state;
-			MissionTests.Opened(state < 500 ? 2 : state < 700 ? 3 : 4)(a); return given == 0 ? null : s.AddItem(a, given, 1); });
+			MissionTests.Opened(state < 500 ? 102 : state < 700 ? 103 : 201)(a); return given == 0 ? null : s.AddItem(a, given, 1); });
 		CharacterTests.CharSelect(uid);
 		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/Tut" + state);
 		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_joinBtn");
@@ -159,7 +159,7 @@ public class TutorialTests
 		Assert.NotEqual(0, ItemSession.Server(s => s.AccountByUid("tut-3").Items.Single(i => i.Code == 211999).EquipCIdx));
 		TownTests.Press(Object.FindObjectOfType<InventoryCtrler>(), "CloseBtn");
 		FriendMission(4, "m_secondMissionBtn");
-		Assert.Equal(2, SceneController.Instance.m_select_mCode);
+		Assert.Equal(102, SceneController.Instance.m_select_mCode);
 	}
 
 	// Skill learn (5-…) from 501: the skill NPC, the first row's caramel button framed, the skill learned free, the panel closed, 503 stored; the
