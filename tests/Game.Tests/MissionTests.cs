@@ -100,7 +100,7 @@ public class MissionTests
 		return GameObject.Find(name).GetComponent<NpcInfo>();
 	}
 
-	static NpcInfo[] Popped()
+	internal static NpcInfo[] Popped()
 	{
 		NpcInfo[] pigs = null;
 		Assert.True(EngineLoop.RunUntil(() => (pigs = Object.FindObjectsOfType<NpcInfo>().Where(n => n.name.StartsWith("Mob_Pig") && n.alive).ToArray()).Length > 0, 120));

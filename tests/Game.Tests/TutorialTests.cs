@@ -102,6 +102,24 @@ public class TutorialTests
 		TownTests.Press(Object.FindObjectOfType<FriendMissionSelectListController>(), "m_startButton");
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => s.Char(user.cIdx).Tut) == 202; }, 600));
 		Assert.False(tutorial.InTutorialMode);
+
+		// 202 to 301 by play: the first mission (101) won (the character's exp just short of level 2 on the server), its clear taken back to town at
+		// level 2, where the town's check leads on to the equip stage
+		ItemSession.Server(s => s.Char(user.cIdx).Exp = GameServer.ServerState.ExpFor(2) - 1);
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is MissionSceneMain && ((MissionSceneMain)SystemManager.Instance.sceneMain).ready; }, 600));
+		Won(101, () => { CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(7f, 0f, 0f), 1f); foreach (NpcInfo pig in MissionTests.Popped()) MissionTests.Beat(pig); });
+		Step("3-Access");
+		Assert.Equal(301, tutorial.MajorState);
+	}
+
+	// A tutorial mission won by the play given, its clear taken back to town: the server holds it cleared, the town's tutorial check runs on the mission.
+	static void Won(int mCode, System.Action play)
+	{
+		play();
+		MissionTests.Won(ItemSession.Server(s => s.Account(SystemManager.Instance.userInfo.uIdx)), mCode);
+		Player.Press("UIManager/MissionClear/MissionClearController/m_OKBtn");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is TownSceneMain && ((TownSceneMain)SystemManager.Instance.sceneMain).ready; }, 600));
+		Assert.Equal(mCode, SystemManager.Instance.tutorialManager.LastClearedMission);
 	}
 
 	// The story's boxes tapped through until the tutorial waits on the step given.
@@ -142,7 +160,8 @@ public class TutorialTests
 	}
 
 	// Equip (3-…) from 301, which the first mission's clear at level 2 leads to: the bag's NPC, the tutorial's weapon received, its slot and equip
-	// framed, the bag closed; then the friend mission (4-…): the second mission framed, its helper row, its start commits 401 and the mission runs.
+	// framed, the bag closed; then the friend mission (4-…): the second mission framed, its helper row, its start commits 401 and the mission runs;
+	// its three potions picked up win it, and back in town at level 3 the town's check leads on to skill learn (501).
 	[Fact]
 	public void TheEquipStageEquipsTheTutorialsWeaponAndTheFriendMissionStageStartsTheSecondMission()
 	{
@@ -160,10 +179,15 @@ public class TutorialTests
 		TownTests.Press(Object.FindObjectOfType<InventoryCtrler>(), "CloseBtn");
 		FriendMission(4, "m_secondMissionBtn");
 		Assert.Equal(102, SceneController.Instance.m_select_mCode);
+		ItemSession.Server(s => s.Char(user.cIdx).Exp = GameServer.ServerState.ExpFor(3) - 1);
+		Won(102, () => { for (int i = 0; i < 3; i++) CombatTests.Walk(SystemManager.Instance.userInfo.user, GameObject.Find("Potion" + i).transform.position, 0.5f); });
+		Step("5-Access");
+		Assert.Equal(501, SystemManager.Instance.tutorialManager.MajorState);
 	}
 
 	// Skill learn (5-…) from 501: the skill NPC, the first row's caramel button framed, the skill learned free, the panel closed, 503 stored; the
-	// friend mission (6-…) then frames the mission list's third mission.
+	// friend mission (6-…) then frames the mission list's third mission, chapter 1's third (103), and starts it with its helper: 601 is committed; its
+	// pigs beaten win it, and back in town at level 4 the town's check leads on to the expedition (701).
 	[Fact]
 	public void TheSkillStageLearnsTheFirstSkillFreeAndLeadsToTheThirdMission()
 	{
@@ -180,8 +204,12 @@ public class TutorialTests
 		TownTests.Press(Object.FindObjectOfType<SkillPanelController>(), "m_closeButton");
 		Step("6-Access");
 		Assert.Equal(503, ItemSession.Server(s => s.Char(user.cIdx).Tut));
-		TownTests.Npc(MENU_TYPE.MissionList);
-		Step("6-MissionSelect");
+		FriendMission(6, "m_thirdMissionBtn");
+		Assert.Equal(103, SceneController.Instance.m_select_mCode);
+		ItemSession.Server(s => s.Char(user.cIdx).Exp = GameServer.ServerState.ExpFor(4) - 1);
+		Won(103, () => { CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(7f, 0f, 0f), 1f); foreach (NpcInfo pig in MissionTests.Popped()) MissionTests.Beat(pig); });
+		Step("7-Access");
+		Assert.Equal(701, SystemManager.Instance.tutorialManager.MajorState);
 	}
 
 	const string MissionList = "UIManager/MissionListPanel/MissionListPanelController/";
