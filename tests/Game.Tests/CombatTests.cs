@@ -193,11 +193,15 @@ public class CombatTests
 		return boss;
 	}
 
-	// Hits at a boss until the one it fights has the mark given.
-	static void HitUntil<T>(BaseCharInfo fought) where T : Component
+	// Hits at a boss, walked up to where it went, until the PC it fights has the mark given.
+	static void HitUntil<T>(NpcInfo boss) where T : Component
 	{
+		PcInfo fought = SystemManager.Instance.userInfo.user;
 		for (int i = 0; i < 40 && fought.GetComponent<T>() == null; i++)
 		{
+			if (Vector3.Distance(fought.transform.position, boss.transform.position) < 1f)	// come too near: a step back first
+				Walk(fought, fought.transform.position + (fought.transform.position - boss.transform.position).normalized * 2f, 0.5f);
+			Walk(fought, boss.transform.position, 1.8f);
 			Assert.Null(Device.Press("UIManager/RightButton"));
 			EngineLoop.Run(15);
 		}
@@ -210,7 +214,7 @@ public class CombatTests
 	{
 		NpcInfo boss = Dungeon("cmb-psycho", "사이코 병동");
 		Assert.Equal(new[] { typeof(PsycoCrazy), typeof(PowerSmash) }, new[] { 0, 1 }.Select(i => boss.reactor.activeSkilManager.FindSkill(i).GetType()));
-		HitUntil<Stun>(SystemManager.Instance.userInfo.user);
+		HitUntil<Stun>(boss);
 	}
 
 	// The black fatman's fire sets the PC burning: its ticks, each a number over him.
@@ -219,7 +223,7 @@ public class CombatTests
 	{
 		NpcInfo boss = Dungeon("cmb-fire", "검은 용광로");
 		PcInfo pc = SystemManager.Instance.userInfo.user;
-		HitUntil<FireBurningDOT>(pc);												// hit until it answers with its fire
+		HitUntil<FireBurningDOT>(boss);												// hit until it answers with its fire
 		BaseSkill fire = boss.reactor.activeSkilManager.FindSkill(0);		// each 2 seconds a tick of a tenth of its hit (1 at least), its number over him
 		int tick = Mathf.Max(1, (int)(fire.CalcDamage(CombatManager.CalcDamage(boss.parameter.AttackPointMax, boss.parameter.AttackPointMax, pc.parameter.DefencePoint) * boss.m_combatAgent.GetCriticalDamageDiameter()) / 10f));
 		FireBurningDOT burn = pc.GetComponent<FireBurningDOT>();
