@@ -136,7 +136,6 @@ namespace GameServer
 			if (req.logIdx != ch.LogIdx || ch.LogIdx == 0)
 				return Fail((int)MissionEndError.Invalid_mCode);
 			c.Pay(1, State.ResurrectCaramel);
-			ch.Die++;
 			return new[] { new RecvResurrectData { dbCash = c.User.Caramel } };
 		}
 

@@ -349,7 +349,6 @@ public static partial class PlayerBoot
 		T npc = stepWalked ? Character<T, StepWalkedActorController, MobFSMAgent>(go, job) : Character<T, ActorController, MobFSMAgent>(go, job);	// a mob whose skills walk it steps by its controller
 		Set(npc, "m_pathAgent", go.AddComponent<NavPathAgent>());
 		Set(npc, "m_charIdentity", side);
-		Set(npc.fsmAgent, "m_autoAttack", side == Char_Identity.Mob);	// a mob sets on the player's side within its find range
 		npc.m_combatAgent = (NpcCombatAgent)go.AddComponent(job == 3 ? typeof(WizardNPcCombatAgent) : typeof(NpcCombatAgent));	// an enemy mage's bullets hit by the wizard's agent
 		Set(go.AddComponent<Weapon>(), "m_SoundClips", Clips(3));	// its own arms: the swing, hit and critical sounds
 		go.AddComponent<CombatObserver>();

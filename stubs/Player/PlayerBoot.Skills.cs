@@ -81,7 +81,7 @@ public static partial class PlayerBoot
 	{
 		GameObject go = Resources.Load("Data/Common/Prefabs/Char/Mob/" + name) as GameObject;
 		if (go.GetComponent<NpcInfo>() != null) return;
-		Npc<NpcInfo>(go, 1, Char_Identity.Mob, name.Contains("Psyc"));	// the psychos' skills walk them on
+		Set(Npc<NpcInfo>(go, 1, Char_Identity.Mob, name.Contains("Psyc")).fsmAgent, "m_autoAttack", true);	// the psychos' skills walk them on; it sets on the player's side within its find range
 		foreach (int bone in new int[] { (int)Bone_ID.lFingerA, (int)Find_char_bone.fire })
 		{
 			Transform at = go.transform.Find("Model");

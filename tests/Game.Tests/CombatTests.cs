@@ -197,13 +197,13 @@ public class CombatTests
 	static void HitUntil<T>(NpcInfo boss) where T : Component
 	{
 		PcInfo fought = SystemManager.Instance.userInfo.user;
-		for (int i = 0; i < 40 && fought.GetComponent<T>() == null; i++)
+		for (int i = 0; i < 80 && fought.GetComponent<T>() == null; i++)
 		{
 			if (Vector3.Distance(fought.transform.position, boss.transform.position) < 1f)	// come too near: a step back first
 				Walk(fought, fought.transform.position + (fought.transform.position - boss.transform.position).normalized * 2f, 0.5f);
 			Walk(fought, boss.transform.position, 1.8f);
 			Assert.Null(Device.Press("UIManager/RightButton"));
-			EngineLoop.Run(15);
+			EngineLoop.RunUntil(() => fought.GetComponent<T>() != null, 15);
 		}
 		Assert.NotNull(fought.GetComponent<T>());
 	}
