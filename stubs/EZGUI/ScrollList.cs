@@ -106,13 +106,23 @@ public class UIScrollList : MonoBehaviour, IUIObject
 		PositionItems();
 	}
 
-	// lays the items out top to bottom, itemSpacing apart
+	// lays the items out top to bottom, each below the one before by its height (its controls' span, a unit at least) and itemSpacing
 	public void PositionItems()
 	{
 		if (m_batch > 0) return;
+		float y = 0f;
 		for (int i = 0; i < m_items.Count; i++)
 			if (m_items[i] != null && m_items[i].transform != null)
-				m_items[i].transform.localPosition = new Vector3(0f, -i * itemSpacing, 0f);
+			{
+				m_items[i].transform.localPosition = new Vector3(0f, y, 0f);
+				float top = float.MinValue, bottom = float.MaxValue;
+				foreach (Collider c in m_items[i].transform.GetComponentsInChildren<Collider>(true))
+				{
+					top = Mathf.Max(top, c.bounds.max.y);
+					bottom = Mathf.Min(bottom, c.bounds.min.y);
+				}
+				y -= Mathf.Max(1f, top - bottom) + itemSpacing;
+			}
 	}
 
 	public void RepositionItems() { PositionItems(); }

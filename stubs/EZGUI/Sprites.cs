@@ -16,6 +16,9 @@ public abstract class SpriteRoot : MonoBehaviour
 
 	public Color Color { get { return color; } set { SetColor(value); } }
 
+	// Stand-in only: the texture the sprite shows (the device names the image by it).
+	public Texture2D image { get { return m_texture; } }
+
 	public virtual void SetColor(Color c) { color = c; }
 
 	public void SetSize(float w, float h) { width = w; height = h; }

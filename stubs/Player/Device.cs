@@ -80,6 +80,7 @@ public static class Device
 			}
 		}
 		if (front.Value != control) return path + " is under " + front.Key + ": the tap does not reach it";
+		if (control is AutoSpriteControlBase && !((AutoSpriteControlBase)control).controlIsEnabled) return path + " is disabled: the tap does nothing";
 		try { act(); }
 		catch (System.Exception e) { Debug.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e); }
 		return null;
@@ -141,8 +142,9 @@ public static class Device
 		return touch;
 	}
 
-	// What a player sees: each panel shown with its visible controls and labels (path, kind, state or value, texts), then the characters in view with their
-	// screen places (a link the scene left blank, the base class itself, is none).
+	// What a player sees: each panel shown with its visible controls, labels and images (path, kind, state or value, texts, image names); the OnGUI buttons, labels
+	// and windows and the GUI textures; the characters (with the effects on them), field items and effects in view with their screen places (a link the scene
+	// left blank, the base class itself, is none); the sounds playing.
 	public static string Screen()
 	{
 		StringBuilder text = new StringBuilder();
@@ -159,22 +161,67 @@ public static class Device
 				: control is UIProgressBar ? " value " + ((UIProgressBar)control).Value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) : "";
 			text.AppendLine("  " + one.Key + "  " + one.Value.GetType().Name + state + (control != null && !control.controlIsEnabled ? " (disabled)" : "") + Labels(one.Value));
 		}
-		List<KeyValuePair<string, GameObject>> gui = GUIButtons();
-		for (int i = 0; i < gui.Count; i++)
-			text.AppendLine((i == 0 ? "GUI\n" : "") + "  " + gui[i].Key + "  GUILayout.Button  \"" + GUILayout.buttons[i].Value + "\"");
+		List<string> gui = new List<string>();
+		List<KeyValuePair<string, GameObject>> buttons = GUIButtons();
+		int button = 0;
+		foreach ((GameObject owner, string kind, string said) part in GUI.laidOut)
+			gui.Add("  " + (part.kind.EndsWith("Button") ? buttons[button++].Key : Path(part.owner.transform)) + "  " + part.kind + "  \"" + part.said.Replace("\n", "\\n") + "\"");
+		foreach (GUITexture one in Object.FindObjectsOfType<GUITexture>())
+			if (one.enabled && one.texture != null && one.color.a > 0f && one.gameObject.layer != Invisible)
+				gui.Add("  " + Path(one.transform) + "  GUITexture  image " + one.texture.name + "  at " + Mathf.RoundToInt(one.transform.position.x * UnityEngine.Screen.width + one.pixelInset.x + one.pixelInset.width / 2f)
+					+ " " + Mathf.RoundToInt(one.transform.position.y * UnityEngine.Screen.height + one.pixelInset.y + one.pixelInset.height / 2f));
+		if (gui.Count > 0) text.AppendLine("GUI\n" + string.Join("\n", gui));
 		Camera view = Camera.main;
-		List<string> characters = new List<string>();
-		foreach (BaseCharInfo one in view != null ? Object.FindObjectsOfType<BaseCharInfo>() : new BaseCharInfo[0])
+		List<string> seen = new List<string>();
+		foreach (Component one in view != null ? Object.FindObjectsOfType<Component>() : new Component[0])
 		{
-			Vector3 at = view.WorldToScreenPoint(one.transform.position);
-			if (one.GetType() == typeof(BaseCharInfo) || at.z <= 0f || at.x < 0f || at.y < 0f || at.x > UnityEngine.Screen.width || at.y > UnityEngine.Screen.height) continue;
-			Manuable menu = one.GetComponent<Manuable>();
-			characters.Add("  " + Path(one.transform) + "  " + one.GetType().Name + "  \"" + one.charName + "\"" + (menu != null && menu.menuIcon != MenuNPCNameCard.Icon.None ? " card " + menu.menuIcon : "") + Labels(one)
-				+ "  at " + Mathf.RoundToInt(at.x) + " " + Mathf.RoundToInt(at.y));
+			BaseCharInfo character = one as BaseCharInfo;
+			string what = character != null && character.GetType() != typeof(BaseCharInfo) ? Character(character)
+				: one is FieldItemTrigger || one is DropItemTrigger || one is DropCoinTrigger || one is MysteryBoxTrigger || one is MissionArriveTrigger ? one.GetType().Name
+				: one is Transform && Effect(one.transform) ? "effect" : null;
+			Vector3 at = what != null ? view.WorldToScreenPoint(one.transform.position) : Vector3.zero;
+			if (what == null || one.gameObject.layer == Invisible || at.z <= 0f || at.x < 0f || at.y < 0f || at.x > UnityEngine.Screen.width || at.y > UnityEngine.Screen.height) continue;
+			seen.Add("  " + Path(one.transform) + "  " + what + "  at " + Mathf.RoundToInt(at.x) + " " + Mathf.RoundToInt(at.y));
 		}
-		characters.Sort(System.StringComparer.Ordinal);
-		if (characters.Count > 0) text.AppendLine("characters in view\n" + string.Join("\n", characters));
+		seen.Sort(System.StringComparer.Ordinal);
+		if (seen.Count > 0) text.AppendLine("in view\n" + string.Join("\n", seen));
+		List<string> sound = new List<string>();
+		foreach (AudioSource one in Object.FindObjectsOfType<AudioSource>())
+			if (one.enabled && one.isPlaying)
+				sound.Add("  " + Path(one.transform) + "  " + one.clip.name + "  volume " + one.volume.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
+		sound.Sort(System.StringComparer.Ordinal);
+		if (sound.Count > 0) text.AppendLine("sound\n" + string.Join("\n", sound));
 		return text.Length > 0 ? text.ToString().TrimEnd() : "nothing on screen";
+	}
+
+	// The layer the code moves a part to to hide it (TagLayerID.Invisible).
+	const int Invisible = 31;
+
+	// A character's line: its kind and name, its menu card, its labels, and the game effects on it (stun, burn, slow, buffs ...).
+	static string Character(BaseCharInfo one)
+	{
+		Manuable menu = one.GetComponent<Manuable>();
+		string effects = "";
+		foreach (BaseGameEffect effect in one.GetComponentsInChildren<BaseGameEffect>())
+			if (effect.enabled) effects += " " + effect.GetType().Name;
+		return one.GetType().Name + "  \"" + one.charName + "\"" + (menu != null && menu.menuIcon != MenuNPCNameCard.Icon.None ? " card " + menu.menuIcon : "") + Labels(one)
+			+ (effects != "" ? "  effects" + effects : "");
+	}
+
+	// An effect the scene's effect hub made: a part kept under it or under one of its managers, not a manager itself.
+	static bool Effect(Transform t)
+	{
+		if (t.parent == null || !Manager(t.parent) || Manager(t)) return false;
+		for (; t != null; t = t.parent)
+			if (t.GetComponent<EffectManager>() != null) return true;
+		return false;
+	}
+
+	static bool Manager(Transform t)
+	{
+		foreach (MonoBehaviour one in t.GetComponents<MonoBehaviour>())
+			if (one.GetType().Name.EndsWith("Manager")) return true;
+		return false;
 	}
 
 	// The texts shown on a label, or under a control, list row or character (a control under it shows its own).
@@ -184,16 +231,19 @@ public static class Device
 		foreach (SpriteText label in one.GetComponentsInChildren<SpriteText>())
 			if (label.Text != "" && Visible(label) && (label == one || (!(one is SpriteText) && Control(label.transform) == Control(one.transform))))
 				said += "  \"" + label.Text.Replace("\n", "\\n") + "\"";
+		foreach (SpriteRoot image in one.GetComponentsInChildren<SpriteRoot>())
+			if (image.image != null && Visible(image) && (image == one || (!(one is SpriteText) && Control(image.transform) == Control(one.transform))))
+				said += "  image " + image.image.name;
 		return said;
 	}
 
-	// The buttons the behaviours' OnGUI lays out, by their object's path and number there ("/GUI0", "/GUI1" ...).
+	// The buttons the behaviours' OnGUI lays out (GUI.Button, GUILayout.Button), by their object's path and number there ("/GUI0", "/GUI1" ...).
 	static List<KeyValuePair<string, GameObject>> GUIButtons()
 	{
 		EngineLoop.GUIPass(null, 0);
 		List<KeyValuePair<string, GameObject>> found = new List<KeyValuePair<string, GameObject>>();
-		foreach (KeyValuePair<GameObject, string> b in GUILayout.buttons)
-			found.Add(new KeyValuePair<string, GameObject>(Path(b.Key.transform) + "/GUI" + found.FindAll(f => f.Value == b.Key).Count, b.Key));
+		foreach ((GameObject owner, string kind, string text) b in GUI.laidOut)
+			if (b.kind.EndsWith("Button")) found.Add(new KeyValuePair<string, GameObject>(Path(b.owner.transform) + "/GUI" + found.FindAll(f => f.Value == b.owner).Count, b.owner));
 		return found;
 	}
 
@@ -211,9 +261,10 @@ public static class Device
 		Dictionary<string, int> seen = new Dictionary<string, int>();
 		foreach (Transform t in Object.FindObjectsOfType<Transform>())
 		{
-			Component c = t.GetComponent<AutoSpriteControlBase>() ?? (Component)t.GetComponent<UIListItemContainer>() ?? t.GetComponent<SpriteText>();
+			Component c = t.GetComponent<AutoSpriteControlBase>() ?? (Component)t.GetComponent<UIListItemContainer>() ?? t.GetComponent<SpriteText>() ?? (Component)t.GetComponent<SpriteRoot>();
 			if (c == null || !Visible(c) || !OnScreen(Area(c))) continue;
 			if (c is SpriteText && (((SpriteText)c).Text == "" || Control(t) != null || Character(t))) continue;	// a control's or character's label shows with it
+			if (!(c is AutoSpriteControlBase) && c is SpriteRoot && (((SpriteRoot)c).image == null || Control(t) != null || Character(t))) continue;	// and its image
 			string path = Path(t);
 			int count;
 			seen[path] = count = seen.TryGetValue(path, out count) ? count + 1 : 1;
@@ -222,16 +273,11 @@ public static class Device
 		return shown;
 	}
 
-	// Where a part shows in the UI's space (the screen's centre at 0, 0; a pixel a unit): its collider's box, or a unit's box at its place; a list's row where
-	// its list shows it (the list scrolls it in).
+	// Where a part shows in the UI's space (the screen's centre at 0, 0; a pixel a unit): its collider's box, or a unit's box at its place (a list's row where its
+	// list lays it out).
 	static Bounds Area(Component c)
 	{
-		Transform t = c.transform;
-		Vector3 at = t.position;
-		for (Transform up = t; up.parent != null; up = up.parent)
-			if (up.parent.GetComponent<UIScrollList>() != null) at -= up.parent.TransformPoint(up.localPosition) - up.parent.position;
-		Bounds box = c.collider != null ? c.collider.bounds : new Bounds(t.position, Vector3.one);
-		return new Bounds(box.center - t.position + at, box.size);
+		return c.collider != null ? c.collider.bounds : new Bounds(c.transform.position, Vector3.one);
 	}
 
 	// A part moved beyond the screen's edges is not seen.
@@ -249,7 +295,7 @@ public static class Device
 
 	static bool Visible(Component c)
 	{
-		if ((c is Behaviour && !((Behaviour)c).enabled) || (c.collider != null && !c.collider.enabled) || (c is SpriteText && c.renderer != null && !c.renderer.enabled)) return false;
+		if ((c is Behaviour && !((Behaviour)c).enabled) || (c.collider != null && !c.collider.enabled) || (c.renderer != null && !c.renderer.enabled) || c.gameObject.layer == Invisible) return false;
 		for (Transform t = c.transform; t != null; t = t.parent)
 		{
 			UIPanelBase panel = t.GetComponent<UIPanelBase>();

@@ -61,15 +61,15 @@ namespace UnityEngine
 			finally { s_inFrame = false; }
 		}
 
-		// Stand-in only: a GUI pass (nothing is drawn, so OnGUI runs only when the device looks or taps): each active behaviour's OnGUI once; GUILayout.buttons holds
+		// Stand-in only: a GUI pass (nothing is drawn, so OnGUI runs only when the device looks or taps): each active behaviour's OnGUI once; GUI.laidOut holds
 		// what it laid out, and the button numbered tap of the object given (none: null) reports its press.
 		public static void GUIPass(GameObject tapOwner, int tap)
 		{
-			GUILayout.buttons.Clear();
-			GUILayout.s_tapOwner = tapOwner;
-			GUILayout.s_tap = tap;
-			ForEachBehaviour(mb => { GUILayout.s_owner = mb.gameObject; CallMethod(mb, "OnGUI", null, false); });
-			GUILayout.s_owner = GUILayout.s_tapOwner = null;
+			GUI.laidOut.Clear();
+			GUI.s_tapOwner = tapOwner;
+			GUI.s_tap = tap;
+			ForEachBehaviour(mb => { GUI.s_owner = mb.gameObject; CallMethod(mb, "OnGUI", null, false); });
+			GUI.s_owner = GUI.s_tapOwner = null;
 		}
 
 		// Destroys every object and sets the clock back to 0 (for tests).

@@ -1,5 +1,5 @@
-// Stand-in for the immediate-mode GUI: nothing is drawn here; OnGUI runs when the device looks or taps (EngineLoop.GUIPass), GUILayout's buttons are recorded
-// and the one tapped reports its press.
+// Stand-in for the immediate-mode GUI: nothing is drawn here; OnGUI runs when the device looks or taps (EngineLoop.GUIPass), its buttons, labels and windows are
+// recorded and the button tapped reports its press.
 using System.Collections.Generic;
 namespace UnityEngine
 {
@@ -24,13 +24,31 @@ namespace UnityEngine
 		public static Color color { get; set; } = Color.white;
 		public static Color contentColor { get; set; } = Color.white;
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
+		// Stand-in only: what the GUI pass laid out, in order: the object whose OnGUI laid it out, the kind (GUI.Button, GUILayout.Label ...) and the text.
+		public static readonly List<(GameObject owner, string kind, string text)> laidOut = new List<(GameObject, string, string)>();
+		internal static GameObject s_owner, s_tapOwner;
+		internal static int s_tap;
+
+		// Records a part laid out; a button is true when it is the one tapped (by its object and number among that object's buttons).
+		internal static bool Lay(string kind, string text)
+		{
+			if (s_owner == null) return false;
+			laidOut.Add((s_owner, kind, text ?? ""));
+			return kind.EndsWith("Button") && s_owner == s_tapOwner && laidOut.FindAll(b => b.owner == s_owner && b.kind.EndsWith("Button")).Count - 1 == s_tap;
+		}
+
+		public static void Label(Rect position, string text) { Lay("GUI.Label", text); }
+		public static void Label(Rect position, string text, GUIStyle style) { Lay("GUI.Label", text); }
 		public static void Box(Rect position, string text) { }
-		public static bool Button(Rect position, string text) { return false; }
+		public static bool Button(Rect position, string text) { return Lay("GUI.Button", text); }
 		public static string TextArea(Rect position, string text) { return text; }
 		public static void DrawTexture(Rect position, Texture image) { }
-		public static Rect ModalWindow(int id, Rect clientRect, WindowFunction func, string text) { return clientRect; }
+		public static Rect ModalWindow(int id, Rect clientRect, WindowFunction func, string text)
+		{
+			Lay("GUI.ModalWindow", text);
+			func(id);
+			return clientRect;
+		}
 	}
 
 	public static class GUIUtility
@@ -42,18 +60,8 @@ namespace UnityEngine
 	public static class GUILayout
 	{
 		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
-		public static void Label(string text, params GUILayoutOption[] options) { }
-		// Stand-in only: the buttons the GUI pass laid out, each with the object whose OnGUI laid it out, and the one tapped in it (by its object and number there).
-		public static readonly List<KeyValuePair<GameObject, string>> buttons = new List<KeyValuePair<GameObject, string>>();
-		internal static GameObject s_owner, s_tapOwner;
-		internal static int s_tap;
-
-		public static bool Button(string text, params GUILayoutOption[] options)
-		{
-			if (s_owner == null) return false;
-			buttons.Add(new KeyValuePair<GameObject, string>(s_owner, text));
-			return s_owner == s_tapOwner && buttons.FindAll(b => b.Key == s_owner).Count - 1 == s_tap;
-		}
+		public static void Label(string text, params GUILayoutOption[] options) { GUI.Lay("GUILayout.Label", text); }
+		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Lay("GUILayout.Button", text); }
 		public static void Space(float pixels) { }
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
 		public static void EndHorizontal() { }
