@@ -320,6 +320,7 @@ public class EvolutionPanel : BaseSlideCamMenu
 			m_origItemView.PutItem( m_evStatusData.baseItem );
 
 			ShowResultItem( 0 );
+			EvolutionIngredientView.SetIngredientsOnViewGroup( m_ingredientView, m_evStatusData.baseItem, ScanIngredientItems( m_evStatusData.baseItem ) );
 
 			// for possibility
 			ui_stringTbl strTbl = DefaultDBAccessor.Instance.UIStringTable;

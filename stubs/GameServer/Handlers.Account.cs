@@ -19,6 +19,8 @@ namespace GameServer
 				a = State.NewAccount(req.uid, c.Now);
 			if (req.userType == UserLoginType.Kakao)
 				a.SnsId = req.uid;
+			if (isNew && req.userType == UserLoginType.Kakao)
+				State.HelpMail(a, c.Now);
 			a.SessionKey = m_random.NextInt64(1L << 40, 1L << 52);
 			c.User = a;
 			c.Char = a.Chars.Find(ch => ch.CIdx == a.CurrentCIdx) ?? a.Chars.FirstOrDefault();
@@ -26,7 +28,7 @@ namespace GameServer
 			bool daily = a.LastVisitDay < c.Now / 86400;
 			if (daily)
 				Visit(c, a);
-			int rwd = a.ArenaPoint > 0 ? 1 : 0;
+			int rwd = a.ArenaScore > 0 ? 1 : 0;
 			return new[] { new RecvSession
 			{
 				uIdx = a.UIdx, sessionKey = a.SessionKey, name = a.Name, caramel = a.Caramel, leaf = a.Leaf, invenMax = a.InvenMax,

@@ -162,7 +162,7 @@ namespace GameServer
 				return Fail(NoChar);
 			if (req.isKey == 0 && c.User.ArenaKey < 1)
 				return new[] { new RecvTreasureOpen { ErrorNumber = NotEnoughKey, arenaKey = c.User.ArenaKey } };
-			int code = BoxReward(c.User, req.bCode);
+			int code = BoxReward(c.User, req.bCode, req.jobCode);
 			Take(c.User, box, 1);
 			Item item = State.AddItem(c.User, code, 1);
 			if (item == null)
@@ -184,16 +184,22 @@ namespace GameServer
 		private object BoxOpenWing(Call c)
 		{
 			int bCode = c.Data<ReqTreasureWingOpen>().bCode;
-			int code = BoxReward(c.User, bCode);
-			Item item = c.Buy(1, State.WingBoxCaramel, code, 1);
+			int code = BoxReward(c.User, bCode, c.NeedChar().Job);
+			Item item;
+			try { item = c.Buy(1, State.WingBoxCaramel, code, 1); }
+			catch (Refused refused) when (refused.Code == InvenFull)		// a full bag: the menu reads ErrorNumber, nothing paid
+			{
+				return new[] { new RecvTreasureWingOpen { ErrorNumber = (int)MissionEndError.Inven_Full, dbCash = c.User.Caramel } };
+			}
 			Opened(c, bCode);
 			return new[] { new RecvTreasureWingOpen { dbCash = c.User.Caramel, rwItem = code, itemIdx = item.Iid } };
 		}
 
-		// A box's reward: the catalog item that its code and its opens so far pick, so that each open gives the next.
-		private static int BoxReward(Account a, int bCode)
+		// A box's reward: of the catalog's items for any job or the job given (not boxes), the one that its code and its opens so far pick, so that each open gives the next.
+		private static int BoxReward(Account a, int bCode, int job)
 		{
-			return ServerState.Catalog.Keys.ElementAt(Math.Abs(bCode + a.BoxesOpened.GetValueOrDefault(bCode)) % ServerState.Catalog.Count);
+			int[] codes = ServerState.Catalog.Keys.Where(k => k != 3001 && (k < 100000 || k / 1000 % 10 == job)).ToArray();	// the job's items: its digit in the thousands (ItemTable job_limit)
+			return codes[Math.Abs(bCode + a.BoxesOpened.GetValueOrDefault(bCode)) % codes.Length];
 		}
 
 		private static void Opened(Call c, int bCode)
@@ -209,7 +215,7 @@ namespace GameServer
 			ReceiveInvenList inven = Inven(c.User, c.Char);
 			EvolutionStatusData[] evolve = c.User.Evolutions.Select(e => new EvolutionStatusData
 			{
-				idx = e.Idx, baseItem = c.User.Items.Find(i => i.Iid == e.Iid).Code, status = EvolDone(e, c.Now) ? 1 : 0, rate = e.Rate * 100, startTime = e.StartTime,
+				idx = e.Idx, baseItem = c.User.Items.Find(i => i.Iid == e.Iid).Code, status = EvolDone(e, c.Now) ? 1 : 0, rate = e.Rate, startTime = e.StartTime,
 				frndHelp = string.Join(",", e.Helpers),
 			}).ToArray();
 			return new[] { new ReceiveEvolveList { inven = inven.inven, slots = inven.slots, evolve = evolve } };
@@ -263,7 +269,7 @@ namespace GameServer
 			Evolution e = NeedEvolution(c, req.evolIdx);
 			if (req.isTut == 0)
 				c.Pay(1, State.EvolHelpCaramel);
-			e.Rate = Math.Min(100, e.Rate + 5);
+			e.Rate = Math.Min(10000, e.Rate + 500);
 			e.Helpers.Add(0);
 			return new[] { new RecvCashFriend { rate = e.Rate, dbCash = c.User.Caramel } };
 		}
@@ -291,14 +297,14 @@ namespace GameServer
 			return now - e.StartTime >= 60;
 		}
 
-		// Success when the rate is 50 or more (no dice, so answers are repeatable); a failed item is locked (vested 2) until evolResCsh unlocks it.
+		// Success when the rate is 50% (5000) or more (no dice, so answers are repeatable); a failed item is locked (vested 2) until evolResCsh unlocks it.
 		private int FinishEvolution(Call c, Evolution e)
 		{
 			Item item = c.User.Items.Find(i => i.Iid == e.Iid);
 			c.User.Evolutions.Remove(e);
 			if (item == null)
 				throw new Refused(NotExistItem, null);
-			if (e.Rate >= 50)
+			if (e.Rate >= 5000)
 				item.Code = ServerState.Catalog[item.Code][2];
 			else
 				item.Vested = 2;

@@ -98,7 +98,7 @@ namespace GameServer
 				Evolution e = State.Account(m.FromIdx)?.Evolutions.Find(o => o.Idx == m.EvolIdx);
 				if (e != null)
 				{
-					e.Rate = Math.Min(100, e.Rate + 5);
+					e.Rate = Math.Min(10000, e.Rate + 500);
 					e.Helpers.Add(c.User.UIdx);
 				}
 			}
@@ -144,7 +144,7 @@ namespace GameServer
 			int addedKey = req.endType == 3 ? 1 : 0;		// the client sends 3 for a win (1 fail, 2 timeout, 4 given up)
 			c.User.ArenaKey += addedKey;
 			c.User.ArenaPoint += Math.Max(0, req.score);
-			c.User.ArenaScore = Math.Max(c.User.ArenaScore, req.score);
+			c.User.ArenaScore = Math.Max(c.User.ArenaScore, req.score);		// the ranking's score: the best fight's
 			return new[] { new RecvArenaEnd { dbKey = c.User.ArenaKey, addedKey = addedKey, dbAp = c.User.ArenaPoint } };
 		}
 
@@ -152,14 +152,14 @@ namespace GameServer
 		{
 			Account[] ranked = Ranked(c, c.Req.gubun == "arenaListAll");
 			int mine = Array.IndexOf(ranked, c.User) + 1;
-			RankingData[] rank = ranked.Select(a => new RankingData { uIdx = a.UIdx, name = a.Name, score = a.ArenaPoint, ticketYN = a.TicketYN == 1, img = a.Img, myRank = mine }).ToArray();
+			RankingData[] rank = ranked.Select(a => new RankingData { uIdx = a.UIdx, name = a.Name, score = a.ArenaScore, ticketYN = a.TicketYN == 1, img = a.Img, myRank = mine }).ToArray();
 			return new[] { new RecvRankingData { rank = J(rank), leftTime = 7 * 24 * 3600 - c.Now % (7 * 24 * 3600) } };
 		}
 
 		private Account[] Ranked(Call c, bool all)
 		{
 			IEnumerable<Account> who = all ? State.Accounts.Where(a => !a.Left && a.Chars.Count > 0) : c.User.Friends.Select(State.Account).Append(c.User);
-			return who.OrderByDescending(a => a.ArenaPoint).ToArray();
+			return who.OrderByDescending(a => a.ArenaScore).ToArray();
 		}
 
 		private object TicketYN(Call c)
@@ -200,16 +200,16 @@ namespace GameServer
 			for (int i = 0; i < table.Length; i++)
 			{
 				table[i].myRank = mine;
-				table[i].myScore = c.User.ArenaPoint;
+				table[i].myScore = c.User.ArenaScore;
 			}
-			return new[] { new ServerArenaRewardInfo { reward = J(table), isReward = c.User.ArenaRewardsTaken.Contains(type) || c.User.ArenaPoint == 0 ? 0 : 1 } };
+			return new[] { new ServerArenaRewardInfo { reward = J(table), isReward = c.User.ArenaRewardsTaken.Contains(type) || c.User.ArenaScore == 0 ? 0 : 1 } };
 		}
 
 		// The reward comes as an item mail.
 		private object ArenaRewardGet(Call c)
 		{
 			int type = c.Data<ReqArenaRewardGet>().type;
-			if (c.User.ArenaRewardsTaken.Contains(type) || c.User.ArenaPoint == 0)
+			if (c.User.ArenaRewardsTaken.Contains(type) || c.User.ArenaScore == 0)
 				return Fail(RewardTaken);
 			c.User.ArenaRewardsTaken.Add(type);
 			int rank = MyRank(c, type);

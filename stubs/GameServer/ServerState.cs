@@ -7,16 +7,16 @@ namespace GameServer
 {
 	public class ServerState
 	{
-		// Item codes of Resources/Xml/ItemTable.xml: code -> { sell leaf, stack size, evolution result code, evolution rate,
+		// Item codes of Resources/Xml/ItemTable.xml: code -> { sell leaf, stack size, evolution result code, evolution rate (hundredths of a percent),
 		// level-up leaf (ItemLvUpPrice of its class, level limit and grade) }.
 		public static readonly Dictionary<int, int[]> Catalog = new Dictionary<int, int[]>
 		{
-			{ 1001, new[] { 10, 1, 1003, 50, 36 } }, { 1002, new[] { 8, 1, 0, 0, 0 } }, { 1003, new[] { 50, 1, 0, 0, 41 } }, { 2001, new[] { 2, 99, 0, 0, 0 } },
+			{ 1001, new[] { 10, 1, 1003, 5000, 36 } }, { 1002, new[] { 8, 1, 0, 0, 0 } }, { 1003, new[] { 50, 1, 0, 0, 41 } }, { 2001, new[] { 2, 99, 0, 0, 0 } },
 			{ 3001, new[] { 5, 99, 0, 0, 0 } },
 			// the tutorial's items of each job (the fighter's, the guardian's, the assassin's): the equip stage's, the item level-up's, the evolution's and its result
-			{ 211999, new[] { 10, 1, 0, 0, 36 } }, { 121999, new[] { 10, 1, 0, 0, 36 } }, { 121998, new[] { 10, 1, 131999, 100, 0 } }, { 131999, new[] { 10, 1, 0, 0, 0 } },
-			{ 212999, new[] { 10, 1, 0, 0, 36 } }, { 122999, new[] { 10, 1, 0, 0, 36 } }, { 122998, new[] { 10, 1, 132999, 100, 0 } }, { 132999, new[] { 10, 1, 0, 0, 0 } },
-			{ 213999, new[] { 10, 1, 0, 0, 36 } }, { 123999, new[] { 10, 1, 0, 0, 36 } }, { 123998, new[] { 10, 1, 133999, 100, 0 } }, { 133999, new[] { 10, 1, 0, 0, 0 } },
+			{ 211999, new[] { 10, 1, 0, 0, 36 } }, { 121999, new[] { 10, 1, 0, 0, 36 } }, { 121998, new[] { 10, 1, 131999, 10000, 60 } }, { 131999, new[] { 10, 1, 0, 0, 84 } },
+			{ 212999, new[] { 10, 1, 0, 0, 36 } }, { 122999, new[] { 10, 1, 0, 0, 36 } }, { 122998, new[] { 10, 1, 132999, 10000, 60 } }, { 132999, new[] { 10, 1, 0, 0, 84 } },
+			{ 213999, new[] { 10, 1, 0, 0, 36 } }, { 123999, new[] { 10, 1, 0, 0, 36 } }, { 123998, new[] { 10, 1, 133999, 10000, 60 } }, { 133999, new[] { 10, 1, 0, 0, 84 } },
 		};
 		// Mission codes of Resources/DB/MissionDescTBL.csv and their drops (Resources/Xml/MissionDropInfo.xml): code -> { chapter, stage, stage drops..., explore drop }.
 		public static readonly Dictionary<int, int[]> Missions = new Dictionary<int, int[]>
@@ -67,15 +67,21 @@ namespace GameServer
 			// Two other players, so friends, rankings and arena enemies have someone to show: older Kakao accounts (the Kakao bridge's stand-in users
 			// 10002 and 10003, each other's Kakao friends, their tutorials done) that a session may sign in as.
 			Character mina = Seed("10002").AddChar(this, "Mina", 1, 5);
-			Character joon = Seed("10003").AddChar(this, "Joon", 2, 8);
+			Character joon = Seed("10003").AddChar(this, "Joon", 2, 10);
 			mina.Tut = joon.Tut = 1006;
 			foreach (Character seed in new[] { mina, joon })
 				foreach (int code in JobSkills[seed.Job])
 					seed.Skills[code] = 1;		// their own job's skills learned
 			AddItem(Account(mina.UIdx), 1001, 1).EquipCIdx = mina.CIdx;
 			AddItem(Account(joon.UIdx), 1002, 1).EquipCIdx = joon.CIdx;
-			Account(mina.UIdx).ArenaPoint = 120;
-			Account(joon.UIdx).ArenaPoint = 80;
+			Account(mina.UIdx).ArenaPoint = Account(mina.UIdx).ArenaScore = 120;
+			Account(joon.UIdx).ArenaPoint = Account(joon.UIdx).ArenaScore = 80;
+			Item sword = AddItem(Account(mina.UIdx), 1001, 1);		// Mina's sword evolving, whose help she asks of each new Kakao player (HelpMail)
+			Account(mina.UIdx).Evolutions.Add(new Evolution { Idx = NextEvol++, Iid = sword.Iid, Rate = Catalog[1001][3] });
+			// A player who is no one's friend, at level 1: the helper list's random entry for a new player (a stranger of his level)
+			Character bora = NewAccount("seed-bora", 0).AddChar(this, "Bora", 3, 1);
+			bora.Tut = 1006;
+			bora.Skills[JobSkills[3][0]] = 1;
 		}
 
 		// A seeded player's account, its Kakao id its uid.
@@ -87,7 +93,7 @@ namespace GameServer
 			return a;
 		}
 
-		// A plain starting account: a little caramel and leaf, a few items, the seeded players as friends, two mails; its first login is day 1 of its daily visits.
+		// A plain starting account: a little caramel and leaf, a few items, the seeded players as friends, two mails (two chests, a ticket); its first login is day 1 of its daily visits.
 		public Account NewAccount(string uid, int now)
 		{
 			Account a = new Account { UIdx = NextUIdx++, Uid = uid, Caramel = 10, Leaf = 500, InvenMax = InvenStart, Ticket = TicketMax, LastTicketCheck = now, ArenaKey = 1, RegDate = now, LastVisitDay = now / 86400 - 1 };
@@ -103,10 +109,18 @@ namespace GameServer
 			if (a.Friends.Count > 0)
 			{
 				Account from = Account(a.Friends[0]);
-				a.Mails.Add(new Mail { Idx = NextMail++, FromIdx = from.UIdx, Type = RecvMailType.Item, Name = from.Name, Code = 3001, Pcs = 1, RegDate = now });
+				a.Mails.Add(new Mail { Idx = NextMail++, FromIdx = from.UIdx, Type = RecvMailType.Item, Name = from.Name, Code = 3001, Pcs = 2, RegDate = now });
 				a.Mails.Add(new Mail { Idx = NextMail++, FromIdx = from.UIdx, Type = RecvMailType.Ticket, Name = from.Name, Pcs = 1, RegDate = now });
 			}
 			return a;
+		}
+
+		// A seeded Kakao friend's request for help with her evolution, in a new Kakao player's mail.
+		public void HelpMail(Account a, int now)
+		{
+			Account from = Seeded[0];
+			Evolution e = from.Evolutions[0];
+			a.Mails.Add(new Mail { Idx = NextMail++, FromIdx = from.UIdx, Type = RecvMailType.Help, Name = from.Name, EvolIdx = e.Idx, Code = from.Items.Find(i => i.Iid == e.Iid).Code, Pcs = 1, RegDate = now });
 		}
 
 		public Account Account(int uIdx) { return Accounts.FirstOrDefault(a => a.UIdx == uIdx); }

@@ -6,9 +6,9 @@ public class ArenaTests
 {
 	// A character in town (level 5 unless given), the arena list the town's arena button opens (the player's row, then the friends'), its Start: the fight's
 	// scene (06_Arena), run until the fight starts (its waves loaded, the countdown over).
-	internal static Arena_Rule ArenaFight(string uid, int level = 5)
+	internal static Arena_Rule ArenaFight(string uid, int level = 5, System.Action<GameServer.Account> before = null)
 	{
-		TownTests.InTown(uid, "Arenix", level);
+		TownTests.InTown(uid, "Arenix", level, before: before);
 		ArenaPanelController arena = TownTests.Open<ArenaPanelController>("ArenaBtn", "ArenaPanel");
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ArenaRankingItem>().Length == 3, 300));
 		Assert.Equal(new[] { "Joon", "Mina" }, UnityEngine.Object.FindObjectsOfType<ArenaRankingItem>().Where(r => !r.isUser).Select(r => r.nickname).OrderBy(n => n));
@@ -39,7 +39,7 @@ public class ArenaTests
 	{
 		TownTests.InTown("arena-rwd", "Rewardy", 5);
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("arena-rwd"));
-		ItemSession.Server(s => me.ArenaPoint = 100);
+		ItemSession.Server(s => me.ArenaScore = 100);		// a fight's score on the ranking
 		ArenaPanelController arena = TownTests.Open<ArenaPanelController>("ArenaBtn", "ArenaPanel");
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<ArenaRankingItem>() != null, 300));	// the list in, its slide over
 		TownTests.Press(arena, "RewardInfoBtn");
@@ -79,10 +79,11 @@ public class ArenaTests
 
 	// The fight won by touches: the joystick brings the PC to the nearest foe (the enemy PC when its wave comes), the attack button beats it, until the
 	// last mob of the last wave gives the rule its clear; the end reports the score with a win's end type (a key) and the ranking's rise leads back to town.
+	// The ranking's score is the best fight's (an earlier one's 100 before): the list shows the rise's.
 	[Fact]
 	public void ArenaFightWonByTouchesReportsTheScoreWithAKeyAndItsRiseLeadsBackToTown()
 	{
-		Arena_Rule rule = ArenaFight("arena-win", 10);
+		Arena_Rule rule = ArenaFight("arena-win", 10, a => a.ArenaPoint = a.ArenaScore = 100);
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("arena-win"));
 		int keys = ItemSession.Server(s => me.ArenaKey);
 		NpcGenerator spawned = SystemManager.Instance.missionSceneMain.npcMgr.m_Generator;
@@ -104,10 +105,12 @@ public class ArenaTests
 		Assert.True(rule.enemyPcKillCount >= 1);
 		int cIdx = SystemManager.Instance.userInfo.cIdx;
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => s.Char(cIdx).ArenaLog) == 0; }, 1000));
-		Assert.Equal(rule.totalScore, ItemSession.Server(s => me.ArenaPoint));				// the end request carried the fight's score, which the result shows
+		Assert.Equal(100 + rule.totalScore, ItemSession.Server(s => me.ArenaPoint));			// the end request carried the fight's score, which the result shows
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => Device.Screen().Contains("m_arenaTotalScore  SpriteText  \"" + rule.totalScore + "\""), 60));
 		Assert.Equal(keys + 1, ItemSession.Server(s => me.ArenaKey));						// and a win's end type: a won fight earns a key
-		ResultToTown(true);
+		ResultToTown(true, rule.totalScore);
+		TownTests.Open<ArenaPanelController>("ArenaBtn", "ArenaPanel");
+		Assert.True(UnityEngine.EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ArenaRankingItem>().Any(r => r.isUser && r.transform.Find("m_score").GetComponent<UIStateToggleBtn>().Text == rule.totalScore.ToString()), 300));
 	}
 
 	[Fact]
@@ -125,10 +128,11 @@ public class ArenaTests
 		ResultToTown(false);
 	}
 
-	// The result panel's OK, then the ranking's rise when the score passed another player's: back to town.
-	static void ResultToTown(bool rise)
+	// The result panel's OK, then the ranking's rise (showing the score given) when the score passed another player's: back to town.
+	static void ResultToTown(bool rise, int score = 0)
 	{
 		Player.Press("UIManager/ArenaResultPanel/ArenaResultPanelController/OK");
+		Assert.True(!rise || UnityEngine.EngineLoop.RunUntil(() => Device.Screen().Contains("/m_score  SpriteText  \"" + score + "\""), 300));
 		if (rise) Player.Press("UIManager/RankingChangePanel/RankingchangePanelController/m_okBtn");
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return SystemManager.Instance.sceneMain is TownSceneMain; }, 600));
 	}

@@ -26,10 +26,10 @@ public class CharacterTests
 	}
 
 	// The new account's daily reward (day 1: its OK, the reward's OK), the list's create item, the name typed, the first job of the list created;
-	// its town join selects it.
-	internal static UserInfoSystem FirstCharacter(string device, string nick)
+	// its town join selects it. A Kakao login's device is the Kakao bridge's user given.
+	internal static UserInfoSystem FirstCharacter(string device, string nick, bool kakao = false)
 	{
-		CharSelect(device);
+		if (kakao) TownTests.KakaoLogin(device); else CharSelect(device);
 		Player.Press("UIManager/DailyEventPanel/DailyEventController/OKBtn");
 		Player.Press("UIManager/DailyEventRewardPanel/DailyEventRewardController/OKBtn");
 		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/CharListItemLast(Clone)");

@@ -27,6 +27,7 @@ public class EvolutionTests
 		Player.Press(slot);																// the sword, the confirm popup's evolve, the panel's start
 		EvolutionConfirmController confirm = Object.FindObjectOfType<EvolutionConfirmController>();
 		Assert.True(EngineLoop.RunUntil(() => confirm.PanelActivated, 60));
+		Assert.Equal("50%", confirm.transform.Find("m_evPossibility").GetComponent<SpriteText>().Text);	// the table's rate, as the panel will show it
 		TownTests.Press(confirm, "m_evolveBtn");
 		EngineLoop.Run(5);
 		TownTests.Press(panel, "m_startBtn");
@@ -35,7 +36,9 @@ public class EvolutionTests
 		Assert.Equal((sword, 3), ItemSession.Server(s => (evol.Iid, me.Items.Where(i => i.Code == 2001).Sum(i => i.Pcs))));	// two of the five potions spent
 		UIStateToggleBtn time = panel.transform.Find("m_remainingTime").GetComponent<UIStateToggleBtn>();
 		Assert.True(EngineLoop.RunUntil(() => time.Text != "", 300));			// the panel shows the evolution in progress, at the server's rate
-		Assert.Equal("성공 확률 " + evol.Rate + "%", panel.transform.Find("m_possibility").GetComponent<SpriteText>().Text);
+		Assert.Equal("성공 확률 50%", panel.transform.Find("m_possibility").GetComponent<SpriteText>().Text);
+		Assert.Equal(5000, evol.Rate);
+		Assert.Contains(panel.GetComponentsInChildren<EvolutionIngredientView>(), v => v.transform.Find("m_countText").GetComponent<SpriteText>().Text.StartsWith("3"));	// the potions left
 
 		TownTests.Press(panel, "m_addFriendButtons0");					// a friend's place: the Kakao friend's row asks its help
 		EvolutionFriendController help = Object.FindObjectOfType<EvolutionFriendController>();

@@ -72,4 +72,17 @@ public class MailTests
 		Assert.Single(ItemSession.Server(s => me.Mails.ToArray()));
 		Assert.Single(Object.FindObjectOfType<MailboxController>().GetComponentsInChildren<MailListItem>());
 	}
+
+	// A new Kakao player's mail holds his Kakao friend Mina's request for help with her evolution: its accept adds him to her helpers.
+	[Fact]
+	public void ANewKakaoPlayersHelpMailFromAKakaoFriendIsAccepted()
+	{
+		string uid = (730000000 + System.Environment.TickCount % 10000000).ToString();
+		TownTests.InTown(uid, "Helpy", true);
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid(uid)), mina = ItemSession.Server(s => s.AccountByUid("10002"));
+		Assert.Single(Mailbox(), r => r.ItemCode == -1 && Device.Press(Device.Path(r.transform.Find("m_acceptButton"))) == null);	// the help mail's accept
+		Player.Sees(3004);
+		Assert.Contains(me.UIdx, ItemSession.Server(s => mina.Evolutions[0].Helpers.ToArray()));
+		Assert.DoesNotContain(ItemSession.Server(s => me.Mails.ToArray()), m => m.Type == RecvMailType.Help);
+	}
 }

@@ -125,7 +125,7 @@ public class MissionTests
 		Won(me, 101);
 	}
 
-	// Forest Camp (mission 102, level "202", "Find the lost potions"): each potion walked over counts, the third wins.
+	// Forest Camp (mission 102, level "202", "Find the lost potions"): each potion walked over counts on the HUD, the third wins.
 	[Fact]
 	public void ACollectMissionIsWonByWalkingOverItsThreePotions()
 	{
@@ -135,6 +135,7 @@ public class MissionTests
 		{
 			CombatTests.Walk(SystemManager.Instance.userInfo.user, GameObject.Find("Potion" + i).transform.position, 0.5f);
 			Assert.True(EngineLoop.RunUntil(() => rule.count == i + 1, 30));
+			Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\"물약을 모으세요 (" + (i + 1) + "/3)\""), 30));	// the HUD's count
 		}
 		Won(me, 102);
 	}

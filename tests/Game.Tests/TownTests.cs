@@ -5,9 +5,9 @@ using Xunit;
 public class TownTests
 {
 	// The start as far as the town: a first character, the tutorial prompt skipped, the town's main PC ready.
-	internal static UserInfoSystem InTown(string uid, string nick)
+	internal static UserInfoSystem InTown(string uid, string nick, bool kakao = false)
 	{
-		UserInfoSystem user = CharacterTests.FirstCharacter(uid, nick);
+		UserInfoSystem user = CharacterTests.FirstCharacter(uid, nick, kakao);
 		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 300));
 		Press(GlobalUIManager.instance.MessageBox, "m_btns1");
 		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain && ((TownSceneMain)SystemManager.Instance.sceneMain).ready, 600));

@@ -34,10 +34,6 @@ public class TreasureTests
 		EngineLoop.Run(10);																// the menu's notice, matched to the box by its code: the combo counts the opening
 		int comboMax = (int)SystemManager.Instance.itemTbl.GetItem(3001).m_evolCooltime;
 		Assert.Equal(first.cnt < comboMax ? "x" + first.cnt : "MAX", Object.FindObjectOfType<TreasureBoxMenuView>().transform.Find("m_openCombo").GetComponent<SpriteText>().Text);
-		Player.Press("UIManager/InventoryPack(Clone)/TreasureResultPanel/TreasureResultPanelController/m_okBtn");
-		TownTests.Press(view, "m_openBtn");												// the chest takes a key and none is left: the key charge prompt, nothing sent
-		Player.Sees(1105);
-		Assert.Equal(first.cnt, ItemSession.Server(s => me.BoxesOpened[3001]));
 	}
 
 	[Fact]
@@ -65,14 +61,15 @@ public class TreasureTests
 			got.Add(open.rwItem);
 			Player.Press("UIManager/InventoryPack(Clone)/TreasureResultPanel/TreasureResultPanelController/m_okBtn");
 		}
-		Assert.NotEqual(got[0], got[1]);											// each open gives another item
+		Assert.NotEqual(got[0], got[1]);											// each open gives another item, for the fighter or any job
+		Assert.All(got, code => Assert.Contains(SystemManager.Instance.itemTbl.GetItem((uint)code).m_job_limit, new[] { PC_JOB.NONE, (PC_JOB)1 }));
 		TownTests.Press(wing, "m_openBtn");
 		TownTests.Press(box, "m_btns0");									// too little caramel: the charge prompt, nothing sent
 		Assert.Equal("캐러멜이 부족합니다. 지금 충전할까요?", box.transform.Find("m_msgText").GetComponent<SpriteText>().Text);
 	}
 
-	// The chest a new account's welcome mail brings: received from the mailbox (the town's mail notice), then the inventory, the chest's tooltip and its
-	// open button spend the chest and the key for its reward.
+	// The two chests a new account's welcome mail brings: received from the mailbox (the town's mail notice), then the inventory, the chest's tooltip and its
+	// open button spend a chest and the key for its reward; the second chest, no key left: the key charge prompt, nothing sent.
 	[Fact]
 	public void AChestFromTheMailOpensFromItsTooltipWithAKey()
 	{
@@ -88,10 +85,27 @@ public class TreasureTests
 		Assert.True(EngineLoop.RunUntil(() => bag.GetInvenFromGUID(chest) != null, 300));
 		InventoryTests.Tap(inven, chest, "TreasureOpenBtn");
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel.name == "TreasureResultPanel"; }, 600));
-		Assert.Null(bag.GetInvenFromGUID(chest));
+		Assert.Equal(1, bag.GetInvenFromGUID(chest).nps);
 		Assert.Equal(0, user.arenaKey);
-		Assert.Equal((0, false), ItemSession.Server(s => (me.ArenaKey, me.Items.Exists(i => i.Iid == chest))));
+		Assert.Equal((0, 1), ItemSession.Server(s => (me.ArenaKey, me.Items.Find(i => i.Iid == chest).Pcs)));
 		Assert.Equal(1, ItemSession.Server(s => me.BoxesOpened[3001]));
+		Player.Press("UIManager/InventoryPack(Clone)/TreasureResultPanel/TreasureResultPanelController/m_okBtn");
+		InventoryTests.Tap(inven, chest, "TreasureOpenBtn");
+		Player.Sees(1105);
+		Assert.Equal((1, 1), ItemSession.Server(s => (me.Items.Find(i => i.Iid == chest).Pcs, me.BoxesOpened[3001])));
+	}
+
+	// A wing box into a bag the server holds full: the bag-full popup, no caramel taken.
+	[Fact]
+	public void AWingBoxIntoAFullBagShowsTheBagFullPopup()
+	{
+		TownTests.InTown("box-full", "Fuller", 1, before: a => a.InvenMax = a.Items.Count);	// the bag as full as earlier play would leave it
+		TownTests.Press(null, "TreasureBtn");
+		Assert.True(EngineLoop.RunUntil(() => View(3002) != null, 600));
+		TownTests.Press(View(3002), "m_openBtn");
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		Player.Sees(1115);
+		Assert.Equal(10, ItemSession.Server(s => s.AccountByUid("box-full").Caramel));
 	}
 
 	// The menu's view of the box of that code.

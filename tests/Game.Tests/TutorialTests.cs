@@ -145,11 +145,10 @@ public class TutorialTests
 	// A character whose server state is the one an earlier play left, at the level given, joined from character select with the tutorial's
 	// prompt answered Start: in town, its friends' bonus taken, the town's tutorial check runs. The earlier play's missions are cleared (the
 	// tutorial's first, the second from stage 5 on, the third from stage 7 on) and the item the commit of that state handed out, where one was, is in its bag.
-	static UserInfoSystem At(string uid, int state, int level, int given = 0, string friend = null)
+	static UserInfoSystem At(string uid, int state, int level, int given = 0)
 	{
 		int now = GameServer.LocalGameServer.EnsureStarted().Now;
 		ItemSession.Server(s => { GameServer.Account a = s.NewAccount(uid, now); a.LastVisitDay = now / 86400; a.AddChar(s, "Tut" + state, 1, level).Tut = state;
-			if (friend != null) a.Friends.Add(s.NewAccount(uid + "-friend", now).AddChar(s, friend, 1, level).UIdx);		// and a friend of the same level
 			MissionTests.Opened(state < 500 ? 102 : state < 700 ? 103 : 201)(a); return given == 0 ? null : s.AddItem(a, given, 1); });
 		CharacterTests.CharSelect(uid);
 		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/Tut" + state);
@@ -235,19 +234,19 @@ public class TutorialTests
 		Assert.False(SystemManager.Instance.tutorialManager.InTutorialMode);
 	}
 
-	// Resurrection (8-…) at the first death in a mission: after the expedition (703, level 4), the black furnace's boss rush entered with a friend of his level,
+	// Resurrection (8-…) at the first death in a mission: after the expedition (703, level 4), the black furnace's boss rush entered with the random helper (a stranger of his level or below),
 	// the player standing by its boss until he falls; the fail panel's resurrect button framed (the town button refuses the tap), its press brings him
 	// back free, and the server stores that he died once, its tutorial state kept.
 	[Fact]
 	public void TheFirstDeathInAMissionFramesTheResurrectButtonWhichResurrectsFree()
 	{
-		UserInfoSystem user = At("tut-8", 703, 4, 0, "Pal");
+		UserInfoSystem user = At("tut-8", 703, 4);
 		EngineLoop.Run(60);												// the town's tutorial check run
 		TownTests.Press(null, "BossRushBtn");
 		BossRushListItem row = null;
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return (row = Object.FindObjectsOfType<BossRushListItem>().FirstOrDefault(r => r.GetComponentsInChildren<SpriteText>().Any(t => t.Text == "검은 용광로"))) != null; }, 3000));
 		TownTests.Press(row, "m_enterBtn");
-		MissionTests.Helper("Pal");
+		MissionTests.Helper(null);
 		CombatTests.Walk(user.user, new Vector3(11f, 0f, 2f), 1.8f);
 		ArenaTests.Lose();
 		Step("8-Resurrection");
