@@ -25,9 +25,6 @@ public class NameInputPanelCtrler : MonoBehaviour
 	/// </summary>
 	[SerializeField] private SpriteText 			m_nameInputDesc = null;
 
-	/// <summary>
-	/// Unknown services return -1, which makes the minimum check always pass.
-	/// </summary>
 	private int nameLengthMin
 	{
 		get
@@ -37,17 +34,12 @@ public class NameInputPanelCtrler : MonoBehaviour
 			case ServiceType.KakaoTalk:
 				return 4;
 			case ServiceType.GameForge:
-				return 2;
 			default:
-				return -1;
+				return 2;
 			}
 		}
 	}
 
-	/// <summary>
-	/// Unknown services return -1, which makes every name with at least one character fail the
-	/// maximum check.
-	/// </summary>
 	private int nameLengthMax
 	{
 		get
@@ -57,9 +49,8 @@ public class NameInputPanelCtrler : MonoBehaviour
 			case ServiceType.KakaoTalk:
 				return 12;
 			case ServiceType.GameForge:
-				return 14;
 			default:
-				return -1;
+				return 14;
 			}
 		}
 	}

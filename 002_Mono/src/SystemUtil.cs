@@ -127,13 +127,13 @@ public static class SystemUtil
 	}
 
 	/// <summary>
-	/// trimmed is the text cut to maxLength (a service with no limit of its own gives -1: nothing is cut); length is the length of the whole text.
+	/// trimmed is the text cut to maxLength; length is the length of the whole text.
 	/// </summary>
 	public static void CheckAndTrimNameString(string text, int maxLength, out string trimmed, out int length)
 	{
 		if (text == null) text = string.Empty;
 		length = text.Length;
-		trimmed = (maxLength >= 0 && length > maxLength) ? text.Substring(0, maxLength) : text;
+		trimmed = (length > maxLength) ? text.Substring(0, maxLength) : text;
 	}
 
 	public static void ReduceText(SpriteText text, float width, float minSize)

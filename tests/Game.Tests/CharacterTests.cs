@@ -103,4 +103,21 @@ public class CharacterTests
 		lock (GameServer.LocalGameServer.EnsureStarted().State)
 			Assert.Empty(GameServer.LocalGameServer.EnsureStarted().State.AccountByUid("char-delete").Chars);
 	}
+
+	// An IxtaNo build (no daily reward before its account has a name) takes GameForge's name limits: one letter brings popup 6006, two make the character.
+	[Fact]
+	public void AnIxtaNoNameWithinTheLimitsMakesTheCharacter()
+	{
+		System.Environment.SetEnvironmentVariable("GAME_SERVICE", "IxtaNo");
+		try { CharSelect("char-ixtano"); } finally { System.Environment.SetEnvironmentVariable("GAME_SERVICE", null); }
+		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/CharListItemLast(Clone)");
+		foreach (string nick in new[] { "A", "Al" })
+		{
+			if (nick == "Al") { Player.Sees(6006); Player.Press("GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_btns0"); }
+			Player.Type("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/m_inputField", nick);
+			Player.Press("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/CreateBtn");
+		}
+		Player.Press(Create + "m_createBtn");
+		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.userInfo.selectedChar != null && SystemManager.Instance.userInfo.selectedChar.nick == "Al", 600));
+	}
 }
