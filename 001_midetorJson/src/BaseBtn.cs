@@ -9,7 +9,8 @@ public enum BtnState
 	down,
 	press,
 	up,
-	push = down, normal = press,
+	push = down,
+	normal = press,
 }
 
 public enum COLOR_GRADUAL_TYPE

@@ -36,7 +36,16 @@ public enum AranaBonusIndex
 	LEVEL_40_UNDER = 0 + 476,
 	LEVEL_45_UNDER = 5335,
 	LEVEL_999_UNDER = 9864878,
-	First = LEVEL_5_UNDER, Second = LEVEL_10_UNDER, Third = LEVEL_15_UNDER, Fourth = LEVEL_20_UNDER, Fifth = LEVEL_25_UNDER, Sixth = LEVEL_30_UNDER, Seventh = LEVEL_35_UNDER, Eighth = LEVEL_40_UNDER, Ninth = LEVEL_45_UNDER, Tenth = LEVEL_999_UNDER,
+	First = LEVEL_5_UNDER,
+	Second = LEVEL_10_UNDER,
+	Third = LEVEL_15_UNDER,
+	Fourth = LEVEL_20_UNDER,
+	Fifth = LEVEL_25_UNDER,
+	Sixth = LEVEL_30_UNDER,
+	Seventh = LEVEL_35_UNDER,
+	Eighth = LEVEL_40_UNDER,
+	Ninth = LEVEL_45_UNDER,
+	Tenth = LEVEL_999_UNDER,
 }
 
 public enum Currency
@@ -48,7 +57,8 @@ public enum Currency
 	EUR,
 	Leaf,
 	Caramel,
-	WON = KRW, Gold = Caramel,
+	WON = KRW,
+	Gold = Caramel,
 }
 
 public struct AnimEventAdaptInfo
@@ -108,6 +118,16 @@ public enum ENUM_DATA_TYPE
 	/// EDT__MAX is 101, one past LMAP, not a count of kinds.
 	/// </summary>
 	EDT__MAX = EDT_LMAP + 1,
-	E_TEXTURE_DATA = EDT_TEXTURE, TEXTURE = EDT_TEXTURE, texture = EDT_TEXTURE, E_MATERIAL_DATA = EDT_MAT, MATERIAL = EDT_MAT, material = EDT_MAT,
-	E_FBX_DATA = EDT_MODEL, fbx = EDT_MODEL, E_PREFAB_DATA = EDT_GO, PREFAB = EDT_GO, prefab = EDT_GO, E_MAX = EDT__MAX,
+	E_TEXTURE_DATA = EDT_TEXTURE,
+	TEXTURE = EDT_TEXTURE,
+	texture = EDT_TEXTURE,
+	E_MATERIAL_DATA = EDT_MAT,
+	MATERIAL = EDT_MAT,
+	material = EDT_MAT,
+	E_FBX_DATA = EDT_MODEL,
+	fbx = EDT_MODEL,
+	E_PREFAB_DATA = EDT_GO,
+	PREFAB = EDT_GO,
+	prefab = EDT_GO,
+	E_MAX = EDT__MAX,
 };

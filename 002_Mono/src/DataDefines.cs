@@ -793,8 +793,17 @@ public enum TutorialNotifyInfoType
 	StateUpdate,
 	StateCommitted,
 	Unknown = -1,
-	NEW_CHUNK = StateUpdate, InChunk = StateUpdate, CHUNK_ENTER = StateUpdate, OnInState = StateUpdate, Enable = StateUpdate, Tutorial = StateUpdate, Bubble = StateUpdate,
-	BUTTON_CLICK = StateUpdate, Begin_Request_Packet = StateUpdate, DESTINATION_POINTING = StateUpdate, TextCommitted = StateUpdate,
+	NEW_CHUNK = StateUpdate,
+	InChunk = StateUpdate,
+	CHUNK_ENTER = StateUpdate,
+	OnInState = StateUpdate,
+	Enable = StateUpdate,
+	Tutorial = StateUpdate,
+	Bubble = StateUpdate,
+	BUTTON_CLICK = StateUpdate,
+	Begin_Request_Packet = StateUpdate,
+	DESTINATION_POINTING = StateUpdate,
+	TextCommitted = StateUpdate,
 }
 
 public struct ReqTutorialStatus
@@ -879,7 +888,8 @@ public enum SendMsg_type
 	image_post,
 	friend_post,
 	request,
-	ACT_GIFT = request, TEXT_IMAGE = image_post,
+	ACT_GIFT = request,
+	TEXT_IMAGE = image_post,
 }
 #endregion
 

@@ -36,7 +36,8 @@ public enum SCENE_BUNDLE_INFO_PHASE
 public enum XML_LOAD_STATE
 {
 	READY,
-	NONE = READY, BEGIN = READY,
+	NONE = READY,
+	BEGIN = READY,
 	LOADING,
 	LOADED,
 }
@@ -70,7 +71,16 @@ public enum TagLayerID
 	UI_3dLayer			= 24,
 	UI_UpperLayer		= 25,
 	Invisible			= 31,
-	UI3D = UI_3dLayer, NGUI_3D = UI_3dLayer, h3DBottomObject = UI_3dLayer, h3DBoard = UI_UpperLayer, AD = UI_UpperLayer, FrameAnimation = UI, UI_Loaded = UI, UI_NotLoaded = Invisible, Default_UI = Default, INVISIBLELAYER = Invisible,
+	UI3D = UI_3dLayer,
+	NGUI_3D = UI_3dLayer,
+	h3DBottomObject = UI_3dLayer,
+	h3DBoard = UI_UpperLayer,
+	AD = UI_UpperLayer,
+	FrameAnimation = UI,
+	UI_Loaded = UI,
+	UI_NotLoaded = Invisible,
+	Default_UI = Default,
+	INVISIBLELAYER = Invisible,
 }
 #endregion
 

@@ -152,7 +152,8 @@ public enum EnumCharSoundType {
 	Die = 1,
 	LastAttackShout = 2,
 	Max = 3,
-	Footstep = FootStep, Total = Max,
+	Footstep = FootStep,
+	Total = Max,
 }
 
 /// <summary>

@@ -17,7 +17,8 @@ public class MessageController : MonoBehaviour
         ItemLevel4,
         ItemLimitBreak,
         Coin,
-        Silver = SilverKey, Gold = GoldenKey,
+        Silver = SilverKey,
+        Gold = GoldenKey,
     }
     public struct BuiltText
     {

@@ -15,7 +15,8 @@ public class MissionRuleManager : MonoBehaviour
         Free,     // 모든 클리어 오브젝트가 사라지고 마우스 릴리즈가 끝난 후
         Animate,  // 캐릭터가 아바타 타입에 따른 승리 에니메이션 재생
         Dialog,   // 클리어 패널 등장.
-        none = None, PLAYING = None,
+        none = None,
+        PLAYING = None,
     }
 
     /// <summary>

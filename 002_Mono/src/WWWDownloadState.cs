@@ -5,7 +5,14 @@
 public enum WWWDownloadState
 {
 	NONE,
-	LOADING = NONE, Loading = NONE, PENDING = NONE, WWW_LOADING = NONE, NotReady = NONE, DOWNLOADING = NONE, Downloading = NONE, IN_PROGRESS = NONE,
+	LOADING = NONE,
+	Loading = NONE,
+	PENDING = NONE,
+	WWW_LOADING = NONE,
+	NotReady = NONE,
+	DOWNLOADING = NONE,
+	Downloading = NONE,
+	IN_PROGRESS = NONE,
 	Success,
 	Failure,
 }

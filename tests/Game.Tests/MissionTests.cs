@@ -168,7 +168,7 @@ public class MissionTests
 		Won(me, 205);
 	}
 
-	// Merchant Road (mission 206, level "106"): the merchant's keeper beaten, he follows the PC to the camp, and his arrival wins.
+	// Merchant Road (mission 206, level "106"): the merchant's keeper beaten, he follows the PC to the camp, and his arrival wins; the end stops every NPC.
 	[Fact]
 	public void AnEscortMissionIsWonWhenTheFreedMerchantFollowsThePcToTheCamp()
 	{
@@ -176,8 +176,12 @@ public class MissionTests
 		Beat(Mob("Keeper"));
 		Prisoner merchant = Object.FindObjectOfType<Prisoner>();
 		Assert.True(EngineLoop.RunUntil(() => merchant.IsPrisonBreak, 30));
-		CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(24f, 0f, 0f), 1f);
-		Won(me, 206);
+		System.IO.TextWriter err = System.Console.Error;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.Console.SetError(log);
+		try { CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(24f, 0f, 0f), 1f); Won(me, 206); }
+		finally { System.Console.SetError(err); }
+		Assert.DoesNotContain("ActorFSMSystem ERROR", log.ToString());		// the end stops the merchant and the pigs in the FSM's own ready transition
 		Assert.True(Vector3.Distance(merchant.transform.position, new Vector3(22f, 0f, 0f)) < 3f);
 	}
 
