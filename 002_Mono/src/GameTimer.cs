@@ -121,6 +121,7 @@ public class GameTimer : MonoBehaviour
 	
 	public void GameEnd()
 	{
+		if(m_running) m_pauseStart = curTime;
 		m_running = false;
 		if(m_timerEndCB != null)
 			m_timerEndCB(passedTime);

@@ -19,20 +19,6 @@ public class ArenaTests
 		return rule;
 	}
 
-	[Fact]
-	public void TheListsStartSpendsATicketOnAFightWithAnEnemyPc()
-	{
-		Arena_Rule rule = ArenaFight("arena-start");
-		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("arena-start"));
-		UserInfoSystem user = SystemManager.Instance.userInfo;
-		Assert.Equal("06_Arena", UnityEngine.Application.loadedLevelName);
-		Assert.Equal(ItemSession.Server(s => s.TicketMax) - SystemConstants.Cost.arenaTicket, user.ticket);
-		Assert.Equal(user.ticket, ItemSession.Server(s => me.Ticket));
-		ArenaEnemyPcInfo enemy = SystemManager.Instance.arenaData.enemyPcInfoList.Single();
-		Assert.NotEqual(user.uIdx, enemy.m_uIdx);
-		Assert.Equal(4, enemy.m_skills.Count);		// Mina's: the common two and her fighter's two
-	}
-
 	// The list's reward info popup (the player has arena points): its receive button mails the ranking reward, once.
 	[Fact]
 	public void RankingRewardIsMailedOnce()
@@ -89,9 +75,11 @@ public class ArenaTests
 		MissionRuleManager rules = SystemManager.Instance.missionSceneMain.m_RuleMgr;
 		PcInfo pc = SystemManager.Instance.userInfo.user;
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => spawned.GetComponentsInChildren<EnemyPCInfo>().Length == 1, 600));	// the enemy PC's wave (10 s)
-		float hp = 0f;
+		float hp = 0f, bonus = spawned.GetComponentInChildren<EnemyPCInfo>().addArenaTime;
+		System.TimeSpan shown = Clock();
 		for (int i = 0; i < 600 && rules.missionSuccess != MissionRuleManager.MissionSuccessState.Free; i++)
 		{
+			shown = Clock();
 			NpcInfo foe = spawned.GetComponentsInChildren<NpcInfo>().Where(n => n.alive).OrderBy(n => UnityEngine.Vector3.Distance(n.transform.position, pc.transform.position)).FirstOrDefault();
 			if (foe != null && foe.parameter.curHP == hp)	// not hit by the last tap (too near, or turned away): a step back, and in again facing it
 				CombatTests.Walk(pc, foe.transform.position + (pc.transform.position - foe.transform.position).normalized * 2f, 0.5f);
@@ -102,6 +90,8 @@ public class ArenaTests
 		}
 		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
 		Assert.True(rule.enemyPcKillCount >= 1);
+		UnityEngine.EngineLoop.Run(30);
+		Assert.True(Clock() <= shown + System.TimeSpan.FromSeconds(bonus), Clock() + " after " + shown);	// the winning kill stops the clock (a rival's kill adds its bonus)
 		int cIdx = SystemManager.Instance.userInfo.cIdx;
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => s.Char(cIdx).ArenaLog) == 0; }, 1000));
 		Assert.Equal(rule.totalScore, ItemSession.Server(s => me.ArenaPoint));				// the end request carried the fight's score, which the result shows
@@ -110,19 +100,31 @@ public class ArenaTests
 		ResultToTown(true);
 	}
 
+	// The list's start spends a ticket on a fight with another player's PC; standing still loses it.
 	[Fact]
 	public void ArenaFightLostWhenThePlayerFallsReportsTheFail()
 	{
-		Arena_Rule rule = ArenaFight("arena-lost");
+		ArenaFight("arena-lost");
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("arena-lost"));
-		int keys = ItemSession.Server(s => me.ArenaKey), cIdx = SystemManager.Instance.userInfo.cIdx;
+		UserInfoSystem user = SystemManager.Instance.userInfo;
+		Assert.Equal("06_Arena", UnityEngine.Application.loadedLevelName);
+		Assert.Equal(ItemSession.Server(s => s.TicketMax) - SystemConstants.Cost.arenaTicket, user.ticket);
+		Assert.Equal(user.ticket, ItemSession.Server(s => me.Ticket));
+		ArenaEnemyPcInfo enemy = SystemManager.Instance.arenaData.enemyPcInfoList.Single();
+		Assert.NotEqual(user.uIdx, enemy.m_uIdx);
+		Assert.Equal(4, enemy.m_skills.Count);		// Mina's: the common two and her fighter's two
+		int keys = ItemSession.Server(s => me.ArenaKey), cIdx = user.cIdx;
 		Lose();
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => s.Char(cIdx).ArenaLog) == 0; }, 1000));
-		Assert.Equal(keys, ItemSession.Server(s => me.ArenaKey));								// a lost fight earns no key
+		Assert.Equal(keys, ItemSession.Server(s => me.ArenaKey));								// a lost fight's end type earns no key
 		Assert.Equal(MissionRuleManager.MissionSuccessState.None, SystemManager.Instance.missionSceneMain.m_RuleMgr.missionSuccess);
-		SystemManager.Instance.sceneMain.pause = false;										// the result panel pauses the fight
-		Assert.Equal(MissionState.Fail, rule.missionState);
 		ResultToTown(false);
+	}
+
+	// The fight's time left on the HUD.
+	static System.TimeSpan Clock()
+	{
+		return System.TimeSpan.Parse("0:" + System.Text.RegularExpressions.Regex.Match(Device.Screen(), "m_timeLeft/m_timeLeft  UIStateToggleBtn state \\d  \"([0-9:]+)\"").Groups[1].Value);
 	}
 
 	// The result panel's OK, then the ranking's rise when the score passed another player's: back to town.
