@@ -349,7 +349,7 @@ public static partial class PlayerBoot
 		T npc = stepWalked ? Character<T, StepWalkedActorController, MobFSMAgent>(go, job) : Character<T, ActorController, MobFSMAgent>(go, job);	// a mob whose skills walk it steps by its controller
 		Set(npc, "m_pathAgent", go.AddComponent<NavPathAgent>());
 		Set(npc, "m_charIdentity", side);
-		npc.m_combatAgent = (NpcCombatAgent)go.AddComponent(job == 3 ? typeof(WizardNPcCombatAgent) : typeof(NpcCombatAgent));	// an enemy mage's bullets hit by the wizard's agent
+		npc.m_combatAgent = (NpcCombatAgent)go.AddComponent(job == 3 ? typeof(WizardNPcCombatAgent) : job == 2 ? typeof(RangedNpcCombatAgent) : typeof(NpcCombatAgent));	// an enemy mage's bullets hit by the wizard's agent, an enemy hunter shoots
 		Set(go.AddComponent<Weapon>(), "m_SoundClips", Clips(3));	// its own arms: the swing, hit and critical sounds
 		go.AddComponent<CombatObserver>();
 		go.AddComponent<AniEventObserver>();
@@ -395,10 +395,10 @@ public static partial class PlayerBoot
 		{
 			GameObject go = Resources.Load("Data/Common/Prefabs/Char/PC/PC_" + job) as GameObject;
 			if (go.GetComponent<PcInfo>() != null) continue;
-			PcInfo pc = job == 3 ? Pc<PcInfo, UserController, PcFSMAgent, WizardPcCombatAgent>(go, job) : Pc<PcInfo, UserController, PcFSMAgent, PcCombatAgent>(go, job);	// moved by the player's joystick and attack button; the mage's bullets hit by his wizard's agent
+			PcInfo pc = UserPc(go, job);	// moved by the player's joystick and attack button (PlayerBoot.Arms.cs)
 			Set(pc.actorCtrler, "m_character", go.GetComponent<CharacterController>());
 			GameObject helper = Resources.Load("Data/Common/Prefabs/Char/PC/Friend/Friend_" + job) as GameObject;
-			FriendInfo friend = job == 3 ? Pc<FriendInfo, PcController, FriendFSMAgent, WizardFriendCombatAgent>(helper, job) : Pc<FriendInfo, PcController, FriendFSMAgent, FriendCombatAgent>(helper, job);
+			FriendInfo friend = Helper(helper, job);
 			Set(friend.fsmAgent, "m_autoAttack", true);	// fights what comes near its master
 			Set(Character<CitizenCharInfo, ActorController, CitizenFSMAgent>(Resources.Load("Data/Common/Prefabs/Char/PC/Citizen/Citizen_" + job) as GameObject, job).gameObject.AddComponent<Manuable>(), "m_menuType", MENU_TYPE.CitizenMenu_01);
 		}
@@ -441,17 +441,16 @@ public static partial class PlayerBoot
 		Set(info.soundMgr, "m_audioClips", Clips((int)EnumCharSoundType.Total));	// its footstep, death cry and last attack's shout
 		info.m_SelfTransform = go.transform;
 		Link((ActorCostumeChanger)go.AddComponent(typeof(EnemyPCInfo).IsAssignableFrom(typeof(I)) ? typeof(EnemyCostumeChanger) : typeof(ActorCostumeChanger)), 1, asset);	// an enemy PC's arms itself
-		Set(info, "m_baseArmPath", "BaseArm_" + job);
-		Arm(Resources.Load("Data/Common/Prefabs/Char/Item/BaseArm_" + job) as GameObject);
+		Set(info, "m_baseArmPath", BaseArm(go, job, asset, typeof(EnemyPCInfo).IsAssignableFrom(typeof(I))));	// the job's base arm (PlayerBoot.Arms.cs)
 		Bound<BoundCheck>("TargetBoundaryBase");	// the PC's menu reach
 		return info;
 	}
 
 	// An arm's prefab (a base arm, a weapon item): blank, with its Weapon, its reach in front of the owner and its swing, hit and critical sounds.
-	static void Arm(GameObject arm)
+	static void Arm(GameObject arm, System.Type type = null)
 	{
 		if (arm.GetComponent<Weapon>() != null) return;
-		Weapon weapon = arm.AddComponent<Weapon>();
+		Weapon weapon = (Weapon)arm.AddComponent(type ?? typeof(Weapon));	// the hunter's pistols, the mage's staff (PlayerBoot.Arms.cs)
 		Set(weapon, "m_damageZonePath", Bound<BoundCheck>("AttackBoundary"));
 		Set(weapon, "m_SoundClips", Clips(3));
 	}

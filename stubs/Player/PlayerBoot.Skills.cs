@@ -14,8 +14,8 @@ public static partial class PlayerBoot
 		{
 			case 1101: return typeof(DashSkill);
 			case 1102: return typeof(CylinderAreaSkill);
-			case 2101: return typeof(BombSkill);
-			case 3101: return typeof(BulletSkill);
+			case 2101: return typeof(AcornBomb);
+			case 3101: return typeof(FireShotSkill);
 		}
 		return typeof(BaseSkill);
 	}
@@ -44,11 +44,10 @@ public static partial class PlayerBoot
 				break;
 			case 3101:
 				Set(skill, "m_aniID", CHAR_ANI_INDEX.AN_SKILL_02);	// its own clip, not the common strike's
-				Set(skill, "m_attackableRange", 8f);
-				Set(skill, "m_bulletMoveTime", 0.3f);
+				Set(skill, "m_bulletMoveTime", 0.3f);	// its reach its own (6, and a tenth a level)
 				Set(skill, "m_aniEffectPaths", new string[] { "Data/Common/Prefabs/Effect/Hit_1" });
 				GameObject bullet = Resources.Load("Data/Common/Prefabs/Char/Skill/Bullet/FireShot") as GameObject;
-				if (bullet.GetComponent<SkillBullet>() == null) { bullet.AddComponent<SphereCollider>(); bullet.AddComponent<SkillBullet>(); }
+				if (bullet.GetComponent<SkillBullet>() == null) { bullet.AddComponent<SphereCollider>(); bullet.AddComponent<FireshotBullet>(); }
 				Set(skill, "m_bullet", bullet);
 				break;
 		}

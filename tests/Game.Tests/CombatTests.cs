@@ -136,7 +136,7 @@ public class CombatTests
 	public void AHuntersBombBurstsOnThePigsAroundWhereItLands()
 	{
 		PcInfo pc = Learned("cmb-hunter", 2);
-		Assert.IsType<BombSkill>(pc.reactor.activeSkilManager.FindSkill(1));
+		Assert.IsType<AcornBomb>(pc.reactor.activeSkilManager.FindSkill(1));
 		NpcInfo[] pigs = Pigs(pc);
 		float[] hp = pigs.Select(p => p.parameter.curHP).ToArray();
 		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
@@ -149,13 +149,13 @@ public class CombatTests
 	public void AMagesShotHitsAPigAtRange()
 	{
 		PcInfo pc = Learned("cmb-mage", 3);
-		Assert.IsType<BulletSkill>(pc.reactor.activeSkilManager.FindSkill(1));
+		Assert.IsType<FireShotSkill>(pc.reactor.activeSkilManager.FindSkill(1));
 		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);		// into the pop trigger
 		NpcInfo[] pigs = null;
 		Assert.True(EngineLoop.RunUntil(() => (pigs = Object.FindObjectsOfType<NpcInfo>().Where(n => n.name.StartsWith("Mob_Pig")).ToArray()).Length == 2, 60));
 		float hp = pigs.Min(p => p.parameter.curHP);
 		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
-		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<SkillBullet>() != null, 10));
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<FireshotBullet>() != null, 10));
 		Assert.True(EngineLoop.RunUntil(() => Shown(0).Length + Shown(3).Length > 0, 30));		// the player's number: his shot's hit
 		Assert.Contains(pigs, p => p.parameter.curHP < hp && Vector3.Distance(p.transform.position, pc.transform.position) > 3f);
 	}
@@ -232,5 +232,38 @@ public class CombatTests
 		Assert.True(EngineLoop.RunUntil(() => { if ((float)last.GetValue(burn) != started) return true; hp = pc.parameter.curHP; return false; }, 90));	// a tick: HP down, its number shown
 		Assert.True(pc.parameter.curHP < hp);
 		Assert.Contains(Object.FindObjectsOfType<DamageEffect>(), d => d.enabled && int.TryParse(d.Text, out int shown) && shown <= tick);
+	}
+
+	// A hunter's pair of pistols shoots the pigs from range, as his hunter helper's do; the arena's enemy hunter shoots at the player with his own.
+	[Fact]
+	public void HuntersShootFromRangeAsPcHelperAndArenaEnemy()
+	{
+		TownTests.InTown("cmb-gun", "Gunner", 5, false, "Gunpal", a => a.Chars[0].Job = 2);
+		ItemSession.Server(s => s.AccountByUid("cmb-gun-friend").Chars[0].Job = 2);
+		MissionTests.StartFromList(1, 1, "Gunpal");
+		PcInfo pc = SystemManager.Instance.userInfo.user;
+		Assert.IsType<UserCharInfo>(pc);
+		Assert.IsType<PairPistol>(SystemManager.Instance.userInfo.charInfoSystem.friendsManager.friendPcInfo.GetWeapon(0));
+		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);		// into the pop trigger
+		NpcInfo pig = null;
+		Assert.True(EngineLoop.RunUntil(() => (pig = Object.FindObjectsOfType<NpcInfo>().FirstOrDefault(n => n.name.StartsWith("Mob_Pig"))) != null, 60));
+		float hp = pig.parameter.curHP, far = 0f;
+		bool shot = false;
+		for (int i = 0; i < 10 && pig.parameter.curHP == hp; i++)
+		{
+			Assert.Null(Device.Press("UIManager/RightButton"));
+			EngineLoop.RunUntil(() => { shot |= Object.FindObjectOfType<BaseBullet>() != null; far = Vector3.Distance(pig.transform.position, pc.transform.position); return pig.parameter.curHP < hp; }, 10);
+		}
+		Assert.True(shot && pig.parameter.curHP < hp && far > 2.5f);	// out of a sword's reach
+		Assert.True(EngineLoop.RunUntil(() => Shown(2).Length + Shown(5).Length > 0, 300));		// the helper's hits
+
+		int now = GameServer.LocalGameServer.EnsureStarted().Now;
+		ItemSession.Server(s => s.NewAccount("cmb-gun-foe", now).AddChar(s, "Sniper", 2, 40));	// the arena's match for a level 40
+		ArenaTests.ArenaFight("cmb-gun-arena", 40);
+		EnemyPCInfo enemy = null;
+		Assert.True(EngineLoop.RunUntil(() => (enemy = Object.FindObjectOfType<EnemyPCInfo>()) != null, 600));
+		Assert.IsType<EnemyPairPistol>(enemy.GetWeapon(0));
+		pc = SystemManager.Instance.userInfo.user;
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<BaseBullet>().Length > 0 && pc.parameter.curHP < pc.parameter.maxHP, 1200));
 	}
 }
