@@ -25,10 +25,10 @@ namespace GameServer
 			{ 103, new[] { 1, 3, 2001, 1002 } }, { 201, new[] { 2, 1, 1002, 2001 } }, { 202, new[] { 2, 2, 1003, 1001 } },
 			{ 203, new[] { 2, 3, 2001, 1002 } }, { 204, new[] { 2, 4, 1003, 2001 } }, { 205, new[] { 2, 5, 2001, 1001 } }, { 206, new[] { 2, 6, 1001, 2001 } }, { 207, new[] { 2, 7, 1002, 1003 } },
 		};
-		public static readonly int[] SkillCodes = { 101, 102 };
+		public static readonly int[] SkillCodes = { 101, 102, 1201, 1202, 1203, 1204, 1205, 1206 };	// the common strike, fireball, and the stat passives (attack, defence, HP, MP, critical damage and rate up)
 		// Each job's own active skills (Resources/Xml/SkillList.xml), learned in the skill panel from level 0: job -> codes.
 		public static readonly Dictionary<int, int[]> JobSkills = new Dictionary<int, int[]> { { 1, new[] { 1101, 1102 } }, { 2, new[] { 2101 } }, { 3, new[] { 3101 } }, { 4, new int[0] } };
-		public static bool Passive(int code) { return code == SkillCodes[1]; }
+		public static bool Passive(int code) { return code == SkillCodes[1] || code / 100 == 12; }
 
 		// The constants the "Where" answer hands the client, used by the handlers too.
 		public int TicketMax = 5, SearchTickets = 1, ArenaTickets = 1, MissionStamina = 5, StaminaMax = 30, MaxLevel = 30;

@@ -81,29 +81,40 @@ public class CombatTests
 		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain, 300));
 	}
 
-	// A player of the job given in town (level 5, a friend of his level), his job's own skills learned in the skill NPC's panel for leaf, the panel closed, the rescue mission started.
-	static PcInfo Learned(string uid, int job)
+	// A player of the job given in town (level 5, a friend of his level), his job's own skills (or those given) learned in the skill NPC's panel for leaf, the panel closed, the rescue mission started.
+	static PcInfo Learned(string uid, int job, params int[] codes)
 	{
 		TownTests.InTown(uid, "Job" + job, 5, false, "Pal" + job, a => { a.Chars[0].Job = job; a.Chars[0].NewSkills(); });
-		TownTests.Npc(MENU_TYPE.SkillList);
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "SkillPanel"; }, 600));
+		SkillPanel();
 		int[] own = GameServer.ServerState.JobSkills[job];
 		Assert.Equal(GameServer.ServerState.SkillCodes.Concat(own).OrderBy(c => c), Object.FindObjectsOfType<SkillListItem>().Select(r => r.SkillCode).OrderBy(c => c));	// the common ones and his job's
-		foreach (int code in own)
-		{
-			TownTests.Press(Object.FindObjectsOfType<SkillListItem>().Single(r => r.SkillCode == code), "m_leafBuyButton");
-			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return GlobalUIManager.instance.MessageBox.isShown; }, 300));
-			TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
-			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => s.AccountByUid(uid).Chars[0].Skills[code]) == 1; }, 300));
-			SkillInfoSystem skills = SystemManager.Instance.userInfo.charInfoSystem.skillInfoSystem;		// and the panel's list again, from the server
-			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return Enumerable.Range(0, skills.GetActiveSkillCount()).Any(i => skills.GetActiveSkillInfo(i).code == code && skills.GetActiveSkillInfo(i).level == 1); }, 300));
-		}
+		codes = codes.Length == 0 ? own : codes;
+		foreach (int code in codes)
+			Learn(uid, code);
 		Player.Press("UIManager/SkillPanel/SkillPanelController/m_closeButton");
 		MissionTests.StartFromList(1, 1, "Pal" + job);
 		PcInfo pc = SystemManager.Instance.userInfo.user;
-		for (int i = 0; i < own.Length; i++)	// in the slots after the common strike
-			Assert.Equal(own[i] / 1000, (int)pc.reactor.activeSkilManager.FindSkill(i + 1).ownerChar.Job);
+		for (int i = 0; i < codes.Length; i++)	// in the slots after the common strike
+			Assert.Equal(codes[i] / 1000, (int)pc.reactor.activeSkilManager.FindSkill(i + 1).ownerChar.Job);
 		return pc;
+	}
+
+	// The town's skill NPC: his panel.
+	static void SkillPanel()
+	{
+		TownTests.Npc(MENU_TYPE.SkillList);
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "SkillPanel"; }, 600));
+	}
+
+	// A skill's leaf button in the skill panel, the popup's yes: learned on the server, and in the panel's list again, from the server.
+	static void Learn(string uid, int code)
+	{
+		TownTests.Press(Object.FindObjectsOfType<SkillListItem>().Single(r => r.SkillCode == code), "m_leafBuyButton");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return GlobalUIManager.instance.MessageBox.isShown; }, 300));
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => s.AccountByUid(uid).Chars[0].Skills[code]) == 1; }, 300));
+		SkillInfoSystem skills = SystemManager.Instance.userInfo.charInfoSystem.skillInfoSystem;
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return Enumerable.Range(0, skills.GetActiveSkillCount()).Select(skills.GetActiveSkillInfo).Concat(Enumerable.Range(0, skills.GetPassiveSkillCount()).Select(skills.GetPassiveSkillInfo)).Any(i => i.code == code && i.level == 1); }, 300));
 	}
 
 	static NpcInfo[] Pigs(PcInfo pc)
@@ -265,5 +276,31 @@ public class CombatTests
 		Assert.IsType<EnemyPairPistol>(enemy.GetWeapon(0));
 		pc = SystemManager.Instance.userInfo.user;
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<BaseBullet>().Length > 0 && pc.parameter.curHP < pc.parameter.maxHP, 1200));
+	}
+
+	// The max HP the mission HUD's HP bar shows ("cur / max").
+	static float HudMaxHp()
+	{
+		return float.Parse(GameObject.Find("HeroLifeGage").transform.Find("Text").GetComponent<SpriteText>().Text.Split('/')[1]);
+	}
+
+	// A passive learned in the skill panel raises its stat: with HP Up (1203) at level 1 the mission HUD's HP bar shows the max HP of 5% more HP than before.
+	[Fact]
+	public void APassiveLearnedRaisesTheMaxHpTheHudShows()
+	{
+		TownTests.InTown("cmb-passive", "Toughy", 5, false, "Tough");
+		TownTests.FirstPopups();
+		MissionTests.StartFromList(1, 1, "Tough");
+		Assert.True(EngineLoop.RunUntil(() => HudMaxHp() > 0, 60));
+		float before = HudMaxHp();
+		Player.Press("GameUIManager/InfoPanel/m_pauseBtn");					// back to town: the HUD's pause, the pause panel's quit
+		Player.Press("UIManager/PausePanel/PausePanelController/m_quitBtn");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is TownSceneMain && ((TownSceneMain)SystemManager.Instance.sceneMain).ready; }, 600));
+		SkillPanel();
+		Learn("cmb-passive", (int)PassivSkillCodeIndex.HP_UP);
+		Player.Press("UIManager/SkillPanel/SkillPanelController/m_closeButton");
+		MissionTests.StartFromList(1, 1, "Tough");
+		Assert.True(EngineLoop.RunUntil(() => HudMaxHp() > before, 60));
+		Assert.Equal(before + (before - 54f) * 0.05f, HudMaxHp(), 1);		// 5% more HP, whose part of the max is all but its 54 at the start
 	}
 }
