@@ -61,4 +61,12 @@ public static partial class PlayerBoot
 		if (bullet.GetComponent<BaseBullet>() == null) { bullet.AddComponent<SphereCollider>(); bullet.AddComponent<BaseBullet>(); }
 		pistols.bulletPrefab = bullet;
 	}
+
+	// The mission HUD's item slots (ItemIconManager, which the PC's skill manager finds by name): the quick slot items' three, each tap using its item.
+	static void ItemSlots(GameObject ui, SkillIconManager skillIcons)
+	{
+		MissionItemIconManager items = Child<MissionItemIconManager>(ui, "ItemIconManager");
+		Set(items, "m_skillIconMgr", skillIcons);
+		for (int i = 0; i < 3; i++) Button(Child<UIIconSlot>(items.gameObject, "Slot" + i), items, "OnIconClick_" + (i + 1));
+	}
 }

@@ -45,6 +45,7 @@ public static partial class PlayerBoot
 		SkillIconManager skillIcons = Child<SkillIconManager>(ui, "SkillIconManager");
 		for (int i = 0; i < 3; i++) Button(Child<UIIconSlot>(skillIcons.gameObject, "Slot" + i), skillIcons, "OnIconClick_" + (i + 1));
 		foreach (int code in SkillCodes) SkillPrefab(FileSystemUtil.skillIconPath + "Skill_Icon_", code);
+		ItemSlots(ui, skillIcons);	// and the quick slot items' (PlayerBoot.Arms.cs)
 		foreach (int code in SkillCodes)	// a skill's icon, which its slot greys out while MP is short
 		{
 			GameObject icon = Resources.Load(FileSystemUtil.skillIconPath + "Skill_Icon_" + code.ToString("0000")) as GameObject;

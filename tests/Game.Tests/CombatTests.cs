@@ -303,4 +303,23 @@ public class CombatTests
 		Assert.True(EngineLoop.RunUntil(() => HudMaxHp() > before, 60));
 		Assert.Equal(before + (before - 54f) * 0.05f, HudMaxHp(), 1);		// 5% more HP, whose part of the max is all but its 54 at the start
 	}
+
+	// A potion in the quick slot is used in a mission from the HUD's item slot: the PC (and his helper) healed, one fewer on the slot and on the server.
+	[Fact]
+	public void APotionIsUsedFromTheMissionHud()
+	{
+		TownTests.InTown("cmb-potion", "Drinker", 5, false, "Sipper", a => ItemSession.Server(s => { GameServer.Item p = s.AddItem(a, 2001, 1); p.EquipCIdx = a.Chars[0].CIdx; return p.Order = 6; }));	// his potions in the first quick slot
+		MissionTests.StartFromList(1, 1, "Sipper");
+		PcInfo pc = SystemManager.Instance.userInfo.user;
+		System.Func<int> potions = () => ItemSession.Server(s => s.AccountByUid("cmb-potion").Items.Single(i => i.Code == 2001).Pcs);
+		int count = potions();
+		Assert.Equal(count.ToString(), GameObject.Find("ItemIconManager").GetComponentInChildren<ItemIcon>().Text);
+		Pigs(pc);
+		Assert.True(EngineLoop.RunUntil(() => pc.parameter.curHP < pc.parameter.maxHP, 600));	// hit by the pigs
+		float hp = pc.parameter.curHP;
+		Assert.Null(Device.Press("GameUIManager/ItemIconManager/Slot0"));
+		Assert.True(pc.parameter.curHP > hp);
+		Assert.Equal((count - 1).ToString(), GameObject.Find("ItemIconManager").GetComponentInChildren<ItemIcon>().Text);
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return potions() == count - 1; }, 300));
+	}
 }
