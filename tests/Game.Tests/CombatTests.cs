@@ -81,29 +81,40 @@ public class CombatTests
 		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain, 300));
 	}
 
-	// A player of the job given in town (level 5, a friend of his level), his job's own skills learned in the skill NPC's panel for leaf, the panel closed, the rescue mission started.
-	static PcInfo Learned(string uid, int job)
+	// A player of the job given in town (level 5, a friend of his level), his job's own skills (or those given) learned in the skill NPC's panel for leaf, the panel closed, the rescue mission started.
+	static PcInfo Learned(string uid, int job, params int[] codes)
 	{
 		TownTests.InTown(uid, "Job" + job, 5, false, "Pal" + job, a => { a.Chars[0].Job = job; a.Chars[0].NewSkills(); });
-		TownTests.Npc(MENU_TYPE.SkillList);
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "SkillPanel"; }, 600));
+		SkillPanel();
 		int[] own = GameServer.ServerState.JobSkills[job];
 		Assert.Equal(GameServer.ServerState.SkillCodes.Concat(own).OrderBy(c => c), Object.FindObjectsOfType<SkillListItem>().Select(r => r.SkillCode).OrderBy(c => c));	// the common ones and his job's
-		foreach (int code in own)
-		{
-			TownTests.Press(Object.FindObjectsOfType<SkillListItem>().Single(r => r.SkillCode == code), "m_leafBuyButton");
-			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return GlobalUIManager.instance.MessageBox.isShown; }, 300));
-			TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
-			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => s.AccountByUid(uid).Chars[0].Skills[code]) == 1; }, 300));
-			SkillInfoSystem skills = SystemManager.Instance.userInfo.charInfoSystem.skillInfoSystem;		// and the panel's list again, from the server
-			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return Enumerable.Range(0, skills.GetActiveSkillCount()).Any(i => skills.GetActiveSkillInfo(i).code == code && skills.GetActiveSkillInfo(i).level == 1); }, 300));
-		}
+		codes = codes.Length == 0 ? own : codes;
+		foreach (int code in codes)
+			Learn(uid, code);
 		Player.Press("UIManager/SkillPanel/SkillPanelController/m_closeButton");
 		MissionTests.StartFromList(1, 1, "Pal" + job);
 		PcInfo pc = SystemManager.Instance.userInfo.user;
-		for (int i = 0; i < own.Length; i++)	// in the slots after the common strike
-			Assert.Equal(own[i] / 1000, (int)pc.reactor.activeSkilManager.FindSkill(i + 1).ownerChar.Job);
+		for (int i = 0; i < codes.Length; i++)	// in the slots after the common strike
+			Assert.Equal(codes[i] / 1000, (int)pc.reactor.activeSkilManager.FindSkill(i + 1).ownerChar.Job);
 		return pc;
+	}
+
+	// The town's skill NPC: his panel.
+	static void SkillPanel()
+	{
+		TownTests.Npc(MENU_TYPE.SkillList);
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "SkillPanel"; }, 600));
+	}
+
+	// A skill's leaf button in the skill panel, the popup's yes: learned on the server, and in the panel's list again, from the server.
+	static void Learn(string uid, int code)
+	{
+		TownTests.Press(Object.FindObjectsOfType<SkillListItem>().Single(r => r.SkillCode == code), "m_leafBuyButton");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return GlobalUIManager.instance.MessageBox.isShown; }, 300));
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => s.AccountByUid(uid).Chars[0].Skills[code]) == 1; }, 300));
+		SkillInfoSystem skills = SystemManager.Instance.userInfo.charInfoSystem.skillInfoSystem;
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return Enumerable.Range(0, skills.GetActiveSkillCount()).Select(skills.GetActiveSkillInfo).Concat(Enumerable.Range(0, skills.GetPassiveSkillCount()).Select(skills.GetPassiveSkillInfo)).Any(i => i.code == code && i.level == 1); }, 300));
 	}
 
 	static NpcInfo[] Pigs(PcInfo pc)
@@ -136,7 +147,7 @@ public class CombatTests
 	public void AHuntersBombBurstsOnThePigsAroundWhereItLands()
 	{
 		PcInfo pc = Learned("cmb-hunter", 2);
-		Assert.IsType<BombSkill>(pc.reactor.activeSkilManager.FindSkill(1));
+		Assert.IsType<AcornBomb>(pc.reactor.activeSkilManager.FindSkill(1));
 		NpcInfo[] pigs = Pigs(pc);
 		float[] hp = pigs.Select(p => p.parameter.curHP).ToArray();
 		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
@@ -149,13 +160,13 @@ public class CombatTests
 	public void AMagesShotHitsAPigAtRange()
 	{
 		PcInfo pc = Learned("cmb-mage", 3);
-		Assert.IsType<BulletSkill>(pc.reactor.activeSkilManager.FindSkill(1));
+		Assert.IsType<FireShotSkill>(pc.reactor.activeSkilManager.FindSkill(1));
 		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);		// into the pop trigger
 		NpcInfo[] pigs = null;
 		Assert.True(EngineLoop.RunUntil(() => (pigs = Object.FindObjectsOfType<NpcInfo>().Where(n => n.name.StartsWith("Mob_Pig")).ToArray()).Length == 2, 60));
 		float hp = pigs.Min(p => p.parameter.curHP);
 		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
-		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<SkillBullet>() != null, 10));
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<FireshotBullet>() != null, 10));
 		Assert.True(EngineLoop.RunUntil(() => Shown(0).Length + Shown(3).Length > 0, 30));		// the player's number: his shot's hit
 		Assert.Contains(pigs, p => p.parameter.curHP < hp && Vector3.Distance(p.transform.position, pc.transform.position) > 3f);
 	}
@@ -232,5 +243,83 @@ public class CombatTests
 		Assert.True(EngineLoop.RunUntil(() => { if ((float)last.GetValue(burn) != started) return true; hp = pc.parameter.curHP; return false; }, 90));	// a tick: HP down, its number shown
 		Assert.True(pc.parameter.curHP < hp);
 		Assert.Contains(Object.FindObjectsOfType<DamageEffect>(), d => d.enabled && int.TryParse(d.Text, out int shown) && shown <= tick);
+	}
+
+	// A hunter's pair of pistols shoots the pigs from range, as his hunter helper's do; the arena's enemy hunter shoots at the player with his own.
+	[Fact]
+	public void HuntersShootFromRangeAsPcHelperAndArenaEnemy()
+	{
+		TownTests.InTown("cmb-gun", "Gunner", 5, false, "Gunpal", a => a.Chars[0].Job = 2);
+		ItemSession.Server(s => s.AccountByUid("cmb-gun-friend").Chars[0].Job = 2);
+		MissionTests.StartFromList(1, 1, "Gunpal");
+		PcInfo pc = SystemManager.Instance.userInfo.user;
+		Assert.IsType<UserCharInfo>(pc);
+		Assert.IsType<PairPistol>(SystemManager.Instance.userInfo.charInfoSystem.friendsManager.friendPcInfo.GetWeapon(0));
+		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);		// into the pop trigger
+		NpcInfo pig = null;
+		Assert.True(EngineLoop.RunUntil(() => (pig = Object.FindObjectsOfType<NpcInfo>().FirstOrDefault(n => n.name.StartsWith("Mob_Pig"))) != null, 60));
+		float hp = pig.parameter.curHP, far = 0f;
+		bool shot = false;
+		for (int i = 0; i < 10 && pig.parameter.curHP == hp; i++)
+		{
+			Assert.Null(Device.Press("UIManager/RightButton"));
+			EngineLoop.RunUntil(() => { shot |= Object.FindObjectOfType<BaseBullet>() != null; far = Vector3.Distance(pig.transform.position, pc.transform.position); return pig.parameter.curHP < hp; }, 10);
+		}
+		Assert.True(shot && pig.parameter.curHP < hp && far > 2.5f);	// out of a sword's reach
+		Assert.True(EngineLoop.RunUntil(() => Shown(2).Length + Shown(5).Length > 0, 300));		// the helper's hits
+
+		int now = GameServer.LocalGameServer.EnsureStarted().Now;
+		ItemSession.Server(s => s.NewAccount("cmb-gun-foe", now).AddChar(s, "Sniper", 2, 40));	// the arena's match for a level 40
+		ArenaTests.ArenaFight("cmb-gun-arena", 40);
+		EnemyPCInfo enemy = null;
+		Assert.True(EngineLoop.RunUntil(() => (enemy = Object.FindObjectOfType<EnemyPCInfo>()) != null, 600));
+		Assert.IsType<EnemyPairPistol>(enemy.GetWeapon(0));
+		pc = SystemManager.Instance.userInfo.user;
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<BaseBullet>().Length > 0 && pc.parameter.curHP < pc.parameter.maxHP, 1200));
+	}
+
+	// The max HP the mission HUD's HP bar shows ("cur / max").
+	static float HudMaxHp()
+	{
+		return float.Parse(GameObject.Find("HeroLifeGage").transform.Find("Text").GetComponent<SpriteText>().Text.Split('/')[1]);
+	}
+
+	// A passive learned in the skill panel raises its stat: with HP Up (1203) at level 1 the mission HUD's HP bar shows the max HP of 5% more HP than before.
+	[Fact]
+	public void APassiveLearnedRaisesTheMaxHpTheHudShows()
+	{
+		TownTests.InTown("cmb-passive", "Toughy", 5, false, "Tough");
+		TownTests.FirstPopups();
+		MissionTests.StartFromList(1, 1, "Tough");
+		Assert.True(EngineLoop.RunUntil(() => HudMaxHp() > 0, 60));
+		float before = HudMaxHp();
+		Player.Press("GameUIManager/InfoPanel/m_pauseBtn");					// back to town: the HUD's pause, the pause panel's quit
+		Player.Press("UIManager/PausePanel/PausePanelController/m_quitBtn");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is TownSceneMain && ((TownSceneMain)SystemManager.Instance.sceneMain).ready; }, 600));
+		SkillPanel();
+		Learn("cmb-passive", (int)PassivSkillCodeIndex.HP_UP);
+		Player.Press("UIManager/SkillPanel/SkillPanelController/m_closeButton");
+		MissionTests.StartFromList(1, 1, "Tough");
+		Assert.True(EngineLoop.RunUntil(() => HudMaxHp() > before, 60));
+		Assert.Equal(before + (before - 54f) * 0.05f, HudMaxHp(), 1);		// 5% more HP, whose part of the max is all but its 54 at the start
+	}
+
+	// A potion in the quick slot is used in a mission from the HUD's item slot: the PC (and his helper) healed, one fewer on the slot and on the server.
+	[Fact]
+	public void APotionIsUsedFromTheMissionHud()
+	{
+		TownTests.InTown("cmb-potion", "Drinker", 5, false, "Sipper", a => ItemSession.Server(s => { GameServer.Item p = s.AddItem(a, 2001, 1); p.EquipCIdx = a.Chars[0].CIdx; return p.Order = 6; }));	// his potions in the first quick slot
+		MissionTests.StartFromList(1, 1, "Sipper");
+		PcInfo pc = SystemManager.Instance.userInfo.user;
+		System.Func<int> potions = () => ItemSession.Server(s => s.AccountByUid("cmb-potion").Items.Single(i => i.Code == 2001).Pcs);
+		int count = potions();
+		Assert.Equal(count.ToString(), GameObject.Find("ItemIconManager").GetComponentInChildren<ItemIcon>().Text);
+		Pigs(pc);
+		Assert.True(EngineLoop.RunUntil(() => pc.parameter.curHP < pc.parameter.maxHP, 600));	// hit by the pigs
+		float hp = pc.parameter.curHP;
+		Assert.Null(Device.Press("GameUIManager/ItemIconManager/Slot0"));
+		Assert.True(pc.parameter.curHP > hp);
+		Assert.Equal((count - 1).ToString(), GameObject.Find("ItemIconManager").GetComponentInChildren<ItemIcon>().Text);
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return potions() == count - 1; }, 300));
 	}
 }
