@@ -311,7 +311,7 @@ public static partial class PlayerBoot
 		int[] coinValues = { 1, 5, 10 };	// the leaf each coin pays
 		for (int i = 0; i < coinValues.Length; i++) Set((Resources.Load("Data/Common/Prefabs/Drop/Coin" + (i + 1)) as GameObject).GetComponent<DropCoinTrigger>(), "m_coinValue", coinValues[i]);
 		Set(npcs.m_Generator = npcs.gameObject.AddComponent<NpcGenerator>(), "m_NpcMgr", npcs);
-		foreach (string mob in new string[] { "Mob_Pig", "Mob_ForestLord" })
+		foreach (string mob in new string[] { "Mob_Pig" })
 		{
 			GameObject go = Resources.Load("Data/Common/Prefabs/Char/Mob/" + mob) as GameObject;
 			if (go.GetComponent<NpcInfo>() == null) Npc<NpcInfo>(go, 1, Char_Identity.Mob);

@@ -63,17 +63,17 @@ public static partial class PlayerBoot
 		return events;
 	}
 
-	// The mobs with skills (NpcList.xml 11 to 17, the boss rush's dungeons send them): each skill class on the mob it is named for, or its kind
-	// (the base dash on the thief, as the thief's twister is one; the base jump on the fat worker, as the fat man's fly attack is one; the base summon on the lizard, as its own summon is one).
+	// The mobs with skills (NpcList.xml 2 and 11 to 17, the boss rush's dungeons send them): each skill class on the mob it is named for.
 	static void SkilledMobs()
 	{
 		Mob("Boss_SteamPsycho", typeof(SteamPsychoChop), typeof(SteamPsychoJump), typeof(SteamJumpSkill));
-		Mob("Boss_Psyco", typeof(PsycoCrazy), typeof(PowerSmash));
+		Mob("Boss_Psyco", typeof(PsycoCrazy), typeof(PowerSmash), typeof(PsycoGunshot));
 		Mob("Boss_BlackFatman", typeof(BlackFatmanFyah));
-		Mob("Mob_FatWorker", typeof(FatWorkerChop), typeof(MobJumpSkill));
-		Mob("Mob_Thief", typeof(ThiefWheelwind), typeof(MobDashSkill));
+		Mob("Mob_FatWorker", typeof(FatWorkerChop), typeof(FatManFlyAttack));
+		Mob("Mob_Thief", typeof(ThiefWheelwind), typeof(ThiefTwister), typeof(Thiefbombs));
 		Mob("Mob_Catmummy", typeof(CatmummyHeal));
-		Mob("Mob_Lizard", typeof(LizardPinWheel), typeof(MobSummonSkill));
+		Mob("Mob_Lizard", typeof(LizardPinWheel), typeof(LizardSummon));
+		Mob("Mob_ForestLord", typeof(PigRush));
 	}
 
 	// A mob's prefab: the NPC's parts, its left hand (where a chop lands) and fire bone (where fire comes from), and its skill objects, each on its own clip.
@@ -81,8 +81,10 @@ public static partial class PlayerBoot
 	{
 		GameObject go = Resources.Load("Data/Common/Prefabs/Char/Mob/" + name) as GameObject;
 		if (go.GetComponent<NpcInfo>() != null) return;
-		Set(Npc<NpcInfo>(go, 1, Char_Identity.Mob, name.Contains("Psyc")).fsmAgent, "m_autoAttack", true);	// the psychos' skills walk them on; it sets on the player's side within its find range
-		foreach (int bone in new int[] { (int)Bone_ID.lFingerA, (int)Find_char_bone.fire })
+		NpcInfo npc = MobInfo(go, name, name.Contains("Psyc") || name.Contains("Lord"));	// the psychos' and the lord's skills walk them on
+		if (name.StartsWith("Boss_")) Boss(npc);
+		Set(npc.fsmAgent, "m_autoAttack", npc.fsmAgent is BossMobFSMAgent || !name.Contains("Lord"));	// it sets on the player's side within its find range (the lord, in the arena's waves too, waits to be hit)
+		foreach (int bone in new int[] { (int)Bone_ID.lFingerA, (int)Find_char_bone.fire, (int)Find_char_bone.leftfoot, 4, 5 })	// where a chop lands, fire comes from, a jump lands, bombs are thrown
 		{
 			Transform at = go.transform.Find("Model");
 			foreach (string part in Find_char_bone_names.Bone_String[bone].Split('/')) at = at.Find(part) ?? Child(at.gameObject, part, typeof(Transform), true).transform;
@@ -104,7 +106,7 @@ public static partial class PlayerBoot
 		Set(skill, "m_damageZonePath", FileSystemUtil.m_boundPath + Bound<SkillBound>("SkillBoundary"));
 		if (skill is MobBaseSkill) Set(skill, "m_range", 3f);
 		if (skill is MobDashSkill) { Set(skill, "m_moveStartFrame", 3); Set(skill, "m_moveEndFrame", 18); }
-		if (skill is MobSummonSkill) Set(skill, "m_summonObjectPath", "Data/Common/Prefabs/Char/Mob/Summon/" + mob);
+		MobSkillValues(skill);
 		if (skill is FatWorkerChop) Set(skill, "m_effectStartFrame", 5);
 		if (skill is PsycoCrazy || skill is SteamPsychoChop) Set(skill, "m_effectStartFrames", new int[] { 5 });
 		if (skill is BlackFatmanFyah)	// fire from the 4th frame to the 20th, a hit each second that sets the PC burning (its own burn: a tick each 2 seconds for 4, a tenth of a hit)

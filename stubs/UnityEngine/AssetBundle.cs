@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AssetBundle. Bundle file format of the stand-in: a zip archive whose entries are the assets, named by asset path (e.g. "Assets/Resources/Xml/Text/a.txt"; art entries may be empty files, they only mark that the bundle holds the asset); any entry asked as a TextAsset (or a .txt .xml .bytes .csv .json entry asked untyped) is a TextAsset of its bytes; every other name answers a blank placeholder of the asked type.
+// Stand-in for UnityEngine.AssetBundle. Bundle file format of the stand-in: a zip archive whose entries are the assets, named by asset path (e.g. "Assets/Resources/Xml/Text/a.txt"; art entries may be empty files, they only mark that the bundle holds the asset); any entry asked as a TextAsset (or a .txt .xml .bytes .csv .json entry asked untyped) is a TextAsset of its bytes; a prefab entry of the project's Resources ("Assets/Resources/X.prefab") is that project prefab, the one the bundle was built from; every other name answers a blank placeholder of the asked type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -65,6 +65,9 @@ namespace UnityEngine
 			string entry = FindEntry(name, true);
 			if (entry != null && (type == typeof(TextAsset) || (type.IsAssignableFrom(typeof(TextAsset)) && IsText(entry))))
 				found = new TextAsset(AssetPlaceholder.NameOf(entry), m_entries[entry]);
+			const string project = "Assets/Resources/";
+			if (found == null && entry != null && entry.StartsWith(project, StringComparison.OrdinalIgnoreCase) && entry.EndsWith(".prefab", StringComparison.OrdinalIgnoreCase))
+				return Resources.Load(entry.Substring(project.Length, entry.Length - project.Length - ".prefab".Length), type);	// not the bundle's to unload
 			if (found == null)
 				found = AssetPlaceholder.Create(type, AssetPlaceholder.NameOf(name));
 			if (found != null)

@@ -233,4 +233,16 @@ public class CombatTests
 		Assert.True(pc.parameter.curHP < hp);
 		Assert.Contains(Object.FindObjectsOfType<DamageEffect>(), d => d.enabled && int.TryParse(d.Text, out int shown) && shown <= tick);
 	}
+
+	// The steam factory cleared by play: its steamed psycho, on the boss FSM, beaten by the attack button, falls through his own dead state (lying as his next model).
+	[Fact]
+	public void TheSteamFactorysBossFallsThroughItsOwnDeadState()
+	{
+		NpcInfo boss = Dungeon("cmb-steam", "증기 공장");
+		Assert.IsType<SteamedNpcInfo>(boss);
+		Assert.IsType<BossMobFSMAgent>(boss.fsmAgent);
+		MissionTests.Beat(boss);
+		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, SystemManager.Instance.missionSceneMain.m_RuleMgr.missionSuccess);
+		Assert.True(EngineLoop.RunUntil(() => boss.transform.Find("Boss_SteamPsycho_Dead(Clone)") != null, 600));
+	}
 }
