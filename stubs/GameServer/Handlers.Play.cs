@@ -7,7 +7,7 @@ namespace GameServer
 	public partial class LocalGameServer
 	{
 		// Boss rush dungeons of Resources/Xml/BossRush.xml: id (their mission code, chapter 100 and up) -> { level limit, item codes... }.
-		private static readonly int[][] s_bossRush = { new[] { 10001, 5, 1003, 2001 }, new[] { 10002, 1, 1003, 2001 }, new[] { 10003, 1, 1003, 2001 }, new[] { 10004, 1, 1003, 2001 }, new[] { 10005, 1, 1003, 2001 } };
+		private static readonly int[][] s_bossRush = { new[] { 10001, 5, 1003, 2001 }, new[] { 10002, 1, 1003, 2001 }, new[] { 10003, 1, 1003, 2001 }, new[] { 10004, 1, 1003, 2001 }, new[] { 10005, 1, 1003, 2001 }, new[] { 10006, 1, 1003, 2001 }, new[] { 10007, 1, 1003, 2001 }, new[] { 10008, 1, 1003, 2001 } };
 
 		private object MissionList(Call c)
 		{

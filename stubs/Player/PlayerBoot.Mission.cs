@@ -216,7 +216,7 @@ public static partial class PlayerBoot
 		for (int i = 0; i < 3; i++)
 		{
 			GameObject tree = Placed(main.npcMgr.gameObject, "Tree" + (i + 1), new Vector3(4f, 0f, i * 3f - 2.5f));	// in a row ahead of the start, the spawn points beyond
-			trees[i] = Npc<NpcInfo>(tree, 1, Char_Identity.Npc);
+			trees[i] = Tree(tree);
 			Set(trees[i], "m_paramIndex", 3);	// NpcParameter: a rescuable's stats, no attack
 			agents[i] = trees[i].m_combatAgent;
 			tree.SetActive(true);

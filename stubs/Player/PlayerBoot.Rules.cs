@@ -48,6 +48,7 @@ public static partial class PlayerBoot
 			Wave(main, 8f, 1);
 			GameObject shrine = Arrive(go, "Shrine", new Vector3(16f, 0f, 4f));
 			Set(go.AddComponent<Search_Region_Rule>(), "m_EndTrigger", shrine.GetComponent<MissionArriveTrigger>());
+			Guardians(main);
 			break;
 		default:	// Pig Pen ("103"): rescue two villagers, at most three lost
 			Collect_Rescue_Rule rule = go.AddComponent<Collect_Rescue_Rule>();

@@ -74,6 +74,7 @@ public static partial class PlayerBoot
 		Mob("Mob_Catmummy", typeof(CatmummyHeal));
 		Mob("Mob_Lizard", typeof(LizardPinWheel), typeof(LizardSummon));
 		Mob("Mob_ForestLord", typeof(PigRush));
+		MoreMobs();
 	}
 
 	// A mob's prefab: the NPC's parts, its left hand (where a chop lands) and fire bone (where fire comes from), and its skill objects, each on its own clip.
@@ -109,7 +110,7 @@ public static partial class PlayerBoot
 		MobSkillValues(skill);
 		if (skill is FatWorkerChop) Set(skill, "m_effectStartFrame", 5);
 		if (skill is PsycoCrazy || skill is SteamPsychoChop) Set(skill, "m_effectStartFrames", new int[] { 5 });
-		if (skill is BlackFatmanFyah)	// fire from the 4th frame to the 20th, a hit each second that sets the PC burning (its own burn: a tick each 2 seconds for 4, a tenth of a hit)
+		if (skill is BlackFatmanFyah)	// fire (the mainbot's from both hands) from the 4th frame to the 20th, a hit each second that sets the PC burning (its own burn: a tick each 2 seconds for 4, a tenth of a hit)
 		{
 			Set(skill, "m_startFiringFrame", 4);
 			Set(skill, "m_stopFiringFrame", 20);
