@@ -217,7 +217,7 @@ public static partial class PlayerBoot
 		for (int i = 0; i < 3; i++)
 		{
 			GameObject tree = Placed(main.npcMgr.gameObject, "Tree" + (i + 1), new Vector3(4f, 0f, i * 3f - 2.5f));	// in a row ahead of the start, the spawn points beyond
-			trees[i] = Npc<NpcInfo>(tree, 1, Char_Identity.Npc);
+			trees[i] = Tree(tree);
 			Set(trees[i], "m_paramIndex", 3);	// NpcParameter: a rescuable's stats, no attack
 			agents[i] = trees[i].m_combatAgent;
 			tree.SetActive(true);
@@ -312,7 +312,7 @@ public static partial class PlayerBoot
 		int[] coinValues = { 1, 5, 10 };	// the leaf each coin pays
 		for (int i = 0; i < coinValues.Length; i++) Set((Resources.Load("Data/Common/Prefabs/Drop/Coin" + (i + 1)) as GameObject).GetComponent<DropCoinTrigger>(), "m_coinValue", coinValues[i]);
 		Set(npcs.m_Generator = npcs.gameObject.AddComponent<NpcGenerator>(), "m_NpcMgr", npcs);
-		foreach (string mob in new string[] { "Mob_Pig", "Mob_ForestLord" })
+		foreach (string mob in new string[] { "Mob_Pig" })
 		{
 			GameObject go = Resources.Load("Data/Common/Prefabs/Char/Mob/" + mob) as GameObject;
 			if (go.GetComponent<NpcInfo>() == null) Npc<NpcInfo>(go, 1, Char_Identity.Mob);
