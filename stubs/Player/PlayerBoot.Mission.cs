@@ -451,7 +451,7 @@ public static partial class PlayerBoot
 	static void Arm(GameObject arm)
 	{
 		if (arm.GetComponent<Weapon>() != null) return;
-		Weapon weapon = arm.AddComponent<Weapon>();
+		Weapon weapon = arm.AddComponent<WeaponExt>();	// in package mode its material set from the level's
 		Set(weapon, "m_damageZonePath", Bound<BoundCheck>("AttackBoundary"));
 		Set(weapon, "m_SoundClips", Clips(3));
 	}

@@ -65,11 +65,28 @@ namespace UnityEngine
 			string entry = FindEntry(name, true);
 			if (entry != null && (type == typeof(TextAsset) || (type.IsAssignableFrom(typeof(TextAsset)) && IsText(entry))))
 				found = new TextAsset(AssetPlaceholder.NameOf(entry), m_entries[entry]);
+			if (found == null && type == typeof(GameObject) && Path.GetExtension(name).Equals(".fbx", StringComparison.OrdinalIgnoreCase))
+				found = Model(AssetPlaceholder.NameOf(name));
 			if (found == null)
 				found = AssetPlaceholder.Create(type, AssetPlaceholder.NameOf(name));
 			if (found != null)
 				m_loaded[key] = found;
 			return found;
+		}
+
+		// A model file as imported: its mesh on the root (a static model's filter and renderer), its skin on a child, its animation (its take the default clip); all blank.
+		static GameObject Model(string name)
+		{
+			GameObject model = GameObject.CreateAsset(name);
+			Mesh mesh = new Mesh();
+			mesh.name = name;
+			model.AddComponent<MeshFilter>().sharedMesh = mesh;
+			model.AddComponent<MeshRenderer>();
+			model.AddComponent<Animation>();
+			GameObject skin = GameObject.CreateAsset(name + "_skin");
+			skin.transform.parent = model.transform;
+			skin.AddComponent<SkinnedMeshRenderer>().sharedMesh = mesh;
+			return model;
 		}
 
 		public bool Contains(string name)
