@@ -45,10 +45,10 @@ public static partial class PlayerBoot
 			Set(calls, "m_random", false);
 			break;
 		case "107":	// Hidden Shrine: a fire trap on the shrine's side path, its camera looking back at the hero; the shrine's swirl on the camera
-			TrapTrigger trap = Trigger<TrapTrigger>(main, "FireTrapTrigger", new Vector3(10f, 0f, -5f), false);
-			GameObject fire = Placed(trap.gameObject, "FireTrap", new Vector3(10f, 0f, -5f));
-			Placed(fire, "Flame", new Vector3(10f, 0.5f, -5f)).AddComponent<ParticleEmitter>().gameObject.SetActive(true);
-			Placed(fire, "FlameLight", new Vector3(10f, 1f, -5f)).AddComponent<Light>().gameObject.SetActive(true);
+			TrapTrigger trap = Trigger<TrapTrigger>(main, "FireTrapTrigger", new Vector3(5f, 0f, -8f), false);
+			GameObject fire = Placed(trap.gameObject, "FireTrap", new Vector3(5f, 0f, -8f));
+			Placed(fire, "Flame", new Vector3(5f, 0.5f, -8f)).AddComponent<ParticleEmitter>().gameObject.SetActive(true);
+			Placed(fire, "FlameLight", new Vector3(5f, 1f, -8f)).AddComponent<Light>().gameObject.SetActive(true);
 			Set(trap, "m_Trap", fire.AddComponent<FireTrap>());
 			fire.SetActive(true);
 			EndCutscene(trap.gameObject);

@@ -58,4 +58,31 @@ public class DialogueTests
 		Assert.True(EngineLoop.RunUntil(() => quarter.enabled, 90));
 		Assert.True(Vector3.Distance(from, Camera.main.transform.position) < 1e-3f);
 	}
+
+	// Forest Path (mission 101): at the forest's edge the hero says its two lines in a balloon, one after the other, the stick held meanwhile;
+	// Merchant Road (mission 206): the merchant calls for help in his balloon as the PC comes near.
+	[Fact]
+	public void ALevelsTalkTriggersShowTheirLinesInBalloons()
+	{
+		MissionTests.Play("talk-hero", 101);
+		PcInfo pc = SystemManager.Instance.userInfo.user;
+		for (int i = 0; i < 40 && SystemManager.Instance.PcControlEnable; i++)			// short pushes of the stick towards the forest's edge until the hero stops
+		{
+			Vector3 way = (new Vector3(2f, 0f, -6f) - pc.transform.position).normalized;
+			Device.Drag(new Vector2(200f, 200f), new Vector2(200f + way.x * 100f, 200f + way.z * 100f), 3);
+		}
+		Assert.Equal("숲은 위험해. 조심해.", Balloon(pc));
+		Assert.False(SystemManager.Instance.PcControlEnable);
+		Assert.True(EngineLoop.RunUntil(() => Balloon(pc) == "내가 길을 열겠어!", 300));
+		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.PcControlEnable, 300));
+		MissionTests.Play("talk-merchant", 206);
+		CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(5f, 0f, 2f), 0.8f);
+		Assert.True(EngineLoop.RunUntil(() => Balloon(GameObject.Find("Merchant").transform) == "도와주세요! 돼지들이 길을 막았어요!", 60));
+	}
+
+	static string Balloon(Component speaker)
+	{
+		TalkBaloon balloon = speaker.GetComponentInChildren<TalkBaloon>();
+		return balloon == null || balloon.isPassLifeTime ? null : balloon.GetComponentInChildren<UIStateToggleBtn>().Text;
+	}
 }
