@@ -92,8 +92,24 @@ public class DownloadTests
 		}
 		Assert.Same(shown[0], shown[1]);
 		Player.Press("UIManager/InventoryPanel/InventoryCtrler/CloseBtn");
-		MissionTests.StartFromList(1, 1, null);
+		Assert.Equal("Water", GameObject.Find("Pond").GetComponent<AudioSource>().clip.name);		// the town pond's sound from the shared pack
+		System.IO.TextWriter[] console = { System.Console.Out, System.Console.Error };
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.Console.SetOut(log);
+		System.Console.SetError(log);
+		try { MissionTests.StartFromList(1, 1, null); EngineLoop.Run(60); }
+		finally { System.Console.SetOut(console[0]); System.Console.SetError(console[1]); }
 		Assert.Equal("201", Application.loadedLevelName);
+		// in the level, what each object dressed from a pack found there: the PC's body from the PC pack, its shadow from the shared pack, the
+		// props, the banner and its take from the scene items' pack, the HUD's backing from the mission's UI pack; the log names none missing
+		SkinnedMeshRenderer body = manager.userInfo.user.GetComponentInChildren<SkinnedMeshRenderer>();
+		Assert.Equal(("Player_Cat", "Player_Cat_Clothes000"), (body.sharedMesh.name, body.sharedMaterial.name));
+		Assert.Equal("SimpleShadowMat", manager.userInfo.user.GetComponentInChildren<ShadowMaterlSync>().renderer.sharedMaterial.name);
+		GameObject tree = GameObject.Find("Tree0"), banner = GameObject.Find("Banner");
+		Assert.Equal(("Tree", "Tree"), (tree.GetComponent<MeshFilter>().sharedMesh.name, tree.renderer.sharedMaterial.name));
+		Assert.Equal(("Banner", "Banner", 1), (banner.GetComponent<SkinnedMeshRenderer>().sharedMesh.name, banner.renderer.sharedMaterial.name, banner.GetComponent<Animation>().GetClipCount()));
+		Assert.Equal("ui_mission", GameObject.Find("InfoPanel").transform.Find("Back").renderer.sharedMaterial.name);
+		Assert.DoesNotMatch("can't find (Material|Audio|path)|Sync (error|failed)|Exception", log.ToString());
 	}
 
 	// A download stopped after two packs (the player quits while the third comes): the next start asks for the other three, writes each by its own
