@@ -451,7 +451,7 @@ public static partial class PlayerBoot
 	static void Arm(GameObject arm, System.Type type = null)
 	{
 		if (arm.GetComponent<Weapon>() != null) return;
-		Weapon weapon = (Weapon)arm.AddComponent(type ?? typeof(Weapon));	// the hunter's pistols, the mage's staff (PlayerBoot.Arms.cs)
+		Weapon weapon = (Weapon)arm.AddComponent(type ?? typeof(WeaponExt));	// the hunter's pistols, the mage's staff (PlayerBoot.Arms.cs); in package mode its material set from the level's
 		Set(weapon, "m_damageZonePath", Bound<BoundCheck>("AttackBoundary"));
 		Set(weapon, "m_SoundClips", Clips(3));
 	}

@@ -68,11 +68,28 @@ namespace UnityEngine
 			const string project = "Assets/Resources/";
 			if (found == null && entry != null && entry.StartsWith(project, StringComparison.OrdinalIgnoreCase) && entry.EndsWith(".prefab", StringComparison.OrdinalIgnoreCase))
 				return Resources.Load(entry.Substring(project.Length, entry.Length - project.Length - ".prefab".Length), type);	// not the bundle's to unload
+			if (found == null && type == typeof(GameObject) && Path.GetExtension(name).Equals(".fbx", StringComparison.OrdinalIgnoreCase))
+				found = Model(AssetPlaceholder.NameOf(name));
 			if (found == null)
 				found = AssetPlaceholder.Create(type, AssetPlaceholder.NameOf(name));
 			if (found != null)
 				m_loaded[key] = found;
 			return found;
+		}
+
+		// A model file as imported: its mesh on the root (a static model's filter and renderer), its skin on a child, its animation (its take the default clip); all blank.
+		static GameObject Model(string name)
+		{
+			GameObject model = GameObject.CreateAsset(name);
+			Mesh mesh = new Mesh();
+			mesh.name = name;
+			model.AddComponent<MeshFilter>().sharedMesh = mesh;
+			model.AddComponent<MeshRenderer>();
+			model.AddComponent<Animation>();
+			GameObject skin = GameObject.CreateAsset(name + "_skin");
+			skin.transform.parent = model.transform;
+			skin.AddComponent<SkinnedMeshRenderer>().sharedMesh = mesh;
+			return model;
 		}
 
 		public bool Contains(string name)
