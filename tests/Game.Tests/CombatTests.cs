@@ -321,6 +321,8 @@ public class CombatTests
 		Assert.True(pc.parameter.curHP > hp);
 		Assert.Equal((count - 1).ToString(), GameObject.Find("ItemIconManager").GetComponentInChildren<ItemIcon>().Text);
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return potions() == count - 1; }, 300));
+	}
+
 	// The steam factory cleared by play: its steamed psycho, on the boss FSM, beaten by the attack button, falls through his own dead state (lying as his next model).
 	[Fact]
 	public void TheSteamFactorysBossFallsThroughItsOwnDeadState()
