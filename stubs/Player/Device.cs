@@ -188,7 +188,7 @@ public static class Device
 		List<string> sound = new List<string>();
 		foreach (AudioSource one in Object.FindObjectsOfType<AudioSource>())
 			if (one.enabled && one.isPlaying)
-				sound.Add("  " + Path(one.transform) + "  " + one.clip.name + "  volume " + one.volume.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
+				sound.Add("  " + Path(one.transform) + "  \"" + (one.clip != null ? one.clip.name : "") + "\"  volume " + one.volume.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
 		sound.Sort(System.StringComparer.Ordinal);
 		if (sound.Count > 0) text.AppendLine("sound\n" + string.Join("\n", sound));
 		return text.Length > 0 ? text.ToString().TrimEnd() : "nothing on screen";

@@ -9,9 +9,7 @@ public class BootTests
 	{
 		AgreementPanelController.Accepted = true;
 		PlayerBoot.Boot();
-		IntroSceneMain intro = Object.FindObjectOfType<IntroSceneMain>();
-		GUITexture logo = intro.transform.Find("Logo").GetComponent<GUITexture>();
-		Assert.True(EngineLoop.RunUntil(() => logo.texture != null, 60));
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\n  IntroSceneMain/Logo  GUITexture  image Logo  at "), 60), Device.Screen());
 		Assert.DoesNotContain("UIManager/LogoPanel", Device.Screen());
 		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("UIManager/LogoPanel/TouchBtn"), 300), Device.Screen());
 		Assert.Equal("01_LogoAndLogin", Application.loadedLevelName);

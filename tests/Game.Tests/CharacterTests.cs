@@ -82,7 +82,7 @@ public class CharacterTests
 	}
 
 	// The tutorial prompt closed, back to the list, the character picked, the delete button, its popup's OK and the confirm typed as its line asks: the server and
-	// the list keep none (the list only its create item).
+	// the list keep none (the list only its create item), the screen shows its name nowhere and the join button refuses a tap.
 	[Fact]
 	public void DeletedCharacterLeavesTheServerAndTheList()
 	{
@@ -100,6 +100,8 @@ public class CharacterTests
 		Assert.True(EngineLoop.RunUntil(() => !user.GetCharData(first, out data), 600));
 		EngineLoop.Run(30);
 		Assert.Equal(1, Field<UIScrollList>(Object.FindObjectOfType<CharSelectPanel>(), "m_list").Count);
+		Assert.DoesNotContain("Delia", Device.Screen());											// its name label hidden (moved to the Invisible layer)
+		Assert.Equal("UIManager/CharSelectPanel/CharSelectCtrler/m_joinBtn is disabled: the tap does nothing", Device.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_joinBtn"));
 		lock (GameServer.LocalGameServer.EnsureStarted().State)
 			Assert.Empty(GameServer.LocalGameServer.EnsureStarted().State.AccountByUid("char-delete").Chars);
 	}

@@ -24,25 +24,37 @@ public class SoundTests
 		Assert.Equal(0.5f * option.BGMVolume, sound.audio.volume, 3);
 	}
 
-	// With the BGM off a mission level's BGM plays at volume 0; the PC run by the joystick plays its footsteps on itself, scaled by the SFX option.
+	// On the options' sound page the BGM stepped down to nothing (the town's BGM goes silent at once) and the SFX to half: a mission level's BGM plays
+	// at volume 0; the PC run by the joystick plays its footsteps on itself at half volume. The screen's sound lines show each.
 	[Fact]
-	public void BgmOffPlaysSilentAndThePcsFootstepsFollowIt()
+	public void BgmTurnedDownPlaysSilentAndThePcsFootstepsFollowTheSfxVolume()
 	{
 		TownTests.InTown("sound-steps", "Stepper", 1, false, "BuddySteps");
 		SoundOption option = SystemManager.Instance.optionManager.SoundOption;
-		option.bgmOn = false;
-		option.SFXVolume = 0.5f;
-		MissionTests.StartFromList(1, 1, "BuddySteps");
-		SoundManager sound = SoundManager.Instance;
-		EngineLoop.Run(10);
-		Assert.True(sound.audio.isPlaying);
-		Assert.Equal(0f, sound.audio.volume);
-
-		PcInfo pc = SystemManager.Instance.userInfo.user;
-		AudioSource step = null;
-		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);
-		Assert.True(EngineLoop.RunUntil(() => (step = System.Array.Find(pc.GetComponentsInChildren<AudioSource>(), a => a.name == "One shot audio")) != null, 60));
-		Assert.True(step.isPlaying);
-		Assert.Equal(0.5f, step.volume, 3);
+		float bgm = option.BGMVolume, sfx = option.SFXVolume;
+		try
+		{
+			OptionPanelController panel = TownTests.Open<OptionPanelController>("OptionBtn", "OptionPanel");
+			EngineLoop.Run(3);
+			Assert.Contains("\n  SoundManager  \"BGM_04_Town\"  volume 0.50", Device.Screen());
+			TownTests.Press(panel, "Pages/Menu/GraphicsAndSoundBtn");
+			for (int i = 0; i < 10; i++) TownTests.Press(panel, "Pages/GraphicsAndSound/BGMDecBtn");
+			for (int i = 0; i < 5; i++) TownTests.Press(panel, "Pages/GraphicsAndSound/SFXDecBtn");
+			EngineLoop.Run(1);
+			Assert.Contains("\n  SoundManager  \"BGM_04_Town\"  volume 0.00", Device.Screen());
+			TownTests.Press(panel, "CloseBtn");
+			MissionTests.StartFromList(1, 1, "BuddySteps");
+			EngineLoop.Run(10);
+			Assert.Contains("\n  SoundManager  \"BGM_201\"  volume 0.00", Device.Screen());
+			string pc = Device.Path(SystemManager.Instance.userInfo.user.transform);
+			Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);
+			Assert.True(EngineLoop.RunUntil(() => System.Text.RegularExpressions.Regex.IsMatch(Device.Screen(), "\n  " + System.Text.RegularExpressions.Regex.Escape(pc) + "/\\S*One shot audio  \"[^\"]*\"  volume 0.50"), 60), Device.Screen());
+		}
+		finally
+		{
+			option.BGMVolume = bgm;
+			option.SFXVolume = sfx;
+			SystemManager.Instance.optionManager.Save();
+		}
 	}
 }
