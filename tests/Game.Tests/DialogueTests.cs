@@ -29,10 +29,10 @@ public class DialogueTests
 		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\"[#000000]마을에 온 것을 환영해요!\\n시작해 볼까요?\""), 600), Device.Screen());
 		Assert.Equal("안내원", Field<SpriteText>(panel, "m_portraitName").Text);
 		EngineLoop.Run(5);
-		Assert.Equal((int)Layer.UI, Field<SimpleSprite>(panel, "m_portrait").gameObject.layer);	// the guide's portrait, then none
+		Assert.Contains("\n  GlobalUIManager(Clone)/m_storyPanel/m_portrait  SimpleSprite  image NPC_lion\n", Device.Screen());	// the guide's portrait, then none
 		Player.Press(box);
 		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\"[#000000]여기를 눌러 미션 목록을 여세요.\""), 60));
-		Assert.Equal((int)Layer.None, Field<SimpleSprite>(panel, "m_portrait").gameObject.layer);
+		Assert.DoesNotContain("m_storyPanel/m_portrait ", Device.Screen());
 		EngineLoop.Run(5);
 		Player.Press(box);
 		Assert.True(EngineLoop.RunUntil(() => !panel.PanelActivated, 60));
