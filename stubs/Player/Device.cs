@@ -178,7 +178,7 @@ public static class Device
 			BaseCharInfo character = one as BaseCharInfo;
 			string what = character != null && character.GetType() != typeof(BaseCharInfo) ? Character(character)
 				: one is FieldItemTrigger || one is DropItemTrigger || one is DropCoinTrigger || one is MysteryBoxTrigger || one is MissionArriveTrigger ? one.GetType().Name
-				: one is Transform && Effect(one.transform) ? "effect" : null;
+				: one is Transform && Effect(one.transform) ? "effect" + Labels(one) : null;
 			Vector3 at = what != null ? view.WorldToScreenPoint(one.transform.position) : Vector3.zero;
 			if (what == null || one.gameObject.layer == Invisible || at.z <= 0f || at.x < 0f || at.y < 0f || at.x > UnityEngine.Screen.width || at.y > UnityEngine.Screen.height) continue;
 			seen.Add("  " + Path(one.transform) + "  " + what + "  at " + Mathf.RoundToInt(at.x) + " " + Mathf.RoundToInt(at.y));
@@ -208,10 +208,12 @@ public static class Device
 			+ (effects != "" ? "  effects" + effects : "");
 	}
 
-	// An effect the scene's effect hub made: a part kept under it or under one of its managers, not a manager itself.
+	// An effect the scene's effect hub made: a part kept under it or under one of its managers, not a manager itself, and drawn (not all its renderers off).
 	static bool Effect(Transform t)
 	{
 		if (t.parent == null || !Manager(t.parent) || Manager(t)) return false;
+		Renderer[] drawn = t.GetComponentsInChildren<Renderer>();
+		if (drawn.Length > 0 && System.Array.TrueForAll(drawn, r => !r.enabled)) return false;
 		for (; t != null; t = t.parent)
 			if (t.GetComponent<EffectManager>() != null) return true;
 		return false;
