@@ -119,8 +119,9 @@ namespace GameServer
 		public void HelpMail(Account a, int now)
 		{
 			Account from = Seeded[0];
-			Evolution e = from.Evolutions[0];
-			a.Mails.Add(new Mail { Idx = NextMail++, FromIdx = from.UIdx, Type = RecvMailType.Help, Name = from.Name, EvolIdx = e.Idx, Code = from.Items.Find(i => i.Iid == e.Iid).Code, Pcs = 1, RegDate = now });
+			Evolution e = from.Evolutions.FirstOrDefault();		// none once she has finished it
+			if (e != null)
+				a.Mails.Add(new Mail { Idx = NextMail++, FromIdx = from.UIdx, Type = RecvMailType.Help, Name = from.Name, EvolIdx = e.Idx, Code = from.Items.Find(i => i.Iid == e.Iid).Code, Pcs = 1, RegDate = now });
 		}
 
 		public Account Account(int uIdx) { return Accounts.FirstOrDefault(a => a.UIdx == uIdx); }
