@@ -43,11 +43,12 @@ public class MissionTests
 		return helpers.transform.Find("m_missionCost").GetComponent<UIStateToggleBtn>().Text;
 	}
 
-	// Waits for the clear panel, which the server's answer to the clear brings in and which pauses the mission, then lifts the pause.
+	// Waits for the clear panel, which the server's answer to the clear brings in and which pauses the mission, and takes it by its OK: back to town.
 	internal static void ClearPanel()
 	{
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain.pause; }, 300));
-		SystemManager.Instance.sceneMain.pause = false;
+		Player.Press("UIManager/MissionClear/MissionClearController/m_OKBtn");
+		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain, 600));
 	}
 
 	// The rescue mission (code 203, chapter 2's third stage, level "103": its scene holds a rescue rule, 2 rescues needed, 3 lost allowed), the missions before it

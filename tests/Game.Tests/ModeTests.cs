@@ -72,7 +72,8 @@ public class ModeTests
 		CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(-20f, 0f, 0f), 1f);
 		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "MissionFailPanel", 3000));
 		Assert.Contains(Object.FindObjectsOfType<NpcInfo>(), n => n.name.StartsWith("Tree") && !n.alive);
-		SystemManager.Instance.sceneMain.pause = false;
+		Player.Press("UIManager/MissionFailPanel/MissionFailController/m_gotoTownBtn");		// the fail panel's pause lifted on the way to town
+		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain, 600));
 		Assert.Equal(MissionState.Fail, rule.missionState);
 	}
 
