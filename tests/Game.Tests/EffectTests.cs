@@ -15,16 +15,17 @@ public class EffectTests
 	public void QuarterViewCameraFollowsTheMainPcAndDropsWhenZoomedIn()
 	{
 		PcInfo pc = Mission("Cam");
-		pc.transform.position = new Vector3(10f, 0f, 5f);
+		CombatTests.Walk(pc, new Vector3(6f, 0f, 3f), 1f);						// the stick walks the PC out
 		GameObject camera = Camera.main.gameObject;
 		QuarterViewCamCtrler ctrl = camera.GetComponent<QuarterViewCamCtrler>();
 		EngineLoop.Run(1);											// 1 above the PC, along (0, 0.6, -0.8) 6 units out
-		Assert.True(Vector3.Distance(new Vector3(10f, 4.6f, 0.2f), camera.transform.position) < 1e-4f);
-		Assert.True(Vector3.Distance(new Vector3(10f, 1f, 5f), ctrl.lookPos) < 1e-4f);
+		Vector3 at = pc.transform.position;
+		Assert.True(Vector3.Distance(at + new Vector3(0f, 4.6f, -4.8f), camera.transform.position) < 1e-4f);
+		Assert.True(Vector3.Distance(at + Vector3.up, ctrl.lookPos) < 1e-4f);
 		Assert.Null(Device.Pinch(new Vector2(900f, 400f), 200f, 250f, 1));	// two fingers on the ground spread by 50 px: zoomed in from 6 to 4 units out, dropped by 6 / 8
 		EngineLoop.Run(1);
 		Assert.Equal(4f, ctrl.m_camDistance);
-		Assert.True(Vector3.Distance(new Vector3(10f, 1f + 2.4f - 0.75f, 5f - 3.2f), camera.transform.position) < 1e-4f);
+		Assert.True(Vector3.Distance(pc.transform.position + new Vector3(0f, 1f + 2.4f - 0.75f, -3.2f), camera.transform.position) < 1e-4f);
 	}
 
 	// A hit's flash on a mob, as the attack button lands it, lasts its 0.08 s and goes.
