@@ -76,21 +76,21 @@ public class DownloadTests
 			&& UIPanelManager.instance.CurrentPanel.name == "FriendBonusPanel"; }, 1200));	// the town, its friends' bonus shown
 		Player.Press("UIManager/FriendBonusPanel/FriendBonusCtrler/ReceiveExpBonus");		// the bonus taken, then the arena list it brings up closed
 		Player.Press("UIManager/ArenaPanel/ArenaPanelController/CloseBtn");
-		// the sword's tooltip shows its big icon read from its icon pack; a second look takes the same from the loader's cache
+		// the sword's tooltip shows its big icon read from its icon pack; after another item's, a second look takes the same from the loader's cache
 		InventoryCtrler inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
 		ItemToolTipController tip = Object.FindObjectOfType<ItemToolTipController>();
 		SimpleSprite icon = (SimpleSprite)typeof(ItemToolTipController).GetField("m_bigIcon", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tip);
 		FieldInfo texture = typeof(SpriteRoot).GetField("m_texture", BindingFlags.Instance | BindingFlags.NonPublic);
-		Texture[] shown = new Texture[2];
-		for (int i = 0; i < 2; i++)
+		Texture[] shown = new Texture[3];
+		int[] looks = { 1001, 1002, 1001 };
+		for (int i = 0; i < 3; i++)
 		{
-			texture.SetValue(icon, null);
-			InventoryTests.Tap(inven.inven, manager.userInfo.user.reactor.itemMgr.GetInvenFromItemCode(1001).iid);
-			Assert.True(EngineLoop.RunUntil(() => (shown[i] = (Texture)texture.GetValue(icon)) != null, 300));
+			InventoryTests.Tap(inven.inven, manager.userInfo.user.reactor.itemMgr.GetInvenFromItemCode(looks[i]).iid);
+			Assert.True(EngineLoop.RunUntil(() => (shown[i] = (Texture)texture.GetValue(icon)) != null && (i == 0 || shown[i] != shown[i - 1]), 300));
 			Player.Press("UIManager/ItemTooltip/ItemToolTipController/CloseBtn");
 			Assert.True(EngineLoop.RunUntil(() => !tip.PanelActivated, 60));
 		}
-		Assert.Same(shown[0], shown[1]);
+		Assert.Same(shown[0], shown[2]);
 		Player.Press("UIManager/InventoryPanel/InventoryCtrler/CloseBtn");
 		MissionTests.StartFromList(1, 1, null);
 		Assert.Equal("201", Application.loadedLevelName);
