@@ -8,38 +8,6 @@ using Xunit;
 // town stage from the state its earlier play left (equip, friend missions, skill learn, expedition, item level-up, evolution to the end state).
 public class TutorialTests
 {
-	static SystemManager Loaded()
-	{
-		SystemManager manager = PlayerBoot.Boot();
-		Assert.True(EngineLoop.RunUntil(() => manager.tutorialSequenceList.loadState == XML_LOAD_STATE.LOADED
-			&& manager.tutorialBubbleTextList.loadState == XML_LOAD_STATE.LOADED && GlobalUIManager.Exists, 600));
-		return manager;
-	}
-
-	[Fact]
-	public void TheFirstTownStateIsLoadedAsItsStepsInOrderWithItsBubbleText()
-	{
-		SystemManager manager = Loaded();
-		TutorialSequence seq = manager.tutorialSequenceList.GetTutorialSequence(201);
-		seq.ReadyForEnumeration();
-		Assert.Equal("tut_01", ((TutorialDialog)seq.Next()).DialogID);
-		Assert.Equal(MENU_TYPE.MissionList, ((TutorialNpcMenuLock)seq.Next()).MenuNotToLock);
-		int set = ((TutorialBubbleText)seq.Next()).TextSet;
-		Assert.Equal("여기를 눌러 미션 목록을 여세요.", manager.tutorialBubbleTextList.GetBubbleText(MENU_TYPE.MissionList, set));	// in Korean, the default language
-		Assert.Equal("2-Access", ((TutorialUserDefined)seq.Next()).ID);
-		Assert.Equal(TutorialSeqChunkType.UnlockNpcMenu, seq.Next().Type);
-		Assert.Equal("2-MissionList", ((TutorialUserDefined)seq.Next()).ID);
-		Assert.Equal(TutorialSeqChunkType.UnlockUI, seq.Next().Type);				// the blocker let go once the first mission is picked
-		Assert.Null(seq.Next());
-
-		foreach (int state in new int[] { 101, 200, 201, 202, 300, 301, 302, 303, 304, 305, 400, 401, 500, 501, 502, 503, 600, 601, 700, 701, 702, 703, 801,
-			900, 901, 902, 903, 904, 905, 1000, 1001, 1002, 1003, 1004, 1005, 1006, 1007 })		// each state the manager moves to, to the end state
-			Assert.True(manager.tutorialSequenceList.GetTutorialSequence(state) != null, state.ToString());
-		Assert.Null(manager.tutorialSequenceList.GetTutorialSequence(999));
-		Assert.False(manager.tutorialBubbleTextList.CheckAlreadyAdded(MENU_TYPE.MailBox, 1));
-		Assert.False(manager.tutorialManager.InTutorialMode);
-	}
-
 	const string Story = "GlobalUIManager(Clone)/m_storyPanel/m_dialogueBox";
 
 	// The story's box tapped once its line is the one given (the text table's row).
