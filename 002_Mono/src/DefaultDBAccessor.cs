@@ -34,18 +34,6 @@ public class DefaultDBAccessor : MonoBehaviour
 		DialogTbl.c_tableName, MissionDescTbl.c_tableName, "ChapterNameTBL", LoadingTipTbl.c_tableName, XmlTextTbl.c_tableName,
 	};
 
-	static DefaultDBAccessor()
-	{
-		// Mono.Data.Sqlite imports "sqlite3"; the runtime package only ships libsqlite3.so.0.
-		System.Runtime.InteropServices.NativeLibrary.SetDllImportResolver( typeof(SqliteConnection).Assembly, ( name, asm, path ) => {
-			System.IntPtr handle = System.IntPtr.Zero;
-			if( name == "sqlite3" ) {
-				System.Runtime.InteropServices.NativeLibrary.TryLoad( "libsqlite3.so.0", out handle );
-			}
-			return handle;
-		} );
-	}
-
 	public static DefaultDBAccessor Instance
 	{
 		get {
