@@ -7,11 +7,10 @@ public class HeroAddAttackRangeText : PointText {
 
     float m_addAttackRange = 0f;
 
-    /// <summary>
-    /// Base InitializeUI is not called here, unlike the sibling widgets.
-    /// </summary>
     protected override void InitializeUI()
     {
+        base.InitializeUI();
+
         m_UI_Text.Text = "+ 0";
 
         this.UpdateInterval = StatUpdateInterval.Moderate;

@@ -7,11 +7,10 @@ public class HeroAddAttackSpeedText : PointText {
 
     float m_addAttackSpeed = 0f;
 
-    /// <summary>
-    /// Skips base InitializeUI; only sets the placeholder and update rate.
-    /// </summary>
     protected override void InitializeUI()
     {
+        base.InitializeUI();
+
         m_UI_Text.Text = "+ 0";
 
         this.UpdateInterval = StatUpdateInterval.Moderate;

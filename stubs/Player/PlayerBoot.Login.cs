@@ -46,6 +46,7 @@ public static partial class PlayerBoot
 	{
 		new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
 		Set(Child<GUITexture>(null, "LoadingBack").gameObject.AddComponent<LoadingBackSelector>(), "m_loadingTexturePath", new string[] { "Textures/Loading/LoadingBack_1" });
+		Tip();
 	}
 
 	static void CharSelectAndCreate()

@@ -30,6 +30,7 @@ public static partial class PlayerBoot
 		Set(info, "m_charLevel", Child<SpriteText>(info.gameObject, "m_charLevel"));
 		Gauge<HeroLifeGage>(info.gameObject, "HeroLifeGage");	// the HUD's HP and MP bars
 		Gauge<HeroMPGage>(info.gameObject, "HeroMPGage");
+		FriendHud(ui);
 		GameObject hud = panels.gameObject;	// the HUD's controller on the UI manager's object, where the arena's panels look it up
 		BaseUiController baseUi = hud.AddComponent<BaseUiController>();
 		Set(baseUi, "m_scanPanels", false);

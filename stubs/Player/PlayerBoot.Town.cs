@@ -144,6 +144,7 @@ public static partial class PlayerBoot
 		Set(dynamic, "m_skillPanelPackPath", Pack("Prefabs/UI/Packs/SkillPack", "SkillPanel", typeof(SkillPanelController)));
 		Set(dynamic, "m_friendListPanelPackPath", Pack("Prefabs/UI/Packs/FriendListPack", "FriendsPanel", typeof(FriendListController), "FriendSearchPanel", typeof(FriendSearchController),
 			"SearchFriendInfoPanel", typeof(SearchFriendInfoController), "TownFriendInfoPanel", typeof(TownFriendInfoController), "ArenaFriendInfoPanel", typeof(OtherFriendsPanelController)));
+		Hud(info, scenePanels);
 		// the friend view: the main camera's temp view and the plane a friend's model stands on
 		Link(Camera.main.gameObject.AddComponent<TempViewCamCtrler>(), 1);
 		new GameObject("FriendModelPlane").tag = "FriendModelPlane";

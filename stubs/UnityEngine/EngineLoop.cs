@@ -270,6 +270,7 @@ namespace UnityEngine
 				if (y is IEnumerator && !(y is CustomYieldInstruction)) { co.m_stack.Push((IEnumerator)y); continue; }
 				co.m_waitFor = y;
 				co.m_frame = Time.frameCount;
+				if (y is WaitForEndOfFrame) { s_coroutines.Remove(co); s_coroutines.Add(co); }	// the frame's end resumes its waits in the order of their yields
 				if (y is WaitForSeconds) { co.m_wait = Coroutine.Wait.Seconds; co.m_resumeTime = Time.time + ((WaitForSeconds)y).m_seconds; }
 				else if (y is WaitForEndOfFrame) co.m_wait = Coroutine.Wait.EndOfFrame;
 				else if (y is WaitForFixedUpdate) co.m_wait = Coroutine.Wait.Fixed;

@@ -150,4 +150,16 @@ public class InventoryTests
 		TownTests.Press(inven, "CloseBtn");
 		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel.name != "InventoryPanel", 60));
 	}
+
+	// The hero view beside the worn items: the sword put on shows its bonus by the stats (attack +10, speed +1).
+	[Fact]
+	public void TheHeroViewShowsTheWornSwordsBonus()
+	{
+		UserInfoSystem user = TownTests.InTown("inven-stats", "Stella");
+		InventoryCtrler inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
+		System.Func<string, string> shown = stat => inven.transform.Find("HeroStat/Hero" + stat + "Text").GetComponent<SpriteText>().Text;
+		Assert.True(EngineLoop.RunUntil(() => shown("AttackPoint") == "9" && shown("AddAttackPoint") == "+ 0" && shown("AddAttackSpeed") == "+ 0", 30), Device.Screen());
+		Tap(inven, user.user.reactor.itemMgr.GetInvenFromItemCode(1001).iid, "m_equipBtn");
+		Assert.True(EngineLoop.RunUntil(() => shown("AddAttackPoint") == "+10" && shown("AddAttackSpeed") == "+1", 300), Device.Screen());
+	}
 }

@@ -232,4 +232,23 @@ public class MissionTests
 		Assert.Equal(0, ItemSession.Server(s => me.Chars[0].LogIdx));					// the mission's log closed, not cleared
 		Assert.Equal(StageMissionState.Open, ItemSession.Server(s => me.Chars[0].Missions[mCode]));
 	}
+
+	// The HUD shows the helper (Mina: her name, level and full HP bar); the clear's experience moves the town's exp bar.
+	[Fact]
+	public void TheHudShowsTheHelperAndTheClearMovesTheTownsExpBar()
+	{
+		TownTests.InTown("msn-hud", "Huda", 5, before: Opened(101));
+		System.Func<float> exp = () => Object.FindObjectOfType<HeroExpGage>().GetComponent<UIProgressBar>().Value;
+		float before = exp();
+		StartFromList(1, 1, "Mina");
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("msn-hud"));
+		FriendInfoPanelController helper = Object.FindObjectOfType<FriendInfoPanelController>();
+		Assert.True(EngineLoop.RunUntil(() => helper.transform.Find("m_charName").GetComponent<SpriteText>().Text == "Mina", 30), Device.Screen());
+		Assert.Equal(("Lv. 5", 1f), (helper.transform.Find("m_charLevel").GetComponent<SpriteText>().Text, helper.transform.Find("m_lifeGauge").GetComponent<UIProgressBar>().Value));
+		CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(7f, 0f, 0f), 1f);
+		foreach (NpcInfo pig in Popped()) Beat(pig);
+		Won(me, 101);
+		Player.Press("UIManager/MissionClear/MissionClearController/m_OKBtn");
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<HeroExpGage>() != null && exp() > before, 600), before + "\n" + Device.Screen());
+	}
 }
