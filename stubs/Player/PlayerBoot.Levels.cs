@@ -163,8 +163,8 @@ public static partial class PlayerBoot
 		GameObject torches = Placed(main.gameObject, "Torches", Vector3.zero);
 		for (int i = 0; i < 4; i++)
 		{
-			Prop(Placed(props, "Tree" + i, new Vector3(i * 10f - 5f, 0f, 8f))).SetActive(true);
-			Placed(torches, "Torch" + i, new Vector3(i * 10f - 5f, 1f, 6f)).AddComponent<ParticleSystem>().gameObject.SetActive(true);
+			Prop(Placed(props, "Tree" + i, new Vector3(i * 14f - 5f, 0f, 8f))).SetActive(true);
+			Placed(torches, "Torch" + i, new Vector3(i * 14f - 5f, 1f, 6f)).AddComponent<ParticleSystem>().gameObject.SetActive(true);
 		}
 		GameObject flag = Placed(props, "Banner", new Vector3(0f, 0f, 6f));	// the camp's banner, waving, its cloth from the scene item pack
 		SkinnedMeshRenderer cloth = flag.AddComponent<SkinnedMeshRenderer>();

@@ -51,6 +51,7 @@ namespace UnityEngine
 				RunInvokes();
 				bool ioWait = ResumeCoroutines(Coroutine.Wait.Frame);
 				ForEachBehaviour(mb => { if (mb.m_started) CallMethod(mb, "LateUpdate", null, false); });
+				RenderCameras();
 				ResumeCoroutines(Coroutine.Wait.EndOfFrame);
 				ProcessDestroyQueue();
 				Input.EndFrame();
@@ -70,6 +71,27 @@ namespace UnityEngine
 			GUILayout.s_tap = tap;
 			ForEachBehaviour(mb => { GUILayout.s_owner = mb.gameObject; CallMethod(mb, "OnGUI", null, false); });
 			GUILayout.s_owner = GUILayout.s_tapOwner = null;
+		}
+
+		// Each enabled camera's render: nothing is drawn, but its image effects (behaviours with OnRenderImage) pass the screen's image on, in their order.
+		static void RenderCameras()
+		{
+			foreach (GameObject go in SceneObjects())
+			{
+				Camera cam = go.m_destroyed || !go.activeInHierarchy ? null : go.GetComponent<Camera>();
+				if (cam == null || !cam.enabled) continue;
+				RenderTexture image = RenderTexture.GetTemporary(Screen.width, Screen.height, 24);
+				foreach (Component c in go.m_components.ToArray())
+				{
+					MonoBehaviour mb = c as MonoBehaviour;
+					MethodInfo render = mb != null && mb.m_started && mb.isActiveAndEnabled ? mb.GetType().GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
+					if (render == null) continue;
+					RenderTexture next = RenderTexture.GetTemporary(Screen.width, Screen.height, 24);
+					try { render.Invoke(mb, new object[] { image, next }); }
+					catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+					image = next;
+				}
+			}
 		}
 
 		// Destroys every object and sets the clock back to 0 (for tests).

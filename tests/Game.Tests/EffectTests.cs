@@ -49,4 +49,28 @@ public class EffectTests
 		Assert.True(flash != null);
 		Assert.True(EngineLoop.RunUntil(() => flash == null, 3));
 	}
+
+	// A level's art as its scene held it: the sky turns, the ground takes the colour of the light probe it lies by, the camera's post pass takes each
+	// frame's image, the props and torches beyond the cells about the PC are hidden; in town the pond's water flows and the windmill's blades turn.
+	[Fact]
+	public void ALevelsArtMovesAndIsLit()
+	{
+		MissionTests.Play("art-level", 101);
+		Transform sky = GameObject.Find("Sky").transform;
+		Quaternion turned = sky.rotation;
+		EngineLoop.Run(30);
+		Assert.NotEqual(turned, sky.rotation);
+		Color lit = GameObject.Find("Ground").renderer.material.GetColor("_PLightColor");	// the first probe's (0.8, 0.7, 0.5) by the start
+		Assert.Equal((0.8f, 0.7f, 0.5f), ((float)System.Math.Round(lit.r, 3), (float)System.Math.Round(lit.g, 3), (float)System.Math.Round(lit.b, 3)));
+		Assert.NotNull(Camera.main.GetComponent<AMO_PostProcess_Base>().postMaterial.GetTexture("_MainTex"));
+		Assert.Equal((true, false), (GameObject.Find("Tree2").renderer.enabled, GameObject.Find("Tree3").renderer.enabled));
+		Assert.Equal((true, false), (GameObject.Find("Torch2").GetComponent<ParticleSystem>().isPlaying, GameObject.Find("Torch3").GetComponent<ParticleSystem>().isPlaying));
+		TownTests.InTown("art-town", "Artie", 1);
+		Material water = GameObject.Find("Pond").renderer.material;
+		Vector2 flow = water.GetTextureOffset("_MainTex");
+		float blades = GameObject.Find("Blades").transform.localEulerAngles.z;
+		EngineLoop.Run(10);
+		Assert.NotEqual(flow, water.GetTextureOffset("_MainTex"));
+		Assert.NotEqual(blades, GameObject.Find("Blades").transform.localEulerAngles.z);
+	}
 }
