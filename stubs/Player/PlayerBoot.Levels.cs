@@ -47,7 +47,11 @@ public static partial class PlayerBoot
 		case "107":	// Hidden Shrine: a fire trap on the shrine's side path, its camera looking back at the hero; the shrine's swirl on the camera
 			TrapTrigger trap = Trigger<TrapTrigger>(main, "FireTrapTrigger", new Vector3(5f, 0f, -8f), false);
 			GameObject fire = Placed(trap.gameObject, "FireTrap", new Vector3(5f, 0f, -8f));
-			Placed(fire, "Flame", new Vector3(5f, 0.5f, -8f)).AddComponent<ParticleEmitter>().gameObject.SetActive(true);
+			GameObject flame = Placed(fire, "Flame", new Vector3(5f, 0.5f, -8f));	// its flames: particles that keep their effect while they are drawn
+			flame.AddComponent<ParticleEmitter>();
+			flame.AddComponent<ParticleRenderer>();
+			flame.AddComponent<ComplexParticleEffect>();
+			flame.SetActive(true);
 			Placed(fire, "FlameLight", new Vector3(5f, 1f, -8f)).AddComponent<Light>().gameObject.SetActive(true);
 			Set(trap, "m_Trap", fire.AddComponent<FireTrap>());
 			fire.SetActive(true);
