@@ -16,7 +16,7 @@ public static partial class PlayerBoot
 	{
 		PickingMovableSceneMain main = Object.FindObjectOfType<PickingMovableSceneMain>();
 		if (main == null) return;
-		Dressed();
+		Dressed(name == "06_Arena" ? "Arena/ui_arena" : name == "Jalvizo_chapter4_tutorial" ? "Tutorial/ui_tutorial" : "Mission/ui_mission");
 		Art(main, name);
 		GameUIManager ui = Object.FindObjectOfType<GameUIManager>();	// the talk balloon the level's characters speak in
 		Set(ui, "m_talkBaloon_filePath", Balloon("Prefabs/UI/Common/TalkBaloon"));
@@ -215,8 +215,8 @@ public static partial class PlayerBoot
 	}
 
 	// The prefabs dressed from the packs: each job's body (and its shadow) and base arm from the PC pack, the shadow's material and the coins from the
-	// shared pack, a HUD's backing from the UI pack.
-	static void Dressed()
+	// shared pack, a level HUD's backing from its scene's UI pack (the sprite sheet given).
+	static void Dressed(string sheet)
 	{
 		for (int job = 1; job <= 4; job++)
 		{
@@ -250,13 +250,13 @@ public static partial class PlayerBoot
 			Set(coin.AddComponent<ShareMeshSync>(), "m_resourceName", "Assets/Resources/Data/Common/Model/FBX_Model/Item/Coin.FBX");
 			Set(coin.AddComponent<ShareMaterialSync>(), "m_materialName", "Assets/Resources/Data/Common/Model/FBX_Model/Item/Materials/Coin.mat");
 		}
-		InfoPanelController info = Object.FindObjectOfType<InfoPanelController>();	// the mission HUD's backing, its material from the mission's UI pack
+		InfoPanelController info = Object.FindObjectOfType<InfoPanelController>();	// the level HUD's backing
 		if (info != null && info.transform.Find("Back") == null)
 		{
 			GameObject back = Child(info.gameObject, "Back", typeof(SimpleSprite), false).gameObject;
 			if (back.renderer == null) back.AddComponent<MeshRenderer>();
 			back.renderer.sharedMaterial = null;
-			Set(back.AddComponent<UICustomMaterialSync>(), "m_materialName", "Assets/Resources/Textures/UI/Mission/ui_mission.mat");
+			Set(back.AddComponent<UICustomMaterialSync>(), "m_materialName", "Assets/Resources/Textures/UI/" + sheet + ".mat");
 		}
 	}
 }
