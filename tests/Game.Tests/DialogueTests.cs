@@ -71,18 +71,12 @@ public class DialogueTests
 			Vector3 way = (new Vector3(2f, 0f, -6f) - pc.transform.position).normalized;
 			Device.Drag(new Vector2(200f, 200f), new Vector2(200f + way.x * 100f, 200f + way.z * 100f), 3);
 		}
-		Assert.Equal("숲은 위험해. 조심해.", Balloon(pc));
+		Assert.Contains("PC_1(Clone)'s TalkBaloon(Clone)/Bubble  UIStateToggleBtn state 0  \"숲은 위험해. 조심해.\"", Device.Screen());
 		Assert.False(SystemManager.Instance.PcControlEnable);
-		Assert.True(EngineLoop.RunUntil(() => Balloon(pc) == "내가 길을 열겠어!", 300));
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("TalkBaloon(Clone)/Bubble  UIStateToggleBtn state 0  \"내가 길을 열겠어!\""), 300));
 		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.PcControlEnable, 300));
 		MissionTests.Play("talk-merchant", 206);
 		CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(5f, 0f, 2f), 0.8f);
-		Assert.True(EngineLoop.RunUntil(() => Balloon(GameObject.Find("Merchant").transform) == "도와주세요! 돼지들이 길을 막았어요!", 60));
-	}
-
-	static string Balloon(Component speaker)
-	{
-		TalkBaloon balloon = speaker.GetComponentInChildren<TalkBaloon>();
-		return balloon == null || balloon.isPassLifeTime ? null : balloon.GetComponentInChildren<UIStateToggleBtn>().Text;
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("Merchant's TalkBaloon(Clone)/Bubble  UIStateToggleBtn state 0  \"도와주세요! 돼지들이 길을 막았어요!\""), 60), Device.Screen());
 	}
 }
