@@ -16,7 +16,7 @@ public static partial class PlayerBoot
 	{
 		PickingMovableSceneMain main = Object.FindObjectOfType<PickingMovableSceneMain>();
 		if (main == null) return;
-		Dressed();
+		Dressed(name == "06_Arena" ? "Arena/ui_arena" : name == "Jalvizo_chapter4_tutorial" ? "Tutorial/ui_tutorial" : "Mission/ui_mission");
 		Art(main, name);
 		GameUIManager ui = Object.FindObjectOfType<GameUIManager>();	// the talk balloon the level's characters speak in
 		Set(ui, "m_talkBaloon_filePath", Balloon("Prefabs/UI/Common/TalkBaloon"));
@@ -47,7 +47,11 @@ public static partial class PlayerBoot
 		case "107":	// Hidden Shrine: a fire trap on the shrine's side path, its camera looking back at the hero; the shrine's swirl on the camera
 			TrapTrigger trap = Trigger<TrapTrigger>(main, "FireTrapTrigger", new Vector3(5f, 0f, -8f), false);
 			GameObject fire = Placed(trap.gameObject, "FireTrap", new Vector3(5f, 0f, -8f));
-			Placed(fire, "Flame", new Vector3(5f, 0.5f, -8f)).AddComponent<ParticleEmitter>().gameObject.SetActive(true);
+			GameObject flame = Placed(fire, "Flame", new Vector3(5f, 0.5f, -8f));	// its flames: particles that keep their effect while they are drawn
+			flame.AddComponent<ParticleEmitter>();
+			flame.AddComponent<ParticleRenderer>();
+			flame.AddComponent<ComplexParticleEffect>();
+			flame.SetActive(true);
 			Placed(fire, "FlameLight", new Vector3(5f, 1f, -8f)).AddComponent<Light>().gameObject.SetActive(true);
 			Set(trap, "m_Trap", fire.AddComponent<FireTrap>());
 			fire.SetActive(true);
@@ -163,8 +167,8 @@ public static partial class PlayerBoot
 		GameObject torches = Placed(main.gameObject, "Torches", Vector3.zero);
 		for (int i = 0; i < 4; i++)
 		{
-			Prop(Placed(props, "Tree" + i, new Vector3(i * 10f - 5f, 0f, 8f))).SetActive(true);
-			Placed(torches, "Torch" + i, new Vector3(i * 10f - 5f, 1f, 6f)).AddComponent<ParticleSystem>().gameObject.SetActive(true);
+			Prop(Placed(props, "Tree" + i, new Vector3(i * 14f - 5f, 0f, 8f))).SetActive(true);
+			Placed(torches, "Torch" + i, new Vector3(i * 14f - 5f, 1f, 6f)).AddComponent<ParticleSystem>().gameObject.SetActive(true);
 		}
 		GameObject flag = Placed(props, "Banner", new Vector3(0f, 0f, 6f));	// the camp's banner, waving, its cloth from the scene item pack
 		SkinnedMeshRenderer cloth = flag.AddComponent<SkinnedMeshRenderer>();
@@ -211,8 +215,8 @@ public static partial class PlayerBoot
 	}
 
 	// The prefabs dressed from the packs: each job's body (and its shadow) and base arm from the PC pack, the shadow's material and the coins from the
-	// shared pack, a HUD's backing from the UI pack.
-	static void Dressed()
+	// shared pack, a level HUD's backing from its scene's UI pack (the sprite sheet given).
+	static void Dressed(string sheet)
 	{
 		for (int job = 1; job <= 4; job++)
 		{
@@ -246,13 +250,13 @@ public static partial class PlayerBoot
 			Set(coin.AddComponent<ShareMeshSync>(), "m_resourceName", "Assets/Resources/Data/Common/Model/FBX_Model/Item/Coin.FBX");
 			Set(coin.AddComponent<ShareMaterialSync>(), "m_materialName", "Assets/Resources/Data/Common/Model/FBX_Model/Item/Materials/Coin.mat");
 		}
-		InfoPanelController info = Object.FindObjectOfType<InfoPanelController>();	// the mission HUD's backing, its material from the mission's UI pack
+		InfoPanelController info = Object.FindObjectOfType<InfoPanelController>();	// the level HUD's backing
 		if (info != null && info.transform.Find("Back") == null)
 		{
 			GameObject back = Child(info.gameObject, "Back", typeof(SimpleSprite), false).gameObject;
 			if (back.renderer == null) back.AddComponent<MeshRenderer>();
 			back.renderer.sharedMaterial = null;
-			Set(back.AddComponent<UICustomMaterialSync>(), "m_materialName", "Assets/Resources/Textures/UI/Mission/ui_mission.mat");
+			Set(back.AddComponent<UICustomMaterialSync>(), "m_materialName", "Assets/Resources/Textures/UI/" + sheet + ".mat");
 		}
 	}
 }
