@@ -239,7 +239,7 @@ public static partial class PlayerBoot
 			model.AddComponent<MeshRenderer>();
 			Set(model.AddComponent<ItemMeshSync>(), "m_resourceName", PcModels + p[2] + p[3] + ".FBX");
 			Set(model.AddComponent<ItemMaterialSync>(), "m_materialName", PcModels + p[2] + "Materials/" + p[4] + ".mat");
-			Set(arm.GetComponent<Weapon>(), "m_weaponMatName", p[4]);
+			if (arm.GetComponent<Weapon>() is WeaponExt ext) Set(ext, "m_weaponMatName", p[4]);	// a gun's or a staff's arm keeps its own
 		}
 		for (int i = 1; i <= 3; i++)	// a coin's model and material, shared by every level
 		{
