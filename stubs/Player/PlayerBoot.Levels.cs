@@ -1,4 +1,4 @@
-// The levels' placed triggers with what they drive (off the way the rules' parts lie, on the left of it), the level art and the cameras' effects,
+// The levels' placed triggers with what they drive (most beside the way the rules' parts lie), the level art and the cameras' effects,
 // and the pack sync components on the objects dressed from the packs (their Start syncs in package mode only), as the scenes and prefabs held them.
 using UnityEngine;
 

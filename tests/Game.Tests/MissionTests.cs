@@ -233,7 +233,7 @@ public class MissionTests
 		Assert.Equal(StageMissionState.Open, ItemSession.Server(s => me.Chars[0].Missions[mCode]));
 	}
 
-	// The levels' triggers, each sprung by the PC walking into it on the left of the way: Lord Hill's rocks fall, Dug Field's zeppelin drops its two
+	// The levels' triggers, each sprung by the PC walking into it beside the way: Lord Hill's rocks fall, Dug Field's zeppelin drops its two
 	// pigs, Stone Gate's gate shuts on an ambush of two pigs, Hidden Shrine's fire trap (past its cutscene) burns the PC and turns the camera to it.
 	[Fact]
 	public void ALevelsTriggersSpringWhenThePcWalksIntoThem()
