@@ -47,7 +47,7 @@ namespace GameServer
 			ch.Stamina -= cost;
 			ch.LogIdx = State.NextLog++;
 			ch.LogMission = req.mCode;
-			Character f = req.friend_cIdx > 0 ? c.User.Friends.Select(State.Account).SelectMany(a => a.Chars).FirstOrDefault(o => o.CIdx == req.friend_cIdx) : Helper(c.User, req.friend_cIdx == BaseFriendListPanel.c_cIdx_randomFriend ? ch.Level : 0);
+			Character f = req.friend_cIdx > 0 ? c.User.Friends.Select(State.Account).SelectMany(a => a.Chars).FirstOrDefault(o => o.CIdx == req.friend_cIdx) : Helper(c.User, req.friend_cIdx == 0 ? ch.Level : 0);
 			return new[] { new RecvMissionStartData
 			{
 				uIdx = c.User.UIdx, nick = ch.Nick, job = ch.Job, exp = ch.Exp, level = ch.Level, stamina = ch.Stamina, staminaMax = State.StaminaMax,
@@ -163,12 +163,13 @@ namespace GameServer
 			return new[] { new RecvSkillUpData { dbCash = balance } };
 		}
 
-		// The helper list's random entry (-1: a stranger of the player's level or below, when there is one) and its recommended ones: another player's character, picked at random.
+		// The helper list's random entry (friend_cIdx 0: a stranger of the lowest level up to the player's, when there is one) and its recommended ones: another player's
+		// character, picked at random.
 		private Character Helper(Account a, int level)
 		{
 			Character[] others = State.Accounts.Where(o => o != a && !o.Left).SelectMany(o => o.Chars).ToArray();
 			Character[] strangers = others.Where(o => !a.Friends.Contains(o.UIdx) && o.Level <= level).ToArray();
-			others = strangers.Length > 0 ? strangers : others;
+			others = strangers.Length > 0 ? strangers.Where(o => o.Level == strangers.Min(m => m.Level)).ToArray() : others;
 			return others.Length == 0 ? null : others[m_random.Next(others.Length)];
 		}
 

@@ -78,7 +78,7 @@ namespace GameServer
 			Account(joon.UIdx).ArenaPoint = Account(joon.UIdx).ArenaScore = 80;
 			Item sword = AddItem(Account(mina.UIdx), 1001, 1);		// Mina's sword evolving, whose help she asks of each new Kakao player (HelpMail)
 			Account(mina.UIdx).Evolutions.Add(new Evolution { Idx = NextEvol++, Iid = sword.Iid, Rate = Catalog[1001][3] });
-			// A player who is no one's friend, at level 1: the helper list's random entry for a new player (a stranger of his level)
+			// A player who is no one's friend, at level 1: the helper list's random entry for a new player (the least-levelled stranger)
 			Character bora = NewAccount("seed-bora", 0).AddChar(this, "Bora", 3, 1);
 			bora.Tut = 1006;
 			bora.Skills[JobSkills[3][0]] = 1;

@@ -234,7 +234,7 @@ public class TutorialTests
 		Assert.False(SystemManager.Instance.tutorialManager.InTutorialMode);
 	}
 
-	// Resurrection (8-…) at the first death in a mission: after the expedition (703, level 4), the black furnace's boss rush entered with the random helper (a stranger of his level or below),
+	// Resurrection (8-…) at the first death in a mission: after the expedition (703, level 4), the black furnace's boss rush entered with the random helper (a stranger of his level or lower),
 	// the player standing by its boss until he falls; the fail panel's resurrect button framed (the town button refuses the tap), its press brings him
 	// back free, and the server stores that he died once, its tutorial state kept.
 	[Fact]
