@@ -27,7 +27,7 @@ namespace GameServer
 		};
 		public static readonly int[] SkillCodes = { 101, 102, 1201, 1202, 1203, 1204, 1205, 1206 };	// the common strike, fireball, and the stat passives (attack, defence, HP, MP, critical damage and rate up)
 		// Each job's own active skills (Resources/Xml/SkillList.xml), learned in the skill panel from level 0: job -> codes.
-		public static readonly Dictionary<int, int[]> JobSkills = new Dictionary<int, int[]> { { 1, new[] { 1101, 1102 } }, { 2, new[] { 2101 } }, { 3, new[] { 3101 } }, { 4, new int[0] } };
+		public static readonly Dictionary<int, int[]> JobSkills = new Dictionary<int, int[]> { { 1, new[] { 1101, 1102, 1103 } }, { 2, new[] { 2101, 2102, 2103, 2104 } }, { 3, new[] { 3101, 3102, 3103, 3104 } }, { 4, new int[0] } };
 		public static bool Passive(int code) { return code == SkillCodes[1] || code / 100 == 12; }
 
 		// The constants the "Where" answer hands the client, used by the handlers too.

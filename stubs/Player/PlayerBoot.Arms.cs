@@ -41,6 +41,7 @@ public static partial class PlayerBoot
 		Arm(arm, job == 2 ? (enemy ? typeof(EnemyPairPistol) : typeof(PairPistol)) : job == 3 ? typeof(Staff) : null);
 		if (job == 2) Pistols(arm.GetComponent<Pistol>());
 		if (job == 3) arm.GetComponent<Staff>().spawnPoint = Child(arm, "SpawnPoint", typeof(Transform), true).transform;
+		if (job >= 2) Set(arm.GetComponent<Weapon>(), "m_EffectAtttach", new Transform[] { Child(arm, "EffectAttach", typeof(Transform), true).transform });	// where a skill's shot or wave shows
 		return name;
 	}
 
@@ -68,5 +69,67 @@ public static partial class PlayerBoot
 		MissionItemIconManager items = Child<MissionItemIconManager>(ui, "ItemIconManager");
 		Set(items, "m_skillIconMgr", skillIcons);
 		for (int i = 0; i < 3; i++) Button(Child<UIIconSlot>(items.gameObject, "Slot" + i), items, "OnIconClick_" + (i + 1));
+	}
+
+	// The class of a job skill the first skills' switch leaves: the fighter's wheelwind; the hunter's dynamite, ice acorn and nuclear missile; the mage's nova, power staff and explosion.
+	static System.Type ArmSkillClass(int code)
+	{
+		switch (code)
+		{
+			case 1103: return typeof(WheelwindSkill);
+			case 2102: return typeof(DynamiteSkill);
+			case 2103: return typeof(IceAcorn);
+			case 2104: return typeof(NuclearMissile);
+			case 3102: return typeof(NovaSkill);
+			case 3103: return typeof(PowerStaffSkill);
+			case 3104: return typeof(ExplosionSkill);
+		}
+		return null;
+	}
+
+	// Their clips (the job's own names: the fighter's JA_, the hunter's RA_, the mage's AN_), reach, and the bomb or bullet each throws with the effects it shows.
+	static void ArmSkillValues(BaseSkill skill, int code)
+	{
+		string path = "Data/Common/Prefabs/Effect/Skill_" + code.ToString("0000");
+		switch (code)
+		{
+			case 1103:	// a spin carrying him ahead, knocking back all around
+				Set(skill, "m_aniID", CHAR_ANI_INDEX.JA_SKILL_HARDBATTER);
+				Set(skill, "m_range", 4f);
+				break;
+			case 2102:	// a stick of dynamite from his left hand, bursting where it lands
+				Set(skill, "m_aniID", CHAR_ANI_INDEX.RA_SKILL_THUNDERATTACK);
+				Set(skill, "m_attackableRange", 4f);
+				Set(skill, "m_effactableRange", 3f);
+				Set(skill, "m_aniEffectPaths", new string[] { Effect("Data/Common/Prefabs/Effect/Explode") });
+				Set(skill, "m_bomb", Thrown<Bomb>("Data/Common/Prefabs/Char/Skill/Bomb/Dynamite"));
+				break;
+			case 2103:	// an acorn of ice whose burst slows the foes around
+			case 2104:	// a missile that stuns what it hits
+				Set(skill, "m_aniID", CHAR_ANI_INDEX.RA_SKILL_PAINSHOT);
+				Set(skill, "m_attackableRange", 6f);
+				Set(skill, "m_bulletMoveTime", 0.3f);
+				Set(skill, "m_aniEffectPaths", new string[] { Effect(path), Effect(path + "_Fire") });	// its hit, then its shot at the gun
+				Set(skill, "m_bullet", code == 2103 ? Thrown<IceAcornBullet>("Data/Common/Prefabs/Char/Skill/Bullet/IceAcorn") : Thrown<NuclearBullet>("Data/Common/Prefabs/Char/Skill/Bullet/Nuclear"));
+				break;
+			case 3102:	// a ring of force about his chest
+			case 3103:	// the staff struck on the ground, lifting the foes around
+			case 3104:	// a blast about him, stunning the foes around
+				Set(skill, "m_aniID", code == 3102 ? CHAR_ANI_INDEX.AN_SKILL_01 : CHAR_ANI_INDEX.AN_SKILL_03);
+				Set(skill, "m_range", 4f);
+				if (code == 3102) break;
+				GameObject wave = Resources.Load(path + "_Wave") as GameObject;	// its animated wave where the staff strikes
+				if (wave.GetComponent<AniEffect>() == null) { wave.AddComponent<Animation>(); wave.AddComponent<AniEffect>(); }
+				Set(skill, "m_aniEffectPaths", new string[] { path + "_Wave" });
+				break;
+		}
+	}
+
+	// A thrown thing's prefab (a bomb, a skill's bullet): blank, with its collider and class.
+	static GameObject Thrown<T>(string path) where T : Component
+	{
+		GameObject go = Resources.Load(path) as GameObject;
+		if (go.GetComponent<T>() == null) { go.AddComponent<MeshRenderer>(); go.AddComponent<SphereCollider>(); go.AddComponent<T>(); }
+		return go;
 	}
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 public static partial class PlayerBoot
 {
 	// The skills a prefab is made for: the common strike and passive, then each job's own (Resources/Xml/SkillList.xml; code / 1000 is the job).
-	static readonly int[] SkillCodes = { 101, 102, 1101, 1102, 2101, 3101 };
+	static readonly int[] SkillCodes = { 101, 102, 1101, 1102, 1103, 2101, 2102, 2103, 2104, 3101, 3102, 3103, 3104 };
 
 	// The class each skill's prefab holds: the fighter's rush (a dash) and power swing (all around him), the hunter's acorn bomb, the mage's fire shot (a bullet).
 	static System.Type SkillClass(int code)
@@ -17,7 +17,7 @@ public static partial class PlayerBoot
 			case 2101: return typeof(AcornBomb);
 			case 3101: return typeof(FireShotSkill);
 		}
-		return typeof(BaseSkill);
+		return ArmSkillClass(code) ?? typeof(BaseSkill);	// the others' (PlayerBoot.Arms.cs)
 	}
 
 	// A skill class's own inspector values: its clip (the job's CHAR_ANI_INDEX name), reach, and the bullet or bomb it throws with the effect that shows where it lands.
@@ -49,6 +49,9 @@ public static partial class PlayerBoot
 				GameObject bullet = Resources.Load("Data/Common/Prefabs/Char/Skill/Bullet/FireShot") as GameObject;
 				if (bullet.GetComponent<SkillBullet>() == null) { bullet.AddComponent<SphereCollider>(); bullet.AddComponent<FireshotBullet>(); }
 				Set(skill, "m_bullet", bullet);
+				break;
+			default:
+				ArmSkillValues(skill, code);	// PlayerBoot.Arms.cs
 				break;
 		}
 	}

@@ -81,14 +81,13 @@ public class CombatTests
 		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain, 300));
 	}
 
-	// A player of the job given in town (level 5, a friend of his level), his job's own skills (or those given) learned in the skill NPC's panel for leaf, the panel closed, the rescue mission started.
-	static PcInfo Learned(string uid, int job, params int[] codes)
+	// A player of the job and level given in town (a friend of his level), his job's skills given learned in the skill NPC's panel for leaf, the panel closed, the forest's first mission started.
+	static PcInfo Learned(string uid, int job, int level, params int[] codes)
 	{
-		TownTests.InTown(uid, "Job" + job, 5, false, "Pal" + job, a => { a.Chars[0].Job = job; a.Chars[0].NewSkills(); });
+		TownTests.InTown(uid, "Job" + job, level, false, "Pal" + job, a => { a.Chars[0].Job = job; a.Chars[0].NewSkills(); });
 		SkillPanel();
 		int[] own = GameServer.ServerState.JobSkills[job];
 		Assert.Equal(GameServer.ServerState.SkillCodes.Concat(own).OrderBy(c => c), Object.FindObjectsOfType<SkillListItem>().Select(r => r.SkillCode).OrderBy(c => c));	// the common ones and his job's
-		codes = codes.Length == 0 ? own : codes;
 		foreach (int code in codes)
 			Learn(uid, code);
 		Player.Press("UIManager/SkillPanel/SkillPanelController/m_closeButton");
@@ -117,6 +116,13 @@ public class CombatTests
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return Enumerable.Range(0, skills.GetActiveSkillCount()).Select(skills.GetActiveSkillInfo).Concat(Enumerable.Range(0, skills.GetPassiveSkillCount()).Select(skills.GetPassiveSkillInfo)).Any(i => i.code == code && i.level == 1); }, 300));
 	}
 
+	// Runs until the HUD's skill slot given takes a tap again (the skill before it over).
+	static void Ready(int slot)
+	{
+		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("SkillIconManager").transform.Find("Slot" + slot).GetComponent<UIIconSlot>().controlIsEnabled
+			&& !SystemManager.Instance.userInfo.user.actorCtrler.aniStateController.IsSkillAniRunning(), 300));
+	}
+
 	static NpcInfo[] Pigs(PcInfo pc)
 	{
 		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);		// into the pop trigger
@@ -126,11 +132,11 @@ public class CombatTests
 		return pigs;
 	}
 
-	// A fighter's rush (a dash) carries him ahead; his power swing hits both pigs around him.
+	// A fighter's rush (a dash) carries him ahead; his power swing hits both pigs around him; his wheelwind (another fighter's) spins him ahead, knocking back the pigs it hits.
 	[Fact]
 	public void AFightersRushDashesHimAheadAndHisSwingHitsAllAround()
 	{
-		PcInfo pc = Learned("cmb-fighter", 1);
+		PcInfo pc = Learned("cmb-fighter", 1, 5, 1101, 1102);
 		Assert.IsType<DashSkill>(pc.reactor.activeSkilManager.FindSkill(1));
 		Vector3 from = pc.transform.position;
 		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
@@ -140,26 +146,60 @@ public class CombatTests
 		float[] hp = pigs.Select(p => p.parameter.curHP).ToArray();
 		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot2"));
 		Assert.True(EngineLoop.RunUntil(() => pigs[0].parameter.curHP < hp[0] && pigs[1].parameter.curHP < hp[1], 30));
+
+		pc = Learned("cmb-wheel", 1, 3, 1103);
+		Assert.IsType<WheelwindSkill>(pc.reactor.activeSkilManager.FindSkill(1));
+		pigs = Pigs(pc);
+		hp = pigs.Select(p => p.parameter.curHP).ToArray();
+		from = pc.transform.position;
+		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
+		Assert.True(EngineLoop.RunUntil(() => pigs.Any(p => p.parameter.curHP < hp[System.Array.IndexOf(pigs, p)] && p.GetComponent<knockback>() != null), 30));
+		Assert.True(EngineLoop.RunUntil(() => Vector3.Distance(from, pc.transform.position) > 3f, 60));	// carried ahead
 	}
 
-	// A hunter's acorn bomb flies to the pigs and bursts on both.
+	// A hunter's acorn bomb flies to the pigs and bursts on both; so does his dynamite, thrown from his left hand.
 	[Fact]
 	public void AHuntersBombBurstsOnThePigsAroundWhereItLands()
 	{
-		PcInfo pc = Learned("cmb-hunter", 2);
+		PcInfo pc = Learned("cmb-hunter", 2, 5, 2101, 2102);
 		Assert.IsType<AcornBomb>(pc.reactor.activeSkilManager.FindSkill(1));
+		Assert.IsType<DynamiteSkill>(pc.reactor.activeSkilManager.FindSkill(2));
 		NpcInfo[] pigs = Pigs(pc);
-		float[] hp = pigs.Select(p => p.parameter.curHP).ToArray();
+		foreach (string slot in new[] { "Slot1", "Slot2" })
+		{
+			float[] hp = pigs.Select(p => p.parameter.curHP).ToArray();
+			Ready(slot[4] - '0');
+			int bombs = Object.FindObjectsOfType<Bomb>().Length;
+			Assert.Null(Device.Press("GameUIManager/SkillIconManager/" + slot));
+			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<Bomb>().Length > bombs, 10));
+			Assert.True(EngineLoop.RunUntil(() => pigs.All(p => p.parameter.curHP < hp[System.Array.IndexOf(pigs, p)] || !p.alive), 60));
+		}
+	}
+
+	// A hunter's nuclear missile stuns the pig it hits; his ice acorn slows the pigs around where it bursts.
+	[Fact]
+	public void AHuntersMissileStunsAndHisIceAcornSlows()
+	{
+		PcInfo pc = Learned("cmb-ice", 2, 3, 2103, 2104);
+		Assert.IsType<IceAcorn>(pc.reactor.activeSkilManager.FindSkill(1));
+		Assert.IsType<NuclearMissile>(pc.reactor.activeSkilManager.FindSkill(2));
+		NpcInfo[] pigs = Pigs(pc);
+		float speed = pigs[0].pathAgent.GetSpeed();
+		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot2"));
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<NuclearBullet>() != null, 10));
+		Assert.True(EngineLoop.RunUntil(() => pigs.Any(p => p.GetComponent<Stun>() != null), 60));
+		Ready(1);
 		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
-		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<Bomb>() != null, 10));
-		Assert.True(EngineLoop.RunUntil(() => pigs[0].parameter.curHP < hp[0] && pigs[1].parameter.curHP < hp[1], 60));
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<IceAcornBullet>() != null, 10));
+		Assert.True(EngineLoop.RunUntil(() => pigs.Any(p => p.GetComponent<IceSlowDown>() != null), 60));
+		Assert.Equal(speed * 0.5f, pigs.First(p => p.GetComponent<IceSlowDown>() != null).pathAgent.GetSpeed(), 3);		// at half its speed
 	}
 
 	// A mage's fire shot flies at a pig out of his reach, and hits it.
 	[Fact]
 	public void AMagesShotHitsAPigAtRange()
 	{
-		PcInfo pc = Learned("cmb-mage", 3);
+		PcInfo pc = Learned("cmb-mage", 3, 5, 3101);
 		Assert.IsType<FireShotSkill>(pc.reactor.activeSkilManager.FindSkill(1));
 		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);		// into the pop trigger
 		NpcInfo[] pigs = null;
@@ -169,6 +209,28 @@ public class CombatTests
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<FireshotBullet>() != null, 10));
 		Assert.True(EngineLoop.RunUntil(() => Shown(0).Length + Shown(3).Length > 0, 30));		// the player's number: his shot's hit
 		Assert.Contains(pigs, p => p.parameter.curHP < hp && Vector3.Distance(p.transform.position, pc.transform.position) > 3f);
+	}
+
+	// A mage's staff skills strike the pigs all around him: his power staff lifts them, his nova hits them all; his explosion stuns them.
+	[Fact]
+	public void AMagesStaffSkillsStrikeAllAround()
+	{
+		PcInfo pc = Learned("cmb-nova", 3, 3, 3102, 3103);
+		Assert.IsType<Staff>(pc.GetWeapon(0));
+		Assert.Equal(new[] { typeof(NovaSkill), typeof(PowerStaffSkill) }, new[] { 1, 2 }.Select(i => pc.reactor.activeSkilManager.FindSkill(i).GetType()));
+		NpcInfo[] pigs = Pigs(pc);
+		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot2"));
+		Assert.True(EngineLoop.RunUntil(() => pigs.Any(p => p.GetComponent<Rise>() != null), 60));
+		Ready(1);
+		float[] hp = pigs.Select(p => p.parameter.curHP).ToArray();
+		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
+		Assert.True(EngineLoop.RunUntil(() => pigs.All(p => p.parameter.curHP < hp[System.Array.IndexOf(pigs, p)] || hp[System.Array.IndexOf(pigs, p)] == 0), 60));	// each living pig hit
+
+		pc = Learned("cmb-blast", 3, 3, 3104);
+		Assert.IsType<ExplosionSkill>(pc.reactor.activeSkilManager.FindSkill(1));
+		pigs = Pigs(pc);
+		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
+		Assert.True(EngineLoop.RunUntil(() => pigs.All(p => p.GetComponent<Stun>() != null), 60));
 	}
 
 	// The helper and the arena's enemy PC fight with their own job's skills: Mina (a fighter) holds her rush and swing as the rescue level's helper, and uses them as the arena's enemy.
