@@ -70,8 +70,8 @@ namespace GameServer
 			Character joon = Seed("10003").AddChar(this, "Joon", 2, 8);
 			mina.Tut = joon.Tut = 1006;
 			foreach (Character seed in new[] { mina, joon })
-				foreach (int code in JobSkills[seed.Job])
-					seed.Skills[code] = 1;		// their own job's skills learned
+				foreach (int code in JobSkills[seed.Job].Take(2))
+					seed.Skills[code] = 1;		// their own job's first two skills learned (the mission HUD's slots after the common strike)
 			AddItem(Account(mina.UIdx), 1001, 1).EquipCIdx = mina.CIdx;
 			AddItem(Account(joon.UIdx), 1002, 1).EquipCIdx = joon.CIdx;
 			Account(mina.UIdx).ArenaPoint = 120;

@@ -30,7 +30,7 @@ public class ArenaTests
 		Assert.Equal(user.ticket, ItemSession.Server(s => me.Ticket));
 		ArenaEnemyPcInfo enemy = SystemManager.Instance.arenaData.enemyPcInfoList.Single();
 		Assert.NotEqual(user.uIdx, enemy.m_uIdx);
-		Assert.Equal(GameServer.ServerState.SkillCodes.Length + GameServer.ServerState.JobSkills[1].Length, enemy.m_skills.Count);		// Mina's: the common ones and her fighter's own
+		Assert.Equal(GameServer.ServerState.SkillCodes.Length + 2, enemy.m_skills.Count);		// Mina's: the common ones and her fighter's two
 	}
 
 	// The list's reward info popup (the player has arena points): its receive button mails the ranking reward, once.

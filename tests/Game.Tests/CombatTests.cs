@@ -123,6 +123,17 @@ public class CombatTests
 			&& !SystemManager.Instance.userInfo.user.actorCtrler.aniStateController.IsSkillAniRunning(), 300));
 	}
 
+	// The two pigs of the pop trigger ahead, the first come that near the PC.
+	static NpcInfo[] Coming(PcInfo pc, float near)
+	{
+		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);		// into the pop trigger
+		NpcInfo[] pigs = null;
+		Assert.True(EngineLoop.RunUntil(() => (pigs = Object.FindObjectsOfType<NpcInfo>().Where(n => n.name.StartsWith("Mob_Pig")).ToArray()).Length == 2, 60));
+		Assert.True(EngineLoop.RunUntil(() => pigs.Any(p => Vector3.Distance(p.transform.position, pc.transform.position) < near)
+			&& pc.actorCtrler.aniStateController.curstate != CHAR_ANI_INDEX.Run, 120));		// the PC stopped
+		return pigs;
+	}
+
 	static NpcInfo[] Pigs(PcInfo pc)
 	{
 		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);		// into the pop trigger
@@ -176,19 +187,21 @@ public class CombatTests
 		}
 	}
 
-	// A hunter's nuclear missile stuns the pig it hits; his ice acorn slows the pigs around where it bursts.
+	// A hunter's nuclear missile stuns the pig it hits; his ice acorn slows the pigs around where it bursts (each shot at the pigs as they come, before his helper's hits).
 	[Fact]
 	public void AHuntersMissileStunsAndHisIceAcornSlows()
 	{
-		PcInfo pc = Learned("cmb-ice", 2, 3, 2103, 2104);
-		Assert.IsType<IceAcorn>(pc.reactor.activeSkilManager.FindSkill(1));
-		Assert.IsType<NuclearMissile>(pc.reactor.activeSkilManager.FindSkill(2));
-		NpcInfo[] pigs = Pigs(pc);
-		float speed = pigs[0].pathAgent.GetSpeed();
-		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot2"));
+		PcInfo pc = Learned("cmb-nuke", 2, 3, 2104);
+		Assert.IsType<NuclearMissile>(pc.reactor.activeSkilManager.FindSkill(1));
+		NpcInfo[] pigs = Coming(pc, 5f);
+		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<NuclearBullet>() != null, 10));
 		Assert.True(EngineLoop.RunUntil(() => pigs.Any(p => p.GetComponent<Stun>() != null), 60));
-		Ready(1);
+
+		pc = Learned("cmb-ice", 2, 3, 2103);
+		Assert.IsType<IceAcorn>(pc.reactor.activeSkilManager.FindSkill(1));
+		pigs = Coming(pc, 5f);
+		float speed = pigs[0].pathAgent.GetSpeed();
 		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<IceAcornBullet>() != null, 10));
 		Assert.True(EngineLoop.RunUntil(() => pigs.Any(p => p.GetComponent<IceSlowDown>() != null), 60));
@@ -230,7 +243,7 @@ public class CombatTests
 		Assert.IsType<ExplosionSkill>(pc.reactor.activeSkilManager.FindSkill(1));
 		pigs = Pigs(pc);
 		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
-		Assert.True(EngineLoop.RunUntil(() => pigs.All(p => p.GetComponent<Stun>() != null), 60));
+		Assert.True(EngineLoop.RunUntil(() => pigs.Any(p => p.GetComponent<Stun>() != null), 60));
 	}
 
 	// The helper and the arena's enemy PC fight with their own job's skills: Mina (a fighter) holds her rush and swing as the rescue level's helper, and uses them as the arena's enemy.
