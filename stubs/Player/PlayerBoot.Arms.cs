@@ -36,13 +36,18 @@ public static partial class PlayerBoot
 			foreach (string part in Find_char_bone_names.Bone_String[index].Split('/')) at = at.Find(part) ?? Child(at.gameObject, part, typeof(Transform), asset).transform;
 		}
 		string name = (enemy && job == 2 ? "EnemyBaseArm_" : "BaseArm_") + job;
-		GameObject arm = Resources.Load("Data/Common/Prefabs/Char/Item/" + name) as GameObject;
-		if (arm.GetComponent<Weapon>() != null) return name;
+		JobArm(Resources.Load("Data/Common/Prefabs/Char/Item/" + name) as GameObject, job, enemy);
+		return name;
+	}
+
+	// An arm's prefab for a job (a base arm, a weapon item of the job): the hunter's pistols, the mage's staff, where a skill's shot or wave shows; the others' plain arm.
+	static void JobArm(GameObject arm, int job, bool enemy = false)
+	{
+		if (arm.GetComponent<Weapon>() != null) return;
 		Arm(arm, job == 2 ? (enemy ? typeof(EnemyPairPistol) : typeof(PairPistol)) : job == 3 ? typeof(Staff) : null);
 		if (job == 2) Pistols(arm.GetComponent<Pistol>());
 		if (job == 3) arm.GetComponent<Staff>().spawnPoint = Child(arm, "SpawnPoint", typeof(Transform), true).transform;
-		if (job >= 2) Set(arm.GetComponent<Weapon>(), "m_EffectAtttach", new Transform[] { Child(arm, "EffectAttach", typeof(Transform), true).transform });	// where a skill's shot or wave shows
-		return name;
+		if (job >= 2) Set(arm.GetComponent<Weapon>(), "m_EffectAtttach", new Transform[] { Child(arm, "EffectAttach", typeof(Transform), true).transform });
 	}
 
 	// A pair of pistols: ranged, each barrel's spawn point and muzzle flash (its animation), the bullet it fires (blank, with its sphere collider).

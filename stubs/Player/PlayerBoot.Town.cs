@@ -367,7 +367,7 @@ public static partial class PlayerBoot
 			GameObject icon = Resources.Load(FileSystemUtil.itemIconPath + item.m_iconDataPath) as GameObject;
 			if (icon.GetComponent<ItemIcon>() == null) Link(icon.AddComponent<ItemIcon>(), 1, true);
 			GameObject arm = item.m_equip_slot == cItemEquipStyle.ItemEquipStyle.arm ? Resources.Load("Data/Common/Prefabs/Char/Item/" + item.m_graphicDataPath) as GameObject : null;
-			if (arm != null) Arm(arm);
+			if (arm != null) JobArm(arm, (int)item.m_job_limit);	// a hunter's pistols, a mage's staff (PlayerBoot.Arms.cs)
 		}
 	}
 

@@ -324,11 +324,12 @@ public class CombatTests
 	[Fact]
 	public void HuntersShootFromRangeAsPcHelperAndArenaEnemy()
 	{
-		TownTests.InTown("cmb-gun", "Gunner", 5, false, "Gunpal", a => a.Chars[0].Job = 2);
+		TownTests.InTown("cmb-gun", "Gunner", 5, false, "Gunpal", a => { a.Chars[0].Job = 2; ItemSession.Server(s => s.AddItem(a, 212999, 1).EquipCIdx = a.Chars[0].CIdx); });	// wearing a hunter's weapon
 		ItemSession.Server(s => s.AccountByUid("cmb-gun-friend").Chars[0].Job = 2);
 		MissionTests.StartFromList(1, 1, "Gunpal");
 		PcInfo pc = SystemManager.Instance.userInfo.user;
 		Assert.IsType<UserCharInfo>(pc);
+		Assert.Equal("Pistol01(Clone)", pc.GetWeapon(0).name);
 		Assert.IsType<PairPistol>(SystemManager.Instance.userInfo.charInfoSystem.friendsManager.friendPcInfo.GetWeapon(0));
 		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);		// into the pop trigger
 		NpcInfo pig = null;
