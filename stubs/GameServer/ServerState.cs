@@ -27,7 +27,7 @@ namespace GameServer
 		};
 		public static readonly int[] SkillCodes = { 101, 102, 1201, 1202, 1203, 1204, 1205, 1206 };	// the common strike, fireball, and the stat passives (attack, defence, HP, MP, critical damage and rate up)
 		// Each job's own active skills (Resources/Xml/SkillList.xml), learned in the skill panel from level 0: job -> codes.
-		public static readonly Dictionary<int, int[]> JobSkills = new Dictionary<int, int[]> { { 1, new[] { 1101, 1102 } }, { 2, new[] { 2101 } }, { 3, new[] { 3101 } }, { 4, new int[0] } };
+		public static readonly Dictionary<int, int[]> JobSkills = new Dictionary<int, int[]> { { 1, new[] { 1101, 1102, 1103 } }, { 2, new[] { 2101, 2102, 2103, 2104 } }, { 3, new[] { 3101, 3102, 3103, 3104 } }, { 4, new int[0] } };
 		public static bool Passive(int code) { return code == SkillCodes[1] || code / 100 == 12; }
 
 		// The constants the "Where" answer hands the client, used by the handlers too.
@@ -70,8 +70,8 @@ namespace GameServer
 			Character joon = Seed("10003").AddChar(this, "Joon", 2, 10);
 			mina.Tut = joon.Tut = 1006;
 			foreach (Character seed in new[] { mina, joon })
-				foreach (int code in JobSkills[seed.Job])
-					seed.Skills[code] = 1;		// their own job's skills learned
+				foreach (int code in JobSkills[seed.Job].Take(2))
+					seed.Skills[code] = 1;		// their own job's first two skills learned (the mission HUD's slots after the common strike)
 			AddItem(Account(mina.UIdx), 1001, 1).EquipCIdx = mina.CIdx;
 			AddItem(Account(joon.UIdx), 1002, 1).EquipCIdx = joon.CIdx;
 			Account(mina.UIdx).ArenaPoint = Account(mina.UIdx).ArenaScore = 120;
