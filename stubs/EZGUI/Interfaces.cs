@@ -18,7 +18,11 @@ public interface IKeyFocusable { }
 
 public delegate void UITextBankLoadCB(string text);
 
-public interface IUITextBank { }
+// the text bank labels load their line from, by its key (the game's UI string table)
+public interface IUITextBank
+{
+	void LoadText(int code, UITextBankLoadCB callback);
+}
 
 public interface IUIFontBank { }
 

@@ -1,8 +1,9 @@
-// Stand-in for the sprite UI plug-in (EZ GUI style): SpriteText keeps its text, colour and size values.
+// Stand-in for the sprite UI plug-in (EZ GUI style): SpriteText keeps its text, colour and size values; a label with a text key loads its line from the text bank.
 using UnityEngine;
 
-public class SpriteText : MonoBehaviour
+public class SpriteText : MonoBehaviour, ITextLoadable
 {
+	public int textKey;	// the line of the text bank the label shows (0: its own text)
 	public string text = "";
 	public Color color = Color.white;
 	public Color m_glowColor = Color.clear;
@@ -19,6 +20,14 @@ public class SpriteText : MonoBehaviour
 	{
 		get { return text; }
 		set { text = value ?? ""; }
+	}
+
+	// the label's line from the global text bank when it starts, and from the bank given when the language changes
+	protected virtual void Start() { if (UIManager.textBankGlobal != null) InitTextFromTable(UIManager.textBankGlobal); }
+
+	public void InitTextFromTable(IUITextBank textbank)
+	{
+		if (textKey != 0) textbank.LoadText(textKey, line => Text = line);
 	}
 
 	public Color Color { get { return color; } set { SetColor(value); } }

@@ -18,7 +18,7 @@ public static partial class PlayerBoot
 		UIPanel notice = Child<UIPanel>(panels.gameObject, "MaintenanceNoticePanel");
 		Set(main, "m_maintenanceNoticePanel", notice);
 		Set(main, "m_maintenanceNoticeOKBtn", Child<UIButton>(notice.gameObject, "OKBtn"));
-		Set(main, "m_maintenanceString", Child<SpriteText>(notice.gameObject, "Text"));
+		Set(main, "m_maintenanceString", Keyed(Child<SpriteText>(notice.gameObject, "Text"), 8025));	// the notice's line
 		UIPanel agreement = Child<UIPanel>(panels.gameObject, "AgreementPanel");
 		AgreementPanelController agree = Panel<AgreementPanelController>(agreement, 1);
 		Set(main, "m_agreementPanel", agree);
@@ -67,6 +67,7 @@ public static partial class PlayerBoot
 		PortraitClip();
 		CharSelectPanel list = Link(Child<CharSelectPanel>(select.gameObject, "CharSelectCtrler"), 3);
 		Link(name, 2);
+		Keyed((SpriteText)Get(name, "m_nameInputDesc"), 8226);	// the field's hint: "enter a name"
 		Link(create, 2);
 		Link(delete, 2);
 		((SpriteText)Get(delete, "m_inputDesc")).Text = "삭제하려면 €€€ 를 입력하세요.";	// the scene's line under the field: what to type to delete

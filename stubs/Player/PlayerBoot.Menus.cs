@@ -61,6 +61,7 @@ public static partial class PlayerBoot
 		Set(Link(invite, 2).GetComponentInChildren<PagedScrollList>(), "m_itemPerPage", 10);
 		Set(invite, "m_friendListItemPath", Prefab("Prefabs/UI/Scene/04/ArenaFriendListItem", typeof(ArenaFriendListItem)));
 		Fill(invite, "m_rewardView", 3);
+		InviteGroups(invite);
 		Presses(invite, false, "OnCloseBtn");
 		PortraitClip();
 		invite.deactiveRendererWhenStart = true;
@@ -74,6 +75,7 @@ public static partial class PlayerBoot
 			Link((Component)Get(row, "m_iconSlot"), 1, true);
 		}
 		Presses(mail, false, "OnCloseBtn");
+		Keyed((Component)Get(mail, "m_noMessageIcon"), 8029).transform.parent.gameObject.SetActive(false);	// "no mail", off until the list is empty
 		mail.deactiveRendererWhenStart = true;
 		scenePanels[(int)DynamicPanels.MailBox] = mail;
 		// the menu NPCs in a ring around the start, one for each menu, with the icon of their name card (the card's prefab: its menu and lock icons, its bubble)
@@ -158,7 +160,7 @@ public static partial class PlayerBoot
 			pops[i].m_npcID = 1;	// NpcList: Mob_Pig, at its level 1
 			pops[i].m_paramID = 1;
 			pops[i].m_popTransform = Child<Transform>(main.gameObject, "PopPos" + i);
-			pops[i].m_popTransform.position = new Vector3(11f, 0f, i * 2f - 1f);
+			pops[i].m_popTransform.position = new Vector3(11f, 0f, i * 12f - 6f);	// apart, beyond one swing's reach
 		}
 		Set(pigs, "m_singlePopInfomations", pops);
 		pop.SetActive(true);

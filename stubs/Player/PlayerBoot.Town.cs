@@ -84,6 +84,10 @@ public static partial class PlayerBoot
 		Buttons(sound, option, "BGMDecBtn:OnDecBGMVolume", "BGMIncBtn:OnIncBGMVolume", "SFXDecBtn:OnDecSFXVolume", "SFXIncBtn:OnIncSFXVolume");
 		Buttons(pages.transform.Find("Account").gameObject, option, "UnsubscribeBtn:OnUnsubscribeBtn", "QuitBtn:OnQuitButton", "SNSLogoutBtn:OnSNSLogoutBtn");
 		Buttons(((UIPanel)Get(option, "m_unsubscribePanel")).gameObject, option, "OKBtn:OnUnsubscribeConfirmed", "CloseBtn:OnUnsubCloseBtn");
+		Keyed(Child<SpriteText>(((UIPanel)Get(option, "m_unsubscribePanel")).gameObject, "Text"), 8028);	// its question: unsubscribe?
+		Nest(option, "Pages/Game", "m_appCenterID", "m_clientVer");	// the game page: the user's ID and the version
+		Nest(option, "Pages/Account", "m_appCenterID_gf", "m_clientVer_gf");	// their copies on the account page
+		Nest(option, "Pages/GraphicsAndSound", "m_sliderSFXVolume", "m_sliderBGMVolune");	// the volumes on the sound page
 		SuggestReviewPanelController review = Panel<SuggestReviewPanelController>(Child<UIPanel>(panels.gameObject, "SuggestReviewPanel"), 1);
 		Buttons(review.gameObject, review, "OKBtn:OnOKBtn", "CancelBtn:OnCancelBtn");
 		Set(main.npcMgr, "m_useSectorCollide", false);	// the NPCs' sectors without a ground test (the stand-in's physics finds no ground)
@@ -91,6 +95,7 @@ public static partial class PlayerBoot
 		GameObject hud = new GameObject("BaseUI");	// the HUD: the move stick (the lower left of the screen) and the action button with the Button2D following its taps
 		Child<Joystick>(hud, "LeftJoyStick");
 		Child<UIButton>(hud, "RightButton").gameObject.AddComponent<Button2D>();
+		TownHud(info, hud, panels);
 		// the expedition's run and its clear (its drops' row prefab), panels of the scene the mission list links
 		UIPanel clearPanel = Child<UIPanel>(panels.gameObject, "ExpeditionClearPanel");
 		ExpeditionClearController clear = Child<ExpeditionClearController>(clearPanel.gameObject, "ExpeditionClearController");
@@ -116,7 +121,7 @@ public static partial class PlayerBoot
 		foreach (string slots in new string[] { "m_kakaoImgDownLoader", "m_fbImgDownLoader", "m_friendNames", "m_expeditionInfos" }) Fill(missions, slots, 3);
 		Fill(missions, "m_itemIconHolder", 5);
 		foreach (MissionInfo expedition in (MissionInfo[])Get(missions, "m_expeditionInfos")) Button(expedition.CoverBtn, expedition, "OnCorver");	// each expedition's stage picked by its button
-		Set(missions, "m_firstExpeditionBtn", ((MissionInfo[])Get(missions, "m_expeditionInfos"))[0].CoverBtn);	// the first one's, which the tutorial frames
+		Relink(missions, "m_firstExpeditionBtn", ((MissionInfo[])Get(missions, "m_expeditionInfos"))[0].CoverBtn);	// the first one's, which the tutorial frames
 		foreach (string slots in new string[] { "m_kakaoImgDownLoader", "m_fbImgDownLoader" })
 			foreach (Component loader in (System.Array)Get(missions, slots)) Link(loader.gameObject.AddComponent<PortraitLoader>(), 1);	// a friend's picture on each
 		foreach (string table in new string[] { "m_DescTbl", "m_ChapterTbl" })	// the stage and chapter names' tables, preloaded as the scene's tables were
@@ -134,6 +139,7 @@ public static partial class PlayerBoot
 			Set(stage, "m_isListItem", true);
 		}
 		Set(missions, "m_missionListItemPath", "Prefabs/UI/Town/MissionListItem");
+		MissionPages(missions);
 		scenePanels[(int)DynamicPanels.MissionList] = missions;
 		Notified(missions);
 		Menus(panels, main, scenePanels);
@@ -159,7 +165,7 @@ public static partial class PlayerBoot
 		((Component)Get(row, "m_skillIcon")).gameObject.AddComponent<SimpleSprite>();
 		foreach (BuyButton buy in new BuyButton[] { leaf, caramel })
 		{
-			buy.gameObject.AddComponent<UIButton>();
+			buy.gameObject.AddComponent<UIButton>().transform.localPosition = Beside(row.gameObject);	// a place of its own on the row
 			Child(buy.gameObject, "Price", typeof(SpriteText), true);
 		}
 		leaf.Type = BuyButton.PurchaseType.Leaf;
@@ -293,6 +299,7 @@ public static partial class PlayerBoot
 		}
 		Link(ctrl, 4, true);
 		Notified(ctrl);
+		if (ctrl is ItemShopTooltipController) Button((UIButton)Get(Get(ctrl, "m_dialogalign"), "m_dialogCloseButton"), pack.GetComponentsInChildren<ItemShopController>(true)[0], "OnCloseBtn");	// the tooltip's close backs out of it and the shop
 		foreach (Component dialog in dialogs)
 		{
 			Notified(dialog);
@@ -300,6 +307,7 @@ public static partial class PlayerBoot
 			if (dialog is EvolutionResultController) Own(dialog, "m_itemView", "m_ingredients");
 			if (dialog is TreasureResultPanelController) Own(dialog, "m_resultItem");
 			Link(dialog, 3, true);
+			if (dialog is ItemLvUpCtrler) LvUpPhases(dialog);
 			if (dialog is EvolutionFriendController) Button(Control(dialog, "m_addCashFriendBtn"), (MonoBehaviour)dialog, "OnImmediateFriend");
 			if (dialog is EvolutionResultController || dialog is BaseTreasureResultController) Button(Control(dialog, "m_okBtn"), (MonoBehaviour)dialog, "OnCloseBtn");
 		}
@@ -309,6 +317,7 @@ public static partial class PlayerBoot
 			Switch(ctrl, "m_lvUpBtnSwitch", "m_lvUpBtn", "BreakLimitBtn");
 			Switch(ctrl, "m_resetBtnSwitch", "m_ResetBtn", "LvUpTo4Btn");
 			Button(Control(ctrl, "m_ResetBtn"), script, "OnLvResetBtn");
+			TooltipParts(ctrl);
 		}
 		if (ctrl is FriendListController) Switch(ctrl, "m_followBtnSwitch", "FollowBtn", "m_unfollowBtn");
 		if (ctrl is EvolutionPanel)

@@ -74,8 +74,7 @@ public class DownloadTests
 		Assert.Null(Device.Press(Prompt + "1"));	// the tutorial skipped
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return manager.sceneMain is TownSceneMain && UIPanelManager.instance.CurrentPanel != null
 			&& UIPanelManager.instance.CurrentPanel.name == "FriendBonusPanel"; }, 1200));	// the town, its friends' bonus shown
-		Player.Press("UIManager/FriendBonusPanel/FriendBonusCtrler/ReceiveExpBonus");		// the bonus taken, then the arena list it brings up closed
-		Player.Press("UIManager/ArenaPanel/ArenaPanelController/CloseBtn");
+		TownTests.FirstPopups();		// the bonus taken, then the arena list it brings up closed
 		// the sword's tooltip shows its big icon read from its icon pack; a second look takes the same from the loader's cache
 		InventoryCtrler inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
 		ItemToolTipController tip = Object.FindObjectOfType<ItemToolTipController>();

@@ -54,8 +54,12 @@ public class EvolutionTests
 		EngineLoop.Run(5);
 		Assert.Equal(DefaultDBAccessor.Instance.UIStringTable.GetPreloadedRow(4106).text, help.transform.Find("m_friendSlotNames0").GetComponent<SpriteText>().Text);	// its slot: the caramel friend
 		TownTests.Press(help, "m_closeBtn");
+		Assert.True(EngineLoop.RunUntil(() => !help.PanelActivated, 60));
+		TownTests.Press(panel, "CloseBtn");								// the panel closed, for its NPC
+		EngineLoop.Run(30);
 		// The panel listed again: its helpers (frndHelp) fill the first portrait and hide that slot's add button.
 		TownTests.Npc(MENU_TYPE.Evolution);
+		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return panel.PanelActivated; }, 600));
 		UIButton[] add = Enumerable.Range(0, 3).Select(i => panel.transform.Find("m_addFriendButtons" + i).GetComponent<UIButton>()).ToArray();
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return !add[0].renderer.enabled; }, 300));
 		Assert.True(add[1].renderer.enabled);

@@ -16,12 +16,12 @@ public class ItemLevelUpTests
 		InventoryTests.Tap(inven, sword, "m_lvUpBtn");						// the tooltip's level-up opens ItemLvUpCtrler
 		ItemLvUpCtrler lvUp = Object.FindObjectOfType<ItemLvUpCtrler>();
 		Assert.True(EngineLoop.RunUntil(() => lvUp.PanelActivated, 300));
-		Assert.Equal("36", lvUp.transform.Find("m_priceLeaf").GetComponent<UIStateToggleBtn>().Text);		// the price shown: a level 1 special weapon's
-		TownTests.Press(lvUp, "m_yesBtn");
+		Assert.Equal("36", lvUp.transform.Find("m_PhaseBack0/m_levelCountGroup/m_priceLeaf").GetComponent<UIStateToggleBtn>().Text);		// the price shown: a level 1 special weapon's
+		TownTests.Press(lvUp, "m_PhaseBack0/m_yesBtn");
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return bag.GetInvenFromGUID(sword).level == 1; }, 300));
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("lvup-sword"));
 		Assert.Equal((1, 600 - 36, 600 - 36), ItemSession.Server(s => (me.Items.Find(i => i.Iid == sword).Level, me.Leaf, user.leaf)));	// the price shown, taken on both sides (of 500 and day 1's 100 leaf)
-		TownTests.Press(lvUp, "m_OkBtn");									// the result's OK closes the panel
+		TownTests.Press(lvUp, "m_PhaseBack2/m_OkBtn");									// the result's OK closes the panel
 		Assert.True(EngineLoop.RunUntil(() => !lvUp.PanelActivated, 60));
 	}
 
@@ -35,7 +35,7 @@ public class ItemLevelUpTests
 		int sword = bag.GetInvenFromItemCode(1001).iid;
 		InventoryTests.Tap(inven, sword, "m_lvUpBtn");
 		ItemLvUpCtrler lvUp = Object.FindObjectOfType<ItemLvUpCtrler>();
-		TownTests.Press(lvUp, "m_yesBtn");
+		TownTests.Press(lvUp, "m_PhaseBack0/m_yesBtn");
 		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 60));
 		Assert.Equal("잎사귀가 16 더 필요합니다. 지금 충전할까요?", GlobalUIManager.instance.MessageBox.transform.Find("m_msgText").GetComponent<SpriteText>().Text);	// 36 less the 20 held
 		EngineLoop.Run(30);

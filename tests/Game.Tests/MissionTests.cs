@@ -21,8 +21,8 @@ public class MissionTests
 		MissionListPanelController list = TownTests.Open<MissionListPanelController>("MissionQuickBtn", "MissionListPanel");
 		for (int i = 0; i < 2; i++) TownTests.Press(list, "PrevChapter");
 		for (int i = 1; i < chapter; i++) TownTests.Press(list, "NextChapter");
-		Player.Press(list.transform.Find("m_missionList").GetComponentsInChildren<MissionInfo>()[stage - 1].CoverBtn);
-		TownTests.Press(list, "m_missionStartBtn");
+		Player.Press(list.transform.Find("m_pageManager/MissionPage/m_missionList").GetComponentsInChildren<MissionInfo>()[stage - 1].CoverBtn);
+		TownTests.Press(list, "m_pageManager/MissionPage/m_missionStartBtn");
 	}
 
 	// The helper select (after a mission's or a boss rush dungeon's start): the row of the friend named (the random helper's when none), Start; runs until the level is in.

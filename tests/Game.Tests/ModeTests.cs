@@ -18,7 +18,7 @@ public class ModeTests
 		int drops = ItemSession.Server(s => me.Items.Count(i => i.Code == 1002)), leaf = user.leaf;
 		TownTests.Open<MissionListPanelController>("MissionQuickBtn", "MissionListPanel");
 		Player.Press(MissionList + "m_expeditionTab");
-		Player.Press(MissionList + "m_expeditionStartBtn");
+		Player.Press(MissionList + "m_pageManager/ExpeditionPage/m_expeditionStartBtn");
 		Player.Press("UIManager/ExpeditionClearPanel/ExpeditionClearController/Ok");		// the run's clear panel
 		int tickets = TicketRechargeSyncTimer.c_ticketMax - SystemConstants.Cost.expeditionTicket;
 		Assert.Equal((tickets, tickets), (user.ticket, ItemSession.Server(s => me.Ticket)));
@@ -119,7 +119,9 @@ public class ModeTests
 		System.Collections.IDictionary field = (System.Collections.IDictionary)typeof(BossEventSceneMain).GetField("m_fieldSubordinates", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(SystemManager.Instance.missionSceneMain);
 		Assert.True(EngineLoop.RunUntil(() => rule.GetTargetHP(0) > 0 && field.Count == 2, 600));	// the boss, and two of the minions' pool dropped on the field
 		NpcInfo boss = Object.FindObjectsOfType<NpcInfo>().Single(n => rule.CheckValid(n));
-		MissionTests.Beat(Object.FindObjectsOfType<NpcInfo>().First(n => n.name.StartsWith("Mob_Pig") && n.alive));
+		NpcInfo minion = null;																// a minion landed on the field from its dropship
+		Assert.True(EngineLoop.RunUntil(() => (minion = Object.FindObjectsOfType<NpcInfo>().FirstOrDefault(n => n.name.StartsWith("Mob_Pig") && n.alive && n.transform.position.y < 0.1f)) != null, 120));
+		MissionTests.Beat(minion);
 		Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);
 		MissionTests.Beat(boss);
 		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);

@@ -31,7 +31,7 @@ public class StaminaTests
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns1");
 		TownTests.Press(Object.FindObjectOfType<FriendMissionSelectListController>(), "CloseBtn");
 		Player.Press(ModeTests.MissionList + "m_expeditionTab");
-		Player.Press(ModeTests.MissionList + "m_expeditionStartBtn");
+		Player.Press(ModeTests.MissionList + "m_pageManager/ExpeditionPage/m_expeditionStartBtn");
 		Player.Sees(2002);
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns1");
 		Assert.Equal((4, 0), ItemSession.Server(s => (s.AccountByUid("stamina-short").Chars[0].Stamina, s.AccountByUid("stamina-short").Ticket)));

@@ -84,6 +84,7 @@ public class TreasureTests
 		ItemManager bag = user.user.reactor.itemMgr;
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => me.Items.Exists(i => i.Code == 3001)); }, 600));
 		int chest = ItemSession.Server(s => me.Items.Find(i => i.Code == 3001).Iid);
+		Player.Press("UIManager/MailboxPanel/MailboxController/CloseBtn");
 		InventoryCtrler inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
 		Assert.True(EngineLoop.RunUntil(() => bag.GetInvenFromGUID(chest) != null, 300));
 		InventoryTests.Tap(inven, chest, "TreasureOpenBtn");

@@ -71,6 +71,9 @@ public class TutorialTests
 		for (int i = 0; i < 60 && tutorial.UserDefinedChunkID != null; i++) { Device.Press("UIManager/RightButton"); EngineLoop.Run(10); }
 		Tap(103);
 		Assert.True(EngineLoop.RunUntil(() => tutorial.UserDefinedChunkID == "1-Skill", 60));
+		NpcInfo pig = Assert.Single(Object.FindObjectsOfType<NpcInfo>(), n => n.alive);	// the attack's pig beaten, the other turned to with a touch of the stick
+		Vector3 way = (pig.transform.position - user.user.transform.position).normalized;
+		Device.Drag(new Vector2(200f, 200f), new Vector2(200f + way.x * 50f, 200f + way.z * 50f), 2);
 		for (int i = 0; i < 60 && tutorial.UserDefinedChunkID != null; i++) { Device.Press("GameUIManager/SkillIconManager/Slot0"); Device.Press("UIManager/RightButton"); EngineLoop.Run(10); }
 		Tap(104);
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is TownSceneMain; }, 900));
@@ -97,7 +100,7 @@ public class TutorialTests
 			Assert.Equal((201, state.Account(user.uIdx).Caramel), (state.Char(user.cIdx).Tut, user.caramel));
 
 		// 202: the mission's start, a helper picked, the helper select's start: 202 is committed
-		Player.Press("UIManager/MissionListPanel/MissionListPanelController/m_missionStartBtn");
+		Player.Press("UIManager/MissionListPanel/MissionListPanelController/m_pageManager/MissionPage/m_missionStartBtn");
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return tutorial.UserDefinedChunkID == "2-FriendStart"; }, 600));	// the helper select in: its first row picked, its start framed
 		TownTests.Press(Object.FindObjectOfType<FriendMissionSelectListController>(), "m_startButton");
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => s.Char(user.cIdx).Tut) == 202; }, 600));
@@ -226,9 +229,9 @@ public class TutorialTests
 		Player.Press(MissionList + "m_expeditionTab");
 		Step("7-Select");
 		EngineLoop.Run(2);
-		Player.Press(MissionList + "m_expeditionInfos0/m_cover");
+		Player.Press(MissionList + "m_pageManager/ExpeditionPage/m_expeditionInfos0/m_cover");
 		Step("7-Start");
-		Player.Press(MissionList + "m_expeditionStartBtn");
+		Player.Press(MissionList + "m_pageManager/ExpeditionPage/m_expeditionStartBtn");
 		Step("7-Result");
 		Player.Press("UIManager/ExpeditionClearPanel/ExpeditionClearController/Ok");
 		Stored(703);
@@ -242,7 +245,10 @@ public class TutorialTests
 	public void TheFirstDeathInAMissionFramesTheResurrectButtonWhichResurrectsFree()
 	{
 		UserInfoSystem user = At("tut-8", 703, 4, 0, "Pal");
-		EngineLoop.Run(60);												// the town's tutorial check run
+		EngineLoop.Run(60);												// the town's tutorial check run, then the arena list it brings up closed
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "ArenaPanel"; }, 600));
+		EngineLoop.Run(5);
+		Player.Press("UIManager/ArenaPanel/ArenaPanelController/CloseBtn");
 		TownTests.Press(null, "BossRushBtn");
 		BossRushListItem row = null;
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return (row = Object.FindObjectsOfType<BossRushListItem>().FirstOrDefault(r => r.GetComponentsInChildren<SpriteText>().Any(t => t.Text == "검은 용광로"))) != null; }, 3000));
@@ -275,9 +281,9 @@ public class TutorialTests
 		TownTests.Press(Object.FindObjectOfType<ItemToolTipController>(), "m_lvUpBtn");
 		Step("9-Upgrade");
 		ItemLvUpCtrler lvUp = Object.FindObjectOfType<ItemLvUpCtrler>();
-		TownTests.Press(lvUp, "m_yesBtn");
+		TownTests.Press(lvUp, "m_PhaseBack0/m_yesBtn");
 		Step("9-Confirm");
-		TownTests.Press(lvUp, "m_OkBtn");
+		TownTests.Press(lvUp, "m_PhaseBack2/m_OkBtn");
 		Stored(904);
 		Assert.Equal(5, ItemSession.Server(s => s.AccountByUid("tut-9").Items.Single(i => i.Code == 121999).Level));
 	}
@@ -331,7 +337,7 @@ public class TutorialTests
 		EngineLoop.Run(2);
 		Player.Press(Field<UIStateToggleBtn>(missions, mission));
 		Step(stage + "-MissionList-Next");
-		TownTests.Press(missions, "m_missionStartBtn");
+		TownTests.Press(missions, "m_pageManager/MissionPage/m_missionStartBtn");
 		Step(stage + "-FriendList");
 		Player.Press(Object.FindObjectOfType<FriendMissionSelectListController>().GetComponentInChildren<UIListItemContainer>());	// the framed row's mark
 		Step(stage + "-MissionStart");
