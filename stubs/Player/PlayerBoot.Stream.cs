@@ -1,7 +1,8 @@
 // The streaming debug scene, a scene of its own that no game flow loads: its object holding the resource list loader, the scene streamer and a resource
 // loader for each kind, all linked to the list loader. The start opens it first when asked, as a build with that scene first would; its list ships in
-// the player's data folder, from Resources/.
+// the player's data folder, from Resources/, its resources' bundle beside it.
 using System.IO;
+using System.IO.Compression;
 using UnityEngine;
 
 public static partial class PlayerBoot
@@ -11,7 +12,13 @@ public static partial class PlayerBoot
 	public static void Stream()
 	{
 		EngineLoop.Reset();
-		File.WriteAllText(Path.Combine(Application.dataPath, StreamList + ".txt"), ((TextAsset)Resources.Load(StreamList)).text);
+		string list = ((TextAsset)Resources.Load(StreamList)).text;
+		File.WriteAllText(Path.Combine(Application.dataPath, StreamList + ".txt"), list);
+		// the resource bundle the build ships beside its data folder, where the scene's loaders ask for it (../AssetBundles): each resource its list names
+		Directory.CreateDirectory(Path.Combine(Application.dataPath, "..", "AssetBundles"));
+		using (ZipArchive bundle = new ZipArchive(File.Create(Path.Combine(Application.dataPath, "..", "AssetBundles", "packed_resource.unity3d")), ZipArchiveMode.Create))
+			foreach (string line in list.Split('\n'))
+				if (line.Trim() != "" && !line.StartsWith("//")) bundle.CreateEntry(line.Trim());
 		Application.levelNames = new string[] { "StreamDebug" };
 		Application.levelLoader = name => { if (name == "StreamDebug") StreamDebug(); };
 		Application.LoadLevel(0);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.WWW: a real HTTP request through HttpClient (GET, or POST with bytes and headers) started at construction and finished on a thread pool thread; file:// URLs read the file.
+// Stand-in for UnityEngine.WWW: a real HTTP request through HttpClient (GET, or POST with bytes and headers) started at construction and finished on a thread pool thread; file:// URLs read the file; a relative URL is resolved against the player's data folder.
 // A request to this machine (file://, a local listener such as the game server's stand-in) is answered before the next frame runs, so the frames after it see
 // the same answer on every run.
 using System;
@@ -35,11 +35,13 @@ namespace UnityEngine
 
 		WWW(string url, byte[] postData, IEnumerable<KeyValuePair<string, string>> headers)
 		{
+			Uri uri;
+			if (url != null && !Uri.TryCreate(url, UriKind.Absolute, out uri))	// a relative URL is the player's own: resolved against its data folder
+				url = new Uri(new Uri(Application.dataPath + "/"), url).AbsoluteUri;
 			m_url = url;
 			List<KeyValuePair<string, string>> headerList = headers != null ? new List<KeyValuePair<string, string>>(headers) : null;
 			CancellationToken token = m_cancel.Token;
 			Task.Run(() => Fetch(url, postData, headerList, token));
-			Uri uri;
 			if (Uri.TryCreate(url, UriKind.Absolute, out uri) && (uri.IsFile || uri.IsLoopback))
 				m_localFrame = Time.frameCount;
 		}

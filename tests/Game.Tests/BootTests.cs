@@ -38,4 +38,18 @@ public class BootTests
 			if (shown != "...")
 				said = said[(System.Array.IndexOf(said, shown) is int at && at >= 0 ? at : throw new Xunit.Sdk.XunitException(shown + " not printed"))..];
 	}
+
+	// The streaming debug scene: its list read at its button, each kind's loader loads the resources the list names from the bundle the build ships.
+	[Fact]
+	public void TheStreamScenesLoadersLoadEachResourceItsListNames()
+	{
+		PlayerBoot.Stream();
+		System.IO.TextWriter console = System.Console.Out;
+		System.IO.StringWriter output = new System.IO.StringWriter();
+		System.Console.SetOut(output);
+		try { foreach (int button in new[] { 0, 2, 3, 4, 5 }) { Player.Press("SceneInfoLoader/GUI" + button); EngineLoop.Run(30); } }	// each download done before the next
+		finally { System.Console.SetOut(console); }
+		foreach (string resource in new[] { "Textures/Loading/LoadingBack_1", "Materials/Town_Ground", "Models/Town_Ground", "Prefabs/Char/PC_1" })
+			Assert.Contains(resource + " load ok!", output.ToString());
+	}
 }
