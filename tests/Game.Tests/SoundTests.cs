@@ -42,6 +42,7 @@ public class SoundTests
 			for (int i = 0; i < 5; i++) TownTests.Press(panel, "Pages/GraphicsAndSound/SFXDecBtn");
 			EngineLoop.Run(1);
 			Assert.Contains("\n  SoundManager  \"BGM_04_Town\"  volume 0.00", Device.Screen());
+			TownTests.Press(panel, "CloseBtn");		// back to the options' menu, then closed
 			TownTests.Press(panel, "CloseBtn");
 			MissionTests.StartFromList(1, 1, "BuddySteps");
 			EngineLoop.Run(10);
