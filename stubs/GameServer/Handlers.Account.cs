@@ -235,7 +235,8 @@ namespace GameServer
 
 		private static RecvSkillInfoData[] Skills(Character ch)
 		{
-			return ch.Skills.Where(s => s.Value > 0 || ServerState.Passive(s.Key)).Select(s => new RecvSkillInfoData { code = s.Key, level = s.Value, sType = ServerState.Passive(s.Key) ? Skill_Type.PASSIVE : Skill_Type.ACTIVE }).ToArray();	// the active skills learned
+			RecvSkillInfoData[] learned = ch.Skills.Where(s => s.Value > 0 || ServerState.Passive(s.Key)).Select(s => new RecvSkillInfoData { code = s.Key, level = s.Value, sType = ServerState.Passive(s.Key) ? Skill_Type.PASSIVE : Skill_Type.ACTIVE }).ToArray();
+			return learned.Where(s => s.sType == Skill_Type.PASSIVE).Concat(learned.Where(s => s.sType == Skill_Type.ACTIVE).Take(3)).ToArray();	// the active skills learned, as many as the mission HUD's three slots hold
 		}
 	}
 }

@@ -93,7 +93,7 @@ public class CombatTests
 		Player.Press("UIManager/SkillPanel/SkillPanelController/m_closeButton");
 		MissionTests.StartFromList(1, 1, "Pal" + job);
 		PcInfo pc = SystemManager.Instance.userInfo.user;
-		for (int i = 0; i < codes.Length; i++)	// in the slots after the common strike
+		for (int i = 0; i < codes.Length && i < 2; i++)	// in the HUD's two slots after the common strike (a third job skill learned goes to none)
 			Assert.Equal(codes[i] / 1000, (int)pc.reactor.activeSkilManager.FindSkill(i + 1).ownerChar.Job);
 		return pc;
 	}
@@ -143,11 +143,11 @@ public class CombatTests
 		return pigs;
 	}
 
-	// A fighter's rush (a dash) carries him ahead; his power swing hits both pigs around him; his wheelwind (another fighter's) spins him ahead, knocking back the pigs it hits.
+	// A fighter's rush (a dash) carries him ahead (his wheelwind learned too, a skill more than the HUD's slots); his power swing hits both pigs around him; his wheelwind (another fighter's) spins him ahead, knocking back the pigs it hits.
 	[Fact]
 	public void AFightersRushDashesHimAheadAndHisSwingHitsAllAround()
 	{
-		PcInfo pc = Learned("cmb-fighter", 1, 5, 1101, 1102);
+		PcInfo pc = Learned("cmb-fighter", 1, 5, 1101, 1102, 1103);
 		Assert.IsType<DashSkill>(pc.reactor.activeSkilManager.FindSkill(1));
 		Vector3 from = pc.transform.position;
 		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot1"));
