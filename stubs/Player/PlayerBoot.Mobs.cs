@@ -188,9 +188,10 @@ public static partial class PlayerBoot
 				area.AddComponent<MeshRenderer>();
 				PigPosionArea poison = area.AddComponent<PigPosionArea>();
 				Set(poison, "m_damageZonePath", FileSystemUtil.m_boundPath + Bound<SkillBound>("SkillBoundary"));
-				Set(poison.m_damageZone, "m_interval", 1f);
+				Set(poison.m_damageZone, "m_interval", 2f);
 			}
 			Set(skill, "m_summonObjectPath", path);
+			Set(skill, "m_coolTime", 10f);	// a rush each 10 seconds at most
 		}
 	}
 

@@ -188,7 +188,7 @@ public class CombatTests
 		MissionTests.Helper("Pal" + uid);
 		Defeat_List_Rule rule = Object.FindObjectOfType<Defeat_List_Rule>();
 		Assert.True(EngineLoop.RunUntil(() => rule.GetTargetHP(0) > 0, 600));
-		NpcInfo boss = Object.FindObjectsOfType<NpcInfo>().Single(n => rule.CheckValid(n));
+		NpcInfo boss = Object.FindObjectsOfType<NpcInfo>().Where(n => rule.CheckValid(n)).OrderBy(n => Vector3.Distance(n.transform.position, GameObject.Find("BossPos").transform.position)).First();	// its first boss
 		Walk(SystemManager.Instance.userInfo.user, boss.transform.position, 1.8f);
 		return boss;
 	}
@@ -197,15 +197,22 @@ public class CombatTests
 	static void HitUntil<T>(NpcInfo boss) where T : Component
 	{
 		PcInfo fought = SystemManager.Instance.userInfo.user;
-		for (int i = 0; i < 80 && fought.GetComponent<T>() == null; i++)
+		HitUntil(boss, () => fought.GetComponent<T>() != null);
+	}
+
+	// Hits at a mob, walked up to where it went, while it fights another (once it fights the PC, he only keeps by it), until what it does shows.
+	static void HitUntil(NpcInfo boss, System.Func<bool> done)
+	{
+		PcInfo fought = SystemManager.Instance.userInfo.user;
+		for (int i = 0; i < 80 && !done(); i++)
 		{
 			if (Vector3.Distance(fought.transform.position, boss.transform.position) < 1f)	// come too near: a step back first
 				Walk(fought, fought.transform.position + (fought.transform.position - boss.transform.position).normalized * 2f, 0.5f);
 			Walk(fought, boss.transform.position, 1.8f);
-			Assert.Null(Device.Press("UIManager/RightButton"));
-			EngineLoop.RunUntil(() => fought.GetComponent<T>() != null, 15);
+			if (boss.m_combatAgent.target != fought.m_combatAgent) Assert.Null(Device.Press("UIManager/RightButton"));
+			EngineLoop.RunUntil(done, 15);
 		}
-		Assert.NotNull(fought.GetComponent<T>());
+		Assert.True(done());
 	}
 
 	// The psycho answers with his own skills (his crazy walk, his power smash): each stuns the one he fights.
@@ -241,8 +248,93 @@ public class CombatTests
 		NpcInfo boss = Dungeon("cmb-steam", "증기 공장");
 		Assert.IsType<SteamedNpcInfo>(boss);
 		Assert.IsType<BossMobFSMAgent>(boss.fsmAgent);
-		MissionTests.Beat(boss);
+		for (int i = 0; i < 600 && boss.alive; i++)	// through his barrier and knockbacks
+		{
+			Walk(SystemManager.Instance.userInfo.user, boss.transform.position, 1.8f);
+			Assert.Null(Device.Press("UIManager/RightButton"));
+			EngineLoop.Run(10);
+		}
 		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, SystemManager.Instance.missionSceneMain.m_RuleMgr.missionSuccess);
 		Assert.True(EngineLoop.RunUntil(() => boss.transform.Find("Boss_SteamPsycho_Dead(Clone)") != null, 600));
+	}
+
+	// A boss of the dungeon of the name given, by its prefab's name, once in.
+	static NpcInfo Boss(string name)
+	{
+		Defeat_List_Rule rule = Object.FindObjectOfType<Defeat_List_Rule>();
+		NpcInfo boss = null;
+		Assert.True(EngineLoop.RunUntil(() => (boss = Object.FindObjectsOfType<NpcInfo>().FirstOrDefault(n => rule.CheckValid(n) && n.name.StartsWith(name))) != null, 600));
+		return boss;
+	}
+
+	// The kennel's lizard drops pigs from above (NpcList 1, as its summon's data gives), no more than its summon's limit, while it sits in its barrier.
+	[Fact]
+	public void ALizardsSummonDropsPigsUpToItsLimit()
+	{
+		Dungeon("cmb-lizard", "개 사육장");
+		NpcInfo lizard = Boss("Mob_Lizard");
+		Assert.IsType<LizardSummon>(lizard.reactor.activeSkilManager.FindSkill(1));
+		System.Func<NpcInfo[]> pigs = () => Object.FindObjectsOfType<NpcInfo>().Where(n => n.GetComponent<SelfDestructorFallingTracer>() != null).ToArray();
+		HitUntil(lizard, () => pigs().Length > 0);
+		Assert.All(pigs(), pig => Assert.StartsWith("Mob_Pig", pig.name));
+		int most = 0;
+		EngineLoop.RunUntil(() => (most = Mathf.Max(most, pigs().Length)) > 4, 120);
+		Assert.InRange(most, 1, 4);
+	}
+
+	// The psycho shoots from afar; the mine's thief, who twists (a stun), throws his bombs, each tumbling on its tracer.
+	[Fact]
+	public void TheThievesTwistAndThrowBombsAndThePsychoShoots()
+	{
+		Assert.IsType<PsycoGunshot>(Dungeon("cmb-psycho2", "사이코 병동").reactor.activeSkilManager.FindSkill(2));
+		Dungeon("cmb-thief", "광산");
+		NpcInfo thief = Boss("Mob_Thief");
+		Assert.Equal(new[] { typeof(ThiefWheelwind), typeof(ThiefTwister), typeof(Thiefbombs) }, new[] { 0, 1, 2 }.Select(i => thief.reactor.activeSkilManager.FindSkill(i).GetType()));
+		HitUntil(thief, () => Object.FindObjectsOfType<ThiefbombTracer>().Length > 0);
+	}
+
+	// The forest lord rushes through the PC, laying poison along his way.
+	[Fact]
+	public void TheForestLordRushesThroughPoison()
+	{
+		NpcInfo lord = Dungeon("cmb-lord", "숲의 군주");
+		Assert.IsType<PigRush>(lord.reactor.activeSkilManager.FindSkill(0));
+		HitUntil(lord, () => Object.FindObjectsOfType<PigPosionArea>().Length > 0);
+	}
+
+	// The new dungeons' bosses fight with their own skills: the mine's Mainbot fires from both hands (the PC's side burns), the kennel's fury lizard cages the PC.
+	[Fact]
+	public void TheMainbotFiresAndTheFuryLizardCages()
+	{
+		NpcInfo bot = Dungeon("cmb-bot", "광산");
+		Assert.IsType<MainbotFire>(bot.reactor.activeSkilManager.FindSkill(0));
+		HitUntil(bot, Marked<FireBurningDOT>);
+		NpcInfo fury = Dungeon("cmb-fury", "개 사육장");
+		Assert.IsType<FuryLizard>(fury.reactor.activeSkilManager.FindSkill(0));
+		HitUntil(fury, () => Object.FindObjectsOfType<CageArea>().Length > 0);
+	}
+
+	// The new dungeons' other mobs: the miner jumps on the PC's side (a stun), the doberman drops bombs and poison about it, the rama dashes through them, the gunner shoots.
+	[Fact]
+	public void TheNewMobsUseTheirSkillsOnThePc()
+	{
+		Dungeon("cmb-mine", "광산");
+		HitUntil(Boss("Mob_Miner"), Stunned);
+		Dungeon("cmb-kennel", "개 사육장");
+		HitUntil(Boss("Mob_Doberman"), () => Object.FindObjectsOfType<Explosion>().Length > 0 || Object.FindObjectsOfType<DobermanPoisonArea>().Length > 0);
+		HitUntil(Dungeon("cmb-rama", "라마 고원"), Stunned);
+		HitUntil(Boss("Mob_Gunner"), () => Object.FindObjectsOfType<BaseBullet>().Length > 0);
+	}
+
+	// The PC or his helper stunned.
+	static bool Stunned()
+	{
+		return Marked<Stun>();
+	}
+
+	// The PC or his helper with the mark given.
+	static bool Marked<T>() where T : Component
+	{
+		return SystemManager.Instance.userInfo.user.GetComponent<T>() != null || SystemManager.Instance.userInfo.charInfoSystem.friendsManager.friendPcInfo.GetComponent<T>() != null;
 	}
 }
