@@ -64,13 +64,16 @@ public class ModeTests
 		Assert.Equal(MissionState.Success, rule.missionState);
 	}
 
-	// The PC runs off, away from the trees: the wave's mobs beat a tree down, and the mission fails.
+	// The PC runs off, away from the trees: the wave's mobs beat a tree down (a lord's rush, when one comes, stunning none: they are protected actors), and the mission fails.
 	[Fact]
 	public void GuardMissionFailsWhenATreeFalls()
 	{
 		Protection_Guard_Rule rule = GuardMission("mode-tree");
 		CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(-20f, 0f, 0f), 1f);
-		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "MissionFailPanel", 3000));
+		ProtectedActor[] trees = Object.FindObjectsOfType<ProtectedActor>();
+		bool stunned = false;
+		Assert.True(EngineLoop.RunUntil(() => (stunned |= trees.Any(t => t.GetComponent<Stun>() != null)) | UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "MissionFailPanel", 3000));
+		Assert.Equal((3, false), (trees.Length, stunned));
 		Assert.Contains(Object.FindObjectsOfType<NpcInfo>(), n => n.name.StartsWith("Tree") && !n.alive);
 		SystemManager.Instance.sceneMain.pause = false;
 		Assert.Equal(MissionState.Fail, rule.missionState);
@@ -154,5 +157,31 @@ public class ModeTests
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is TownSceneMain; }, 600));
 		Assert.Equal("Tile_MainTex1", tile.GetTexture("_MainTex1").name);		// the shared material has its own textures back
 		Assert.Equal("Tile_LightMap", tile.GetTexture("_LightMap").name);
+	}
+
+	// The hidden shrine (mission 207, level "107"): off its way, the guardians' pop trigger brings a pair gunner that shoots, a totem no hit brings down and a barricade that never moves.
+	[Fact]
+	public void TheHiddenShrinesGuardiansComeOffItsWay()
+	{
+		MissionTests.Play("mode-shrine", 207);
+		PcInfo pc = SystemManager.Instance.userInfo.user;
+		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 15);				// through the way in's cutscene
+		Assert.True(EngineLoop.RunUntil(() => !SystemManager.Instance.scenemaRunning, 600));
+		CombatTests.Walk(pc, new Vector3(10f, 0f, -8f), 1f);
+		Assert.True(EngineLoop.RunUntil(() => Mobs().Any(n => n is NoneCharCtrlerNpcInfo), 300));
+		ImmortalNpcInfo totem = Mobs().OfType<ImmortalNpcInfo>().Single();
+		NoneCharCtrlerNpcInfo wall = Mobs().OfType<NoneCharCtrlerNpcInfo>().Single();
+		Assert.IsType<EnemyPairPistol>(Mobs().OfType<RangedNpcInfo>().Single().GetWeapon(0));
+		Assert.IsType<NoAnimatedActorFSMAgent>(wall.fsmAgent);
+		Vector3 at = wall.transform.position;
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<BaseBullet>().Length > 0, 900));
+		for (int i = 0; i < 20; i++)
+		{
+			CombatTests.Walk(pc, totem.transform.position, 1.8f);
+			Assert.Null(Device.Press("UIManager/RightButton"));
+			EngineLoop.Run(10);
+		}
+		Assert.True(totem.alive);
+		Assert.Equal(at, wall.transform.position);
 	}
 }
