@@ -191,7 +191,8 @@ public static partial class PlayerBoot
 				Set(poison.m_damageZone, "m_interval", 2f);
 			}
 			Set(skill, "m_summonObjectPath", path);
-			Set(skill, "m_coolTime", 10f);	// a rush each 10 seconds at most
+			Set(skill, "m_coolTime", 10f);	// a rush each 10 seconds at most, a short stun
+			Set(skill, "m_stunTime", 1f);
 		}
 	}
 
