@@ -319,7 +319,9 @@ public class CombatTests
 	public void TheNewMobsUseTheirSkillsOnThePc()
 	{
 		Dungeon("cmb-mine", "광산");
-		HitUntil(Boss("Mob_Miner"), Stunned);
+		NpcInfo miner = Boss("Mob_Miner");
+		Assert.NotNull(miner.GetComponentInChildren<EventedMobAnimationEventConnector>());	// its clips' own events swing its pick
+		HitUntil(miner, Stunned);
 		Dungeon("cmb-kennel", "개 사육장");
 		HitUntil(Boss("Mob_Doberman"), () => Object.FindObjectsOfType<Explosion>().Length > 0 || Object.FindObjectsOfType<DobermanPoisonArea>().Length > 0);
 		HitUntil(Dungeon("cmb-rama", "라마 고원"), Stunned);
