@@ -71,6 +71,10 @@ public class DownloadTests
 		foreach (string press in new[] { "UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/CreateBtn", "UIManager/CharCreatePanel/CharCreateController/m_createBtn" })
 			Assert.Null(Device.Press(press));
 		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.MessageBox.isShown, 600));
+		System.IO.TextWriter[] console = { System.Console.Out, System.Console.Error };
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.Console.SetOut(log);
+		System.Console.SetError(log);
 		Assert.Null(Device.Press(Prompt + "1"));	// the tutorial skipped
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return manager.sceneMain is TownSceneMain && UIPanelManager.instance.CurrentPanel != null
 			&& UIPanelManager.instance.CurrentPanel.name == "FriendBonusPanel"; }, 1200));	// the town, its friends' bonus shown
@@ -92,15 +96,12 @@ public class DownloadTests
 		Assert.Same(shown[0], shown[2]);
 		Player.Press("UIManager/InventoryPanel/InventoryCtrler/CloseBtn");
 		Assert.Equal("Water", GameObject.Find("Pond").GetComponent<AudioSource>().clip.name);		// the town pond's sound from the shared pack
-		System.IO.TextWriter[] console = { System.Console.Out, System.Console.Error };
-		System.IO.StringWriter log = new System.IO.StringWriter();
-		System.Console.SetOut(log);
-		System.Console.SetError(log);
-		try { MissionTests.StartFromList(1, 1, null); EngineLoop.Run(60); }
+		try { MissionTests.StartFromList(1, 1, null); Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30); EngineLoop.Run(30); }	// into the pigs' pop trigger
 		finally { System.Console.SetOut(console[0]); System.Console.SetError(console[1]); }
 		Assert.Equal("201", Application.loadedLevelName);
 		// in the level, what each object dressed from a pack found there: the PC's body from the PC pack, its shadow from the shared pack, the
-		// props, the banner and its take from the scene items' pack, the HUD's backing from the mission's UI pack; the log names none missing
+		// props, the banner and its take from the scene items' pack, the HUD's backing from the mission's UI pack; the log names none missing (the town's
+		// citizens and panel packs, the arms, the helper and the pigs found in their packs too)
 		SkinnedMeshRenderer body = manager.userInfo.user.GetComponentInChildren<SkinnedMeshRenderer>();
 		Assert.Equal(("Player_Cat", "Player_Cat_Clothes000"), (body.sharedMesh.name, body.sharedMaterial.name));
 		Assert.Equal("SimpleShadowMat", manager.userInfo.user.GetComponentInChildren<ShadowMaterlSync>().renderer.sharedMaterial.name);
@@ -108,7 +109,7 @@ public class DownloadTests
 		Assert.Equal(("Tree", "Tree"), (tree.GetComponent<MeshFilter>().sharedMesh.name, tree.renderer.sharedMaterial.name));
 		Assert.Equal(("Banner", "Banner", 1), (banner.GetComponent<SkinnedMeshRenderer>().sharedMesh.name, banner.renderer.sharedMaterial.name, banner.GetComponent<Animation>().GetClipCount()));
 		Assert.Equal("ui_mission", GameObject.Find("InfoPanel").transform.Find("Back").renderer.sharedMaterial.name);
-		Assert.DoesNotMatch("can't find (Material|Audio|path)|Sync (error|failed)|Exception", log.ToString());
+		Assert.DoesNotMatch("can't fi(nd|le)|Sync (error|failed)|Exception", log.ToString());
 	}
 
 	// A download stopped after two packs (the player quits while the third comes): the next start asks for the other three, writes each by its own
