@@ -158,7 +158,7 @@ public static partial class PlayerBoot
 		{
 			pops[i] = new NpcPopInfo();
 			pops[i].m_npcID = 1;	// NpcList: Mob_Pig, at its level 1
-			pops[i].m_paramID = 1;
+			pops[i].m_paramID = 4;	// NpcParameter: the tutorial's pig, whose 25 HP fall to the one skill cast a level 1 fighter's MP allows
 			pops[i].m_popTransform = Child<Transform>(main.gameObject, "PopPos" + i);
 			pops[i].m_popTransform.position = new Vector3(11f, 0f, i * 12f - 6f);	// apart, beyond one swing's reach
 		}

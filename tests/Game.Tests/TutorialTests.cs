@@ -39,10 +39,11 @@ public class TutorialTests
 		for (int i = 0; i < 60 && tutorial.UserDefinedChunkID != null; i++) { Device.Press("UIManager/RightButton"); EngineLoop.Run(10); }
 		Tap(103);
 		Assert.True(EngineLoop.RunUntil(() => tutorial.UserDefinedChunkID == "1-Skill", 60));
-		NpcInfo pig = Assert.Single(Object.FindObjectsOfType<NpcInfo>(), n => n.alive);	// the attack's pig beaten, the other turned to with a touch of the stick
+		NpcInfo pig = Assert.Single(Object.FindObjectsOfType<NpcInfo>(), n => n.alive && n.parameter.curHP == n.parameter.maxHP);	// the attack's pig beaten, the other unhurt, turned to with a touch of the stick
 		Vector3 way = (pig.transform.position - user.user.transform.position).normalized;
 		Device.Drag(new Vector2(200f, 200f), new Vector2(200f + way.x * 50f, 200f + way.z * 50f), 2);
-		for (int i = 0; i < 60 && tutorial.UserDefinedChunkID != null; i++) { Device.Press("GameUIManager/SkillIconManager/Slot0"); Device.Press("UIManager/RightButton"); EngineLoop.Run(10); }
+		Assert.Null(Device.Press("GameUIManager/SkillIconManager/Slot0"));				// the one cast his MP allows beats it
+		Assert.True(EngineLoop.RunUntil(() => !pig.alive && tutorial.UserDefinedChunkID == null, 60));
 		Tap(104);
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.sceneMain is TownSceneMain; }, 900));
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "FriendBonusPanel"; }, 900));
