@@ -110,7 +110,7 @@ public class CharacterTests
 	[Fact]
 	public void AnIxtaNoNameWithinTheLimitsMakesTheCharacter()
 	{
-		FB.Logout();		// a device of its own: no Facebook session of another test's device kept
+		FB.Logout(); FacebookAndroid.logout();		// a device of its own: no Facebook session of another test's device kept
 		System.Environment.SetEnvironmentVariable("GAME_SERVICE", "IxtaNo");
 		try { CharSelect("char-ixtano"); } finally { System.Environment.SetEnvironmentVariable("GAME_SERVICE", null); }
 		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/CharListItemLast(Clone)");
