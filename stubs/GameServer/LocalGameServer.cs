@@ -75,6 +75,7 @@ namespace GameServer
 				m_listener = new HttpListener();
 				m_listener.Prefixes.Add(Prefix);
 				m_listener.Prefixes.Add(Packs);
+				m_listener.Prefixes.Add(Pictures);
 				m_listener.Start();
 				Thread thread = new Thread(Serve) { IsBackground = true, Name = "LocalGameServer" };
 				thread.Start(m_listener);
@@ -112,7 +113,7 @@ namespace GameServer
 				catch (Exception) { return; }
 				try
 				{
-					byte[] body = Pack(context.Request.Url);
+					byte[] body = Pack(context.Request.Url) ?? Picture(context.Request.Url);
 					string answer = body != null ? null : Answer(context.Request);
 					if (body == null && answer == null)
 						context.Response.StatusCode = 404;

@@ -1,5 +1,5 @@
 // Stand-in for the Prime31 Facebook plug-in for Android (FacebookAndroid, FacebookManager events, FacebookP31 graph calls, Prime31.Utils, Prime31.HTTPVerb): the login opens a session of
-// the local stand-in user (the Kakao bridge's, with the same friends), whose graph answers "me", "me/friends" and pictures; posts, dialogs and new permissions are refused.
+// the local stand-in user (the Kakao bridge's, with the same friends), whose graph answers "me", "me/friends" and pictures (served by the game server stand-in's listener); posts, dialogs and new permissions are refused.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -134,14 +134,18 @@ public class FacebookP31
 
 	const string c_notLoggedIn = "An active access token must be used to query information about the current user.";
 
-	// The signed-in user's graph: its profile, its friends (those who play "installed"), a blank picture.
+	// The host of the stand-in users' pictures (the game server stand-in's listener serves them).
+	const string c_pictures = "http://localhost:3775/picture/";
+
+	// The signed-in user's graph: its profile, its friends (those who play "installed"), a user's picture ("<id>/picture", with redirect=false its address).
 	public void graphRequest(string graphPath, Prime31.HTTPVerb httpMethod, Dictionary<string, object> parameters, Action<string, object> completionHandler)
 	{
 		if (!FacebookAndroid.isSessionValid())
 			Fail(completionHandler);
 		else
 		{
-			object result = graphPath == "me" ? FB.Me() : graphPath == "me/friends" ? FB.Friends() : new Hashtable { { "data", new Hashtable { { "url", string.Empty } } } };
+			object result = graphPath == "me" ? FB.Me() : graphPath == "me/friends" ? FB.Friends()
+				: new Hashtable { { "data", new Hashtable { { "url", c_pictures + graphPath.Split('/')[0] + ".png" }, { "is_silhouette", false } } } };
 			UnityEngine.GameObject answer = new UnityEngine.GameObject("FacebookGraphAnswer");	// answered on the next frame, as over the network: the caller notes what it asked after sending
 			UnityEngine.Object.DontDestroyOnLoad(answer);
 			answer.AddComponent<GraphAnswer>().answer = () => completionHandler(null, result);

@@ -72,13 +72,13 @@ namespace UnityEngine
 
 		public string text { get { return TextAsset.DecodeText(bytes); } }
 
-		// A blank placeholder: no image is decoded.
+		// A blank placeholder named as the file the URL names: no image is decoded.
 		public Texture2D texture
 		{
 			get
 			{
 				if (m_texture == null)
-					m_texture = new Texture2D(32, 32);
+					m_texture = new Texture2D(32, 32) { name = Path.GetFileName(new Uri(m_url).AbsolutePath) };
 				return m_texture;
 			}
 		}

@@ -70,5 +70,7 @@ public class LoginTests
 		Assert.StartsWith("no control on screen", Device.Press("TownSceneMain/m_townInfoController/m_newTownBtn"));
 		TownTests.FirstPopups();
 		Assert.True(EngineLoop.RunUntil(() => !Device.Screen().Contains("m_spinnerPanel"), 60));	// no request left waiting
+		Player.Press("TownSceneMain/m_townInfoController/ArenaBtn");		// the arena's friend rows show the friends' pictures, downloaded from the addresses their graph gives
+		Assert.True(EngineLoop.RunUntil(() => { string seen = Device.Screen(); return seen.Contains("\"(Mina)\"  image 10002.png") && seen.Contains("\"(Joon)\"  image 10003.png"); }, 300), Device.Screen());
 	}
 }
