@@ -72,5 +72,8 @@ public class LoginTests
 		Assert.True(EngineLoop.RunUntil(() => !Device.Screen().Contains("m_spinnerPanel"), 60));	// no request left waiting
 		Player.Press("TownSceneMain/m_townInfoController/ArenaBtn");		// the arena's friend rows show the friends' pictures, downloaded from the addresses their graph gives
 		Assert.True(EngineLoop.RunUntil(() => { string seen = Device.Screen(); return seen.Contains("\"(Mina)\"  image 10002.png") && seen.Contains("\"(Joon)\"  image 10003.png"); }, 300), Device.Screen());
+		Player.Press("UIManager/ArenaPanel/ArenaPanelController/CloseBtn");		// and the mission list's friends' progress, each by their picture
+		Player.Press("TownSceneMain/m_townInfoController/MissionQuickBtn");
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("MissionPage/Joon  SimpleSprite  image 10003.png"), 300), Device.Screen());
 	}
 }
