@@ -119,6 +119,7 @@ namespace GameServer
 						context.Response.StatusCode = 404;
 					body = body ?? Encoding.UTF8.GetBytes(answer ?? string.Empty);
 					context.Response.ContentType = "application/json";
+					context.Response.KeepAlive = false;	// each request on a connection of its own: once stopped, the server refuses the next
 					context.Response.OutputStream.Write(body, 0, body.Length);
 				}
 				catch (Exception e)

@@ -69,7 +69,7 @@ public class ArenaTests
 	[Fact]
 	public void ArenaFightWonByTouchesReportsTheScoreWithAKeyAndItsRiseLeadsBackToTown()
 	{
-		Arena_Rule rule = ArenaFight("arena-win", 10, a => a.ArenaPoint = a.ArenaScore = 100);
+		Arena_Rule rule = ArenaFight("arena-win", 12, a => a.ArenaPoint = a.ArenaScore = 100);
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("arena-win"));
 		int keys = ItemSession.Server(s => me.ArenaKey);
 		NpcGenerator spawned = SystemManager.Instance.missionSceneMain.npcMgr.m_Generator;

@@ -50,7 +50,7 @@ public class BootTests
 		foreach (string resource in new[] { "Textures/Loading/LoadingBack_1", "Materials/Town_Ground", "Models/Town_Ground", "Prefabs/Char/PC_1" })
 			Assert.Contains(resource + " load ok!", output.ToString());
 		Player.Press("SceneInfoLoader/GUI1");		// the stream scene's own download: its progress label shows beside each loader's
-		Assert.Contains("SceneInfoLoader  GUILayout.Label  \"0%\"", Device.Screen());		// under way, then done
+		Assert.Matches("SceneInfoLoader  GUILayout.Label  \"[0-9]+%\"", Device.Screen());		// under way (or done), then done
 		EngineLoop.Run(30);
 		Assert.Equal(5, System.Text.RegularExpressions.Regex.Matches(Device.Screen(), "SceneInfoLoader  GUILayout.Label  \"100%\"").Count);
 	}

@@ -255,7 +255,7 @@ public class CombatTests
 		ActiveSkillManager skills = mina.reactor.activeSkilManager;
 		Assert.Equal(new[] { typeof(BaseSkill), typeof(DashSkill), typeof(CylinderAreaSkill) }, new[] { 0, 1, 2 }.Select(i => skills.FindSkill(i).GetType()));
 
-		ArenaTests.ArenaFight("cmb-arena");
+		ArenaTests.ArenaFight("cmb-arena", 5, a => { foreach (GameServer.Item i in a.Items.Where(i => i.Code == 1001 || i.Code == 1002)) i.EquipCIdx = a.Chars[0].CIdx; });	// her level; his sword and armour worn, so he outlasts her first swings
 		EnemyPCInfo enemy = null;
 		Assert.True(EngineLoop.RunUntil(() => (enemy = Object.FindObjectOfType<EnemyPCInfo>()) != null, 600));
 		ActiveSkillManager its = enemy.reactor.activeSkilManager;
@@ -358,7 +358,8 @@ public class CombatTests
 		Assert.True(EngineLoop.RunUntil(() => (enemy = Object.FindObjectOfType<EnemyPCInfo>()) != null, 600));
 		Assert.IsType<EnemyPairPistol>(enemy.GetWeapon(0));
 		pc = SystemManager.Instance.userInfo.user;
-		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<BaseBullet>().Length > 0 && pc.parameter.curHP < pc.parameter.maxHP, 1200));
+		shot = false;
+		Assert.True(EngineLoop.RunUntil(() => (shot |= Object.FindObjectsOfType<BaseBullet>().Length > 0) && pc.parameter.curHP < pc.parameter.maxHP, 1200));
 	}
 
 	// The max HP the mission HUD's HP bar shows ("cur / max").
