@@ -210,14 +210,7 @@ public static partial class PlayerBoot
 	// The hidden shrine's guardians, off the way to it: a pop trigger on the left (z -8) that brings in a pair gunner, the totem and the barricade (NpcList 24 to 26).
 	static void Guardians(MissionSceneMain main)
 	{
-		GameObject trigger = Placed(main.gameObject, "GuardianPopTrigger", new Vector3(10f, 0f, -8f));
-		trigger.transform.localScale = new Vector3(6f, 2f, 2f);
-		trigger.AddComponent<MeshRenderer>();
-		trigger.AddComponent<Collider>().isTrigger = true;
-		NpcPopTrigger pop = trigger.AddComponent<NpcPopTrigger>();
-		Set(pop, "m_bPopAndAttack", true);
-		foreach (string none in new string[] { "m_SinglePopList", "m_GroupPopList" }) Set(pop, none, new Transform[0]);
-		Set(pop, "m_PreCreateNpcs", new NpcCombatAgent[0]);
+		NpcPopTrigger pop = PopTrigger(main, "GuardianPopTrigger", new Vector3(10f, 0f, -8f), new Vector3(6f, 2f, 2f));
 		NpcPopInfo[] pops = new NpcPopInfo[3];
 		for (int i = 0; i < pops.Length; i++)
 		{
@@ -227,6 +220,6 @@ public static partial class PlayerBoot
 			pops[i].m_popTransform = Point(main.gameObject, "GuardianPos" + i, new Vector3(8f + i * 2f, 0f, -11f));
 		}
 		Set(pop, "m_singlePopInfomations", pops);
-		trigger.SetActive(true);
+		pop.gameObject.SetActive(true);
 	}
 }

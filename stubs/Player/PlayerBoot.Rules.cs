@@ -65,14 +65,7 @@ public static partial class PlayerBoot
 	// their level 1 stats) 3 further on.
 	static void Wave(MissionSceneMain main, float x, params int[] mobs)
 	{
-		GameObject trigger = Placed(main.gameObject, "NpcPopTrigger", new Vector3(x, 0f, 0f));
-		trigger.transform.localScale = new Vector3(2f, 2f, 12f);
-		trigger.AddComponent<MeshRenderer>();
-		trigger.AddComponent<Collider>().isTrigger = true;
-		NpcPopTrigger pop = trigger.AddComponent<NpcPopTrigger>();
-		Set(pop, "m_bPopAndAttack", true);
-		foreach (string none in new string[] { "m_SinglePopList", "m_GroupPopList" }) Set(pop, none, new Transform[0]);
-		Set(pop, "m_PreCreateNpcs", new NpcCombatAgent[0]);
+		NpcPopTrigger pop = PopTrigger(main, "NpcPopTrigger", new Vector3(x, 0f, 0f), new Vector3(2f, 2f, 12f));
 		NpcPopInfo[] pops = new NpcPopInfo[mobs.Length];
 		for (int i = 0; i < pops.Length; i++)
 		{
@@ -83,7 +76,21 @@ public static partial class PlayerBoot
 			pops[i].m_popTransform.position = new Vector3(x + 3f, 0f, i * 2f - 1f);
 		}
 		Set(pop, "m_singlePopInfomations", pops);
-		trigger.SetActive(true);
+		pop.gameObject.SetActive(true);
+	}
+
+	// A pop trigger of the level (its box at the place and size given), its mobs popping to attack; the caller gives its pops and turns it on.
+	static NpcPopTrigger PopTrigger(MissionSceneMain main, string name, Vector3 at, Vector3 size)
+	{
+		GameObject trigger = Placed(main.gameObject, name, at);
+		trigger.transform.localScale = size;
+		trigger.AddComponent<MeshRenderer>();
+		trigger.AddComponent<Collider>().isTrigger = true;
+		NpcPopTrigger pop = trigger.AddComponent<NpcPopTrigger>();
+		Set(pop, "m_bPopAndAttack", true);
+		foreach (string none in new string[] { "m_SinglePopList", "m_GroupPopList" }) Set(pop, none, new Transform[0]);
+		Set(pop, "m_PreCreateNpcs", new NpcCombatAgent[0]);
+		return pop;
 	}
 
 	// A point of the level (where mobs come in, a boss stands ...).
