@@ -89,5 +89,6 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value) { Values()[key] = value.ToString("R", CultureInfo.InvariantCulture); Save(); }
 		public static string GetString(string key, string defaultValue) { string v; return Values().TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetString(string key, string value) { Values()[key] = value ?? ""; Save(); }
+		public static void DeleteAll() { Values().Clear(); Save(); }
 	}
 }

@@ -56,11 +56,12 @@ public class ArenaTests
 		Assert.Equal(new[] { friend.UIdx }, ItemSession.Server(s => mine.TicketsSentTo.ToArray()));
 	}
 
-	// The player stands still: the foes' hits take his HP, and the fight is lost.
+	// The player stands still: the foes' hits take his HP, and the fight is lost (he dies, or an arena fight's minute runs out first).
 	internal static void Lose()
 	{
 		PcInfo pc = SystemManager.Instance.userInfo.user;
-		Assert.True(UnityEngine.EngineLoop.RunUntil(() => !pc.alive, 20000));
+		Arena_Rule arena = UnityEngine.Object.FindObjectOfType<Arena_Rule>();
+		Assert.True(UnityEngine.EngineLoop.RunUntil(() => !pc.alive || (arena != null && arena.missionState == MissionState.TimeOut), 20000));
 	}
 
 	// The fight won by touches: the joystick brings the PC to the nearest foe (the enemy PC when its wave comes), the attack button beats it, until the

@@ -7,10 +7,10 @@ public class BootTests
 	[Fact]
 	public void TheIntroShowsItsLogoThenMovesOnToTheLoginsLogoPanel()
 	{
-		AgreementPanelController.Accepted = true;
 		PlayerBoot.Boot();
 		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\n  IntroSceneMain/Logo  GUITexture  image Logo  at "), 60), Device.Screen());
 		Assert.DoesNotContain("UIManager/LogoPanel", Device.Screen());
+		Player.Agrees();
 		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("UIManager/LogoPanel/TouchBtn"), 300), Device.Screen());
 		Assert.Equal("01_LogoAndLogin", Application.loadedLevelName);
 	}
@@ -20,8 +20,7 @@ public class BootTests
 	[Fact]
 	public void TheStartRunsTheReadmesSession()
 	{
-		AndroidMessageLayer.DeviceId = "readme-session";											// a device of its own, not yet agreed
-		AgreementPanelController.Accepted = false;
+		AndroidMessageLayer.DeviceId = "readme-session";											// a device of its own
 		if (System.IO.Directory.Exists(Application.persistentDataPath + "/Animus.app")) System.IO.Directory.Delete(Application.persistentDataPath + "/Animus.app", true);
 		string readme = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "../../../../../README.md"));
 		string session = readme.Split("```")[1].Trim();

@@ -10,15 +10,14 @@ public class CharacterTests
 		return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
 	}
 
-	const string Agreement = "UIManager/AgreementPanel/AgreementPanelController/", Create = "UIManager/CharCreatePanel/CharCreateController/";
+	const string Create = "UIManager/CharCreatePanel/CharCreateController/";
 
 	// The start on a device of its own as far as character select: the agreement, a tap on the logo, the guest button.
 	internal static CharSelectPanel CharSelect(string device)
 	{
 		AndroidMessageLayer.DeviceId = device;
-		AgreementPanelController.Accepted = false;
 		SystemManager manager = PlayerBoot.Boot();
-		foreach (string box in new[] { "m_agreeBtns0", "m_agreeBtns1", "OKBtn" }) Player.Press(Agreement + box);
+		if (!AgreementPanelController.Accepted) Player.Agrees();		// the device's first start
 		Player.Press("UIManager/LogoPanel/TouchBtn");
 		Player.Press("UIManager/LoginSelectPanel/LoginSelectPanel/m_guestBtn");
 		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is CharSelectAndCreateSceneMain, 600));

@@ -30,7 +30,6 @@ public class DownloadTests
 		Assert.Null(Device.Press(Prompt + "1"));
 		Assert.True(Application.isQuitting);
 
-		AgreementPanelController.Accepted = false;
 		SystemManager manager = Prompted();
 		DownloadProgressPanelCtrler download = GlobalUIManager.instance.DownloadProgress;
 		UIProgressBar loading = GlobalUIManager.instance.LoadingProgress.GetComponentsInChildren<UIProgressBar>(true)[0];
@@ -45,7 +44,7 @@ public class DownloadTests
 			Assert.Equal(long.Parse(file.Split(':')[0]), new FileInfo(BundleLoadSystem.bundleRoot + file.Split(':')[1]).Length);
 		Assert.All(manager.GetComponentsInChildren<XmlFilter>(), table => Assert.Equal(XML_LOAD_STATE.LOADED, table.GetType().GetProperty("loadState").GetValue(table)));
 
-		AgreementPanelController.Accepted = true;
+		Player.Agrees();
 		AndroidMessageLayer.DeviceId = "download";
 		manager = PlayerBoot.Boot(true);
 		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("LogoPanel"), 3000));
@@ -117,7 +116,6 @@ public class DownloadTests
 	[Fact]
 	public void AStoppedDownloadResumesWithTheRestOfThePacks()
 	{
-		AgreementPanelController.Accepted = false;
 		Prompted();
 		Assert.Null(Device.Press(Prompt + "0"));
 		Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.DownloadProgress.fileDownloaded == 3, 3000));

@@ -11,7 +11,6 @@ public class LoginTests
 	public void GuestLoginAcceptsTheAgreementAndMovesOnToCharacterSelect()
 	{
 		AndroidMessageLayer.DeviceId = "login-guest";
-		AgreementPanelController.Accepted = false;
 		SystemManager manager = PlayerBoot.Boot();
 		Player.Press(Agreement + "m_agreeBtns0");
 		Player.Press(Agreement + "OKBtn");
@@ -40,11 +39,11 @@ public class LoginTests
 	{
 		AndroidMessageLayer.DeviceId = "login-" + service;
 		AndroidMessageLayer.KakaoUserId = 10001;
-		AgreementPanelController.Accepted = true;
 		for (int launch = 1; launch <= (service == ServiceType.KakaoTalk ? 2 : 1); launch++)
 		{
 			SystemManager manager = PlayerBoot.Boot();
 			manager.serviceMgr.currentService = service;
+			if (launch == 1 && service == ServiceType.KakaoTalk) Player.Agrees();		// GameForge's builds show none
 			Player.Press("UIManager/LogoPanel/TouchBtn");
 			if (launch == 1)
 				Player.Press(Select + group + "/SNSLoginBtn");

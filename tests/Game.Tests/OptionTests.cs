@@ -37,26 +37,18 @@ public class OptionTests
 	[Fact]
 	public void SelectedLanguageIsAppliedAndKeptForTheNextStart()
 	{
-		AgreementPanelController.Accepted = true;
 		SystemManager manager = PlayerBoot.Boot();
+		Player.Agrees();
 		Player.Press("UIManager/LogoPanel/TouchBtn");
-		LOCALIZATION_CLIENT_TYPE before = manager.multiLanguage.currentLanguage;
-		try
-		{
-			TownTests.Press(Object.FindObjectOfType<LoginSelectPanel>(), "m_LanguageSelectBtn");	// the login's language button, the list's second language
-			EngineLoop.Run(2);
-			TownTests.Press(GlobalUIManager.instance.LanguageSelect.GetComponentsInChildren<LanguageListItem>()[1], "m_selectBtn");
-			Assert.Equal(LOCALIZATION_CLIENT_TYPE.English, manager.multiLanguage.currentLanguage);
-			Assert.Equal("_en", manager.multiLanguage.fileSuffix);
-			Player.Press("GlobalUIManager(Clone)/LanguageChangedPanelCtrlerPanel/LanguageChangedPanelCtrler/OKBtn");	// the "language changed" popup, taken
-			manager = PlayerBoot.Boot();
-			EngineLoop.Run(1);
-			Assert.Equal(LOCALIZATION_CLIENT_TYPE.English, manager.multiLanguage.currentLanguage);
-		}
-		finally
-		{
-			manager.multiLanguage.ChangeLanguage(before);
-		}
+		TownTests.Press(Object.FindObjectOfType<LoginSelectPanel>(), "m_LanguageSelectBtn");	// the login's language button, the list's second language
+		EngineLoop.Run(2);
+		TownTests.Press(GlobalUIManager.instance.LanguageSelect.GetComponentsInChildren<LanguageListItem>()[1], "m_selectBtn");
+		Assert.Equal(LOCALIZATION_CLIENT_TYPE.English, manager.multiLanguage.currentLanguage);
+		Assert.Equal("_en", manager.multiLanguage.fileSuffix);
+		Player.Press("GlobalUIManager(Clone)/LanguageChangedPanelCtrlerPanel/LanguageChangedPanelCtrler/OKBtn");	// the "language changed" popup, taken
+		manager = PlayerBoot.Boot();
+		EngineLoop.Run(1);
+		Assert.Equal(LOCALIZATION_CLIENT_TYPE.English, manager.multiLanguage.currentLanguage);
 	}
 
 	// On the graphics and sound page, one step down on the BGM volume; closing the page keeps it for the next start.
@@ -70,22 +62,14 @@ public class OptionTests
 		SoundOption sound = manager.optionManager.SoundOption;
 		EngineLoop.Run(3);
 		float before = sound.BGMVolume;
-		try
-		{
-			TownTests.Press(option, "Pages/Menu/GraphicsAndSoundBtn");
-			TownTests.Press(option, "Pages/GraphicsAndSound/BGMDecBtn");
-			float expected = Mathf.Max(0, Mathf.RoundToInt(before * 10) - 1) / 10f;
-			Assert.Equal(expected, sound.BGMVolume, 3);
-			TownTests.Press(option, "CloseBtn");
-			Assert.Equal(0, pages.CurrentPanel.index);
-			manager = PlayerBoot.Boot();											// the next start reads it back
-			EngineLoop.Run(1);
-			Assert.Equal(expected, manager.optionManager.SoundOption.BGMVolume, 3);
-		}
-		finally
-		{
-			SystemManager.Instance.optionManager.SoundOption.BGMVolume = before;
-			SystemManager.Instance.optionManager.Save();
-		}
+		TownTests.Press(option, "Pages/Menu/GraphicsAndSoundBtn");
+		TownTests.Press(option, "Pages/GraphicsAndSound/BGMDecBtn");
+		float expected = Mathf.Max(0, Mathf.RoundToInt(before * 10) - 1) / 10f;
+		Assert.Equal(expected, sound.BGMVolume, 3);
+		TownTests.Press(option, "CloseBtn");
+		Assert.Equal(0, pages.CurrentPanel.index);
+		manager = PlayerBoot.Boot();											// the next start reads it back
+		EngineLoop.Run(1);
+		Assert.Equal(expected, manager.optionManager.SoundOption.BGMVolume, 3);
 	}
 }

@@ -4,6 +4,7 @@ using Xunit;
 
 // Every test drives the one engine stand-in, so they run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: FreshPrefs]
 
 // The game server stand-in's state, read by the tests (and set where a player's earlier play would have left it).
 static class ItemSession
@@ -31,6 +32,12 @@ static class Player
 		Press(Device.Path(control.transform));
 	}
 
+	// The agreement's two boxes ticked and its OK pressed, as on a device's first start.
+	public static void Agrees()
+	{
+		foreach (string box in new[] { "m_agreeBtns0", "m_agreeBtns1", "OKBtn" }) Press("UIManager/AgreementPanel/AgreementPanelController/" + box);
+	}
+
 	public static void Type(string path, string text)
 	{
 		Assert.True(EngineLoop.RunUntil(() => Device.Type(path, text) == null, 600), path + " is not on screen:\n" + Device.Screen());
@@ -43,6 +50,13 @@ static class Player
 		SpriteText shown = GlobalUIManager.instance.MessageBox.transform.Find("m_msgText").GetComponent<SpriteText>();
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return GlobalUIManager.instance.MessageBox.isShown && shown.Text == text; }, 300), "popup " + popup + " not shown:\n" + Device.Screen());
 	}
+}
+
+// Each test's device starts with no prefs: what an earlier test set on its options (sound, language) is gone.
+[System.AttributeUsage(System.AttributeTargets.Assembly)]
+sealed class FreshPrefs : Xunit.Sdk.BeforeAfterTestAttribute
+{
+	public override void Before(System.Reflection.MethodInfo test) { PlayerPrefs.DeleteAll(); }
 }
 
 // Each test run is a device of its own: the player's folders (prefs, packs, saved lists) under a new folder, removed at the end.

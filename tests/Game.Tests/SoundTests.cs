@@ -30,32 +30,21 @@ public class SoundTests
 	public void BgmTurnedDownPlaysSilentAndThePcsFootstepsFollowTheSfxVolume()
 	{
 		TownTests.InTown("sound-steps", "Stepper", 1, false, "BuddySteps");
-		SoundOption option = SystemManager.Instance.optionManager.SoundOption;
-		float bgm = option.BGMVolume, sfx = option.SFXVolume;
-		try
-		{
-			OptionPanelController panel = TownTests.Open<OptionPanelController>("OptionBtn", "OptionPanel");
-			EngineLoop.Run(3);
-			Assert.Contains("\n  SoundManager  \"BGM_04_Town\"  volume 0.50", Device.Screen());
-			TownTests.Press(panel, "Pages/Menu/GraphicsAndSoundBtn");
-			for (int i = 0; i < 10; i++) TownTests.Press(panel, "Pages/GraphicsAndSound/BGMDecBtn");
-			for (int i = 0; i < 5; i++) TownTests.Press(panel, "Pages/GraphicsAndSound/SFXDecBtn");
-			EngineLoop.Run(1);
-			Assert.Contains("\n  SoundManager  \"BGM_04_Town\"  volume 0.00", Device.Screen());
-			TownTests.Press(panel, "CloseBtn");		// back to the options' menu, then closed
-			TownTests.Press(panel, "CloseBtn");
-			MissionTests.StartFromList(1, 1, "BuddySteps");
-			EngineLoop.Run(10);
-			Assert.Contains("\n  SoundManager  \"BGM_201\"  volume 0.00", Device.Screen());
-			string pc = Device.Path(SystemManager.Instance.userInfo.user.transform);
-			Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);
-			Assert.True(EngineLoop.RunUntil(() => System.Text.RegularExpressions.Regex.IsMatch(Device.Screen(), "\n  " + System.Text.RegularExpressions.Regex.Escape(pc) + "/\\S*One shot audio  \"[^\"]*\"  volume 0.50"), 60), Device.Screen());
-		}
-		finally
-		{
-			option.BGMVolume = bgm;
-			option.SFXVolume = sfx;
-			SystemManager.Instance.optionManager.Save();
-		}
+		OptionPanelController panel = TownTests.Open<OptionPanelController>("OptionBtn", "OptionPanel");
+		EngineLoop.Run(3);
+		Assert.Contains("\n  SoundManager  \"BGM_04_Town\"  volume 0.50", Device.Screen());
+		TownTests.Press(panel, "Pages/Menu/GraphicsAndSoundBtn");
+		for (int i = 0; i < 10; i++) TownTests.Press(panel, "Pages/GraphicsAndSound/BGMDecBtn");
+		for (int i = 0; i < 5; i++) TownTests.Press(panel, "Pages/GraphicsAndSound/SFXDecBtn");
+		EngineLoop.Run(1);
+		Assert.Contains("\n  SoundManager  \"BGM_04_Town\"  volume 0.00", Device.Screen());
+		TownTests.Press(panel, "CloseBtn");		// back to the options' menu, then closed
+		TownTests.Press(panel, "CloseBtn");
+		MissionTests.StartFromList(1, 1, "BuddySteps");
+		EngineLoop.Run(10);
+		Assert.Contains("\n  SoundManager  \"BGM_201\"  volume 0.00", Device.Screen());
+		string pc = Device.Path(SystemManager.Instance.userInfo.user.transform);
+		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);
+		Assert.True(EngineLoop.RunUntil(() => System.Text.RegularExpressions.Regex.IsMatch(Device.Screen(), "\n  " + System.Text.RegularExpressions.Regex.Escape(pc) + "/\\S*One shot audio  \"[^\"]*\"  volume 0.50"), 60), Device.Screen());
 	}
 }

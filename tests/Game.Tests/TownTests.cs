@@ -42,8 +42,8 @@ public class TownTests
 	{
 		AndroidMessageLayer.KakaoUserId = long.Parse(uid);
 		AndroidMessageLayer.DeviceId = "kakao-" + uid;
-		AgreementPanelController.Accepted = true;
 		SystemManager manager = PlayerBoot.Boot();
+		Player.Agrees();
 		Player.Press("UIManager/LogoPanel/TouchBtn");
 		Player.Press("UIManager/LoginSelectPanel/LoginSelectPanel/m_buttonGroupNormal/SNSLoginBtn");
 		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is CharSelectAndCreateSceneMain && manager.socialNetworkSystem.updateSNSFrndIsReady, 600));
