@@ -4,7 +4,7 @@ using Xunit;
 
 // Every test drives the one engine stand-in, so they run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
-[assembly: FreshPrefs]
+[assembly: FreshStart]
 
 // The game server stand-in's state, read by the tests (and set where a player's earlier play would have left it).
 static class ItemSession
@@ -52,11 +52,11 @@ static class Player
 	}
 }
 
-// Each test's device starts with no prefs: what an earlier test set on its options (sound, language) is gone.
+// Each test's device starts as the start does: with no prefs (what an earlier test set on its options, sound or language, is gone), and Random seeded.
 [System.AttributeUsage(System.AttributeTargets.Assembly)]
-sealed class FreshPrefs : Xunit.Sdk.BeforeAfterTestAttribute
+sealed class FreshStart : Xunit.Sdk.BeforeAfterTestAttribute
 {
-	public override void Before(System.Reflection.MethodInfo test) { PlayerPrefs.DeleteAll(); }
+	public override void Before(System.Reflection.MethodInfo test) { PlayerPrefs.DeleteAll(); Random.seed = 1; }
 }
 
 // Each test run is a device of its own: the player's folders (prefs, packs, saved lists) under a new folder, removed at the end.
