@@ -48,15 +48,17 @@ namespace UnityEngine
 		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { return true; }
 	}
 
-	// Kept in a file under persistentDataPath, written on every change.
+	// Kept in a file under persistentDataPath (read again when that folder moves: another device), written on every change.
 	public static class PlayerPrefs
 	{
 		static Dictionary<string, string> s_values;
+		static string s_file;
 		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
 
 		static Dictionary<string, string> Values()
 		{
-			if (s_values != null) return s_values;
+			if (s_values != null && s_file == FilePath) return s_values;
+			s_file = FilePath;
 			s_values = new Dictionary<string, string>();
 			if (File.Exists(FilePath))
 				foreach (string line in File.ReadAllLines(FilePath))
@@ -89,6 +91,5 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value) { Values()[key] = value.ToString("R", CultureInfo.InvariantCulture); Save(); }
 		public static string GetString(string key, string defaultValue) { string v; return Values().TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetString(string key, string value) { Values()[key] = value ?? ""; Save(); }
-		public static void DeleteAll() { Values().Clear(); Save(); }
 	}
 }

@@ -21,7 +21,6 @@ public class BootTests
 	public void TheStartRunsTheReadmesSession()
 	{
 		AndroidMessageLayer.DeviceId = "readme-session";											// a device of its own
-		if (System.IO.Directory.Exists(Application.persistentDataPath + "/Animus.app")) System.IO.Directory.Delete(Application.persistentDataPath + "/Animus.app", true);
 		string readme = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "../../../../../README.md"));
 		string session = readme.Split("```")[1].Trim();
 		System.IO.TextWriter console = System.Console.Out;

@@ -13,8 +13,6 @@ public class DownloadTests
 	// The start in package mode as far as the download prompt (popup 6007), on a player data folder that holds no packs.
 	static SystemManager Prompted()
 	{
-		string packs = Application.persistentDataPath + "/Animus.app";
-		if (Directory.Exists(packs)) Directory.Delete(packs, true);
 		SystemManager manager = PlayerBoot.Boot(true);
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<GlobalUIManager>() != null && GlobalUIManager.instance.MessageBox.isShown, 600));
 		return manager;

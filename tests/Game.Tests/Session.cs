@@ -4,7 +4,7 @@ using Xunit;
 
 // Every test drives the one engine stand-in, so they run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
-[assembly: FreshStart]
+[assembly: FreshDevice]
 
 // The game server stand-in's state, read by the tests (and set where a player's earlier play would have left it).
 static class ItemSession
@@ -52,20 +52,23 @@ static class Player
 	}
 }
 
-// Each test's device starts as the start does: with no prefs (what an earlier test set on its options, sound or language, is gone), and Random seeded.
+// Each test is a device of its own, started as the start does: the player's folders (prefs, packs, saved lists) under a new folder, so what an earlier
+// test set on its options (sound, language) is gone, and Random seeded. The folders are removed at the run's end.
 [System.AttributeUsage(System.AttributeTargets.Assembly)]
-sealed class FreshStart : Xunit.Sdk.BeforeAfterTestAttribute
+sealed class FreshDevice : Xunit.Sdk.BeforeAfterTestAttribute
 {
-	public override void Before(System.Reflection.MethodInfo test) { PlayerPrefs.DeleteAll(); Random.seed = 1; }
-}
+	static readonly string s_root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-standin-test-" + System.Environment.ProcessId);
+	static int s_devices;
 
-// Each test run is a device of its own: the player's folders (prefs, packs, saved lists) under a new folder, removed at the end.
-static class FreshDevice
-{
 	[System.Runtime.CompilerServices.ModuleInitializer]
 	internal static void Init()
 	{
-		string root = Application.rootPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-standin-test-" + System.Environment.ProcessId);
-		System.AppDomain.CurrentDomain.ProcessExit += (sender, e) => { if (System.IO.Directory.Exists(root)) System.IO.Directory.Delete(root, true); };
+		System.AppDomain.CurrentDomain.ProcessExit += (sender, e) => { if (System.IO.Directory.Exists(s_root)) System.IO.Directory.Delete(s_root, true); };
+	}
+
+	public override void Before(System.Reflection.MethodInfo test)
+	{
+		Application.rootPath = System.IO.Path.Combine(s_root, (++s_devices).ToString());
+		Random.seed = 1;
 	}
 }
