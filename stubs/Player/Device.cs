@@ -6,8 +6,8 @@ using UnityEngine;
 
 public static class Device
 {
-	// Frames run after each command, so that its answer shows.
-	public const int FramesBetween = 30;
+	// Frames run after each command, so that its answer shows (`pace` sets it).
+	public static int FramesBetween = 30;
 
 	// One command line; returns what it prints, null for quit.
 	public static string Command(string line)
@@ -19,13 +19,14 @@ public static class Device
 		if (verb == "quit") return null;
 		else if (verb == "screen") return Screen();
 		else if (verb == "frames" && n != null && n.Length == 1) { EngineLoop.Run((int)n[0]); return "ran " + (int)n[0] + " frames"; }
+		else if (verb == "pace" && n != null && n.Length == 1 && n[0] >= 0) { FramesBetween = (int)n[0]; return "runs " + FramesBetween + " frames after each command"; }
 		else if (verb == "press") said = Press(rest);
 		else if (verb == "type" && rest.Contains(" ")) said = Type(rest.Substring(0, rest.IndexOf(' ')), rest.Substring(rest.IndexOf(' ') + 1));
 		else if (verb == "touch" && n != null && n.Length == 2) said = Drag(new Vector2(n[0], n[1]), new Vector2(n[0], n[1]), 0);
 		else if (verb == "drag" && n != null && n.Length == 5) said = Drag(new Vector2(n[0], n[1]), new Vector2(n[2], n[3]), (int)n[4]);
 		else if (verb == "pinch" && n != null && n.Length == 5) said = Pinch(new Vector2(n[0], n[1]), n[2], n[3], (int)n[4]);
 		else if (verb == "wait" && n != null && n.Length == 1 && n[0] >= 0) { Time.Pass(n[0]); said = null; }
-		else return "unknown command: " + line.Trim() + " (screen, press PATH, type PATH TEXT, touch X Y, drag X1 Y1 X2 Y2 FRAMES, pinch X Y FROM TO FRAMES, wait SECONDS, frames N, quit)";
+		else return "unknown command: " + line.Trim() + " (screen, press PATH, type PATH TEXT, touch X Y, drag X1 Y1 X2 Y2 FRAMES, pinch X Y FROM TO FRAMES, wait SECONDS, frames N, pace N, quit)";
 		if (said == null) EngineLoop.Run(FramesBetween);
 		return said ?? "ok";
 	}

@@ -43,7 +43,7 @@ namespace UnityEngine
 
 		static void Queue(int index, string name) { s_pendingIndex = index; s_pending = name; s_pendingOp = null; }
 
-		// Runs a requested load at the frame's end: objects not kept (DontDestroyOnLoad, HideFlags.DontSave) are destroyed, the new level's objects made.
+		// Runs a requested load as the next frame begins (the frame that asked for it still shows the level it leaves): objects not kept (DontDestroyOnLoad, HideFlags.DontSave) are destroyed, the new level's objects made.
 		internal static void ProcessLevelLoad()
 		{
 			if (s_pending == null) return;

@@ -55,7 +55,6 @@ namespace UnityEngine
 				ResumeCoroutines(Coroutine.Wait.EndOfFrame);
 				ProcessDestroyQueue();
 				Input.EndFrame();
-				Application.ProcessLevelLoad();
 				s_coroutines.RemoveAll(c => c.m_done);
 				if (ioWait && ioWaitSleepMs > 0) System.Threading.Thread.Sleep(ioWaitSleepMs);
 			}

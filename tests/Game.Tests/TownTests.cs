@@ -124,19 +124,16 @@ public class TownTests
 		Assert.StartsWith("no control on screen", Device.Press("TownSceneMain/m_townInfoController/m_newTownBtn"));
 	}
 
-	// The town join passes the loading scene (its one frame), whose label shows a tip of the tip table; in town, the info bar's "+" beside the stamina opens
-	// the charge panel's stamina page.
+	// The town join passes the loading scene, whose label shows a tip of the tip table on the screen (read frame by frame, as `pace 1` does); in town, the
+	// info bar's "+" beside the stamina opens the charge panel's stamina page.
 	[Fact]
 	public void TheLoadingSceneShowsATipAndAPlusOpensItsChargePage()
 	{
 		CharacterTests.FirstCharacter("town-tip", "Tipa");
 		Player.Press(GlobalUIManager.instance.MessageBox.transform.Find("m_btns1"));
-		LoadingTip loading = null;
-		Assert.True(EngineLoop.RunUntil(() => (loading = Object.FindObjectOfType<LoadingTip>()) != null, 600));
-		SpriteText tip = loading.GetComponentInChildren<SpriteText>();
+		string[] tips = { "인벤토리에서 더 좋은 아이템을 장착해 강해지세요.", "친구가 미션을 도와줄 수 있어요.", "스태미나는 시간이 지나면 다시 찹니다." };
+		Assert.True(EngineLoop.RunUntil(() => { string screen = Device.Screen(); return System.Array.Exists(tips, tip => screen.Contains("LoadingTip/m_text  SpriteText  \"" + tip + "\"")); }, 600));
 		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.sceneMain is TownSceneMain && ((TownSceneMain)SystemManager.Instance.sceneMain).ready, 600));
-		Assert.True(loading.tipLoadComplete);
-		Assert.Contains(tip.Text, new[] { "인벤토리에서 더 좋은 아이템을 장착해 강해지세요.", "친구가 미션을 도와줄 수 있어요.", "스태미나는 시간이 지나면 다시 찹니다." });
 		FirstPopups();
 		Press(Object.FindObjectOfType<TownInfoController>(), "StaminaChargeBtn");
 		ChargePanelController charge = GlobalUIManager.instance.ChargePanel;
