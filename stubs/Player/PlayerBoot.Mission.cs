@@ -57,6 +57,7 @@ public static partial class PlayerBoot
 		Set(fail, "m_baseController", baseUi);
 		Set(fail, "m_mainPanel", fail.transform.parent.GetComponent<UIPanel>());
 		Link(fail, 1);
+		Keyed((SpriteText)Get(fail, "m_resurrectTutorialText"), 8031);	// the first death's line: the resurrection is free
 		Set(fail, "m_listItem_Path", resultRow);
 		Set(fail, "m_receiveTutorialNotify", true);	// the first death's tutorial points at its resurrection
 		Button((UIButton)Get(fail, "m_gotoTownBtn"), fail, "OnTownBtn");

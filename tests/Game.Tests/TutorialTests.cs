@@ -207,7 +207,7 @@ public class TutorialTests
 	}
 
 	// Resurrection (8-…) at the first death in a mission: after the expedition (703, level 4), the black furnace's boss rush entered with the random helper (a stranger of his level or lower),
-	// the player standing by its boss until he falls; the fail panel's resurrect button framed (the town button refuses the tap), its press brings him
+	// the player standing by its boss until he falls; the fail panel's resurrect button framed with its line (the town button refuses the tap), its press brings him
 	// back free, and the server stores that he died once, its tutorial state kept.
 	[Fact]
 	public void TheFirstDeathInAMissionFramesTheResurrectButtonWhichResurrectsFree()
@@ -226,6 +226,8 @@ public class TutorialTests
 		ArenaTests.Lose();
 		Step("8-Resurrection");
 		const string Fail = "UIManager/MissionFailPanel/MissionFailController/";
+		EngineLoop.Run(2);
+		Assert.Contains(Fail + "m_resurrectTutorialText  SpriteText  \"" + DefaultDBAccessor.Instance.UIStringTable.GetPreloadedRow(8031).text + "\"", Device.Screen());	// the free resurrection told
 		Assert.NotNull(Device.Press(Fail + "m_gotoTownBtn"));
 		Player.Press(Fail + "m_resurrectBtn");
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => s.Char(user.cIdx).Die) == 1; }, 300));
