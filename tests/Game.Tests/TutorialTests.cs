@@ -278,6 +278,8 @@ public class TutorialTests
 		TownTests.Press(panel, "m_startBtn");
 		Step("10-Friend");
 		TownTests.Press(panel, "m_addFriendButtons0");
+		EngineLoop.Run(2);
+		Assert.Contains("is under GlobalUIManager(Clone)/m_inputBlocker/", Device.Press("UIManager/EvolutionPack(Clone)/EvolutionConfirmPanel/m_dialogCloseButton"));	// the confirm's close blocked
 		Step("10-CaramelFriend");
 		EvolutionFriendController help = Object.FindObjectOfType<EvolutionFriendController>();
 		TownTests.Press(help, "m_addCashFriendBtn");
