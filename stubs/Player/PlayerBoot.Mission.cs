@@ -373,7 +373,8 @@ public static partial class PlayerBoot
 		ScenemaPoint slide = new GameObject("SlidePath").AddComponent<ScenemaPoint>();
 		for (int i = 0; i < 2; i++) { slide.m_movePath[i] = Child<Transform>(slide.gameObject, "Move" + i); slide.m_lookPath[i] = Child<Transform>(slide.gameObject, "Look" + i); }
 		UIPanelManager panels = new GameObject("UIManager", typeof(UIManager)).AddComponent<UIPanelManager>();
-		new GameObject("GameUIManager", typeof(GameUIManager));
+		if (id == SCENE_ID.Town) panels.gameObject.AddComponent<GameUIManager>();	// the town's game UI holds its panels (and the packs the panels come in)
+		else new GameObject("GameUIManager", typeof(GameUIManager));
 		PickingMovableSceneMain main = (PickingMovableSceneMain)new GameObject(id + "SceneMain").AddComponent(mainType ?? (id == SCENE_ID.Town ? typeof(TownSceneMain) : typeof(MissionSceneMain)));
 		Set(main, "m_sceneID", id);
 		Set(main, "m_MainCharStartPos", new GameObject("StartPos").transform);

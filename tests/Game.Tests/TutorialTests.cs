@@ -258,8 +258,8 @@ public class TutorialTests
 		Assert.Equal(5, ItemSession.Server(s => s.AccountByUid("tut-9").Items.Single(i => i.Code == 121999).Level));
 	}
 
-	// Evolution (10-…) at level 7 after the item level-up: the evolution NPC, the evolution weapon received, put on the anvil and started, the
-	// caramel helper added free, the finish, the result's OK: the evolved weapon in the bag and the tutorial's end state stored.
+	// Evolution (10-…) at level 7 after the item level-up: the evolution NPC, the evolution weapon received (1002 on to 1003, no 1007), put on the anvil
+	// (the confirm's close blocked) and started, the caramel helper added free, the finish, the result's OK: the evolved weapon in the bag and the tutorial's end state stored.
 	[Fact]
 	public void TheEvolutionStageEvolvesTheTutorialsWeaponAndEndsTheTutorial()
 	{
@@ -267,19 +267,24 @@ public class TutorialTests
 		Step("10-Access");
 		TownTests.Npc(MENU_TYPE.Evolution);
 		Step("10-GetItem");
-		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
-		Step("10-Select");
+		System.IO.TextWriter console = System.Console.Out;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.Console.SetOut(log);
+		try { TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0"); Step("10-Select"); }
+		finally { System.Console.SetOut(console); }
+		Assert.Contains("last state : 1002", log.ToString());
+		Assert.DoesNotContain("10-InvenFull", log.ToString());				// 1002 on to 1003: the town's game UI holds the evolution panel the check looks for
 		EvolutionPanel panel = Object.FindObjectOfType<EvolutionPanel>();
 		EngineLoop.Run(5);
 		Assert.Contains(panel.GetComponentsInChildren<UIIconSlot>(), slot => Device.Press(Device.Path(slot.transform)) == null);	// the framed slot
 		Step("10-PutOnAnvil");
+		EngineLoop.Run(2);
+		Assert.Contains("is under GlobalUIManager(Clone)/m_inputBlocker/", Device.Press("UIManager/EvolutionPack(Clone)/EvolutionConfirmPanel/m_dialogCloseButton"));	// the confirm's close blocked
 		TownTests.Press(Object.FindObjectOfType<EvolutionConfirmController>(), "m_evolveBtn");
 		Step("10-StartEvolution");
 		TownTests.Press(panel, "m_startBtn");
 		Step("10-Friend");
 		TownTests.Press(panel, "m_addFriendButtons0");
-		EngineLoop.Run(2);
-		Assert.Contains("is under GlobalUIManager(Clone)/m_inputBlocker/", Device.Press("UIManager/EvolutionPack(Clone)/EvolutionConfirmPanel/m_dialogCloseButton"));	// the confirm's close blocked
 		Step("10-CaramelFriend");
 		EvolutionFriendController help = Object.FindObjectOfType<EvolutionFriendController>();
 		TownTests.Press(help, "m_addCashFriendBtn");
