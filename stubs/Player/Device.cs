@@ -145,7 +145,7 @@ public static class Device
 
 	// What a player sees: each panel shown with its visible controls, labels and images (path, kind, state or value, texts, image names); the OnGUI buttons, labels
 	// and windows and the GUI textures; the characters (with the effects on them), field items and effects in view with their screen places (a link the scene
-	// left blank, the base class itself, is none); the sounds playing.
+	// left blank, the base class itself, is none); the sounds heard (each source's clip and the one-shots it plays, at a volume above 0).
 	public static string Screen()
 	{
 		StringBuilder text = new StringBuilder();
@@ -188,8 +188,13 @@ public static class Device
 		if (seen.Count > 0) text.AppendLine("in view\n" + string.Join("\n", seen));
 		List<string> sound = new List<string>();
 		foreach (AudioSource one in Object.FindObjectsOfType<AudioSource>())
-			if (one.enabled && one.isPlaying)
-				sound.Add("  " + Path(one.transform) + "  \"" + (one.clip != null ? one.clip.name : "") + "\"  volume " + one.volume.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
+		{
+			List<KeyValuePair<AudioClip, float>> heard = one.oneShots;
+			if (one.isPlaying) heard.Add(new KeyValuePair<AudioClip, float>(one.clip, one.volume));
+			foreach (KeyValuePair<AudioClip, float> clip in heard)
+				if (one.enabled && clip.Value > 0f)	// a sound at volume 0 (muted in the options) is not heard
+					sound.Add("  " + Path(one.transform) + "  \"" + (clip.Key != null ? clip.Key.name : "") + "\"  volume " + clip.Value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
+		}
 		sound.Sort(System.StringComparer.Ordinal);
 		if (sound.Count > 0) text.AppendLine("sound\n" + string.Join("\n", sound));
 		return text.Length > 0 ? text.ToString().TrimEnd() : "nothing on screen";

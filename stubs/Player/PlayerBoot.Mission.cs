@@ -93,7 +93,7 @@ public static partial class PlayerBoot
 		return go;
 	}
 
-	// The level's EffectManager: the damage numbers (a kind for each: the player's, an enemy's, a friend's, a miss ..., a mystery box's text) and the hit effects, blank prefabs.
+	// The level's EffectManager: the damage numbers (a kind for each: the player's, an enemy's, a friend's, a miss ..., a mystery box's text), the hit effects and the coin's value, blank prefabs.
 	static void Effects()
 	{
 		GameObject go = new GameObject("EffectManager");
@@ -114,6 +114,18 @@ public static partial class PlayerBoot
 		for (int i = 0; i < hits.Length; i++) hits[i] = Effect("Data/Common/Prefabs/Effect/Hit_" + i);
 		Set(Child<DamageEffectManager>(go, "DamageEffectManager"), "m_DamageEffects_Paths", numbers);
 		Set(Child<ComplexEffectManager>(go, "ComplexEffectManager"), "m_effect_Paths", hits);
+		GameObject coin = Resources.Load("Data/Common/Prefabs/Effect/CoinText") as GameObject;	// a coin picked up: its value rising and fading, with its sound
+		if (coin.GetComponent<CoinTextEffect>() == null)
+		{
+			SpriteText value = (SpriteText)Child(coin, "Text", typeof(SpriteText), true);
+			value.gameObject.AddComponent<Animation>();
+			if (value.renderer == null) value.gameObject.AddComponent<MeshRenderer>();
+			CoinTextEffect effect = coin.AddComponent<CoinTextEffect>();
+			Set(effect, "m_text", value);
+			Set(effect, "m_alphaChanger", Child(coin, "AlphaChanger", typeof(VertexAlphaChanger), true));
+			coin.AddComponent<AudioSource>().clip = new AudioClip { name = "CoinPickUp" };
+		}
+		Set(Child<CoinTextEffectManager>(go, "CoinTextEffectManager"), "m_CoinEffects_Paths", new string[] { "Data/Common/Prefabs/Effect/CoinText" });
 		go.SetActive(true);
 	}
 
@@ -335,11 +347,11 @@ public static partial class PlayerBoot
 		GameObject go = Resources.Load(path) as GameObject;
 		if (go.GetComponent<T>() != null) return path;
 		go.AddComponent<Collider>();
-		go.AddComponent<AudioSource>().clip = new AudioClip();
+		go.AddComponent<AudioSource>().clip = new AudioClip { name = go.name + "Drop" };
 		T drop = Link(go.AddComponent<T>(), 1, true);
 		if (drop is DropItemTrigger)	// an item's pick-up sound (in package mode, the shared data's by its path)
 		{
-			Set(drop, "m_pickup_audio", new AudioClip());
+			Set(drop, "m_pickup_audio", new AudioClip { name = "ItemPickUp" });
 			Set(drop, "m_pickup_audioPath", "Assets/Resources/Sound/Effect/ItemPickUp.wav");
 		}
 		return path;
@@ -440,7 +452,7 @@ public static partial class PlayerBoot
 		Set(ctrl, "m_charInfo", info);
 		Set(info, "m_fsmAgent", go.AddComponent<F>());
 		Set(info, "m_Sound", go.AddComponent<CharSoundManager>());
-		Set(info.soundMgr, "m_audioClips", Clips((int)EnumCharSoundType.Total));	// its footstep, death cry and last attack's shout
+		Set(info.soundMgr, "m_audioClips", Clips((int)EnumCharSoundType.Total, typeof(EnumCharSoundType)));	// its footstep, death cry and last attack's shout
 		info.m_SelfTransform = go.transform;
 		Link((ActorCostumeChanger)go.AddComponent(typeof(EnemyPCInfo).IsAssignableFrom(typeof(I)) ? typeof(EnemyCostumeChanger) : typeof(ActorCostumeChanger)), 1, asset);	// an enemy PC's arms itself
 		Set(info, "m_baseArmPath", BaseArm(go, job, asset, typeof(EnemyPCInfo).IsAssignableFrom(typeof(I))));	// the job's base arm (PlayerBoot.Arms.cs)
@@ -457,11 +469,11 @@ public static partial class PlayerBoot
 		Set(weapon, "m_SoundClips", Clips(3));
 	}
 
-	// Blank sound clips, as many as asked.
-	static AudioClip[] Clips(int count)
+	// Blank sound clips, as many as asked, each named for its sound by the first of the enums given that names its slot (an arm's by WeaponSoundType).
+	static AudioClip[] Clips(int count, params System.Type[] sounds)
 	{
 		AudioClip[] clips = new AudioClip[count];
-		for (int i = 0; i < count; i++) clips[i] = new AudioClip();
+		for (int i = 0; i < count; i++) clips[i] = new AudioClip { name = System.Enum.GetName(System.Array.Find(sounds.Length > 0 ? sounds : new[] { typeof(WeaponSoundType) }, s => System.Enum.IsDefined(s, i)), i) };
 		return clips;
 	}
 

@@ -11,16 +11,17 @@ namespace UnityEngine
 
 	public sealed class AudioSource : Behaviour, ITickable
 	{
-		// Playing entries: seconds left before start (delay) and seconds of sound left.
-		List<float[]> m_voiceList = new List<float[]>();
+		// A sound playing: seconds left before start (delay), seconds of sound left, its clip and its volume scale.
+		sealed class Voice { public float delay, left, scale = 1f; public AudioClip clip; }
+		List<Voice> m_voiceList = new List<Voice>();
 		int m_ownerId;
-		float[] m_main;
+		Voice m_main;
 		// A copy made by Instantiate starts silent.
-		List<float[]> m_voices
+		List<Voice> m_voices
 		{
 			get
 			{
-				if (m_ownerId != GetInstanceID()) { if (m_ownerId != 0) { m_voiceList = new List<float[]>(); m_main = null; } m_ownerId = GetInstanceID(); }
+				if (m_ownerId != GetInstanceID()) { if (m_ownerId != 0) { m_voiceList = new List<Voice>(); m_main = null; } m_ownerId = GetInstanceID(); }
 				return m_voiceList;
 			}
 		}
@@ -34,13 +35,19 @@ namespace UnityEngine
 			get { return m_main != null && (m_voices.Contains(m_main)); }
 		}
 
+		// The stand-in's own (the device reads them): the one-shots playing, each with its clip and volume (the source's, scaled).
+		public List<KeyValuePair<AudioClip, float>> oneShots
+		{
+			get { return m_voices.FindAll(v => v != m_main && v.delay <= 0f).ConvertAll(v => new KeyValuePair<AudioClip, float>(v.clip, volume * v.scale)); }
+		}
+
 		public void Play() { Play(0UL); }
 		public void Play(ulong delay)
 		{
 			if (m_main != null) m_voices.Remove(m_main);
 			m_main = null;
 			if (clip == null) return;
-			m_main = new float[] { delay / 44100f, clip.length };
+			m_main = new Voice { delay = delay / 44100f, left = clip.length, clip = clip };
 			m_voices.Add(m_main);
 			EngineTicker.Register(this);
 		}
@@ -48,7 +55,7 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip oneShot, float volumeScale)
 		{
 			if (oneShot == null) return;
-			m_voices.Add(new float[] { 0f, oneShot.length });
+			m_voices.Add(new Voice { left = oneShot.length, clip = oneShot, scale = volumeScale });
 			EngineTicker.Register(this);
 		}
 		public void Stop()
@@ -59,13 +66,13 @@ namespace UnityEngine
 
 		void ITickable.Tick(float dt)
 		{
-			foreach (float[] v in m_voices.ToArray())
+			foreach (Voice v in m_voices.ToArray())
 			{
 				float step = dt * Mathf.Abs(pitch);
-				if (v[0] > 0f) { v[0] -= dt; continue; }
-				v[1] -= step;
-				if (v[1] > 0f) continue;
-				if (v == m_main && loop && clip != null) v[1] += clip.length;
+				if (v.delay > 0f) { v.delay -= dt; continue; }
+				v.left -= step;
+				if (v.left > 0f) continue;
+				if (v == m_main && loop && clip != null) v.left += clip.length;
 				else m_voices.Remove(v);
 			}
 		}

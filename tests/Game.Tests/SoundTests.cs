@@ -24,10 +24,11 @@ public class SoundTests
 		Assert.Equal(0.5f * option.BGMVolume, sound.audio.volume, 3);
 	}
 
-	// On the options' sound page the BGM stepped down to nothing (the town's BGM goes silent at once) and the SFX to half: a mission level's BGM plays
-	// at volume 0; the PC run by the joystick plays its footsteps on itself at half volume. The screen's sound lines show each.
+	// On the options' sound page the BGM stepped down to nothing (the town's BGM goes silent at once: no longer heard) and the SFX to half: a mission level's BGM
+	// plays unheard; the PC run by the joystick plays its footsteps on itself at half volume, its hit on a pig and a coin picked up their sounds: the screen's
+	// sound lines show each by name.
 	[Fact]
-	public void BgmTurnedDownPlaysSilentAndThePcsFootstepsFollowTheSfxVolume()
+	public void BgmTurnedDownPlaysSilentAndThePcsFootstepsHitAndCoinFollowTheSfxVolume()
 	{
 		TownTests.InTown("sound-steps", "Stepper", 1, false, "BuddySteps");
 		OptionPanelController panel = TownTests.Open<OptionPanelController>("OptionBtn", "OptionPanel");
@@ -37,14 +38,50 @@ public class SoundTests
 		for (int i = 0; i < 10; i++) TownTests.Press(panel, "Pages/GraphicsAndSound/BGMDecBtn");
 		for (int i = 0; i < 5; i++) TownTests.Press(panel, "Pages/GraphicsAndSound/SFXDecBtn");
 		EngineLoop.Run(1);
-		Assert.Contains("\n  SoundManager  \"BGM_04_Town\"  volume 0.00", Device.Screen());
+		Assert.DoesNotContain("\n  SoundManager  ", Device.Screen());
 		TownTests.Press(panel, "CloseBtn");		// back to the options' menu, then closed
 		TownTests.Press(panel, "CloseBtn");
 		MissionTests.StartFromList(1, 1, "BuddySteps");
 		EngineLoop.Run(10);
-		Assert.Contains("\n  SoundManager  \"BGM_201\"  volume 0.00", Device.Screen());
-		string pc = Device.Path(SystemManager.Instance.userInfo.user.transform);
+		Assert.True(SoundManager.Instance.audio.isPlaying && SoundManager.Instance.audio.clip.name == "BGM_201");
+		Assert.DoesNotContain("\n  SoundManager  ", Device.Screen());
+		PcInfo pc = SystemManager.Instance.userInfo.user;
 		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);
-		Assert.True(EngineLoop.RunUntil(() => System.Text.RegularExpressions.Regex.IsMatch(Device.Screen(), "\n  " + System.Text.RegularExpressions.Regex.Escape(pc) + "/\\S*One shot audio  \"[^\"]*\"  volume 0.50"), 60), Device.Screen());
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\n  " + Device.Path(pc.transform) + "/One shot audio  \"FootStep\"  volume 0.50"), 60), Device.Screen());
+		NpcInfo pig = MissionTests.Popped()[0];
+		CombatTests.Walk(pc, pig.transform.position, 1.8f);
+		Assert.True(EngineLoop.RunUntil(() => { Device.Press("UIManager/RightButton"); return System.Text.RegularExpressions.Regex.IsMatch(Device.Screen(), "\n  SoundManager/One shot audio  \"(Hit|Critical)\"  volume 0.25"); }, 60), Device.Screen());
+		foreach (NpcInfo one in MissionTests.Popped()) MissionTests.Beat(one);
+		DropCoinTrigger coin = null;
+		Assert.True(EngineLoop.RunUntil(() => (coin = Object.FindObjectOfType<DropCoinTrigger>()) != null && coin.collider.enabled, 60), Device.Screen());
+		CombatTests.Walk(pc, coin.transform.position, 0.2f);
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\n  SoundManager/One shot audio  \"CoinPickUp\"  volume 0.50"), 30), Device.Screen());
+	}
+
+	// The bag's sword equipped: the screen's equip sound, played once on the UI's source, is listed by its name while it plays (as the inventory's opening sound).
+	[Fact]
+	public void EquippingASwordListsItsSoundByName()
+	{
+		UserInfoSystem user = TownTests.InTown("sound-equip", "Equipper");
+		InventoryCtrler inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
+		Assert.Contains("\n  UISoundManager  \"inventoryOpen\"  volume 1.00", Device.Screen());
+		InventoryTests.Tap(inven.inven, user.user.reactor.itemMgr.GetInvenFromItemCode(1001).iid);
+		TownTests.Press(Object.FindObjectOfType<ItemToolTipController>(), "m_equipBtn");
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\n  UISoundManager  \"inventoryWeapon\"  volume 1.00"), 60), Device.Screen());
+	}
+
+	// The SFX stepped down to nothing in the options: the inventory's opening sound, played at volume 0, is listed nowhere.
+	[Fact]
+	public void ASoundMutedInTheOptionsListsNothing()
+	{
+		TownTests.InTown("sound-mute", "Muter");
+		TownTests.FirstPopups();
+		OptionPanelController panel = TownTests.Open<OptionPanelController>("OptionBtn", "OptionPanel");
+		TownTests.Press(panel, "Pages/Menu/GraphicsAndSoundBtn");
+		for (int i = 0; i < 10; i++) TownTests.Press(panel, "Pages/GraphicsAndSound/SFXDecBtn");
+		TownTests.Press(panel, "CloseBtn");
+		TownTests.Press(panel, "CloseBtn");
+		TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
+		Assert.DoesNotContain("UISoundManager", Device.Screen());
 	}
 }
