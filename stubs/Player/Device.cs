@@ -144,8 +144,8 @@ public static class Device
 	}
 
 	// What a player sees: each panel shown with its visible controls, labels and images (path, kind, state or value, texts, image names); the OnGUI buttons, labels
-	// and windows and the GUI textures; the characters (with the effects on them), field items and effects in view with their screen places (a link the scene
-	// left blank, the base class itself, is none); the sounds heard (each source's clip and the one-shots it plays, at a volume above 0).
+	// and windows and the GUI textures; the characters (with the effects on them), field items, what the levels' triggers move, the treasure panel's box and
+	// effects in view with their screen places (a link the scene left blank, the base class itself, is none); the sounds heard (each source's clip and the one-shots it plays, at a volume above 0).
 	public static string Screen()
 	{
 		StringBuilder text = new StringBuilder();
@@ -179,9 +179,12 @@ public static class Device
 			BaseCharInfo character = one as BaseCharInfo;
 			string what = character != null && character.GetType() != typeof(BaseCharInfo) ? Character(character)
 				: one is FieldItemTrigger || one is DropItemTrigger || one is DropCoinTrigger || one is MysteryBoxTrigger || one is MissionArriveTrigger ? one.GetType().Name
-				: one is Transform && Effect(one.transform) ? "effect" + Labels(one) : null;
-			Vector3 at = what != null ? view.WorldToScreenPoint(one.transform.position) : Vector3.zero;
-			if (what == null || one.gameObject.layer == Invisible || at.z <= 0f || at.x < 0f || at.y < 0f || at.x > UnityEngine.Screen.width || at.y > UnityEngine.Screen.height) continue;
+				: one is FreeFaller || one is EnemyDropship || one is TreasureBoxAnimation ? one.GetType().Name
+				: one is Animation && Obstacle((Animation)one) ? "Animation" + Playing((Animation)one)
+				: one is Transform && (Effect(one.transform) || (one.transform.parent != null && one.transform.parent.GetComponent<TreasureBoxAnimation>() != null && one.name.EndsWith("(Clone)"))) ? "effect" + Labels(one) : null;
+			bool ui = what != null && InPanel(one.transform);	// a model shown on a panel (the treasure box) has its place in the UI's space
+			Vector3 at = what == null ? Vector3.zero : ui ? one.transform.position + new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 1f) : view.WorldToScreenPoint(one.transform.position);
+			if (what == null || (ui && !Visible(one)) || one.gameObject.layer == Invisible || at.z <= 0f || at.x < 0f || at.y < 0f || at.x > UnityEngine.Screen.width || at.y > UnityEngine.Screen.height) continue;
 			seen.Add("  " + Path(one.transform) + "  " + what + "  at " + Mathf.RoundToInt(at.x) + " " + Mathf.RoundToInt(at.y));
 		}
 		seen.Sort(System.StringComparer.Ordinal);
@@ -222,6 +225,31 @@ public static class Device
 		if (drawn.Length > 0 && System.Array.TrueForAll(drawn, r => !r.enabled)) return false;
 		for (; t != null; t = t.parent)
 			if (t.GetComponent<EffectManager>() != null) return true;
+		return false;
+	}
+
+	// An obstacle a level's trigger animates (a gate that shuts), its trigger on or spent.
+	static bool Obstacle(Animation one)
+	{
+		FieldInfo moved = typeof(ObstacleAniTrapTrigger).GetField("m_animatedObstacle", BindingFlags.Instance | BindingFlags.NonPublic);
+		foreach (ObstacleAniTrapTrigger trigger in one.transform.root.GetComponentsInChildren<ObstacleAniTrapTrigger>(true))
+			if (System.Array.IndexOf((Animation[])moved.GetValue(trigger), one) >= 0) return true;
+		return false;
+	}
+
+	// The clips an animation plays.
+	static string Playing(Animation one)
+	{
+		string playing = "";
+		foreach (AnimationState state in one)
+			if (one.IsPlaying(state.name)) playing += " " + state.name;
+		return playing;
+	}
+
+	static bool InPanel(Transform t)
+	{
+		for (; t != null; t = t.parent)
+			if (t.GetComponent<UIPanelBase>() != null || t.GetComponent<BasePanelController>() != null) return true;
 		return false;
 	}
 

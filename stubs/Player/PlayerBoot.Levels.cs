@@ -99,8 +99,8 @@ public static partial class PlayerBoot
 	{
 		GameObject go = Placed(main.gameObject, "Zeppelin", new Vector3(-10f, 8f, -12f));
 		EnemyDropZeppelin ship = go.AddComponent<EnemyDropZeppelin>();
-		Set(ship, "m_paths", new Transform[] { Point(go, "Path0", go.transform.position), Point(go, "Path1", new Vector3(6f, 6f, -10f)) });
-		Set(ship, "m_afterPaths", new Transform[] { Point(go, "After0", new Vector3(6f, 6f, -10f)), Point(go, "After1", new Vector3(30f, 10f, -12f)) });
+		Set(ship, "m_paths", new Transform[] { Point(go, "Path0", go.transform.position), Point(go, "Path1", new Vector3(6f, 3f, -8f)) });
+		Set(ship, "m_afterPaths", new Transform[] { Point(go, "After0", new Vector3(6f, 3f, -8f)), Point(go, "After1", new Vector3(30f, 3f, -8f)) });
 		Set(ship, "m_movingTime", 3f);
 		System.Collections.Generic.List<BaseCharInfo> pigs = new System.Collections.Generic.List<BaseCharInfo>();
 		System.Collections.Generic.List<Transform> lands = new System.Collections.Generic.List<Transform>();

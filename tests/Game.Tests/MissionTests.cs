@@ -239,24 +239,26 @@ public class MissionTests
 		Assert.Equal(StageMissionState.Open, ItemSession.Server(s => me.Chars[0].Missions[mCode]));
 	}
 
-	// The levels' triggers, each sprung by the PC walking into it beside the way: Lord Hill's rocks fall, Dug Field's zeppelin drops its two
-	// pigs, Stone Gate's gate shuts on an ambush of two pigs, Hidden Shrine's fire trap (past its cutscene) burns the PC and turns the camera to it.
+	// The levels' triggers, each sprung by the PC walking into it beside the way, what they move shown on the screen: Lord Hill's rocks fall, Dug Field's
+	// zeppelin drops its two pigs, Stone Gate's gate shuts on an ambush of two pigs, Hidden Shrine's fire trap (past its cutscene) burns the PC and turns the camera to it.
 	[Fact]
 	public void ALevelsTriggersSpringWhenThePcWalksIntoThem()
 	{
 		Play("lvl-rocks", 204);
 		CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(4f, 0f, -6f), 0.8f);
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\n  MissionSceneMain/FallingRocks/Rock0  FreeFaller  at "), 60), Device.Screen());	// the rocks fall into view
 		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("Rock0").transform.position.y < 0.01f, 120));
 		Play("lvl-ship", 205);
 		EnemyDropZeppelin ship = Object.FindObjectOfType<EnemyDropZeppelin>();
 		CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(6f, 0f, -6f), 0.8f);
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\n  MissionSceneMain/Zeppelin  EnemyDropZeppelin  at "), 120), Device.Screen());	// the zeppelin sails into view
 		Assert.All(new[] { 0, 1 }, i => Assert.True(EngineLoop.RunUntil(() => Vector3.Distance(GameObject.Find("DropPig" + i).transform.position, GameObject.Find("DropPos" + i).transform.position) < 0.5f, 600),
 			GameObject.Find("DropPig" + i).transform.position + " ship " + ship.transform.position));
 		Play("lvl-gate", 202);
 		int pigs = Object.FindObjectsOfType<NpcInfo>().Count(n => n.name.StartsWith("Mob_Pig"));
 		CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(5f, 0f, -5f), 0.8f);
 		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<NpcInfo>().Count(n => n.name.StartsWith("Mob_Pig")) == pigs + 2, 120));
-		Assert.True(GameObject.Find("AmbushGate").GetComponent<Animation>().IsPlaying("running"));
+		Assert.Contains("\n  MissionSceneMain/AmbushGate  Animation running  at ", Device.Screen());
 		Play("lvl-trap", 207);
 		PcInfo pc = SystemManager.Instance.userInfo.user;
 		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 15);				// the shrine's cutscene first

@@ -23,7 +23,9 @@ public class TreasureTests
 		Assert.Equal("x5", view.transform.Find("m_boxCountText").GetComponent<SpriteText>().Text);	// the box's view counts the bag's five
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("box-open"));
 		int box = ItemSession.Server(s => me.Items.Find(i => i.Code == 3001).Iid);
-		RecvTreasureOpen first = Open(view, () => UIPanelManager.instance.CurrentPanel.name == "TreasureResultPanel");	// the opening (for the main PC's job) shown, then its result
+		string model = "\n  UIManager/TreasureOpenPanel/TreasureOpenPanelController/TreasureBoxModelPlacer/TreasureBoxModel(Clone)";
+		RecvTreasureOpen first = Open(view, () => Device.Screen().Contains(model + "  TreasureBoxAnimation  at 640 360") && Device.Screen().Contains(model + "/ef_event_openbox(Clone)  effect  at 640 360"));	// the opening: the box model, then its effect
+		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel.name == "TreasureResultPanel", 300));	// then its result
 		Assert.Equal(0, first.ErrorNumber);
 		Assert.Equal(0, first.arenaKey);			// the one key is spent
 		Assert.Equal(first.rwItem, ItemSession.Server(s => me.Items.Find(i => i.Iid == first.itemIdx).Code));
