@@ -273,7 +273,7 @@ namespace GameServer
 
 		private IEnumerable<FriendProfileSkill> ProfileSkills(Character ch)
 		{
-			return ch.Skills.Where(s => s.Value > 0 || ServerState.Passive(s.Key)).Select(s => new FriendProfileSkill { cIdx = ch.CIdx, code = s.Key, level = s.Value });	// the skills learned
+			return ch.Skills.Where(s => s.Value > 0).Select(s => new FriendProfileSkill { cIdx = ch.CIdx, code = s.Key, level = s.Value });	// the skills learned
 		}
 
 		private FriendItemData[] FriendEquips(IEnumerable<Character> chars)

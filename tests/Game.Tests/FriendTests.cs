@@ -72,6 +72,32 @@ public class FriendTests
 		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel.name == "FriendSearchPanel", 60));
 	}
 
+	// The friend list's info of Mina, then of Joon, shows each one's learned skills (the strike and their job's first two); the list goes on after: Mina unfollowed.
+	[Fact]
+	public void FriendsProfilesShowTheirLearnedSkillsAndTheListGoesOn()
+	{
+		TownTests.InTown("friend-profile", "Profo", 5);
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("friend-profile"));
+		FriendListController list = OpenFriendList();
+		foreach (string nick in new[] { "Mina", "Joon" })
+		{
+			Player.Press(list.GetComponentsInChildren<UIListItemContainer>().Single(r => ((FriendIdPair)r.Data).data.nick == nick));
+			TownTests.Press(list, "InfoBtn");
+			SearchFriendInfoController info = Object.FindObjectOfType<SearchFriendInfoController>();
+			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return info.PanelActivated; }, 300));
+			Assert.Equal(nick, info.transform.Find("m_friendName").GetComponent<SpriteText>().Text);
+			string[] shown = Device.Screen().Split('\n').Where(l => l.Contains("/Skills/Slot") && l.Contains("image")).Select(l => l.Trim().Split(' ').Last()).ToArray();
+			Assert.Equal(nick == "Mina" ? new[] { "skill_101", "skill_1101", "skill_1102" } : new[] { "skill_101", "skill_2101", "skill_2102" }, shown);
+			EngineLoop.Run(30);											// the list's hand-over done, its close
+			TownTests.Press(info, "m_closeBtn");
+			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel.name == "FriendsPanel" && list.GetComponentInChildren<UIListItemContainer>() != null; }, 300));
+		}
+		int mina = ItemSession.Server(s => s.AccountByUid("10002").UIdx);
+		Player.Press(list.GetComponentsInChildren<UIListItemContainer>().Single(r => ((FriendIdPair)r.Data).data.m_uIdx == mina));
+		TownTests.Press(list, "m_unfollowBtn");
+		Yes(() => !ItemSession.Server(s => me.Friends.Contains(mina)));
+	}
+
 	// The friend list's random tab lists other players, none of them the player's friends; a row's info shows that player's character, its skills' levels.
 	[Fact]
 	public void TheRandomTabListsOtherPlayersAndARowsInfoShowsTheirCharacter()
