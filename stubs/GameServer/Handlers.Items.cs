@@ -151,7 +151,8 @@ namespace GameServer
 		}
 
 		// The box is the bag item boxIdx (the tooltip), or with boxIdx 0 (the box menu) a bag box of code bCode, opened by the character
-		// of the job the request names; opening spends it and an arena key, unless a key coupon pays (isKey).
+		// of the job the request names; opening spends it and an arena key, unless a key coupon pays (isKey). Into a full bag the menu's
+		// open (which reads -300 as opened) sends the reward to the mailbox; the tooltip's (which reads it as not opened) is refused.
 		private object BoxOpen(Call c)
 		{
 			ReqTreasureOpen req = c.Data<ReqTreasureOpen>();
@@ -165,14 +166,16 @@ namespace GameServer
 			int code = BoxReward(c.User, req.bCode, req.jobCode);
 			Take(c.User, box, 1);
 			Item item = State.AddItem(c.User, code, 1);
-			if (item == null)
+			if (item == null && req.boxIdx > 0)
 			{
 				State.AddItem(c.User, box.Code, 1);
 				return new[] { new RecvTreasureOpen { ErrorNumber = (int)MissionEndError.Inven_Full, arenaKey = c.User.ArenaKey } };
 			}
+			if (item == null)
+				RewardMail(c, RecvMailType.Item, code, 1);
 			c.User.ArenaKey -= req.isKey == 0 ? 1 : 0;
 			Opened(c, req.bCode);
-			return new[] { new RecvTreasureOpen { arenaKey = c.User.ArenaKey, itemIdx = item.Iid, rwItem = code, rwPcs = 1, cnt = c.User.BoxesOpened[req.bCode], lastTime = c.Now } };
+			return new[] { new RecvTreasureOpen { ErrorNumber = item == null ? (int)MissionEndError.Inven_Full : 0, arenaKey = c.User.ArenaKey, itemIdx = item == null ? 0 : item.Iid, rwItem = code, rwPcs = 1, cnt = c.User.BoxesOpened[req.bCode], lastTime = c.Now } };
 		}
 
 		// The opening combo of each code of box opened (the menu matches a notice to its box by grade = the box's code).

@@ -109,6 +109,25 @@ public class TreasureTests
 		Assert.Equal(10, ItemSession.Server(s => s.AccountByUid("box-full").Caramel));
 	}
 
+	// A chest opened into a full bag: box and key spent, the bag-full notice over the result, the open panel closed; the reward in the mailbox,
+	// reached from the town's mail notice.
+	[Fact]
+	public void AChestIntoAFullBagSendsItsRewardToTheMail()
+	{
+		TownTests.InTown("box-bagfull", "Baggy", 1, before: a => { GameServer.LocalGameServer.EnsureStarted().State.AddItem(a, 3001, 5); a.InvenMax = a.Items.Count; });
+		TownTests.Press(null, "TreasureBtn");
+		Assert.True(EngineLoop.RunUntil(() => View(3001) != null, 600));
+		int reward = Open(View(3001), () => GlobalUIManager.instance.MessageBox.isShown).rwItem;
+		Player.Sees(1106);
+		Assert.Equal((0, 4), ItemSession.Server(s => (s.AccountByUid("box-bagfull").ArenaKey, s.AccountByUid("box-bagfull").Items.Find(i => i.Code == 3001).Pcs)));
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
+		Player.Press("UIManager/InventoryPack(Clone)/TreasureResultPanel/TreasureResultPanelController/m_okBtn");
+		Assert.DoesNotContain("panel UIManager/InventoryPack(Clone)/TreasureOpenPanel", Device.Screen());
+		Player.Press("UIManager/TreasureBoxMenuPanel/TreasureBoxMenuController/CloseBtn");
+		TownTests.Press(Object.FindObjectOfType<NoticeIconController>(), "m_icons0");
+		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return System.Array.Exists(Object.FindObjectOfType<MailboxController>().GetComponentsInChildren<MailListItem>(), r => r.ItemCode == reward); }, 600));
+	}
+
 	// The menu's view of the box of that code.
 	static TreasureBoxMenuView View(int code)
 	{
