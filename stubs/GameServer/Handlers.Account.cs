@@ -98,8 +98,8 @@ namespace GameServer
 			ReqMakeCharData req = c.Data<ReqMakeCharData>();
 			if (string.IsNullOrEmpty(req.nick) || req.job < 1 || req.job > 3)
 				return Fail(-2);
-			if (State.Accounts.Any(o => o != c.User && !o.Left && o.Name == req.nick))
-				return Fail(-1);
+			if (State.Accounts.Any(o => o != c.User && !o.Left && o.Name == req.nick) || c.User.Chars.Any(o => o.Job == req.job))
+				return Fail(-1);		// a name another player has, or a job the account holds (its character of that name): the create panel's "in use" (popup 6001)
 			c.Char = c.User.AddChar(State, req.nick, req.job, 1);
 			c.Char.LastStaminaCheck = c.Now;
 			return null;

@@ -80,6 +80,28 @@ public class CharacterTests
 		Assert.Equal("Tami", ItemSession.Server(s => s.AccountByUid("char-taken").Chars.Single().Nick));
 	}
 
+	// An account with a Fighter (as Mina's): the create panel opens on the Fighter row, shown disabled; its Create is refused (the name in use, popup 6001),
+	// and after the name again the Hunter row makes a Hunter.
+	[Fact]
+	public void AJobTheAccountHoldsIsRefusedAndAnotherMade()
+	{
+		ItemSession.Server(s => s.NewAccount("char-job", 0).AddChar(s, "Fita", 1, 5).Tut = 1006);
+		CharSelect("char-job");
+		Player.Press("UIManager/DailyEventPanel/DailyEventController/OKBtn");
+		Player.Press("UIManager/DailyEventRewardPanel/DailyEventRewardController/OKBtn");
+		Player.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/CharListItemLast(Clone)");
+		Assert.Contains(Create + "m_list/CharCreateListItem(Clone)/radio  UIRadioBtn True (disabled)", Device.Screen());
+		Player.Press(Create + "m_createBtn");
+		Player.Sees(6001);
+		Player.Press("GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_btns0");
+		Player.Type("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/m_inputField", "Fita");
+		Player.Press("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/CreateBtn");
+		Player.Press(Create + "m_list/CharCreateListItem(Clone)#2");
+		Player.Press(Create + "m_createBtn");
+		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => s.AccountByUid("char-job").Chars.Count) == 2; }, 600));
+		Assert.Equal(new[] { 1, 2 }, ItemSession.Server(s => s.AccountByUid("char-job").Chars.Select(c => c.Job).ToArray()));
+	}
+
 	// The tutorial prompt closed, back to the list, the character picked, the delete button, its popup's OK and the confirm typed as its line asks: the server and
 	// the list keep none (the list only its create item), the screen shows its name nowhere and the join button refuses a tap.
 	[Fact]
