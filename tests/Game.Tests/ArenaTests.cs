@@ -116,7 +116,7 @@ public class ArenaTests
 		Assert.Equal(user.ticket, ItemSession.Server(s => me.Ticket));
 		ArenaEnemyPcInfo enemy = SystemManager.Instance.arenaData.enemyPcInfoList.Single();
 		Assert.NotEqual(user.uIdx, enemy.m_uIdx);
-		Assert.Equal(GameServer.ServerState.SkillCodes.Length + 2, enemy.m_skills.Count);		// Mina's: the common ones and her fighter's two
+		Assert.Equal(3, enemy.m_skills.Count);		// Mina's learned: the common strike and her fighter's two
 		int keys = ItemSession.Server(s => me.ArenaKey), cIdx = user.cIdx;
 		Lose();
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => s.Char(cIdx).ArenaLog) == 0; }, 1000));
