@@ -137,7 +137,7 @@ namespace GameServer
 			Refill(c.User, c.Now);
 			return new[] { new RecvTownJoinInfoData
 			{
-				uIdx = c.User.UIdx, nick = ch.Nick, job = ch.Job, exp = ch.Exp, expMin = ServerState.ExpFor(ch.Level), expMax = ServerState.ExpFor(ch.Level + 1),
+				uIdx = c.User.UIdx, nick = ch.Nick, job = ch.Job, exp = ExpInLevel(ch), expMin = 0, expMax = LevelExp(ch),
 				level = ch.Level, stamina = ch.Stamina, staminaMax = State.StaminaMax, lastStaminaCheck = ch.LastStaminaCheck, location = ch.Location,
 				status = J(new ReqTutorialStatus { tut = ch.Tut, die = ch.Die }), regDate = ch.RegDate, lastLogTime = c.Now,
 				items = J(new[] { Inven(c.User, ch) }), skills = J(Skills(ch)),

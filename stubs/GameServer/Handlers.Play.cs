@@ -50,7 +50,7 @@ namespace GameServer
 			Character f = req.friend_cIdx > 0 ? c.User.Friends.Select(State.Account).SelectMany(a => a.Chars).FirstOrDefault(o => o.CIdx == req.friend_cIdx) : Helper(c.User, req.friend_cIdx == 0 ? ch.Level : 0);
 			return new[] { new RecvMissionStartData
 			{
-				uIdx = c.User.UIdx, nick = ch.Nick, job = ch.Job, exp = ch.Exp, level = ch.Level, stamina = ch.Stamina, staminaMax = State.StaminaMax,
+				uIdx = c.User.UIdx, nick = ch.Nick, job = ch.Job, exp = ExpInLevel(ch), level = ch.Level, stamina = ch.Stamina, staminaMax = State.StaminaMax,
 				lastStaminaCheck = ch.LastStaminaCheck, location = ch.Location, status = J(new ReqTutorialStatus { tut = ch.Tut, die = ch.Die }),
 				regDate = ch.RegDate, logIdx = ch.LogIdx, skillInfo = J(Skills(ch)),
 				fcIdx = f == null ? 0 : f.CIdx, fName = f == null ? string.Empty : f.Nick, fJob = f == null ? 0 : f.Job, fLevel = f == null ? 0 : f.Level,
@@ -113,7 +113,7 @@ namespace GameServer
 			AddExp(ch, 5);
 			return new[] { new RecvSearchEndData
 			{
-				cLevel = ch.Level, cExp = ch.Exp, cExpMax = ServerState.ExpFor(ch.Level + 1), mEndExp = 5, leaf = c.User.Leaf, stamina = c.User.Ticket,
+				cLevel = ch.Level, cExp = ExpInLevel(ch), cExpMax = LevelExp(ch), mEndExp = 5, leaf = c.User.Leaf, stamina = c.User.Ticket,
 				drop = J(new[] { new SearchDropData { code = item, pcs = 1 } }), lastStaminaCheck = c.User.LastTicketCheck, isLevel = ch.Level > before,
 			} };
 		}
@@ -176,11 +176,16 @@ namespace GameServer
 		private RecvMissionEndData Progress(Character ch, RecvMissionEndData end)
 		{
 			end.cLevel = ch.Level;
-			end.cExp = ch.Exp;
-			end.cExpMin = ServerState.ExpFor(ch.Level);
-			end.cExpMax = ServerState.ExpFor(ch.Level + 1);
+			end.cExp = ExpInLevel(ch);
+			end.cExpMin = 0;
+			end.cExpMax = LevelExp(ch);
 			return end;
 		}
+
+		// A character's exp as every answer carries it: within its level, from 0 (the friend bonus and the expedition's end take 0 as the level's floor,
+		// and the mission start's exp goes against the floor the client holds), and the exp the level spans.
+		private static int ExpInLevel(Character ch) { return ch.Exp - ServerState.ExpFor(ch.Level); }
+		private static int LevelExp(Character ch) { return ServerState.ExpFor(ch.Level + 1) - ServerState.ExpFor(ch.Level); }
 
 		private void AddExp(Character ch, int exp)
 		{

@@ -72,7 +72,7 @@ namespace GameServer
 			int before = ch.Level;
 			AddExp(ch, c.User.FriendBonus.Sum(b => b[1]));
 			c.User.FriendBonus.Clear();
-			return new[] { new RecvFriendBonusExp { newLevel = ch.Level, newExp = ch.Exp, maxExp = ServerState.ExpFor(ch.Level + 1), isLevel = ch.Level > before } };
+			return new[] { new RecvFriendBonusExp { newLevel = ch.Level, newExp = ExpInLevel(ch), maxExp = LevelExp(ch), isLevel = ch.Level > before } };
 		}
 
 		private object PostList(Call c)

@@ -132,7 +132,7 @@ public class FriendTests
 		Assert.True(bonus > 0);
 		Player.Press("UIManager/FriendBonusPanel/FriendBonusCtrler/ReceiveExpBonus");
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return stats.exp == exp + bonus; }, 300));
-		Assert.Equal((exp + bonus, 0), ItemSession.Server(s => (me.Chars[0].Exp, me.FriendBonus.Count)));
+		Assert.Equal((exp + bonus, 0), ItemSession.Server(s => (me.Chars[0].Exp - GameServer.ServerState.ExpFor(5), me.FriendBonus.Count)));	// the exp within level 5
 	}
 
 	// A Kakao player's invite button: the Kakao friends not playing yet listed; one invited (the confirm popup's yes), the server counts the invitation,

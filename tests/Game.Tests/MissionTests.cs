@@ -268,6 +268,39 @@ public class MissionTests
 		Assert.True(Camera.main.GetComponent<QuarterViewCamCtrler>().enabled && SystemManager.Instance.PcControlEnable);
 	}
 
+	// Above level 1 (a level 10 character, as Joon) the town's exp bar shows the experience within the level and moves forward after the friend bonus,
+	// a clear and an expedition; the clear's and the expedition's panels show it against the level's 1000.
+	[Fact]
+	public void TheExpBarShowsTheExperienceWithinTheLevel()
+	{
+		TownTests.InTown("msn-exp", "Expa", 10);
+		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("msn-exp"));
+		System.Func<int> within = () => ItemSession.Server(s => me.Chars[0].Exp - GameServer.ServerState.ExpFor(10));
+		System.Func<bool> bar = () => EngineLoop.RunUntil(() => Mathf.Abs(Object.FindObjectOfType<HeroExpGage>().GetComponent<UIProgressBar>().Value - within() / 1000f) < 0.006f, 60);	// the gage's step
+		System.Func<string, bool> shows = panel => Device.Screen().Contains(panel + "/m_xpProgress  UIProgressBar value " + (within() / 1000f).ToString("0.00") + "  \"" + within() + " / 1000\"");
+		TownTests.FirstPopups();												// the friend bonus
+		Assert.True(within() > 0);
+		Assert.True(bar(), Device.Screen());
+		int bonus = within();
+		StartFromList(1, 1, "Mina");
+		CombatTests.Walk(SystemManager.Instance.userInfo.user, new Vector3(7f, 0f, 0f), 1f);
+		foreach (NpcInfo pig in Popped()) Beat(pig);
+		Won(me, 101);
+		Assert.True(EngineLoop.RunUntil(() => shows("UIManager/MissionClear/MissionClearController"), 600), Device.Screen());
+		Player.Press("UIManager/MissionClear/MissionClearController/m_OKBtn");
+		Player.Press("UIManager/TreasureBoxMenuPanel/TreasureBoxMenuController/CloseBtn");	// the town, its box menu for the clear's chest
+		Assert.True(within() > bonus);
+		Assert.True(bar(), Device.Screen());
+		int clear = within();
+		TownTests.Open<MissionListPanelController>("MissionQuickBtn", "MissionListPanel");
+		Player.Press(ModeTests.MissionList + "m_expeditionTab");
+		Player.Press(ModeTests.MissionList + "m_pageManager/ExpeditionPage/m_expeditionStartBtn");
+		Assert.True(EngineLoop.RunUntil(() => shows("UIManager/ExpeditionClearPanel/ExpeditionClearController"), 600), Device.Screen());
+		Player.Press("UIManager/ExpeditionClearPanel/ExpeditionClearController/Ok");
+		Assert.True(within() > clear);
+		Assert.True(bar(), Device.Screen());
+	}
+
 	// The HUD shows the helper (Mina: her name, level and full HP bar); the clear's experience moves the town's exp bar.
 	[Fact]
 	public void TheHudShowsTheHelperAndTheClearMovesTheTownsExpBar()
