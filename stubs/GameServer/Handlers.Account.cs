@@ -98,8 +98,8 @@ namespace GameServer
 			ReqMakeCharData req = c.Data<ReqMakeCharData>();
 			if (string.IsNullOrEmpty(req.nick) || req.job < 1 || req.job > 3)
 				return Fail(-2);
-			if (State.Accounts.Any(o => o != c.User && !o.Left && o.Name == req.nick))
-				return Fail(-1);
+			if (State.Accounts.Any(o => o != c.User && !o.Left && o.Name == req.nick) || c.User.Chars.Any(o => o.Job == req.job))
+				return Fail(-1);		// a name another player has, or a job the account holds (its character of that name): the create panel's "in use" (popup 6001)
 			c.Char = c.User.AddChar(State, req.nick, req.job, 1);
 			c.Char.LastStaminaCheck = c.Now;
 			return null;
@@ -137,7 +137,7 @@ namespace GameServer
 			Refill(c.User, c.Now);
 			return new[] { new RecvTownJoinInfoData
 			{
-				uIdx = c.User.UIdx, nick = ch.Nick, job = ch.Job, exp = ch.Exp, expMin = ServerState.ExpFor(ch.Level), expMax = ServerState.ExpFor(ch.Level + 1),
+				uIdx = c.User.UIdx, nick = ch.Nick, job = ch.Job, exp = ExpInLevel(ch), expMin = 0, expMax = LevelExp(ch),
 				level = ch.Level, stamina = ch.Stamina, staminaMax = State.StaminaMax, lastStaminaCheck = ch.LastStaminaCheck, location = ch.Location,
 				status = J(new ReqTutorialStatus { tut = ch.Tut, die = ch.Die }), regDate = ch.RegDate, lastLogTime = c.Now,
 				items = J(new[] { Inven(c.User, ch) }), skills = J(Skills(ch)),

@@ -72,7 +72,7 @@ namespace GameServer
 			int before = ch.Level;
 			AddExp(ch, c.User.FriendBonus.Sum(b => b[1]));
 			c.User.FriendBonus.Clear();
-			return new[] { new RecvFriendBonusExp { newLevel = ch.Level, newExp = ch.Exp, maxExp = ServerState.ExpFor(ch.Level + 1), isLevel = ch.Level > before } };
+			return new[] { new RecvFriendBonusExp { newLevel = ch.Level, newExp = ExpInLevel(ch), maxExp = LevelExp(ch), isLevel = ch.Level > before } };
 		}
 
 		private object PostList(Call c)
@@ -273,7 +273,7 @@ namespace GameServer
 
 		private IEnumerable<FriendProfileSkill> ProfileSkills(Character ch)
 		{
-			return ch.Skills.Where(s => s.Value > 0 || ServerState.Passive(s.Key)).Select(s => new FriendProfileSkill { cIdx = ch.CIdx, code = s.Key, level = s.Value });	// the skills learned
+			return ch.Skills.Where(s => s.Value > 0).Select(s => new FriendProfileSkill { cIdx = ch.CIdx, code = s.Key, level = s.Value });	// the skills learned
 		}
 
 		private FriendItemData[] FriendEquips(IEnumerable<Character> chars)
