@@ -165,21 +165,25 @@ public static partial class PlayerBoot
 		GameObject props = Placed(main.gameObject, "Props", Vector3.zero);
 		props.AddComponent<PlatformDependentStaticBatching>();
 		GameObject torches = Placed(main.gameObject, "Torches", Vector3.zero);
+		bool packed = name != "06_Arena" && name != "07_BossEvent";	// the trees and the banner: the scene item pack's, which the arena and the boss event (no NPCs in their scene info) don't load
 		for (int i = 0; i < 4; i++)
 		{
-			Prop(Placed(props, "Tree" + i, new Vector3(i * 14f - 5f, 0f, 8f))).SetActive(true);
+			if (packed) Prop(Placed(props, "Tree" + i, new Vector3(i * 14f - 5f, 0f, 8f))).SetActive(true);
 			Placed(torches, "Torch" + i, new Vector3(i * 14f - 5f, 1f, 6f)).AddComponent<ParticleSystem>().gameObject.SetActive(true);
 		}
-		GameObject flag = Placed(props, "Banner", new Vector3(0f, 0f, 6f));	// the camp's banner, waving, its cloth from the scene item pack
-		SkinnedMeshRenderer cloth = flag.AddComponent<SkinnedMeshRenderer>();
-		flag.AddComponent<Animation>();
-		Set(flag.AddComponent<SceneItemSkinnedMeshSync>(), "m_resourceName", SceneItem + "Banner.FBX");
-		Set(flag.AddComponent<SceneItemSkinnedMaterialSync>(), "m_materialName", SceneItem + "Materials/Banner.mat");
-		Set(flag.AddComponent<BaseAnimSync>(), "m_resourceName", SceneItem + "Banner.FBX");
-		BundleMaterialSupport support = flag.AddComponent<BundleMaterialSupport>();	// the banner's colours, the level's own
-		Set(support, "m_targetRenderer", cloth);
-		Set(support, "m_matName", "level_banner");
-		flag.SetActive(true);
+		if (packed)
+		{
+			GameObject flag = Placed(props, "Banner", new Vector3(0f, 0f, 6f));	// the camp's banner, waving, its cloth from the scene item pack
+			SkinnedMeshRenderer cloth = flag.AddComponent<SkinnedMeshRenderer>();
+			flag.AddComponent<Animation>();
+			Set(flag.AddComponent<SceneItemSkinnedMeshSync>(), "m_resourceName", SceneItem + "Banner.FBX");
+			Set(flag.AddComponent<SceneItemSkinnedMaterialSync>(), "m_materialName", SceneItem + "Materials/Banner.mat");
+			Set(flag.AddComponent<BaseAnimSync>(), "m_resourceName", SceneItem + "Banner.FBX");
+			BundleMaterialSupport support = flag.AddComponent<BundleMaterialSupport>();	// the banner's colours, the level's own
+			Set(support, "m_targetRenderer", cloth);
+			Set(support, "m_matName", "level_banner");
+			flag.SetActive(true);
+		}
 		props.SetActive(true);
 		torches.SetActive(true);
 		MapObjectCulling culling = Placed(main.gameObject, "MapObjectCulling", Vector3.zero).AddComponent<MapObjectCulling>();

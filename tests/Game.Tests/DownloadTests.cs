@@ -93,20 +93,36 @@ public class DownloadTests
 		Assert.Same(shown[0], shown[2]);
 		Player.Press("UIManager/InventoryPanel/InventoryCtrler/CloseBtn");
 		Assert.Equal("Water", GameObject.Find("Pond").GetComponent<AudioSource>().clip.name);		// the town pond's sound from the shared pack
-		try { MissionTests.StartFromList(1, 1, null); Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30); EngineLoop.Run(30); }	// into the pigs' pop trigger
+		try
+		{
+			MissionTests.StartFromList(1, 1, null); Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30); EngineLoop.Run(30);	// into the pigs' pop trigger
+			Assert.Equal("201", Application.loadedLevelName);
+			// in the level, what each object dressed from a pack found there: the PC's body from the PC pack, its shadow from the shared pack, the
+			// props, the banner and its take from the scene items' pack, the HUD's backing from the mission's UI pack (the town's citizens and panel
+			// packs, the arms, the helper and the pigs found in their packs too)
+			SkinnedMeshRenderer body = manager.userInfo.user.GetComponentInChildren<SkinnedMeshRenderer>();
+			Assert.Equal(("Player_Cat", "Player_Cat_Clothes000"), (body.sharedMesh.name, body.sharedMaterial.name));
+			Assert.Equal("SimpleShadowMat", manager.userInfo.user.GetComponentInChildren<ShadowMaterlSync>().renderer.sharedMaterial.name);
+			GameObject tree = GameObject.Find("Tree0"), banner = GameObject.Find("Banner");
+			Assert.Equal(("Tree", "Tree"), (tree.GetComponent<MeshFilter>().sharedMesh.name, tree.renderer.sharedMaterial.name));
+			Assert.Equal(("Banner", "Banner", 1), (banner.GetComponent<SkinnedMeshRenderer>().sharedMesh.name, banner.renderer.sharedMaterial.name, banner.GetComponent<Animation>().GetClipCount()));
+			Assert.Equal("ui_mission", GameObject.Find("InfoPanel").transform.Find("Back").renderer.sharedMaterial.name);
+			// back to town (the HUD's pause, its quit), into the boss rush of three bosses with the random helper: the boss event, its bosses and pigs from the shared pack
+			Player.Press("GameUIManager/InfoPanel/m_pauseBtn");
+			Player.Press("UIManager/PausePanel/PausePanelController/m_quitBtn");
+			Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return manager.sceneMain is TownSceneMain && ((TownSceneMain)manager.sceneMain).ready; }, 1200));
+			TownTests.Press(null, "BossRushBtn");
+			string rush = manager.bossRushData.GetBossRushData(10006).m_name;
+			BossRushListItem row = null;
+			Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return (row = Object.FindObjectsOfType<BossRushListItem>().FirstOrDefault(r => r.GetComponentsInChildren<SpriteText>().Any(t => t.Text == rush))) != null; }, 3000));
+			TownTests.Press(row, "m_enterBtn");
+			MissionTests.Helper(null);
+			Defeat_List_Rule rule = Object.FindObjectOfType<Defeat_List_Rule>();
+			Assert.True(EngineLoop.RunUntil(() => rule.GetTargetHP(0) > 0, 600));
+			EngineLoop.Run(300);		// its bosses in, the pigs dropped
+		}
 		finally { System.Console.SetOut(console[0]); System.Console.SetError(console[1]); }
-		Assert.Equal("201", Application.loadedLevelName);
-		// in the level, what each object dressed from a pack found there: the PC's body from the PC pack, its shadow from the shared pack, the
-		// props, the banner and its take from the scene items' pack, the HUD's backing from the mission's UI pack; the log names none missing (the town's
-		// citizens and panel packs, the arms, the helper and the pigs found in their packs too)
-		SkinnedMeshRenderer body = manager.userInfo.user.GetComponentInChildren<SkinnedMeshRenderer>();
-		Assert.Equal(("Player_Cat", "Player_Cat_Clothes000"), (body.sharedMesh.name, body.sharedMaterial.name));
-		Assert.Equal("SimpleShadowMat", manager.userInfo.user.GetComponentInChildren<ShadowMaterlSync>().renderer.sharedMaterial.name);
-		GameObject tree = GameObject.Find("Tree0"), banner = GameObject.Find("Banner");
-		Assert.Equal(("Tree", "Tree"), (tree.GetComponent<MeshFilter>().sharedMesh.name, tree.renderer.sharedMaterial.name));
-		Assert.Equal(("Banner", "Banner", 1), (banner.GetComponent<SkinnedMeshRenderer>().sharedMesh.name, banner.renderer.sharedMaterial.name, banner.GetComponent<Animation>().GetClipCount()));
-		Assert.Equal("ui_mission", GameObject.Find("InfoPanel").transform.Find("Back").renderer.sharedMaterial.name);
-		Assert.DoesNotMatch("can't fi(nd|le)|Sync (error|failed)|Exception", log.ToString());
+		Assert.DoesNotMatch("can't fi(nd|le)|Sync (error|failed)|Exception", log.ToString());	// the log names none missing, nor an exception
 	}
 
 	// A download stopped after two packs (the player quits while the third comes): the next start asks for the other three, writes each by its own
