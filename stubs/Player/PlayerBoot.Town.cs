@@ -220,7 +220,12 @@ public static partial class PlayerBoot
 			for (int i = 0; i < worn.Length; i++) Button(worn[i], equip, "OnInvenIconClick_" + (i + 1));
 			Set(ctrl, "m_equip", equip);
 			foreach (InventoryLockItem row in Fill(ctrl, "m_invenLocks", 5, true))
-				row.gameObject.AddComponent<MeshRenderer>().gameObject.AddComponent<Collider>();
+			{
+				Object.DestroyImmediate(((Component)Get(row, "m_blocker")).gameObject);	// the lock's blocker is the row itself, whose renderer and collider the lock turns off
+				row.transform.localPosition = Beside(ctrl.gameObject);
+				Set(row, "m_blocker", row.gameObject.AddComponent<UIStateToggleBtn>());
+				row.gameObject.AddComponent<Collider>();
+			}
 			Presses(script, true, "OnCloseBtn", "OnPrevPageBtn", "OnNextPageBtn");
 			dialogs.Add(Dialog<ItemLvUpCtrler>(pack, ctrl, "m_levelUpCtrler", "ItemLvUpPanel", 0));
 			Presses((MonoBehaviour)dialogs[0], true, "OnNoBtn");

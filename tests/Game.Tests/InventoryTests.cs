@@ -122,8 +122,8 @@ public class InventoryTests
 	// A tap on the bag's locked row that can be bought, then yes on the price prompt.
 	static void Expand(InventoryCtrler inven, System.Func<bool> done)
 	{
-		foreach (InventoryLockItem row in inven.GetComponentsInChildren<InventoryLockItem>())	// the rows in turn until one asks
-			if (!GlobalUIManager.instance.MessageBox.isShown) TownTests.Press(row, "m_blocker");
+		foreach (InventoryLockItem row in inven.GetComponentsInChildren<InventoryLockItem>())	// the locked rows in turn until one asks
+			if (!GlobalUIManager.instance.MessageBox.isShown && row.renderer.enabled) Player.Press(row);
 		Answer(done);
 	}
 
@@ -134,6 +134,8 @@ public class InventoryTests
 		UserInfoSystem user = TownTests.InTown("inven-expand", "Expa");
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("inven-expand"));
 		InventoryCtrler inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
+		System.Func<string> locks = () => string.Concat(System.Linq.Enumerable.Distinct(System.Linq.Enumerable.Select(System.Text.RegularExpressions.Regex.Matches(Device.Screen(), @"m_invenLocks(\d)[/ ]"), m => m.Groups[1].Value)));
+		Assert.Equal("34", locks());											// the locks the screen lists: only the locked rows', past the bag's first three
 		Expand(inven, () => GlobalUIManager.instance.MessageBox.isShown);		// 1000 leaf, the purse holds 600: the charge prompt, yes
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
 		ChargePanelController charge = GlobalUIManager.instance.ChargePanel;
@@ -142,6 +144,7 @@ public class InventoryTests
 		ItemSession.Server(s => (me.Leaf, me.Caramel) = (4000, 15));		// the account given enough for three steps
 		Expand(inven, () => user.invenMax == 16);
 		Assert.Equal(3000, user.leaf);
+		Assert.Equal("4", locks());											// the bought row's lock gone
 		Expand(inven, () => user.invenMax == 20);
 		TownTests.Press(inven, "NextPageBtn");							// the next row to buy is on the bag's second page
 		Expand(inven, () => user.invenMax == 24);
