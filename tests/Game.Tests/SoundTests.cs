@@ -47,4 +47,13 @@ public class SoundTests
 		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);
 		Assert.True(EngineLoop.RunUntil(() => System.Text.RegularExpressions.Regex.IsMatch(Device.Screen(), "\n  " + System.Text.RegularExpressions.Regex.Escape(pc) + "/\\S*One shot audio  \"[^\"]*\"  volume 0.50"), 60), Device.Screen());
 	}
+
+	// The friends' bonus levels the character up: the level-up's effect plays its sound, on the screen's sound lines.
+	[Fact]
+	public void TheLevelUpPlaysItsSound()
+	{
+		TownTests.InTown("sound-lvup", "Leveler", 5, before: a => a.Chars[0].Exp = GameServer.ServerState.ExpFor(6) - 10);
+		Player.Press("UIManager/FriendBonusPanel/FriendBonusCtrler/ReceiveExpBonus");
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\n  SoundManager/One shot audio  \"m_levelUpSoundEffect\""), 300), Device.Screen());
+	}
 }
