@@ -146,6 +146,8 @@ public static partial class PlayerBoot
 		Set(dynamic, "m_panels", scenePanels);
 		Set(dynamic, "m_inventoryPanelPackPath", Pack("Prefabs/UI/Packs/InventoryPack", "InventoryPanel", typeof(InventoryCtrler), "ItemTooltip", typeof(ItemToolTipController), "TreasureOpenPanel", typeof(TreasureOpenPanelController)));
 		Set(dynamic, "m_itemShopPanelPackPath", Pack("Prefabs/UI/Packs/ItemShopPack", "ItemShopPanel", typeof(ItemShopController), "ItemShopTooltip", typeof(ItemShopTooltipController)));
+		ItemShopTooltipController shopTip = (Resources.Load("Prefabs/UI/Packs/ItemShopPack") as GameObject).GetComponentsInChildren<ItemShopTooltipController>(true)[0];
+		Button((UIButton)Get(Get(shopTip, "m_dialogalign"), "m_dialogCloseButton"), panels, "MoveBack");	// the shop tooltip's close backs out of it alone, as a popup's close does
 		Set(dynamic, "m_evolutionPanelPackPath", Pack("Prefabs/UI/Packs/EvolutionPack", "EvolutionPanel", typeof(EvolutionPanel)));
 		Set(dynamic, "m_skillPanelPackPath", Pack("Prefabs/UI/Packs/SkillPack", "SkillPanel", typeof(SkillPanelController)));
 		Set(dynamic, "m_friendListPanelPackPath", Pack("Prefabs/UI/Packs/FriendListPack", "FriendsPanel", typeof(FriendListController), "FriendSearchPanel", typeof(FriendSearchController),
@@ -305,7 +307,6 @@ public static partial class PlayerBoot
 		}
 		Link(ctrl, 4, true);
 		Notified(ctrl);
-		if (ctrl is ItemShopTooltipController) Button((UIButton)Get(Get(ctrl, "m_dialogalign"), "m_dialogCloseButton"), pack.GetComponentsInChildren<ItemShopController>(true)[0], "OnCloseBtn");	// the tooltip's close backs out of it and the shop
 		foreach (Component dialog in dialogs)
 		{
 			Notified(dialog);

@@ -29,7 +29,13 @@ public class ShopTests
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("shop-buy"));
 		TownTests.Npc(MENU_TYPE.Item_Shop);
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "ItemShopPanel"; }, 600));
-		Buy(Object.FindObjectOfType<ItemShopController>(), 1001);
+		ItemShopController shop = Object.FindObjectOfType<ItemShopController>();
+		Player.Press(shop.shopItems.GetComponentsInChildren<UIIconSlot>().First(slot => slot.icon is ItemIcon));		// a look at an item: the tooltip's close leaves the shop open
+		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel.name == "ItemShopTooltip", 300));
+		TownTests.Press(Object.FindObjectOfType<ItemShopTooltipController>(), "m_dialogalign/m_dialogCloseButton");
+		Assert.Equal("ItemShopPanel", UIPanelManager.instance.CurrentPanel.name);
+		Assert.Contains("panel UIManager/ItemShopPanel\n", Device.Screen());
+		Buy(shop, 1001);
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return user.leaf == 500 - 100; }, 300));
 		Assert.Equal((500 - 100, 2), ItemSession.Server(s => (me.Leaf, me.Items.Count(i => i.Code == 1001))));
 		Player.Press("UIManager/ItemShopPanel/ItemShopController/CloseBtn");
