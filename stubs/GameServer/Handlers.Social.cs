@@ -77,7 +77,7 @@ namespace GameServer
 
 		private object PostList(Call c)
 		{
-			return c.User.Mails.Select(m => new RecvMailData { idx = m.Idx, fromIdx = m.FromIdx, type = m.Type, name = m.Name, img = string.Empty, Msg = string.Empty, code = m.Code, pcs = m.Pcs, lv = m.Lv, regDate = m.RegDate }).ToArray();
+			return c.User.Mails.Select(m => new RecvMailData { idx = m.Idx, fromIdx = m.FromIdx, type = m.Type, name = m.Name, img = string.Empty, Msg = m.Msg, code = m.Code, pcs = m.Pcs, lv = m.Lv, regDate = m.RegDate }).ToArray();
 		}
 
 		// Takes a mail: its item goes to the bag, a ticket to the tickets, caramel tokens to the caramel, a help request helps the sender's evolution.

@@ -208,6 +208,8 @@ namespace GameServer
 		public int Idx, FromIdx, Code, Pcs, Lv, RegDate, EvolIdx;
 		public RecvMailType Type;
 		public string Name;
+		// The text the server gives a ticket's and a help request's mail (the lines the client's own messages for them say, ui_string 10001 and 10013).
+		public string Msg { get { return Type == RecvMailType.Ticket ? "아레나 티켓을 보냈어요!" : Type == RecvMailType.Help ? "진화를 도와주세요!" : string.Empty; } }
 	}
 
 	public class Evolution

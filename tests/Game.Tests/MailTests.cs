@@ -73,14 +73,18 @@ public class MailTests
 		Assert.Single(Object.FindObjectOfType<MailboxController>().GetComponentsInChildren<MailListItem>());
 	}
 
-	// A new Kakao player's mail holds his Kakao friend Mina's request for help with her evolution: its accept adds him to her helpers.
+	// A new Kakao player's mail holds his Kakao friend Mina's request for help with her evolution (its row, as the ticket's, shows its text): its accept
+	// adds him to her helpers.
 	[Fact]
 	public void ANewKakaoPlayersHelpMailFromAKakaoFriendIsAccepted()
 	{
 		string uid = (730000000 + System.Environment.TickCount % 10000000).ToString();
 		TownTests.InTown(uid, "Helpy", true);
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid(uid)), mina = ItemSession.Server(s => s.AccountByUid("10002"));
-		Assert.Single(Mailbox(), r => r.ItemCode == -1 && Device.Press(Device.Path(r.transform.Find("m_acceptButton"))) == null);	// the help mail's accept
+		MailListItem[] rows = Mailbox();
+		Assert.Contains("UIListItemContainer  \"Mina\"  \"진화를 도와주세요!\"", Device.Screen());
+		Assert.Contains("UIListItemContainer  \"Mina\"  \"아레나 티켓을 보냈어요!\"", Device.Screen());
+		Assert.Single(rows, r => r.ItemCode == -1 && Device.Press(Device.Path(r.transform.Find("m_acceptButton"))) == null);	// the help mail's accept
 		Player.Sees(3004);
 		Assert.Contains(me.UIdx, ItemSession.Server(s => mina.Evolutions[0].Helpers.ToArray()));
 		Assert.DoesNotContain(ItemSession.Server(s => me.Mails.ToArray()), m => m.Type == RecvMailType.Help);
