@@ -36,7 +36,7 @@ public static partial class PlayerBoot
 		}
 		ItemIcons();
 		GameObject levelUp = Resources.Load("EffectPrefab/LevelUp") as GameObject;
-		if (levelUp.GetComponent<LevelUpEventController>() == null) levelUp.AddComponent<LevelUpEventController>();
+		if (levelUp.GetComponent<LevelUpEventController>() == null) Set(levelUp.AddComponent<LevelUpEventController>(), "m_levelUpSoundEffect", new AudioClip { name = "m_levelUpSoundEffect" });	// the level-up's effect with its sound
 		DynamicUISystem dynamic = panels.gameObject.AddComponent<DynamicUISystem>();
 		BasePanelController[] scenePanels = new BasePanelController[(int)DynamicPanels.Max];
 		TreasureBoxMenuController boxes = Panel<TreasureBoxMenuController>(Child<UIPanel>(panels.gameObject, "TreasureBoxMenuPanel"), 2);
@@ -146,6 +146,8 @@ public static partial class PlayerBoot
 		Set(dynamic, "m_panels", scenePanels);
 		Set(dynamic, "m_inventoryPanelPackPath", Pack("Prefabs/UI/Packs/InventoryPack", "InventoryPanel", typeof(InventoryCtrler), "ItemTooltip", typeof(ItemToolTipController), "TreasureOpenPanel", typeof(TreasureOpenPanelController)));
 		Set(dynamic, "m_itemShopPanelPackPath", Pack("Prefabs/UI/Packs/ItemShopPack", "ItemShopPanel", typeof(ItemShopController), "ItemShopTooltip", typeof(ItemShopTooltipController)));
+		ItemShopTooltipController shopTip = (Resources.Load("Prefabs/UI/Packs/ItemShopPack") as GameObject).GetComponentsInChildren<ItemShopTooltipController>(true)[0];
+		Button((UIButton)Get(Get(shopTip, "m_dialogalign"), "m_dialogCloseButton"), panels, "MoveBack");	// the shop tooltip's close backs out of it alone, as a popup's close does
 		Set(dynamic, "m_evolutionPanelPackPath", Pack("Prefabs/UI/Packs/EvolutionPack", "EvolutionPanel", typeof(EvolutionPanel)));
 		Set(dynamic, "m_skillPanelPackPath", Pack("Prefabs/UI/Packs/SkillPack", "SkillPanel", typeof(SkillPanelController)));
 		Set(dynamic, "m_friendListPanelPackPath", Pack("Prefabs/UI/Packs/FriendListPack", "FriendsPanel", typeof(FriendListController), "FriendSearchPanel", typeof(FriendSearchController),
@@ -220,7 +222,12 @@ public static partial class PlayerBoot
 			for (int i = 0; i < worn.Length; i++) Button(worn[i], equip, "OnInvenIconClick_" + (i + 1));
 			Set(ctrl, "m_equip", equip);
 			foreach (InventoryLockItem row in Fill(ctrl, "m_invenLocks", 5, true))
-				row.gameObject.AddComponent<MeshRenderer>().gameObject.AddComponent<Collider>();
+			{
+				Object.DestroyImmediate(((Component)Get(row, "m_blocker")).gameObject);	// the lock's blocker is the row itself, whose renderer and collider the lock turns off
+				row.transform.localPosition = Beside(ctrl.gameObject);
+				Set(row, "m_blocker", row.gameObject.AddComponent<UIStateToggleBtn>());
+				row.gameObject.AddComponent<Collider>();
+			}
 			Presses(script, true, "OnCloseBtn", "OnPrevPageBtn", "OnNextPageBtn");
 			dialogs.Add(Dialog<ItemLvUpCtrler>(pack, ctrl, "m_levelUpCtrler", "ItemLvUpPanel", 0));
 			Presses((MonoBehaviour)dialogs[0], true, "OnNoBtn");
@@ -300,7 +307,6 @@ public static partial class PlayerBoot
 		}
 		Link(ctrl, 4, true);
 		Notified(ctrl);
-		if (ctrl is ItemShopTooltipController) Button((UIButton)Get(Get(ctrl, "m_dialogalign"), "m_dialogCloseButton"), pack.GetComponentsInChildren<ItemShopController>(true)[0], "OnCloseBtn");	// the tooltip's close backs out of it and the shop
 		foreach (Component dialog in dialogs)
 		{
 			Notified(dialog);

@@ -84,4 +84,13 @@ public class SoundTests
 		TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
 		Assert.DoesNotContain("UISoundManager", Device.Screen());
 	}
+
+	// The friends' bonus levels the character up: the level-up's effect plays its sound, on the screen's sound lines.
+	[Fact]
+	public void TheLevelUpPlaysItsSound()
+	{
+		TownTests.InTown("sound-lvup", "Leveler", 5, before: a => a.Chars[0].Exp = GameServer.ServerState.ExpFor(6) - 10);
+		Player.Press("UIManager/FriendBonusPanel/FriendBonusCtrler/ReceiveExpBonus");
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\n  SoundManager/One shot audio  \"m_levelUpSoundEffect\""), 300), Device.Screen());
+	}
 }
