@@ -36,7 +36,7 @@ public static partial class PlayerBoot
 		}
 		ItemIcons();
 		GameObject levelUp = Resources.Load("EffectPrefab/LevelUp") as GameObject;
-		if (levelUp.GetComponent<LevelUpEventController>() == null) Set(levelUp.AddComponent<LevelUpEventController>(), "m_levelUpSoundEffect", new AudioClip { name = "m_levelUpSoundEffect" });	// the level-up's effect with its sound
+		if (levelUp.GetComponent<LevelUpEventController>() == null) Set(levelUp.AddComponent<LevelUpEventController>(), "m_levelUpSoundEffect", new AudioClip { name = "LevelUp" });	// the level-up's effect with its sound
 		DynamicUISystem dynamic = panels.gameObject.AddComponent<DynamicUISystem>();
 		BasePanelController[] scenePanels = new BasePanelController[(int)DynamicPanels.Max];
 		TreasureBoxMenuController boxes = Panel<TreasureBoxMenuController>(Child<UIPanel>(panels.gameObject, "TreasureBoxMenuPanel"), 2);

@@ -91,6 +91,6 @@ public class SoundTests
 	{
 		TownTests.InTown("sound-lvup", "Leveler", 5, before: a => a.Chars[0].Exp = GameServer.ServerState.ExpFor(6) - 10);
 		Player.Press("UIManager/FriendBonusPanel/FriendBonusCtrler/ReceiveExpBonus");
-		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\n  SoundManager/One shot audio  \"m_levelUpSoundEffect\""), 300), Device.Screen());
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("\n  SoundManager/One shot audio  \"LevelUp\""), 300), Device.Screen());
 	}
 }
