@@ -275,7 +275,7 @@ public class MissionTests
 	[Fact]
 	public void TheExpBarShowsTheExperienceWithinTheLevel()
 	{
-		TownTests.InTown("msn-exp", "Expa", 10);
+		TownTests.InTown("msn-exp", "Xpbar", 10);
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("msn-exp"));
 		System.Func<int> within = () => ItemSession.Server(s => me.Chars[0].Exp - GameServer.ServerState.ExpFor(10));
 		System.Func<bool> bar = () => EngineLoop.RunUntil(() => Mathf.Abs(Object.FindObjectOfType<HeroExpGage>().GetComponent<UIProgressBar>().Value - within() / 1000f) < 0.006f, 60);	// the gage's step
