@@ -68,10 +68,24 @@ public class TutorialTests
 		lock (state)																// the commit stored, the wallet answered
 			Assert.Equal((201, state.Account(user.uIdx).Caramel), (state.Char(user.cIdx).Tut, user.caramel));
 
-		// 202: the mission's start, a helper picked, the helper select's start: 202 is committed
-		Player.Press("UIManager/MissionListPanel/MissionListPanelController/m_pageManager/MissionPage/m_missionStartBtn");
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return tutorial.UserDefinedChunkID == "2-FriendStart"; }, 600));	// the helper select in: its first row picked, its start framed
-		TownTests.Press(Object.FindObjectOfType<FriendMissionSelectListController>(), "m_startButton");
+		// 202: the mission's start, the helper select's start, then its first row, framed with the arrow (the others under the blocker), no exception logged: 202 is committed
+		System.IO.TextWriter err = System.Console.Error;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.Console.SetError(log);
+		try
+		{
+			Player.Press("UIManager/MissionListPanel/MissionListPanelController/m_pageManager/MissionPage/m_missionStartBtn");
+			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return tutorial.UserDefinedChunkID == "2-FriendStart"; }, 600));	// the helper select in, its start framed
+			FriendMissionSelectListController helpers = Object.FindObjectOfType<FriendMissionSelectListController>();
+			TownTests.Press(helpers, "m_startButton");
+			Assert.True(EngineLoop.RunUntil(() => tutorial.UserDefinedChunkID == "2-FriendList", 60));
+			string first = Device.Path(helpers.GetComponentInChildren<UIListItemContainer>().transform);
+			Assert.Contains("m_arrow", Device.Screen());
+			Assert.NotNull(Device.Press(first + "#2"));
+			Player.Press(first);
+		}
+		finally { System.Console.SetError(err); }
+		Assert.DoesNotContain("Exception", log.ToString());
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return ItemSession.Server(s => s.Char(user.cIdx).Tut) == 202; }, 600));
 		Assert.False(tutorial.InTutorialMode);
 
