@@ -30,6 +30,7 @@ public static partial class PlayerBoot
 		if (name == "Mob_Barricade") return Barricade(go);
 		NpcInfo npc = Npc<NpcInfo>(go, 1, Char_Identity.Mob, stepWalked);
 		if (name == "Mob_Miner") Evented(go);
+		if (name == "Mob_Lizard") ((SkillAniEventInfo[])Get(go.GetComponentInChildren<AnimationEventConnector>(), "m_SkillAniEventFrams"))[1].m_aniEnventInfo[0].nFrame = 26;	// its summon's clip (Skill_2) calls the pigs after the barrier it raises at frame 22
 		return npc;
 	}
 

@@ -432,7 +432,7 @@ public class CombatTests
 		return boss;
 	}
 
-	// The kennel's lizard drops pigs from above (NpcList 1, as its summon's data gives), no more than its summon's limit, while it sits in its barrier.
+	// The kennel's lizard drops pigs from above (NpcList 1, as its summon's data gives), no more than its summon's limit, while it sits in its barrier; nothing throws.
 	[Fact]
 	public void ALizardsSummonDropsPigsUpToItsLimit()
 	{
@@ -440,11 +440,19 @@ public class CombatTests
 		NpcInfo lizard = Boss("Mob_Lizard");
 		Assert.IsType<LizardSummon>(lizard.reactor.activeSkilManager.FindSkill(1));
 		System.Func<NpcInfo[]> pigs = () => Object.FindObjectsOfType<NpcInfo>().Where(n => n.GetComponent<SelfDestructorFallingTracer>() != null).ToArray();
-		HitUntil(lizard, () => pigs().Length > 0);
-		Assert.All(pigs(), pig => Assert.StartsWith("Mob_Pig", pig.name));
+		System.IO.TextWriter err = System.Console.Error;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.Console.SetError(log);
 		int most = 0;
-		EngineLoop.RunUntil(() => (most = Mathf.Max(most, pigs().Length)) > 4, 120);
+		try
+		{
+			HitUntil(lizard, () => pigs().Length > 0);
+			Assert.All(pigs(), pig => Assert.StartsWith("Mob_Pig", pig.name));
+			EngineLoop.RunUntil(() => (most = Mathf.Max(most, pigs().Length)) > 4, 120);
+		}
+		finally { System.Console.SetError(err); }
 		Assert.InRange(most, 1, 4);
+		Assert.DoesNotContain("Exception", log.ToString());
 	}
 
 	// The psycho shoots from afar; the mine's thief, who twists (a stun), throws his bombs, each tumbling on its tracer.
