@@ -263,10 +263,10 @@ public class CombatTests
 		Assert.True(EngineLoop.RunUntil(() => its.FindSkill(1).running || its.FindSkill(2).running, 1200));	// in her wave she comes at the player with them
 	}
 
-	// The boss rush dungeon of the name given, entered from the town's list by a level 5 fighter with a friend; run until its boss is in, then walked up to it.
-	static NpcInfo Dungeon(string uid, string name)
+	// The boss rush dungeon of the name given, entered from the town's list by a fighter of the level given (5 when none) with a friend; run until its boss is in, then walked up to it.
+	static NpcInfo Dungeon(string uid, string name, int level = 5)
 	{
-		TownTests.InTown(uid, "Rusher", 5, false, "Pal" + uid);
+		TownTests.InTown(uid, "Rusher", level, false, "Pal" + uid);
 		TownTests.Press(null, "BossRushBtn");
 		BossRushListItem row = null;
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return (row = Object.FindObjectsOfType<BossRushListItem>().FirstOrDefault(r => r.GetComponentsInChildren<SpriteText>().Any(t => t.Text == name))) != null; }, 3000));
@@ -453,6 +453,20 @@ public class CombatTests
 		finally { System.Console.SetError(err); }
 		Assert.InRange(most, 1, 4);
 		Assert.DoesNotContain("Exception", log.ToString());
+	}
+
+	// The highland (BossRush 10008) cleared by play: its rama, then its gunner, each beaten with the attack button; the clear panel follows.
+	[Fact]
+	public void TheHighlandIsClearedByBeatingItsRamaAndItsGunner()
+	{
+		Dungeon("cmb-highland", "라마 고원", 40);
+		foreach (string name in new[] { "Mob_Rama", "Mob_Gunner" })
+		{
+			NpcInfo boss = Boss(name);
+			for (int i = 0; i < 100 && boss.alive; i++) { Walk(SystemManager.Instance.userInfo.user, boss.transform.position, 1.8f); Device.Press("UIManager/RightButton"); EngineLoop.Run(10); }
+			Assert.False(boss.alive);
+		}
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "MissionClear"; }, 600));
 	}
 
 	// The psycho shoots from afar; the mine's thief, who twists (a stun), throws his bombs, each tumbling on its tracer.
