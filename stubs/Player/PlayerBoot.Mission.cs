@@ -280,7 +280,7 @@ public static partial class PlayerBoot
 		Mission(typeof(BossEventSceneMain));
 		BossEventSceneMain main = Object.FindObjectOfType<BossEventSceneMain>();
 		Npcs(main.npcMgr);
-		Set(main, "m_bossPositions", new Transform[] { Point(main.gameObject, "BossPos", new Vector3(12f, 0f, 2f)), Point(main.gameObject, "BossPos2", new Vector3(12f, 0f, -4f)), Point(main.gameObject, "BossPos3", new Vector3(16f, 0f, -1f)) });	// ahead of the start
+		Set(main, "m_bossPositions", new Transform[] { Point(main.gameObject, "BossPos", new Vector3(12f, 0f, 2f)), Point(main.gameObject, "BossPos2", new Vector3(12f, 0f, 6f)), Point(main.gameObject, "BossPos3", new Vector3(16f, 0f, -1f)) });	// ahead of the start, each where the player sees it from the first one's fight
 		Set(main, "m_subordinatesPosition", new Transform[] { Point(main.gameObject, "PlatoonPos1", new Vector3(6f, 20f, -3f)), Point(main.gameObject, "PlatoonPos2", new Vector3(6f, 20f, 3f)) });	// the platoons wait in their dropships above the drop points, out of the play area
 		Set(main, "m_dropPosition", new Transform[] { Point(main.gameObject, "DropPos1", new Vector3(6f, 0f, -3f)), Point(main.gameObject, "DropPos2", new Vector3(6f, 0f, 3f)) });
 		Set(main, "m_subordinateCashCount", 4);

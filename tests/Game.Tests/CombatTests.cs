@@ -455,7 +455,8 @@ public class CombatTests
 		Assert.DoesNotContain("Exception", log.ToString());
 	}
 
-	// The highland (BossRush 10008) cleared by play: its rama, then its gunner, each beaten with the attack button; the clear panel follows.
+	// The highland (BossRush 10008) cleared by play: its rama, then its gunner, each beaten with the attack button; the gunner waits where the player sees it
+	// from the rama's fight; the clear panel follows.
 	[Fact]
 	public void TheHighlandIsClearedByBeatingItsRamaAndItsGunner()
 	{
@@ -463,6 +464,7 @@ public class CombatTests
 		foreach (string name in new[] { "Mob_Rama", "Mob_Gunner" })
 		{
 			NpcInfo boss = Boss(name);
+			Assert.Contains(name + "(Clone)  ", Device.Screen());
 			for (int i = 0; i < 100 && boss.alive; i++) { Walk(SystemManager.Instance.userInfo.user, boss.transform.position, 1.8f); Device.Press("UIManager/RightButton"); EngineLoop.Run(10); }
 			Assert.False(boss.alive);
 		}
