@@ -22,7 +22,7 @@ public static partial class PlayerBoot
 		{
 			SteamedNpcInfo steamed = Npc<SteamedNpcInfo>(go, 1, Char_Identity.Mob, stepWalked);
 			Set(steamed, "m_baseModelEffects", new GameObject[] { Child(go, "Steam", typeof(ParticleSystem), true).gameObject });	// the steam on his first model
-			Set(steamed, "m_explodeAudio", new AudioClip());
+			Set(steamed, "m_explodeAudio", new AudioClip { name = "Explode" });
 			return steamed;
 		}
 		if (name.Contains("Gunner")) return Gunner(go, name == "Mob_PairGunner");
