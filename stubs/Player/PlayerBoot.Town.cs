@@ -204,6 +204,7 @@ public static partial class PlayerBoot
 		}
 		Set(prefab.AddComponent<PanelPackPrefab>(), "m_panels", packed);
 		foreach (Component ctrl in ctrls) Parts(ctrl, prefab);
+		Fronts(prefab);
 		Hidden(prefab);
 		return path;
 	}
@@ -312,6 +313,7 @@ public static partial class PlayerBoot
 			Notified(dialog);
 			if (dialog is EvolutionConfirmController) Own(dialog, "m_itemFrom", "m_itemTo", "m_ingredientView");
 			if (dialog is EvolutionResultController) Own(dialog, "m_itemView", "m_ingredients");
+			if (dialog is EvolutionResultController) Set(dialog, "m_align", dialog.transform.parent.GetComponent<DialogComponentAlign>());	// its own dialog's layout, which it aligns
 			if (dialog is TreasureResultPanelController) Own(dialog, "m_resultItem");
 			Link(dialog, 3, true);
 			if (dialog is ItemLvUpCtrler) LvUpPhases(dialog);
@@ -343,12 +345,18 @@ public static partial class PlayerBoot
 		if (panel.GetType().GetMethod("OnTutorialNotify").DeclaringType != typeof(BasePanelController)) Set(panel, "m_receiveTutorialNotify", true);
 	}
 
-	// Views a dialog holds of its own (where Link would link the panel's of the same type): each a linked child, two of an array.
+	// Views a dialog holds of its own (where Link would link the panel's of the same type): each a linked child, two of an array, each a row of its own
+	// below the dialog's controls.
 	static void Own(Component dialog, params string[] fields)
 	{
+		int row = 0;
 		foreach (string field in fields)
+		{
 			if (Field(dialog, field).FieldType.IsArray) Fill(dialog, field, 2, true);
 			else Set(dialog, field, Link(Child(dialog.gameObject, field, Field(dialog, field).FieldType, true), 1, true));
+			foreach (Component view in Field(dialog, field).FieldType.IsArray ? (Component[])Get(dialog, field) : new Component[] { (Component)Get(dialog, field) })
+				view.transform.localPosition = new Vector3(0f, -40f * ++row, 0f);
+		}
 	}
 
 	// A button of a script: its field (m_...) or its child of that name.
@@ -360,7 +368,9 @@ public static partial class PlayerBoot
 	// A ButtonSwitch of a script as the prefab held it: the buttons it shows one at a time, in order.
 	static void Switch(Component script, string field, params string[] buttons)
 	{
-		Set(Get(script, field), "m_buttons", System.Array.ConvertAll(buttons, b => Control(script, b)));
+		Component own = (Component)Get(script, field);
+		if (own.transform.parent != script.transform) Set(script, field, own = Child(script.gameObject, field, typeof(ButtonSwitch), true));	// its own, not another script's that Link found in the prefab
+		Set(own, "m_buttons", System.Array.ConvertAll(buttons, b => Control(script, b)));
 	}
 
 	// The friends' model paths a view indexes by job (the view loads each from the path's PC folder: a blank model with its animation and costume changer).

@@ -6,8 +6,9 @@ using Xunit;
 public class EvolutionTests
 {
 	// Joon, the seeded level 8 player (the evolution NPC's menu opens at level 7), signed in with his Kakao id (his first login's daily reward taken):
-	// the evolution's friend list shows SNS friends, his Kakao friend Mina plays too. The evolution NPC's panel, the sword, evolve, start; Mina's
-	// row asks her help (a help mail to her); a caramel helper in a place; the finish now gives the evolved item.
+	// the evolution's friend list shows SNS friends, his Kakao friend Mina plays too. The evolution NPC's panel, the sword, evolve (the panel behind
+	// the confirm takes no tap), start: while its timer runs only the finish now shows; Mina's row asks her help (a help mail to her); a caramel
+	// helper in a place; the timer run out, only the complete shows, which ends the evolution with its result (the panel behind it takes no tap).
 	[Fact]
 	public void AnEvolutionStartedOnAnItemEndsWithTheEvolvedItemAndAKakaoFriendGetsAHelpMail()
 	{
@@ -28,6 +29,7 @@ public class EvolutionTests
 		EvolutionConfirmController confirm = Object.FindObjectOfType<EvolutionConfirmController>();
 		Assert.True(EngineLoop.RunUntil(() => confirm.PanelActivated, 60));
 		Assert.Equal("50%", confirm.transform.Find("m_evPossibility").GetComponent<SpriteText>().Text);	// the table's rate, as the panel will show it
+		Assert.Contains("is under UIManager/EvolutionPack(Clone)/EvolutionConfirmPanel/m_dialogBackPanel:", Device.Press(Device.Path(panel.transform.Find("m_addFriendButtons0"))));
 		TownTests.Press(confirm, "m_evolveBtn");
 		EngineLoop.Run(5);
 		TownTests.Press(panel, "m_startBtn");
@@ -39,6 +41,7 @@ public class EvolutionTests
 		Assert.Equal("성공 확률 50%", panel.transform.Find("m_possibility").GetComponent<SpriteText>().Text);
 		Assert.Equal(5000, evol.Rate);
 		Assert.Contains(panel.GetComponentsInChildren<EvolutionIngredientView>(), v => v.transform.Find("m_countText").GetComponent<SpriteText>().Text.StartsWith("3"));	// the potions left
+		Finish("m_evImmediateBtn", "m_evCompleteBtn");
 
 		TownTests.Press(panel, "m_addFriendButtons0");					// a friend's place: the Kakao friend's row asks its help
 		EvolutionFriendController help = Object.FindObjectOfType<EvolutionFriendController>();
@@ -67,10 +70,26 @@ public class EvolutionTests
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return !add[0].renderer.enabled; }, 300));
 		Assert.True(add[1].renderer.enabled);
 
-		TownTests.Press(panel, "m_evImmediateBtn");						// the finish now for caramel, OK
-		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
-		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => me.Evolutions.Count) == 0; }, 300));
-		Assert.Equal(10 - 2 - 5, ItemSession.Server(s => me.Caramel));		// the helper's 2 and the finish's 5
+		Assert.Equal("ok", Device.Command("wait 60"));
+		EngineLoop.Run(60);
+		Finish("m_evCompleteBtn", "m_evImmediateBtn");
+		System.IO.TextWriter console = System.Console.Out;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.Console.SetOut(log);
+		try { TownTests.Press(panel, "m_evCompleteBtn"); Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return Object.FindObjectOfType<EvolutionResultController>().PanelActivated; }, 300)); }
+		finally { System.Console.SetOut(console); }
+		Assert.DoesNotContain("Backpanel is not set", log.ToString());		// the result lays itself out on its back panel
+		Assert.Contains("is under UIManager/EvolutionPack(Clone)/EvolutionResultPanel/m_dialogBackPanel:", Device.Press(Device.Path(panel.transform.Find("m_startBtn"))));
+		Assert.Equal(0, ItemSession.Server(s => me.Evolutions.Count));
+		Assert.Equal(10 - 2, ItemSession.Server(s => me.Caramel));			// the helper's 2
 		Assert.Equal(1003, ItemSession.Server(s => me.Items.Single(i => i.Iid == sword).Code));
+	}
+
+	// The evolution's finish: of its two buttons, the one shown, the other not.
+	static void Finish(string shown, string hidden)
+	{
+		string screen = Device.Screen();
+		Assert.Contains("EvolutionPanel/" + shown + "  UIButton", screen);
+		Assert.DoesNotContain("EvolutionPanel/" + hidden + "  ", screen);
 	}
 }

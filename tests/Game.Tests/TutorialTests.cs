@@ -273,7 +273,8 @@ public class TutorialTests
 	}
 
 	// Evolution (10-…) at level 7 after the item level-up: the evolution NPC, the evolution weapon received (1002 on to 1003, no 1007), put on the anvil
-	// (the confirm's close blocked) and started, the caramel helper added free, the finish, the result's OK: the evolved weapon in the bag and the tutorial's end state stored.
+	// (only the evolve takes a tap: the confirm's close and its views' slots blocked) and started, the caramel helper added free, the finish now (its timer on,
+	// the complete not shown), the result's OK: the evolved weapon in the bag and the tutorial's end state stored.
 	[Fact]
 	public void TheEvolutionStageEvolvesTheTutorialsWeaponAndEndsTheTutorial()
 	{
@@ -294,7 +295,10 @@ public class TutorialTests
 		Step("10-PutOnAnvil");
 		EngineLoop.Run(2);
 		Assert.Contains("is under GlobalUIManager(Clone)/m_inputBlocker/", Device.Press("UIManager/EvolutionPack(Clone)/EvolutionConfirmPanel/m_dialogCloseButton"));	// the confirm's close blocked
-		TownTests.Press(Object.FindObjectOfType<EvolutionConfirmController>(), "m_evolveBtn");
+		EvolutionConfirmController confirm = Object.FindObjectOfType<EvolutionConfirmController>();
+		foreach (UIIconSlot slot in confirm.GetComponentsInChildren<UIIconSlot>())	// and its ingredients' slots
+			Assert.Contains("is under GlobalUIManager(Clone)/m_inputBlocker/", Device.Press(Device.Path(slot.transform)));
+		TownTests.Press(confirm, "m_evolveBtn");
 		Step("10-StartEvolution");
 		TownTests.Press(panel, "m_startBtn");
 		Step("10-Friend");
@@ -306,11 +310,9 @@ public class TutorialTests
 		TownTests.Press(help, "m_closeBtn");
 		Step("10-Complete");
 		EngineLoop.Run(2);
-		if (Device.Press(Device.Path(panel.transform.Find("m_evCompleteBtn"))) != null)		// the evolution not yet done: the finish now, its caramel asked
-		{
-			TownTests.Press(panel, "m_evImmediateBtn");
-			TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
-		}
+		Assert.StartsWith("no control on screen", Device.Press(Device.Path(panel.transform.Find("m_evCompleteBtn"))));	// the evolution not yet done: the finish now, its caramel asked
+		TownTests.Press(panel, "m_evImmediateBtn");
+		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
 		Step("10-ResultConfirm");
 		TownTests.Press(Object.FindObjectOfType<EvolutionResultController>(), "m_okBtn");
 		Stored(TutorialManager.c_tutorialEndState);
