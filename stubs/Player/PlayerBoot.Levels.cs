@@ -127,7 +127,7 @@ public static partial class PlayerBoot
 		return path;
 	}
 
-	// The level's art: its ground lit by the level's light probes, the sky rolling, its props (batched as one, and with their torches shown only
+	// The level's art: its ground (walkable, walled at its edges) lit by the level's light probes, the sky rolling, its props (batched as one, and with their torches shown only
 	// near the PC), a glow in two alphas, the water and the windmill of the town; the camera's post pass; the effect manager's animated effects.
 	static void Art(PickingMovableSceneMain main, string name)
 	{
@@ -152,6 +152,8 @@ public static partial class PlayerBoot
 		GameObject ground = Placed(main.gameObject, "Ground", Vector3.zero);
 		ground.AddComponent<MeshRenderer>().material = Textured("Ground", "_MainTex");
 		ground.AddComponent<AMO_LightReceiver>();
+		ground.layer = LayerMask.NameToLayer("Ground");	// the walkable ground, 100 across, walled at its edges: inside the area the NpcManager keeps in sectors (-60..60)
+		ground.AddComponent<BoxCollider>().size = new Vector3(100f, 0f, 100f);
 		ground.SetActive(true);
 		Color[] lights = { new Color(0.8f, 0.7f, 0.5f, 1f), new Color(0.4f, 0.5f, 0.8f, 1f) };
 		for (int i = 0; i < lights.Length; i++)

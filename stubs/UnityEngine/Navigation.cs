@@ -1,4 +1,4 @@
-// Stand-in for the engine's navigation (NavMesh, NavMeshPath, NavMeshAgent): the whole world is walkable, paths are straight lines.
+// Stand-in for the engine's navigation (NavMesh, NavMeshPath, NavMeshAgent): the ground laid (the colliders on the "Ground" layer; with none, the whole world) is walkable, paths are straight lines.
 using System.Collections.Generic;
 namespace UnityEngine
 {
@@ -29,11 +29,38 @@ namespace UnityEngine
 			path.status = NavMeshPathStatus.PathComplete;
 			return true;
 		}
-		// Every point is on the mesh: the nearest point is the point itself.
+		// The nearest point on the ground laid.
 		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int allowedMask)
 		{
-			hit = new NavMeshHit { position = sourcePosition };
+			hit = new NavMeshHit { position = OnGround(sourcePosition) };
 			return true;
+		}
+
+		static List<Collider> s_ground = new List<Collider>();
+		static double s_groundTime = -1;
+		// The point given kept over the ground laid (its level's walls): across to the nearest ground's edge when off it, its height kept. The ground is looked up once a frame (the device's clock tells frames apart).
+		internal static Vector3 OnGround(Vector3 p)
+		{
+			if (s_groundTime != Time.deviceTime)
+			{
+				s_groundTime = Time.deviceTime;
+				s_ground.Clear();
+				int layer = LayerMask.NameToLayer("Ground");
+				foreach (GameObject go in EngineLoop.SceneObjects())
+				{
+					Collider c = go.layer == layer && !go.m_destroyed && go.activeInHierarchy ? go.collider : null;
+					if (c != null && c.enabled) s_ground.Add(c);
+				}
+			}
+			Vector3 near = p;
+			float best = float.MaxValue;
+			foreach (Collider c in s_ground)
+			{
+				Bounds b = c.bounds;
+				Vector3 q = new Vector3(Mathf.Clamp(p.x, b.min.x, b.max.x), p.y, Mathf.Clamp(p.z, b.min.z, b.max.z));
+				if ((q - p).sqrMagnitude < best) { best = (q - p).sqrMagnitude; near = q; }
+			}
+			return near;
 		}
 		// Nothing blocks the way: no hit, and the hit position is the target.
 		public static bool Raycast(Vector3 sourcePosition, Vector3 targetPosition, out NavMeshHit hit, int passableMask)
@@ -50,7 +77,7 @@ namespace UnityEngine
 		}
 	}
 
-	// Walks its transform straight to the destination at `speed`.
+	// Walks its transform straight to the destination at `speed`, on the ground laid.
 	public sealed class NavMeshAgent : Behaviour, ITickable
 	{
 		NavMeshPath m_pathData = new NavMeshPath();
@@ -102,7 +129,7 @@ namespace UnityEngine
 			if (dist <= stoppingDistance || dist < 1e-4f) return;
 			float step = Mathf.Min(speed * dt, dist);
 			Vector3 dir = to / dist;
-			if (updatePosition) transform.position = pos + dir * step;
+			if (updatePosition) transform.position = NavMesh.OnGround(pos + dir * step);
 			Vector3 flat = new Vector3(dir.x, 0f, dir.z);
 			if (updateRotation && flat.sqrMagnitude > 1e-6f) transform.rotation = Quaternion.LookRotation(flat);
 		}

@@ -73,7 +73,7 @@ namespace UnityEngine
 		internal override Vector3 LocalSize { get { return size; } }
 	}
 
-	// Moves its transform as asked, with no collisions; it always stands on the ground.
+	// Moves its transform as asked, with no collisions but the ground's edges (NavMesh.OnGround); it always stands on the ground.
 	public class CharacterController : Collider
 	{
 		public Vector3 center;
@@ -85,7 +85,7 @@ namespace UnityEngine
 
 		public CollisionFlags Move(Vector3 motion)
 		{
-			if (enabled) transform.position += motion;
+			if (enabled) transform.position = NavMesh.OnGround(transform.position + motion);
 			return CollisionFlags.None;
 		}
 	}

@@ -433,6 +433,7 @@ public class CombatTests
 	}
 
 	// The kennel's lizard drops pigs from above (NpcList 1, as its summon's data gives), no more than its summon's limit, while it sits in its barrier; nothing throws.
+	// Fought at the level's edge, where the PC walking east stops: its pigs land there, and no one leaves the NPCs' area.
 	[Fact]
 	public void ALizardsSummonDropsPigsUpToItsLimit()
 	{
@@ -446,13 +447,18 @@ public class CombatTests
 		int most = 0;
 		try
 		{
+			float edge = GameObject.Find("Ground").collider.bounds.max.x;
+			for (int i = 0; i < 12; i++) Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30);	// far past the ground's end, were it open
+			Assert.InRange(SystemManager.Instance.userInfo.user.transform.position.x, edge - 1f, edge);
 			HitUntil(lizard, () => pigs().Length > 0);
 			Assert.All(pigs(), pig => Assert.StartsWith("Mob_Pig", pig.name));
+			Assert.True(EngineLoop.RunUntil(() => pigs().All(pig => pig.GetComponent<SelfDestructor>() != null), 30));	// landed, each set to go off
 			EngineLoop.RunUntil(() => (most = Mathf.Max(most, pigs().Length)) > 4, 120);
 		}
 		finally { System.Console.SetError(err); }
 		Assert.InRange(most, 1, 4);
 		Assert.DoesNotContain("Exception", log.ToString());
+		Assert.DoesNotContain("invalid", log.ToString());
 	}
 
 	// The highland (BossRush 10008) cleared by play: its rama, then its gunner, each beaten with the attack button; the gunner waits where the player sees it
