@@ -427,6 +427,8 @@ public static partial class PlayerBoot
 		Set(pc, "m_pathAgent", go.AddComponent<NavPathAgent>());
 		Set(pc, "m_charIdentity", Char_Identity.Pc);
 		Set(pc, "m_job", (PC_JOB)job);
+		if (job <= s_packed.Length)	// its body's own texture, main and specular, which taking the armour off lays back (the shared pack holds it)
+			foreach (string body in new[] { "m_baseBodyTexturePath", "m_baseBodyTextureSPath" }) Set(pc, body, "Char/" + s_packed[job - 1][0] + s_packed[job - 1][1] + "_Clothes000");
 		pc.m_combatAgent = go.AddComponent<A>();
 		go.AddComponent<CombatObserver>();
 		go.AddComponent<AniEventObserver>();

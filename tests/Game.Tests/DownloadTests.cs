@@ -20,7 +20,8 @@ public class DownloadTests
 
 	// No quits. Yes downloads every pack of the split info, the progress panel counting them, and opens the bundles through every loader, the loading
 	// progress rising to the end; the XML tables load from the bundles and the agreement shows. A second start needs no download and goes on to
-	// character select, back to the login and in again, the town and a mission level from the town's list, leaving one chapter's bundles for the next's.
+	// character select, back to the login and in again, the town and a mission level from the town's list, leaving one chapter's bundles for the next's
+	// (its stage's expedition, an armour taken off, the invite panel and a boss rush after it).
 	[Fact]
 	public void PacksDownloadFromThePromptAndOpenThroughTheLoaders()
 	{
@@ -107,10 +108,28 @@ public class DownloadTests
 			Assert.Equal(("Tree", "Tree"), (tree.GetComponent<MeshFilter>().sharedMesh.name, tree.renderer.sharedMaterial.name));
 			Assert.Equal(("Banner", "Banner", 1), (banner.GetComponent<SkinnedMeshRenderer>().sharedMesh.name, banner.renderer.sharedMaterial.name, banner.GetComponent<Animation>().GetClipCount()));
 			Assert.Equal("ui_mission", GameObject.Find("InfoPanel").transform.Find("Back").renderer.sharedMaterial.name);
-			// back to town (the HUD's pause, its quit), into the boss rush of three bosses with the random helper: the boss event, its bosses and pigs from the shared pack
-			Player.Press("GameUIManager/InfoPanel/m_pauseBtn");
-			Player.Press("UIManager/PausePanel/PausePanelController/m_quitBtn");
-			Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return manager.sceneMain is TownSceneMain && ((TownSceneMain)manager.sceneMain).ready; }, 1200));
+			// its pigs beaten, back to town by the clear panel (the chest's box menu closed), the cleared stage's expedition with its chapter's pictures,
+			// into the boss rush of three bosses with the random helper: the boss event, its bosses and pigs from the shared pack
+			foreach (NpcInfo pig in MissionTests.Popped()) MissionTests.Beat(pig);
+			MissionTests.ClearPanel();
+			Player.Press("UIManager/TreasureBoxMenuPanel/TreasureBoxMenuController/CloseBtn");
+			TownTests.Open<MissionListPanelController>("MissionQuickBtn", "MissionListPanel");
+			foreach (string press in new[] { ModeTests.MissionList + "m_expeditionTab", ModeTests.MissionList + "m_pageManager/ExpeditionPage/m_expeditionStartBtn",
+				"UIManager/ExpeditionClearPanel/ExpeditionClearController/Ok", ModeTests.MissionList + "CloseBtn" })
+				Player.Press(press);
+			inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");	// an armour worn and taken off: the body's own texture back
+			ItemManager bag = manager.userInfo.user.reactor.itemMgr;
+			int armour = bag.GetInvenFromItemCode(1002).iid;
+			foreach (bool worn in new[] { true, false })
+			{
+				InventoryTests.Tap(worn ? inven.inven : inven.equip, armour);
+				Player.Press("UIManager/ItemTooltip/ItemToolTipController/" + (worn ? "m_equipBtn" : "m_unEquipBtn"));
+				Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return (bag.GetInvenFromGUID(armour) == null) == worn; }, 300));
+				EngineLoop.Run(10);
+			}
+			Player.Press("UIManager/InventoryPanel/InventoryCtrler/CloseBtn");
+			TownTests.Press(null, "m_InviteBtn");		// the Kakao invite panel, its rewards' icons
+			Player.Press("UIManager/ArenaFriendPanel/ArenaFriendPanelController/CloseBtn");
 			TownTests.Press(null, "BossRushBtn");
 			string rush = manager.bossRushData.GetBossRushData(10006).m_name;
 			BossRushListItem row = null;
