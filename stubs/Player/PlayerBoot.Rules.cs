@@ -156,7 +156,7 @@ public static partial class PlayerBoot
 		go.SetActive(true);
 	}
 
-	// A cutscene's camera step, with no actor to play.
+	// A cutscene's camera step, its actor the hero, standing, with nothing to say.
 	static ScenemaControllInfo Shot(Transform target, CameraTriggerLookType look)
 	{
 		ScenemaControllInfo shot = new ScenemaControllInfo();
@@ -165,7 +165,7 @@ public static partial class PlayerBoot
 		shot.cameraCtrl.m_lookTarget = target;
 		shot.cameraCtrl.m_lookMovingRunningtime = 1f;
 		shot.actorCtrl = new ScenemaActorControllInfo();
-		Set(shot.actorCtrl, "m_controllType", ActorControllType.custom);
+		Set(shot.actorCtrl, "m_controllType", ActorControllType.hero);
 		Set(shot.actorCtrl, "m_controllInfos", new ActorControllUnit[0]);
 		return shot;
 	}

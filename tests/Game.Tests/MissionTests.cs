@@ -187,16 +187,25 @@ public class MissionTests
 		Assert.True(Vector3.Distance(merchant.transform.position, new Vector3(22f, 0f, 0f)) < 3f);
 	}
 
-	// Hidden Shrine (mission 207, level "107"): the way in runs a cutscene that shows the shrine and hands back to play; the shrine reached wins.
+	// Hidden Shrine (mission 207, level "107"): the way in runs a cutscene that shows the shrine and hands back to play, each of its steps played by the hero;
+	// the shrine reached wins.
 	[Fact]
 	public void ASearchMissionShowsItsShrineByACutsceneAndIsWonWhenTheShrineIsReached()
 	{
 		GameServer.Account me = Play("msn-search", 207);
 		PcInfo pc = SystemManager.Instance.userInfo.user;
-		Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 15);					// the stick pushed right: into the cutscene's trigger
-		Assert.True(SystemManager.Instance.scenemaRunning);
-		Assert.False(SystemManager.Instance.PcControlEnable);
-		Assert.True(EngineLoop.RunUntil(() => !SystemManager.Instance.scenemaRunning, 600));
+		System.IO.TextWriter console = System.Console.Out;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.Console.SetOut(log);
+		try
+		{
+			Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 15);				// the stick pushed right: into the cutscene's trigger
+			Assert.True(SystemManager.Instance.scenemaRunning);
+			Assert.False(SystemManager.Instance.PcControlEnable);
+			Assert.True(EngineLoop.RunUntil(() => !SystemManager.Instance.scenemaRunning, 600));
+		}
+		finally { System.Console.SetOut(console); }
+		Assert.DoesNotContain("Can't find actor", log.ToString());
 		Assert.True(SystemManager.Instance.PcControlEnable);
 		CombatTests.Walk(pc, GameObject.Find("Shrine").transform.position, 1f);
 		Won(me, 207);
