@@ -117,6 +117,7 @@ public enum GameMsgType
 	ON_LOST_TARGET = OnTargetLost,
 	MSG_TARGET_LOST = OnTargetLost,
 	Revival = DoResurrection,
+	B_MSG_RESET_FSM = DoResurrection,
 	CheckBattle = Arrive,
 	ON_REACTION = Max + 1,
 	OnTargetDie,
@@ -125,7 +126,6 @@ public enum GameMsgType
 	ON_CLICKMOUSE,
 	MSG_GROGGY,
 	End,
-	B_MSG_RESET_FSM,
 	StopPathMove,
 	Msg_StopImmediate,
 }

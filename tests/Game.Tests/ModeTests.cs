@@ -99,7 +99,8 @@ public class ModeTests
 		MissionTests.Won(ItemSession.Server(s => s.AccountByUid("mode-door")), 202);
 	}
 
-	// The town's boss rush list merges the server's list into the table's dungeons; a dungeon's enter, with Mina helping, starts its boss event (level 07_BossEvent).
+	// The town's boss rush list merges the server's list into the table's dungeons; a dungeon's enter, with Mina helping, starts its boss event (level 07_BossEvent);
+	// a minion beaten goes back to its dropship, alive again, to drop later.
 	[Fact]
 	public void BossRushDungeonEntersTheBossEventWhichClearsWhenItsBossesFallNotItsMinions()
 	{
@@ -125,7 +126,13 @@ public class ModeTests
 		NpcInfo boss = Object.FindObjectsOfType<NpcInfo>().Single(n => rule.CheckValid(n));
 		NpcInfo minion = null;																// a minion landed on the field from its dropship
 		Assert.True(EngineLoop.RunUntil(() => (minion = Object.FindObjectsOfType<NpcInfo>().FirstOrDefault(n => n.name.StartsWith("Mob_Pig") && n.alive && n.transform.position.y < 0.1f)) != null, 120));
-		MissionTests.Beat(minion);
+		System.IO.TextWriter err = System.Console.Error;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.Console.SetError(log);
+		try { MissionTests.Beat(minion); Assert.True(EngineLoop.RunUntil(() => minion.transform.position.y > 10f, 300)); EngineLoop.Run(2); }	// beaten, it goes back to its dropship, once
+		finally { System.Console.SetError(err); }
+		Assert.DoesNotContain("can't find", log.ToString());
+		Assert.True(minion.alive);
 		Assert.Equal(MissionRuleManager.MissionSuccessState.None, rules.missionSuccess);
 		MissionTests.Beat(boss);
 		Assert.Equal(MissionRuleManager.MissionSuccessState.Free, rules.missionSuccess);
