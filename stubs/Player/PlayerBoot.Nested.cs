@@ -54,6 +54,18 @@ public static partial class PlayerBoot
 		Nest(missions, "m_pageManager/ExpeditionPage", "m_expeditionStartBtn", "m_expeditionCost", "m_expeditionInfos", "m_exSelectNewIcon");
 	}
 
+	// The evolution panel's pages by its state: no item on the anvil (none of an evolution's parts); an item on it, with its ingredients and start;
+	// its evolution under way, with its rate, timer, finish buttons and the helpers' places.
+	static void EvolutionPages(Component evolution)
+	{
+		string[] page = { "NoItemPage", "IngredientsPage", "WaitingPage" };
+		for (int i = 0; i < page.Length; i++) ((UIPanel)Child(((Component)Get(evolution, "m_pageManager")).gameObject, page[i], typeof(UIPanel), true)).index = i;
+		Nest(evolution, "m_pageManager/IngredientsPage", "m_ingredientView", "m_startBtn");
+		Nest(evolution, "m_pageManager/WaitingPage", "m_possibility", "m_remainingTime", "m_evImmediateBtn", "m_evCompleteBtn",
+			"m_friendPortraits", "m_kakaoImgDownLoader", "m_fbImgDownLoader", "m_addFriendButtons");
+		Nest(evolution, "m_evImmediateBtn", "m_evImmediateCostIcon");	// the finish now's price, shown with it
+	}
+
 	// The inventory tooltip's parts of one kind of item or button: each price on its button, the treasure box's key and open bonus in its description.
 	static void TooltipParts(Component tooltip)
 	{

@@ -104,7 +104,11 @@ public static partial class PlayerBoot
 		Link(clear, 1);
 		Set(clear, "m_listItem_Path", Prefab("Prefabs/UI/Town/ExpeditionDropItem", typeof(ItemStatCompIcon)));
 		Presses(clear, false, "OnOk");
-		Set(Panel<ExpeditionPanelController>(Child<UIPanel>(panels.gameObject, "ExpeditionPanel"), 1), "m_charModels_Path", FriendModels());
+		ExpeditionPanelController run = Panel<ExpeditionPanelController>(Child<UIPanel>(panels.gameObject, "ExpeditionPanel"), 1);
+		Set(run, "m_charModels_Path", FriendModels());
+		string[] timings = { "m_timeStartDelay", "m_timeEachStep", "m_timeDelayBetweenSteps", "m_itemShowingTime", "m_timeEndDelay" };
+		float[] seconds = { 0.5f, 1f, 0.3f, 0.8f, 1f };
+		for (int i = 0; i < timings.Length; i++) Set(run, timings[i], seconds[i]);	// its run's steps, in seconds, as the scene held them
 		MissionListPanelController missions = Panel<MissionListPanelController>(Child<UIPanel>(panels.gameObject, "MissionListPanel"), 2);
 		missions.deactiveRendererWhenStart = true;	// hidden until its NPC opens it
 		Relink((Component)Get(missions, "m_DescTbl"), "m_missionDescScript", null);	// the town's description table writes no mission's running description
@@ -332,6 +336,7 @@ public static partial class PlayerBoot
 		if (ctrl is EvolutionPanel)
 		{
 			Switch(ctrl, "m_completeBtnSwitch", "m_evImmediateBtn", "m_evCompleteBtn");
+			EvolutionPages(ctrl);
 			EvolutionConfirmController confirm = (EvolutionConfirmController)Get(ctrl, "m_confirmPopup");
 			foreach (string press in new string[] { "Evolve:OnEvStartBtn", "Cancel:OnEvCancelBtn", "Unlock:OnEvUnlockBtn" })
 				Button(Control(confirm, "m_" + press.Split(':')[0].ToLower() + "Btn"), confirm, press.Split(':')[1]);

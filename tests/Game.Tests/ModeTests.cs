@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -19,6 +20,17 @@ public class ModeTests
 		TownTests.Open<MissionListPanelController>("MissionQuickBtn", "MissionListPanel");
 		Player.Press(MissionList + "m_expeditionTab");
 		Player.Press(MissionList + "m_pageManager/ExpeditionPage/m_expeditionStartBtn");
+		System.Collections.Generic.List<float> bar = new System.Collections.Generic.List<float>();	// the run's progress bar as it shows, frame by frame, until its clear panel
+		Assert.True(EngineLoop.RunUntil(() =>
+		{
+			string screen = Device.Screen();
+			Match value = Regex.Match(screen, "/m_progressBar  UIProgressBar value (\\S+)");
+			if (value.Success) bar.Add(float.Parse(value.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture));
+			return screen.Contains("ExpeditionClearController/Ok");
+		}, 600));
+		Assert.Equal(0f, bar[0]);
+		Assert.Equal(bar.OrderBy(v => v), bar);							// rising (a NaN would sort to the front)
+		Assert.True(bar.Count(v => v > 0f && v < 1f) > 3, string.Join(" ", bar));
 		Player.Press("UIManager/ExpeditionClearPanel/ExpeditionClearController/Ok");		// the run's clear panel
 		int tickets = TicketRechargeSyncTimer.c_ticketMax - SystemConstants.Cost.expeditionTicket;
 		Assert.Equal((tickets, tickets), (user.ticket, ItemSession.Server(s => me.Ticket)));

@@ -29,7 +29,7 @@ public class RewardTests
 	}
 
 	// Back in town from an arena fight (lost, the result's OK), the arena list opens with the review prompt; its OK asks the reward, which comes as a token
-	// mail (the answer carries no balance): the mailbox's get pays it, the same caramel on both sides. The prompt is not asked again.
+	// mail (the answer carries no balance), the system's picture on its row: the mailbox's get pays it, the same caramel on both sides. The prompt is not asked again.
 	[Fact]
 	public void ReviewPromptAfterAnArenaFightMailsItsRewardOnce()
 	{
@@ -45,7 +45,9 @@ public class RewardTests
 		Player.Sees(9103);													// the thanks, OK; the list closed; the mailbox's reward row, get
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
 		Player.Press("UIManager/ArenaPanel/ArenaPanelController/CloseBtn");
-		MailTests.Press(MailTests.Mailbox().Single(r => r.uIdx <= 0), "m_getButton");
+		MailListItem reward = MailTests.Mailbox().Single(r => r.uIdx <= 0);
+		Assert.Matches(System.Text.RegularExpressions.Regex.Escape(Device.Path(reward.transform)) + "  .*image icon_ixtano_android_96x96\n", Device.Screen());	// the system's picture on its row
+		MailTests.Press(reward, "m_getButton");
 		Assert.Equal((caramel + 3, caramel + 3), ItemSession.Server(s => (me.Caramel, user.caramel)));
 	}
 

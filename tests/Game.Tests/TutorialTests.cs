@@ -300,9 +300,9 @@ public class TutorialTests
 			Assert.Contains("is under GlobalUIManager(Clone)/m_inputBlocker/", Device.Press(Device.Path(slot.transform)));
 		TownTests.Press(confirm, "m_evolveBtn");
 		Step("10-StartEvolution");
-		TownTests.Press(panel, "m_startBtn");
+		TownTests.Press(panel, EvolutionTests.Ingredients + "m_startBtn");
 		Step("10-Friend");
-		TownTests.Press(panel, "m_addFriendButtons0");
+		TownTests.Press(panel, EvolutionTests.Waiting + "m_addFriendButtons0");
 		Step("10-CaramelFriend");
 		EvolutionFriendController help = Object.FindObjectOfType<EvolutionFriendController>();
 		TownTests.Press(help, "m_addCashFriendBtn");
@@ -310,8 +310,8 @@ public class TutorialTests
 		TownTests.Press(help, "m_closeBtn");
 		Step("10-Complete");
 		EngineLoop.Run(2);
-		Assert.StartsWith("no control on screen", Device.Press(Device.Path(panel.transform.Find("m_evCompleteBtn"))));	// the evolution not yet done: the finish now, its caramel asked
-		TownTests.Press(panel, "m_evImmediateBtn");
+		Assert.StartsWith("no control on screen", Device.Press(Device.Path(panel.transform.Find(EvolutionTests.Waiting + "m_evCompleteBtn"))));	// the evolution not yet done: the finish now, its caramel asked
+		TownTests.Press(panel, EvolutionTests.Waiting + "m_evImmediateBtn");
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
 		Step("10-ResultConfirm");
 		TownTests.Press(Object.FindObjectOfType<EvolutionResultController>(), "m_okBtn");
