@@ -329,9 +329,12 @@ public static class Device
 		return panel != null ? Path(panel.transform) : "";
 	}
 
+	// A control hidden by its renderer alone, its collider on, still takes taps where a sprite it holds is drawn (the anvil under the item put on it).
 	static bool Visible(Component c)
 	{
-		if ((c is Behaviour && !((Behaviour)c).enabled) || (c.collider != null && !c.collider.enabled) || (c.renderer != null && !c.renderer.enabled) || c.gameObject.layer == Invisible) return false;
+		if ((c is Behaviour && !((Behaviour)c).enabled) || (c.collider != null && !c.collider.enabled) || c.gameObject.layer == Invisible) return false;
+		if (c.renderer != null && !c.renderer.enabled && !(c is AutoSpriteControlBase && c.collider != null
+			&& System.Array.Exists(c.GetComponentsInChildren<SpriteRoot>(), s => s != c && s.image != null && Visible(s)))) return false;
 		for (Transform t = c.transform; t != null; t = t.parent)
 		{
 			UIPanelBase panel = t.GetComponent<UIPanelBase>();

@@ -14,7 +14,8 @@ public static partial class PlayerBoot
 		Set(main, "m_loginSelectCtrler", Panel<LoginSelectPanel>(login, 1));
 		UIPanel dev = Child<UIPanel>(panels.gameObject, "LoginPanel");
 		Set(main, "m_devLoginPanel", dev);
-		Panel<LoginPanel>(dev, 1);
+		LoginPanel devLogin = Panel<LoginPanel>(dev, 1);
+		Buttons(devLogin.gameObject, devLogin, "QuitBtn:OnQuitButton");
 		UIPanel notice = Child<UIPanel>(panels.gameObject, "MaintenanceNoticePanel");
 		Set(main, "m_maintenanceNoticePanel", notice);
 		Set(main, "m_maintenanceNoticeOKBtn", Child<UIButton>(notice.gameObject, "OKBtn"));

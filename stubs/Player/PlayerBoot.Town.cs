@@ -83,6 +83,10 @@ public static partial class PlayerBoot
 			"GameBtn:OnGameOptionButton", "LanguageSelectBtn:OnLanguageSelectBtn");
 		Buttons(sound, option, "BGMDecBtn:OnDecBGMVolume", "BGMIncBtn:OnIncBGMVolume", "SFXDecBtn:OnDecSFXVolume", "SFXIncBtn:OnIncSFXVolume");
 		Buttons(pages.transform.Find("Account").gameObject, option, "UnsubscribeBtn:OnUnsubscribeBtn", "QuitBtn:OnQuitButton", "SNSLogoutBtn:OnSNSLogoutBtn");
+		Buttons(pages.transform.Find("Game").gameObject, option, "NoticeBtn:OnNoticeBtn", "EventBtn:OnEventBtn", "GameInquiryBtn:OnGameInquiryBtn",
+			"FansiteBtn:OnFansiteBtn", "FacebookBtn:OnFacebookButton");	// the game page's links, each opening its page in the browser
+		Buttons(pages.transform.Find("Account_IxtaNo").gameObject, option, "ImprintBtn:OnImprint_IxtaNo", "PolicyBtn:OnPolicy_IxtaNo",
+			"CustomerServiceBtn:OnCustomerService_IxtaNo");
 		Buttons(((UIPanel)Get(option, "m_unsubscribePanel")).gameObject, option, "OKBtn:OnUnsubscribeConfirmed", "CloseBtn:OnUnsubCloseBtn");
 		Keyed(Child<SpriteText>(((UIPanel)Get(option, "m_unsubscribePanel")).gameObject, "Text"), 8028);	// its question: unsubscribe?
 		Nest(option, "Pages/Game", "m_appCenterID", "m_clientVer");	// the game page: the user's ID and the version
@@ -337,10 +341,14 @@ public static partial class PlayerBoot
 		{
 			Switch(ctrl, "m_completeBtnSwitch", "m_evImmediateBtn", "m_evCompleteBtn");
 			EvolutionPages(ctrl);
+			Component orig = (Component)Get(ctrl, "m_origItemView");
+			Nest(orig, "m_anvilImage", "m_itemImage");	// the item put on the anvil, drawn on it: a tap on it reaches the anvil
+			Button((UIStateToggleBtn)Get(orig, "m_anvilImage"), script, "OnClickProcessingItem");
 			EvolutionConfirmController confirm = (EvolutionConfirmController)Get(ctrl, "m_confirmPopup");
 			foreach (string press in new string[] { "Evolve:OnEvStartBtn", "Cancel:OnEvCancelBtn", "Unlock:OnEvUnlockBtn" })
 				Button(Control(confirm, "m_" + press.Split(':')[0].ToLower() + "Btn"), confirm, press.Split(':')[1]);
 			Switch(confirm, "m_confirmBtnSwitch", "m_evolveBtn", "m_cancelBtn", "m_unlockBtn");
+			Nest(confirm, "m_hideOnProgress", "m_cancelBtn");	// the cancel, out of view while the evolution runs
 		}
 	}
 

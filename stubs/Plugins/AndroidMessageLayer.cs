@@ -73,6 +73,12 @@ public class AndroidMessageLayer
 		case "CallTstorePayment":
 			AnswerBehavior("IAP_PurchaseResult", "Failed");
 			break;
+		case "OpenURL":	// the browser and the web view: the engine stand-in's browser, which logs the address
+			Application.OpenURL(args[0]);
+			break;
+		case "ShowWebView":
+			Application.OpenURL((string)m_statics.First(s => s.Key.EndsWith(".URL")).Value);
+			break;
 		case "InApp_QueryPriceList":
 			AnswerBehavior("IAP_PriceQueryResult", string.Empty);
 			break;

@@ -9,9 +9,10 @@ public class EvolutionTests
 
 	// Joon, the seeded level 8 player (the evolution NPC's menu opens at level 7), signed in with his Kakao id (his first login's daily reward taken):
 	// the evolution's friend list shows SNS friends, his Kakao friend Mina plays too. The evolution NPC's panel on its no-item page, the sword, evolve
-	// (the panel behind the confirm takes no tap), its ingredients' page, start: while its timer runs only the finish now shows; Mina's row asks her
-	// help (a help mail to her); a caramel helper in a place; the timer run out, only the complete shows, which ends the evolution with its result
-	// (the panel behind it takes no tap), whose OK brings back the no-item page.
+	// (the panel behind the confirm takes no tap), its ingredients' page; a tap on the sword on the anvil, the confirm's cancel takes it back; again,
+	// start: while its timer runs only the finish now shows, and a tap on the anvil shows its rate and no cancel; Mina's row asks her help (a help
+	// mail to her); a caramel helper in a place; the timer run out, only the complete shows, which ends the evolution with its result (the panel
+	// behind it takes no tap), whose OK brings back the no-item page.
 	[Fact]
 	public void AnEvolutionStartedOnAnItemEndsWithTheEvolvedItemAndAKakaoFriendGetsAHelpMail()
 	{
@@ -37,6 +38,12 @@ public class EvolutionTests
 		TownTests.Press(confirm, "m_evolveBtn");
 		EngineLoop.Run(5);
 		Page("IngredientsPage");
+		TownTests.Press(panel, "m_origItemView/m_anvilImage");					// the sword on the anvil tapped: the confirm, whose cancel puts it back in the bag
+		TownTests.Press(confirm, "m_hideOnProgress/m_cancelBtn");
+		Assert.True(EngineLoop.RunUntil(() => Device.Screen().Contains("m_pageManager/NoItemPage"), 60));
+		Player.Press(slot);																// on the anvil again
+		TownTests.Press(confirm, "m_evolveBtn");
+		EngineLoop.Run(5);
 		TownTests.Press(panel, Ingredients + "m_startBtn");
 		Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => me.Evolutions.Count) == 1; }, 300));
 		GameServer.Evolution evol = ItemSession.Server(s => me.Evolutions[0]);
@@ -47,6 +54,12 @@ public class EvolutionTests
 		Assert.Equal(5000, evol.Rate);
 		Assert.Contains(panel.GetComponentsInChildren<EvolutionIngredientView>(), v => v.transform.Find("m_countText").GetComponent<SpriteText>().Text.StartsWith("3"));	// the potions left
 		Finish("m_evImmediateBtn", "m_evCompleteBtn");
+		TownTests.Press(panel, "m_origItemView/m_anvilImage");					// the anvil tapped while it runs: its rate, and no cancel
+		Assert.True(EngineLoop.RunUntil(() => confirm.PanelActivated, 60));
+		Assert.Equal("50%", confirm.transform.Find("m_evPossibility").GetComponent<SpriteText>().Text);
+		Assert.DoesNotContain("m_cancelBtn", Device.Screen());
+		Player.Press("UIManager/EvolutionPack(Clone)/EvolutionConfirmPanel/m_dialogCloseButton");
+		Assert.True(EngineLoop.RunUntil(() => !confirm.PanelActivated, 60));
 
 		TownTests.Press(panel, Waiting + "m_addFriendButtons0");					// a friend's place: the Kakao friend's row asks its help
 		EvolutionFriendController help = Object.FindObjectOfType<EvolutionFriendController>();

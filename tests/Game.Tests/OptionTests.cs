@@ -33,6 +33,31 @@ public class OptionTests
 			Assert.True(state.Account(uIdx).Left);
 	}
 
+	// The options' links, each opening its own page in the browser: an IxtaNo build's account page (imprint, policy, customer service), then the game page's five.
+	[Fact]
+	public void TheOptionsLinksOpenTheirPagesInTheBrowser()
+	{
+		FB.Logout(); FacebookAndroid.logout();		// a device of its own: no Facebook session of another test's device kept
+		System.Environment.SetEnvironmentVariable("GAME_SERVICE", "IxtaNo");
+		try { TownTests.InTown("option-links", "Linky", 10); } finally { System.Environment.SetEnvironmentVariable("GAME_SERVICE", null); }
+		OptionPanelController option = TownTests.Open<OptionPanelController>("OptionBtn", "OptionPanel");
+		System.IO.TextWriter console = System.Console.Out;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.Console.SetOut(log);
+		try
+		{
+			TownTests.Press(option, "Pages/Menu/AccountBtn");
+			foreach (string link in new[] { "ImprintBtn", "PolicyBtn", "CustomerServiceBtn" }) TownTests.Press(option, "Pages/Account_IxtaNo/" + link);
+			TownTests.Press(option, "CloseBtn");
+			TownTests.Press(option, "Pages/Menu/GameBtn");
+			foreach (string link in new[] { "NoticeBtn", "EventBtn", "GameInquiryBtn", "FansiteBtn", "FacebookBtn" }) TownTests.Press(option, "Pages/Game/" + link);
+		}
+		finally { System.Console.SetOut(console); }
+		string[] opened = System.Array.FindAll(log.ToString().Split('\n'), line => line.StartsWith("OpenURL: "));
+		Assert.Equal(8, opened.Length);
+		Assert.Equal(7, new System.Collections.Generic.HashSet<string>(opened).Count);	// a guest's inquiry opens the customer service's page
+	}
+
 	// The language picked in the language select panel is current at once and is still current after a restart.
 	[Fact]
 	public void SelectedLanguageIsAppliedAndKeptForTheNextStart()
