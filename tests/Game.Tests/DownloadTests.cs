@@ -64,6 +64,8 @@ public class DownloadTests
 			foreach (string press in new[] { "m_agreeBtns0", "m_agreeBtns1", "OKBtn" })
 				Assert.Null(Device.Press("UIManager/AgreementPanel/AgreementPanelController/" + press));
 		}
+		int now = GameServer.LocalGameServer.EnsureStarted().Now;		// the account's friend of its level, a player of its own, to help in the mission
+		ItemSession.Server(s => { s.AccountByUid("download").Friends.Add(s.NewAccount("download-friend", now).AddChar(s, "Porter", 1, 1).UIdx); return 0; });
 		Assert.Null(Device.Press("UIManager/CharSelectPanel/CharSelectCtrler/m_list/CharListItemLast(Clone)"));
 		Assert.Null(Device.Type("UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/m_inputField", "Packer"));
 		foreach (string press in new[] { "UIManager/CharCreateNameInputPanel/NameInputPanelCtrler/CreateBtn", "UIManager/CharCreatePanel/CharCreateController/m_createBtn" })
@@ -96,7 +98,7 @@ public class DownloadTests
 		Assert.Equal("Water", GameObject.Find("Pond").GetComponent<AudioSource>().clip.name);		// the town pond's sound from the shared pack
 		try
 		{
-			MissionTests.StartFromList(1, 1, null); Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30); EngineLoop.Run(30);	// into the pigs' pop trigger
+			MissionTests.StartFromList(1, 1, "Porter"); Device.Drag(new Vector2(200f, 200f), new Vector2(300f, 200f), 30); EngineLoop.Run(30);	// into the pigs' pop trigger
 			Assert.Equal("201", Application.loadedLevelName);
 			// in the level, what each object dressed from a pack found there: the PC's body from the PC pack, its shadow from the shared pack, the
 			// props, the banner and its take from the scene items' pack, the HUD's backing from the mission's UI pack (the town's citizens and panel

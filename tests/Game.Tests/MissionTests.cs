@@ -104,7 +104,7 @@ public class MissionTests
 	internal static NpcInfo[] Popped()
 	{
 		NpcInfo[] pigs = null;
-		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return (pigs = Object.FindObjectsOfType<NpcInfo>().Where(n => n.name.StartsWith("Mob_Pig") && n.alive).ToArray()).Length > 0; }, 120));
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return (pigs = Object.FindObjectsOfType<NpcInfo>().Where(n => n.name.StartsWith("Mob_Pig") && n.alive).ToArray()).Length > 0; }, 120), Device.Screen());
 		return pigs;
 	}
 
