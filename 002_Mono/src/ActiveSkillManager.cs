@@ -117,8 +117,9 @@ public class ActiveSkillManager
             for (int i = 0; i < ownerChar.preSkillData.Length; ++i)
             {
                 baseSkill = LoadSkill(ownerChar, i, MakeSkillPath(ownerChar.preSkillData[i].m_skill_ID));
-                // LoadSkill returns null when the prefab fails to load, so this assignment throws
-                // in that case.
+                // LoadSkill returns null when the prefab fails to load, so that slot is skipped.
+                if (baseSkill == null)
+                    continue;
                 baseSkill.level = ownerChar.preSkillData[i].m_skill_lv;                
             }
         }
@@ -128,6 +129,8 @@ public class ActiveSkillManager
             {
                 RecvSkillInfoData skillInfoData = skillInfoSys.GetActiveSkillInfo(i);
                 baseSkill = LoadSkill(ownerChar, i, MakeSkillPath(skillInfoData.code));
+                if (baseSkill == null)
+                    continue;
 
                 // 서버에서 받은 Skill 레벨 적용
                 baseSkill.level = skillInfoData.level;
