@@ -77,20 +77,20 @@ public class ActorFSMAgent : MonoBehaviour
 		moveState.AddTransition(ActorTransition.GoCombatState,		ActorStateID.CombatState);
 		moveState.AddTransition(ActorTransition.GoActionMoveState,	ActorStateID.ActionMoveState);
 		moveState.AddTransition(ActorTransition.GoMoveSkillState,	ActorStateID.MoveSkillState);
-		moveState.AddTransition(ActorTransition.GoDeadState,		ActorStateID.IdleState);
+		moveState.AddTransition(ActorTransition.GoDeadState,		ActorStateID.Dead);
 
 		ActionMoveState actionMoveState = new ActionMoveState(this);
 		actionMoveState.AddTransition(ActorTransition.GoMoveState,		ActorStateID.MoveState);
 		actionMoveState.AddTransition(ActorTransition.GoIdleState,		ActorStateID.CombatState);
 		actionMoveState.AddTransition(ActorTransition.GoCombatState,	ActorStateID.CombatState);
 		actionMoveState.AddTransition(ActorTransition.GoMoveSkillState,	ActorStateID.MoveSkillState);
-		actionMoveState.AddTransition(ActorTransition.GoDeadState,		ActorStateID.IdleState);
+		actionMoveState.AddTransition(ActorTransition.GoDeadState,		ActorStateID.Dead);
 
 		CombatState combatState = new CombatState(this);
 		combatState.AddTransition(ActorTransition.GoMoveState,		ActorStateID.MoveState);
 		combatState.AddTransition(ActorTransition.GoActionMoveState,ActorStateID.ActionMoveState);
 		combatState.AddTransition(ActorTransition.GoMoveSkillState,	ActorStateID.MoveSkillState);
-		combatState.AddTransition(ActorTransition.GoDeadState,		ActorStateID.IdleState);
+		combatState.AddTransition(ActorTransition.GoDeadState,		ActorStateID.Dead);
 
 		DeadState deadState = new DeadState(this);
 		// Dead can only be left through ResurrectToIdle.
