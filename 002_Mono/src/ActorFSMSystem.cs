@@ -102,11 +102,11 @@ public class ActorFSMSystem
 		}
 
 		// Update the currentStateID and currentState		
-		currentActorStateID = id;
 		foreach(ActorFSMState state in states)
 		{
-			if(state.ID == currentActorStateID)
+			if(state.ID == id)
 			{
+				currentActorStateID = id;
 				// Do the post processing of the state before setting the new one
 				currentState.DoBeforeLeaving(trans);
 				
@@ -131,11 +131,11 @@ public class ActorFSMSystem
 		}
 
 		// Update the currentStateID and currentState		
-		currentActorStateID = id;
 		foreach (ActorFSMState state in states)
 		{
-			if (state.ID == currentActorStateID)
+			if (state.ID == id)
 			{
+				currentActorStateID = id;
 				currentState = state;
 
 				return true;
