@@ -244,6 +244,10 @@ public class AnimationEventConnector : BaseNotifyer
         // The frame index can be -1 if time precedes the first event, which would fail when used
         // as an array index.
         int nFrameIndex = GetSkillFrameIndex(skill.aniID);
+        if (nFrameIndex < 0)
+        {
+            return;
+        }
         int nActionType = m_SkillAniEventFrameDict[skill.aniID].m_aniEnventInfo[nFrameIndex].nActionType;
         charInfo.m_combatAgent.DoSkill(nActionType, charInfo.GetWeapon(0), skill);
     }
@@ -275,8 +279,8 @@ public class AnimationEventConnector : BaseNotifyer
             return;
         }
 
-        // A direct cast throws when the actor controller is another type.
-        StepWalkedActorController step_ctr = (StepWalkedActorController)charInfo.actorCtrler;
+        // The controller is null when the actor controller is another type.
+        StepWalkedActorController step_ctr = charInfo.actorCtrler as StepWalkedActorController;
         if (step_ctr)
         {
             step_ctr.OnFootStep();
@@ -398,7 +402,7 @@ public class AnimationEventConnector : BaseNotifyer
 
         // The callback is resolved from the animation currently playing, not from the event
         // parameter.
-        CHAR_ANI_INDEX curAniIndex = m_CharInfo.actorCtrler.aniStateController.curstate;
+        CHAR_ANI_INDEX curAniIndex = charInfo.actorCtrler.aniStateController.curstate;
         if (!m_aniEventParamDict.ContainsKey(curAniIndex))
         {
             DebugUtil.Warning(name + " OnSkillCB : error parameter = " + parameter);
