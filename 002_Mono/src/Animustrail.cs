@@ -183,9 +183,6 @@ public class Animustrail : MonoBehaviour {
                 // One postion - 3D : Update Trail head
                 verts[i * 2] = transform.position;
 
-                GameObject go = new GameObject( "AA" );
-                go.transform.position = verts[i * 2];
-
                 // Another position : Update Trail tip
                 verts[i * 2 + 1] = tip.position;
             }
