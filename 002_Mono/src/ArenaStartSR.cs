@@ -37,8 +37,9 @@ public class ArenaStartSR : PacketDef
 
 	protected override void Receive(RecvDataDefault packet, RecvCallBack recvCB)
 	{
-		// Assumes the data holds at least one entry whatever the result code.
-		ReceiveEnemyData data = m_midetorJSON.MappingToObject<ReceiveEnemyData[]>(packet.data)[0];
+		// Uses the first entry when the data holds one.
+		ReceiveEnemyData[] list = m_midetorJSON.MappingToObject<ReceiveEnemyData[]>(packet.data);
+		ReceiveEnemyData data = (list != null && list.Length > 0) ? list[0] : default(ReceiveEnemyData);
 		recvCB(data, packet.resultCode);
 	}
 }
