@@ -92,8 +92,8 @@ public class Arena_Rule : BaseRule
         {
             if (m_enemyPcKillCount == 0)
                 return 0;
-            // A kill count past the table is only caught in the editor.
-            if (Application.isEditor && (int)m_enemyPcKillCount - 1 >= m_arenaEnemyScore.Length)
+            // A kill count past the table is caught here and scores nothing.
+            if ((int)m_enemyPcKillCount - 1 >= m_arenaEnemyScore.Length)
             {
                 DebugUtil.Error("EnemyBonus need more blood! killCount = " + m_enemyPcKillCount + ",Length = " + m_arenaEnemyScore.Length, false);
                 return 0;
@@ -666,6 +666,8 @@ public class Arena_Rule : BaseRule
 
     public void OnMysteryBoxEventCB(TimerEvent cEvent)
     {
+        if (m_mysteryBox_Instance == null)
+            return;
         MysteryBoxType mysteryBoxTypeIndex = (MysteryBoxType)cEvent.m_id;
         Transform trans = GetMysteryCenterPos();
 
@@ -682,6 +684,8 @@ public class Arena_Rule : BaseRule
     {
         // m_id holds the trap count. Each trap is placed at random between the in and out distance
         // from the player's current position.
+        if (m_visionGuard_Instance == null)
+            return;
         for (int i = cEvent.m_id; i > 0; i--)
         {
             Vector3 playerPos = SystemManager.Instance.userInfo.user.transform.position;
