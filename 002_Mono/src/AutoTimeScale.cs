@@ -89,9 +89,18 @@ public class AutoTimeScale : MonoBehaviour
 		}
 
 		// Reached only if the coroutine runs to the end. If the object is deactivated mid-curve,
-		// the scale stays where it was.
+		// OnDisable restores the scale.
 		Time.timeScale = 1.0f;
 		m_isRunning = false;
+	}
+
+	void OnDisable()
+	{
+		if( m_isRunning )
+		{
+			Time.timeScale = 1.0f;
+			m_isRunning = false;
+		}
 	}
 
 	// 바람돌이 사망시 스로우 모션
