@@ -40,11 +40,16 @@ public class BaseBuffEffect : BaseGameEffect
 			return null;
 
 		// 살아 있다면 몸에 추가된 버프 이펙트
-		BaseBuffEffect bufEffect = target.GetComponent<BaseBuffEffect>();
+		BaseBuffEffect bufEffect = null;
+		foreach( BaseBuffEffect b in target.GetComponents<BaseBuffEffect>() )
+		{
+			if( b.bufType == type )
+				bufEffect = b;
+		}
 
 		// Only a buff of the same type is refreshed; a different type gets a second component
 		// added beside it.
-		if( bufEffect && bufEffect.bufType == type )
+		if( bufEffect )
 		{
 			bufEffect.ResetEffect(bufValue, sizeValue);
 		}
@@ -70,9 +75,14 @@ public class BaseBuffEffect : BaseGameEffect
 			return ;
 
 		// 살아 있다면 몸에 추가된 버프 이펙트
-		BaseBuffEffect bufEffect = target.GetComponent<BaseBuffEffect>();
+		BaseBuffEffect bufEffect = null;
+		foreach( BaseBuffEffect b in target.GetComponents<BaseBuffEffect>() )
+		{
+			if( b.bufType == type )
+				bufEffect = b;
+		}
 
-		if( bufEffect && bufEffect.bufType == type )
+		if( bufEffect )
 		{
 			bufEffect.ResetTime();
 		}
@@ -184,21 +194,19 @@ public class BaseBuffEffect : BaseGameEffect
 		{
 		case BUFF_Type.AP_UP:
 			
-			// Re-reading the rate here saves the already buffed value, so release restores that
-			// value rather than the rate before the first buff.
-			m_oldValue = m_ownerChar.parameter.GetBuffParamAttackRate();
+			// The rate saved by StartAffect is kept, so release restores the rate before the
+			// first buff.
 			m_ownerChar.parameter.SetBuffParamAttackRate(m_bufValue);
 			break;
 		
 		case BUFF_Type.DP_UP:
 			
-			m_oldValue = m_ownerChar.parameter.GetBuffParamDefenceRate();
 			m_ownerChar.parameter.SetBuffParamDefenceRate(m_bufValue);
 			break;
 		}
 		
 		// 사이즈 효과가 바뀌었을 경우 발동.
-		if( m_sizeValue != sizeValue )
+		if( m_sizeValue != sizeValue && m_sizeEffect )
 		{
 			m_sizeEffect.StartAffect(m_effectTime, m_ownerChar, sizeValue);
 		}
