@@ -635,9 +635,8 @@ public class BaseCharInfo : RunTimeLoadable
 	{
 		parameter.curHP -= dec;
 		
-		// Only a result below zero calls DoDie. A hit that lands exactly on 0 leaves curHP at 0
-		// without calling it here.
-		if(parameter.curHP < 0)
+		// A result at or below zero clamps curHP to 0 and calls DoDie.
+		if(parameter.curHP <= 0)
 		{
 			parameter.curHP = 0;
 			
