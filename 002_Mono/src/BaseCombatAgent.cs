@@ -124,8 +124,8 @@ public class BaseCombatAgent : MonoBehaviour
 	protected void NotifyFriendlyList( BaseCombatAgent attacker ){
 		// Allies add the attacker with aggro 1, so their own attackers with real damage outrank
 		// it.
-		CombatData data = new CombatData(attacker, 1);
 		foreach (BaseCombatAgent askingFriendlyAgent in m_friendlyLinkList) {
+			CombatData data = new CombatData(attacker, 1);
 			askingFriendlyAgent.CheckInsertTarget( data ) ;
 		}
 	}
@@ -611,16 +611,9 @@ public class BaseCombatAgent : MonoBehaviour
 	    }
 
 		//타겟이 리스트에 없거나 깨졌으면 하나 뽑아서 타겟으로 지정
-		if(m_targetData.m_target == null) 
-		{
-			SetTarget(null);
-		}
-
-		// May reset to an entry just removed as dead; the aggro loop below replaces it only with a
-		// strictly higher aggro entry.
-		if( m_targetList.Count != 0){
-			SetTarget(newTarget);
-		}
+		// Resets to the first remaining entry, or to none when every entry was removed; the aggro
+		// loop below replaces it only with a strictly higher aggro entry.
+		SetTarget(m_targetList.Count != 0 ? m_targetList.First.Value : null);
 		
 		foreach (CombatData tmpData in m_targetList) {
 	
