@@ -101,7 +101,7 @@ public class BaseContectTrigger : BaseTrigger
 	/// </summary>
 	public virtual void CheckTriggerEventsEndClick()
 	{
-		if (!m_click || !m_clickTimer)
+		if (!m_click || (ClickHoldTime > 0f && !m_clickTimer))
 		{
 			return;
 		}
