@@ -89,7 +89,7 @@ public class BasePanelController : MonoBehaviour, ITutorialObserve {
 
 
 		// Activating cancels a pending DeactivateAfterTransition.
-		m_doNotDeactivateRenderer = false;
+		m_doNotDeactivateRenderer = true;
 	}
 
     public void Deactivate() {
