@@ -117,7 +117,7 @@ public class BasePathAgent : IPathAgent
     {
         // Only x and z are compared, so a new destination differing only in height does not
         // restart the path.
-        if (navAgent.destination.x != dest.x || navAgent.destination.z != dest.z)
+        if (!m_running || navAgent.destination.x != dest.x || navAgent.destination.z != dest.z)
         {
             m_DestObj = null;
             if (m_destPosMark != null)
@@ -135,8 +135,8 @@ public class BasePathAgent : IPathAgent
 
     public override void MoveToGameObject(RunTimeLoadable targetObj, float stopDistance)
     {
-        // A target that has not moved on x and z leaves the current path untouched.
-        if (navAgent.destination.x != targetObj.transform.position.x || navAgent.destination.z != targetObj.transform.position.z) 
+        // A target that has not moved on x and z leaves a running path untouched.
+        if (!m_running || navAgent.destination.x != targetObj.transform.position.x || navAgent.destination.z != targetObj.transform.position.z) 
         {
             if (m_destPosMark != null)
             {
@@ -223,7 +223,10 @@ public class BasePathAgent : IPathAgent
                 {
                     msg = new BaseGameMsg(GameMsgType.Inspect);
                 }
-
+                else
+                {
+                    msg = new BaseGameMsg(GameMsgType.Arrive);
+                }
             }
             msg.m_target = m_DestObj;
 
@@ -263,9 +266,9 @@ public class BasePathAgent : IPathAgent
 
     public override void SetTempSpeed(float tempSpeeed, float interval)
     {
-        // Calling this twice before release saves the temporary speed as the backup; interval is
-        // not used.
-        m_backupSpeed = navAgent.speed;
+        // A second call before release keeps the first backup; interval is not used.
+        if (m_backupSpeed == 0)
+            m_backupSpeed = navAgent.speed;
         navAgent.speed = tempSpeeed;
     }
 
