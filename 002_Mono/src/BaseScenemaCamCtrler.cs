@@ -27,6 +27,7 @@ public	void					SlideTo( float fromPosion, float toPosition, float runningTime, 
 	m_needCB = true;
 	m_destPosition = toPosition;
 	m_afterCB_Delay = afterCB_Delay;
+	m_afterCB_Start = 0.0f;
 }
 
 void					SlidePercentage( float p )
