@@ -154,9 +154,11 @@ public class BaseSlideCamMenu : BaseNetworkPanel
     {
         m_slideWork = false;
 
-        // Called again at the end: after opening it saves and applies the camera-facing turn once
-        // more, and after closing it restores the saved rotation.
+        // Called again at the end: after opening it applies the camera-facing turn once
+        // more while keeping the saved rotation, and after closing it restores the saved rotation.
+        Quaternion heroRotateOrigin = m_HeroRotateOrigin;
         RotatePC();
+        m_HeroRotateOrigin = heroRotateOrigin;
 
         if (m_openDirection == false)
         {
