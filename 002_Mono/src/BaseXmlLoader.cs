@@ -96,8 +96,8 @@ public class BaseXmlLoader<HandlerT> : XmlFilter, IBaseXmlLoader where HandlerT 
     {
         get
         {
-            // The path is built once and cached, so a later language change still uses the suffix
-            // that was current on first access.
+            // The path is built once and cached until a language change clears it, so it uses the
+            // suffix that was current on first access after that.
             if (m_bundlePath == null)
             {
                 m_bundlePath = dataURL;
@@ -178,6 +178,7 @@ public class BaseXmlLoader<HandlerT> : XmlFilter, IBaseXmlLoader where HandlerT 
         if (m_multiLangSupport || m_supportBigMouth)
         {
             this.ClearAllData();
+            m_bundlePath = null;
             this.Load();
         }
     }
