@@ -349,11 +349,14 @@ public class BossEventSceneMain : MissionSceneMain
 		BaseBuffEffect newBuf = null;
 		for( int i = 0; i < m_bossNpcs.Count; ++i )
 		{
+			if( m_bossBufs.Count <= i )
+				m_bossBufs.Add( null );
+
 			if( m_bossNpcs[i] == null || m_bossNpcs[i].enabled == false )
 				continue;
 
 			//처음
-			if( m_bossBufs.Count < m_bossNpcs.Count )
+			if( m_bossBufs[i] == null )
 			{
 				ap_effect = m_timeLimitAttackPointUp;
 				size_effect = m_timeLimitSizeValue;
@@ -365,7 +368,7 @@ public class BossEventSceneMain : MissionSceneMain
 					break;
 				}
 
-				m_bossBufs.Add( newBuf );
+				m_bossBufs[i] = newBuf;
 
 				continue;
 			}
