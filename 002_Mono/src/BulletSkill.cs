@@ -143,7 +143,7 @@ public class BulletSkill : RangedSkill
     {
 		if((bool)m_soundFx)
         {
-            AudioSource au = SoundManager.Instance.PlayAudioClip(m_soundFx, m_bullet.transform.position, 1f, 0f, m_soundFxRandomPitchRange);
+            AudioSource au = SoundManager.Instance.PlayAudioClip(m_soundFx, m_liveBullet.transform.position, 1f, 0f, m_soundFxRandomPitchRange);
             au.transform.parent = SoundManager.Instance.transform;
             au.name = name + "'s Sound";
         }
