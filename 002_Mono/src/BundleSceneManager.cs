@@ -217,9 +217,9 @@ public class BundleSceneManager : MonoBehaviour
             str = "Chapter" + m_chapterIndex + "/";
         }
         string infoPath = "Assets/Resources/Xml/Text/Sceneinfo/" + sceneName + ".txt";
-        // Resources.LoadAssetAtPath only works in the editor, so outside it a null result is
-        // logged and all name lists stay empty.
-        TextAsset txtasset = Resources.LoadAssetAtPath(infoPath, typeof(TextAsset)) as TextAsset;
+        // The list is read from the Resources folder. A null result is logged and all name
+        // lists stay empty.
+        TextAsset txtasset = Resources.Load("Xml/Text/Sceneinfo/" + sceneName, typeof(TextAsset)) as TextAsset;
         if (txtasset == null)
         {
             DebugUtil.Error("LoadSceneInfoFromPack failed path = " + infoPath);
@@ -459,8 +459,8 @@ public class BundleSceneManager : MonoBehaviour
 	{
 		foreach(Material material in m_materials)
 		{
-			// If a material failed to load, its entry is null and material.name throws here.
-			if (resourcePath == material.name)
+			// If a material failed to load, its entry is null and is skipped here.
+			if (material != null && resourcePath == material.name)
 			{
 				refResource = material;
 				return true;
@@ -477,7 +477,7 @@ public class BundleSceneManager : MonoBehaviour
 	{
 		foreach(GameObject model in m_models)
 		{
-			if (resourcePath == model.name)
+			if (model != null && resourcePath == model.name)
 			{
 				DebugUtil.Log("model.name = " + model.name);
 				// The mesh is read from a copy. The .mesh property gives an instance mesh, so the
