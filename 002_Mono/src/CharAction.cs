@@ -51,8 +51,8 @@ public class TalkBoxTrigger : BaseContectTrigger
 	}
 
 	/// <summary>
-	/// Only the first bubble per fire gets this callback and m_baloon is not replaced by the
-	/// follow-up Talk call, so at most one follow-up dialog is shown per fire.
+	/// Talk reuses the talker's one balloon (GameUIManager.GetTalkbaloon), so m_baloon and this
+	/// callback stay set and the dialogs keep following one another until the count is reached.
 	/// </summary>
 	public void OnTalkBaloonLifeEnd( TalkBaloon cbCaller )
 	{
@@ -338,11 +338,13 @@ public class CostumeChanger : MonoBehaviour
 	
 	public void LoadTextureCB( Texture returnTexture, object loadval )
 	{
-		// A failed texture load returns before ShowRenderer, so a renderer hidden for this load
-		// stays hidden.
+		// A failed texture load still calls ShowRenderer, so a renderer hidden for this load
+		// does not stay hidden.
 		if(returnTexture == null)
 		{
 			Debug.LogWarning("LoadTextureCB: texture laod failed!");
+			if( this != null && m_baseRenderer != null )
+				ShowRenderer();
 			return;
 		}
 
@@ -382,6 +384,8 @@ public class CostumeChanger : MonoBehaviour
 		if(returnTexture == null)
 		{
 			Debug.LogWarning("LoadTextureCB: texture laod failed!");
+			if( this != null && m_baseRenderer != null )
+				ShowRenderer();
 			return;
 		}
 
