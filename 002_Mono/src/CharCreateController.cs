@@ -181,6 +181,7 @@ public class CharCreateController : MonoBehaviour
 		if( nickName.Length == 0 )
 		{
 			DebugUtil.Log("DoRequestCharCreate: length = 0");
+			m_createBtn.controlIsEnabled = true;
 			GlobalUIManager.instance.MessageBox.Popup(
 					6002, 
 					MSG_BTN_STYLE.OK, 
