@@ -349,10 +349,9 @@ public class CombatManager : MonoBehaviour
 			Vector3 callerPos = callerInfo.transform.position;
 			
 			foreach (BaseCombatAgent attackTarget in scanList_byRange ) {			
-				// Stops the whole scan at the first dead target rather than skipping it, so live
-				// targets after it in iteration order are left out.
+				// Dead targets are skipped; the scan goes on with the remaining targets.
 				if( attackTarget.m_CharInfo.alive == false ){
-					break ;
+					continue ;
 				}
 				
 				// 현재위치에서 범위 안에 들었는가?
