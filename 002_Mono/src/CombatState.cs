@@ -453,7 +453,7 @@ public class CombatState : CharFSMState
     //跳過攻擊延遲時間，讓外面的proj馬上擊中怪物
     public void Skip2NextAttack(float skipTime)
     {
-        m_lastCombatUpdateTime += skipTime;
+        m_lastCombatUpdateTime -= skipTime;
     }
 
     //------------------

@@ -374,7 +374,7 @@ public class SteamPsychoJump : TargetEffectedSkill
     }
 
     /// <summary>
-    /// Pushes the next normal attack back by the clip length plus the air-walk time, because the
+    /// Brings the next normal attack forward by the clip length plus the air-walk time, because the
     /// animation is paused during the trace.
     /// </summary>
     protected override void CheckAndSkipAttack()
