@@ -48,8 +48,8 @@ public class ComplexEffect : PoolableEffect
 
 
     /// <summary>
-    /// The effect counts as playing from the start if any child is set to play on its own; in that
-    /// case the lifetime clock starts now.
+    /// The effect counts as playing from the start if any child is set to play on its own or Play
+    /// already ran; in that case the lifetime clock starts now.
     /// </summary>
     public virtual void Init()
     {
@@ -61,7 +61,7 @@ public class ComplexEffect : PoolableEffect
         foreach( var eff in m_animations )
         {
             // Animated renderers that don't autoplay stay hidden until Play shows them.
-            if( eff.playAutomatically == false )
+            if( eff.playAutomatically == false && m_playing == false )
             {
                 AnimationRendererOnOff( eff, false );
             }
@@ -73,7 +73,8 @@ public class ComplexEffect : PoolableEffect
             m_playOnAwake = m_playOnAwake || emitter.playOnAwake;
         }
 
-        m_playing = m_playOnAwake;
+        // A Play that ran before Start is kept.
+        m_playing = m_playing || m_playOnAwake;
         if ( m_playing)
         {
             m_startTime = Time.time;
