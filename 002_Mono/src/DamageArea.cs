@@ -63,6 +63,9 @@ public class DamageArea : MonoBehaviour {
 
 		m_damageZone.StartAffect();
 		m_startTime = Time.time;
+		m_pausedTime = 0.0f;
+		if (m_paused)
+			m_pauseStartTime = m_startTime;
 		m_isAffect = true;
 	}
 
@@ -78,8 +81,8 @@ public class DamageArea : MonoBehaviour {
         if (!m_isAffect || SystemManager.Instance.pause)
             return;
 
-        // The lifetime runs from AffectStart, shifted forward by the time spent in the last game
-        // pause. With a start at 10s, a 2s pause and a 5s lifetime, the zone stops at 17s.
+        // The lifetime runs from AffectStart, shifted forward by the time spent in game pauses
+        // since then. With a start at 10s, a 2s pause and a 5s lifetime, the zone stops at 17s.
         if ((Time.time - (m_startTime + pausedTime)) < m_lifeTime) {
 			m_damageZone.UpdateAffact();
 		}
@@ -131,14 +134,13 @@ public class DamageArea : MonoBehaviour {
     }
 
     /// <summary>
-    /// Each call toggles the pause state. On resume, the paused span replaces any earlier one
-    /// rather than adding to it.
+    /// Each call toggles the pause state. On resume, the paused span is added to the earlier ones.
     /// </summary>
     public void GamePause() {
         m_paused = !m_paused;
         if (m_paused)
             m_pauseStartTime = Time.time;
         else
-            m_pausedTime = Time.time - m_pauseStartTime;
+            m_pausedTime += Time.time - m_pauseStartTime;
     }
 }
