@@ -29,6 +29,7 @@ public class Defeat_Door_Rule : Defeat_One_Rule
     GameTimer m_gameTimer;
     public float remainTime { get { return m_gameTimer.remainTime; } }
     private bool m_lastTimerRunning;
+    private bool m_timerRunningBeforePause;
 
     public override MissionType missoinType { get { return MissionType.Defeat_Door; } }
 
@@ -257,20 +258,23 @@ public class Defeat_Door_Rule : Defeat_One_Rule
             m_gameTimer.GamePause();
     }
     /// <summary>
-    /// Both state transitions toggle the timer and turrets, pausing or resuming them through the
-    /// GamePause toggle.
+    /// Both state transitions toggle the turrets, and the timer only if it was running when the
+    /// mission paused, pausing or resuming them through the GamePause toggle.
     /// </summary>
     public void DoMissionPause(MissionState stateBeforePause)
     {
         if (stateBeforePause == MissionState.Pause && missionState == MissionState.Running)
         {
-            m_gameTimer.GamePause();
+            if (m_timerRunningBeforePause)
+                m_gameTimer.GamePause();
             foreach (var t in m_turrets)
                 t.GamePause();
         }
         else if (stateBeforePause == MissionState.Running && missionState == MissionState.Pause)
         {
-            m_gameTimer.GamePause();
+            m_timerRunningBeforePause = m_gameTimer.IsRunning;
+            if (m_timerRunningBeforePause)
+                m_gameTimer.GamePause();
             foreach (var t in m_turrets)
                 t.GamePause();
         }
