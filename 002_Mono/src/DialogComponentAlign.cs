@@ -178,7 +178,7 @@ public class DialogComponentAlign : MonoBehaviour {
 
     private void HideAllButtons() {
         foreach(var btn in m_confirmButtons) {
-            SetButtonState(btn, false, c_InvisibleLayer);
+            if(btn != null) SetButtonState(btn, false, c_InvisibleLayer);
         }
     }
 
