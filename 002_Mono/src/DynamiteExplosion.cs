@@ -192,7 +192,7 @@ public class DynamiteExplosion : MonoBehaviour {
 	
 	void OnExplosion()
 	{
-		m_controlAnimation.Play(m_aniNames[(int)m_curState]);
+		m_controlAnimation.Play(m_aniNames[(int)DynamiteState.Explosion]);
 		m_fuzeEffect.enableEmission = false;
 		
 		foreach(ParticleSystem particle in m_explodeEffects)
