@@ -45,7 +45,7 @@ public class EvolutionCashFriendSR : PacketDef
 		RecvCashFriend[] recvData = this.m_midetorJSON.MappingToObject<RecvCashFriend[]>(packet.data);
 		// A reply that maps to null still calls back with a default object, so the callback never
 		// gets null.
-		if(recvData != null)
+		if(recvData != null && recvData.Length > 0)
 		{
 			recvCB(recvData[0], packet.resultCode);
 		}
