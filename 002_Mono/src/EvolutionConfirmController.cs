@@ -225,8 +225,8 @@ public class EvolutionConfirmController :
         // Layers control visibility: UI_Loaded shows a group, UI_NotLoaded hides it.
         TagLayerID enabledIfEvolLocked = (evolLocked) ? TagLayerID.UI_Loaded : TagLayerID.UI_NotLoaded;
         TagLayerID enabledIfEvolUnlocked = (!evolLocked) ? TagLayerID.UI_Loaded : TagLayerID.UI_NotLoaded;
-        // The fail bonus group is visible only when there are no failures.
-        TagLayerID enabledIfFailBonus = (m_failCount == 0) ? TagLayerID.UI_Loaded : TagLayerID.UI_NotLoaded;
+        // The fail bonus group is visible only when there are failures.
+        TagLayerID enabledIfFailBonus = (m_failCount > 0) ? TagLayerID.UI_Loaded : TagLayerID.UI_NotLoaded;
 
         SystemUtil.SetLayerRecursively(m_evolAvailableGroup, enabledIfEvolLocked);
         SystemUtil.SetLayerRecursively(m_evolDisabledGroup, enabledIfEvolUnlocked);
