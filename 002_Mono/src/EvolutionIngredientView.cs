@@ -87,10 +87,10 @@ public class EvolutionIngredientView : MonoBehaviour
 		}
 
 		// 이 부분이 있는 이유..	패키지 방식에서 아이템 아이콘 build timeize 로 material assing 시 복잡한 checkin,out 시 material field에 에러가 발생하여  새로 assign 해줌
-		if( bundleLoadSystem.packageMode && icon.renderer && icon.renderer.sharedMaterial)
+		if( bundleLoadSystem.packageMode && icon != null && icon.renderer && icon.renderer.sharedMaterial)
 		{
 			// Finding the shader again by name puts the loaded one back on the material; this runs
-			// after the null log, so a missing icon still reaches icon.renderer here.
+			// after the null log, and a missing icon skips this step.
 			icon.renderer.sharedMaterial.shader = Shader.Find(icon.renderer.sharedMaterial.shader.name);
 		}
 
