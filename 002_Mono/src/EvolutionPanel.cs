@@ -266,8 +266,8 @@ public class EvolutionPanel : BaseSlideCamMenu
 	Dictionary< int, int > m_itemFailCountDict = new Dictionary< int, int >();
 
 	/// <summary>
-	/// Only entries whose status is above 1 are recorded. The status value itself is the key, and
-	/// GetEvolutionFailCount looks entries up by item guid.
+	/// Only entries whose status is above 1 are recorded. The base item's code (baseItem, as the
+	/// server sends it) is the key, and GetEvolutionFailCount looks entries up by item code.
 	/// </summary>
 	void SetupEvolutionFailCountDict( ref EvolutionListData data )
 	{
@@ -280,15 +280,15 @@ public class EvolutionPanel : BaseSlideCamMenu
 			if ( statusIndex <= 1 )
 				continue;
 
-			m_itemFailCountDict[ statusIndex ] = data.evolve[ i ].baseEvolFail;
+			m_itemFailCountDict[ data.evolve[ i ].baseItem ] = data.evolve[ i ].baseEvolFail;
 		}
 	}
 
-	int GetEvolutionFailCount( int guid )
+	int GetEvolutionFailCount( int itemCode )
 	{
 		// Items with no recorded entry report zero failures.
 		int failCount = 0;
-		m_itemFailCountDict.TryGetValue( guid, out failCount );
+		m_itemFailCountDict.TryGetValue( itemCode, out failCount );
 		return failCount;
 	}
 
@@ -854,7 +854,7 @@ public class EvolutionPanel : BaseSlideCamMenu
 			m_confirmPopup.Popup(
 				invenData,
 				ScanIngredientItems( invenData.code ),
-				GetEvolutionFailCount( itemGUID ),
+				GetEvolutionFailCount( invenData.code ),
 				stateWhenClicked,
 				has600004 );
 		}
@@ -875,7 +875,7 @@ public class EvolutionPanel : BaseSlideCamMenu
 			ShowIngredients();
 
 			// The chosen item leaves the filtered list so it cannot be picked twice. OnReleaseItem
-			// adds it back at the end of the list.
+			// rebuilds the list, which brings it back.
 			RemoveItemFromFilteredList( invenData.iid );
 
 			UpdateInventory();
@@ -899,9 +899,7 @@ public class EvolutionPanel : BaseSlideCamMenu
 
 			m_evolItemView.MakeEmpty();
 
-			AddItemToFilteredList( invenData );
-
-			UpdateInventory();
+			FilterInvetoryItems();
 
 			SetUIState( State.NoItem );
 		}
@@ -1213,7 +1211,7 @@ public class EvolutionPanel : BaseSlideCamMenu
 			m_confirmPopup.Popup(
 				itemParam,
 				ScanIngredientItems( itemParam.code ),
-				GetEvolutionFailCount( itemParam.iid ),
+				GetEvolutionFailCount( itemParam.code ),
 				m_currentState,
 				false,
 				canUnlock );
