@@ -253,6 +253,7 @@ public class FBSystem : MonoBehaviour {
 	{
 		if (error != null) {
 			DebugUtil.Error (error);
+			m_message = MessageType.None;
 		}
 		else
 		{
@@ -278,7 +279,7 @@ public class FBSystem : MonoBehaviour {
 				break;
 			}
 
-			// Reset only on success. After an error the previous type stays set.
+			// Reset after every reply, on success here and on error above.
 			m_message = MessageType.None;
 		}
 	}
