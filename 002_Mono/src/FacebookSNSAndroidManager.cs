@@ -157,6 +157,8 @@ public class FacebookSNSAndroidManager : FacebookSNSManager
 		if (m_isSessionValid) {
             DebugUtil.Log("FacebookSNSAndroidManager:Connect session valid");
 			m_accessToken = FacebookAndroid.getAccessToken ();
+			m_userInfoParameter ["access_token"] = accessToken;
+			m_friendListParameter ["access_token"] = accessToken;
 		}
 
         DebugUtil.Log("FacebookSNSAndroidManager:Connect 3");
@@ -327,9 +329,14 @@ public class FacebookSNSAndroidManager : FacebookSNSManager
 	// 결과를 받는다.
 	void completionHandler( string error, object result )
 	{
-		// On error nothing is dispatched and m_message keeps its value.
+		// On error m_message keeps its value.
 		if (error != null) {
 			DebugUtil.Error (error);
+			if (m_message == FB_MessageType.UserPicture || m_message == FB_MessageType.FriendPicture) {
+				m_curImgaeRequestInfo = null;
+			} else if (m_message == FB_MessageType.PostFeed || m_message == FB_MessageType.PostImage) {
+				SystemManager.Instance.socialNetworkSystem.ProcMessageSendCompleteCB(999, error);
+			}
 		} else {
 			Hashtable returned = (Hashtable)result;
 			// Dispatch depends on m_message set by the request that is being answered. A second

@@ -59,7 +59,8 @@ public class FacebookSNSManager : BaseSNSManager
     // Download Que..
     protected Queue<FB_Iamge_RequestInfo> m_downloadQue = new Queue<FB_Iamge_RequestInfo>();
     /// <summary>
-    /// Non-null while a picture lookup is in flight. Only the picture response handlers clear it.
+    /// Non-null while a picture lookup is in flight. The picture response handlers and the error
+    /// reply clear it.
     /// </summary>
     protected FB_PhotoRequest_Info m_curImgaeRequestInfo;
 

@@ -445,6 +445,7 @@ public class FacebookSNSiOSManager : FacebookSNSManager
 		if (response.Error != null)
 		{
 			DebugUtil.Error(response.Error, false);
+			m_curImgaeRequestInfo = null;
 			return;
 		}
 		
