@@ -324,6 +324,8 @@ public class FacebookSNSAndroidManager : FacebookSNSManager
 	void reauthorizationFailedEvent( string error )
 	{
 		DebugUtil.Log ("FacebookSNSAndroidManager:reauthorizationFailedEvent: " + error);
+
+		SystemManager.Instance.socialNetworkSystem.ProcMessageSendCompleteCB(999, error);
 	}
 
 	// 결과를 받는다.

@@ -241,6 +241,10 @@ public class FacebookSNSiOSManager : FacebookSNSManager
 
 			SendSNSMessage_Backup();
 		}
+		else
+		{
+			SystemManager.Instance.socialNetworkSystem.ProcMessageSendCompleteCB(999, response.Error);
+		}
 	}
 
 	public void RequestUserPicture(FB_PhotoRequest_Info info)
@@ -494,6 +498,7 @@ public class FacebookSNSiOSManager : FacebookSNSManager
 		if (response.Error != null)
 		{
 			DebugUtil.Warning("OnCheckPublishPermissions_forMessage failed " + response.Error, false);
+			SystemManager.Instance.socialNetworkSystem.ProcMessageSendCompleteCB(999, response.Error);
 			return;
 		}		
 
