@@ -18,7 +18,7 @@ public class FbFriendImgDownLoader : FbImgDownLoader
 
             Texture portraitTexture = renderTarget.material.GetTexture("_MainTex");
 
-            ((FacebookSNSManager)SystemManager.Instance.socialNetworkSystem.snsManager).RequestFriendPicture(m_portraitID, this, (int)portraitTexture.texelSize.x, (int)portraitTexture.texelSize.y);
+            ((FacebookSNSManager)SystemManager.Instance.socialNetworkSystem.snsManager).RequestFriendPicture(m_portraitID, this, portraitTexture.width, portraitTexture.height);
         }
     }
 }
