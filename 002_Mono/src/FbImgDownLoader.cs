@@ -120,6 +120,6 @@ public class FbImgDownLoader : ImgDownLoader
 
         Texture portraitTexture = renderTarget.material.GetTexture("_MainTex");
 
-        ((FacebookSNSManager)SystemManager.Instance.socialNetworkSystem.snsManager).RequestUserPicture(this, (int)portraitTexture.texelSize.x, (int)portraitTexture.texelSize.y);
+        ((FacebookSNSManager)SystemManager.Instance.socialNetworkSystem.snsManager).RequestUserPicture(this, portraitTexture.width, portraitTexture.height);
     }
 }
