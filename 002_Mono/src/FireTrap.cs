@@ -23,7 +23,7 @@ public class FireTrap : BaseTrap {
     }
 
     public override void TrapEnter(Collider other) {
-        // m_Effected is never set back to false here, so only the first entry lights the flames.
+        // m_Effected is cleared on exit, so each fresh entry lights the flames again.
         if (m_Effected == true)
             return;
         SetEnableParticles(true, true);
@@ -58,6 +58,7 @@ public class FireTrap : BaseTrap {
 
     public override void TrapExit(Collider other) {
         TerminateEffect();
+        m_Effected = false;
     }
 
     public override void DoTrapEffect(Collider other) {
