@@ -9,7 +9,7 @@ public class FriendMissionProgress
     private const int c_shuffleIteration = 2;
 
     /// <summary>
-    /// Never cleared, so entries from earlier updates stay in place and later calls add to them.
+    /// Cleared at the start of each update, so it holds only the friends from the latest call.
     /// </summary>
     Dictionary<int, HashSet<int>> m_missionCodeToFriendList = new Dictionary<int, HashSet<int>>(); 
 
@@ -19,6 +19,7 @@ public class FriendMissionProgress
     public void UpdateFromFriendsManager(int listLimitPerMission = -1)
     {
         FriendsManager friendsmgr = SystemManager.Instance.userInfo.charInfoSystem.friendsManager;
+        m_missionCodeToFriendList.Clear();
 
         // 全員
         {
