@@ -110,7 +110,7 @@ public class FuryLizard : MobSummonSkill
             eventConnector.RegistSkillCB(skillInstanceId, this, aniID, enumerator.Current.Value.frame);
         }
 
-        if (string.IsNullOrEmpty(m_damageZonePath))
+        if (string.IsNullOrEmpty(m_attackZonePath))
             return;
 
         GameObject original = null;
