@@ -26,8 +26,6 @@ public class GlobalItemToolTipController : BasePanelController {
 	[SerializeField] SpriteText m_noEvolItemDesc;
 
 
-	SimpleSprite m_curLoadingIcon;
-
 	ItemInfoTbl m_infoTbl;
 
 	ClientItemData m_itemData;
@@ -199,8 +197,9 @@ public class GlobalItemToolTipController : BasePanelController {
 		string iconPath = FileSystemUtil.bigItemIconPath + m_tableData.m_iconDataPath + "_l";
 		LoadIcon(iconPath, m_bigIcon);
 
-		// m_baseItemCode still holds the value SetBaseItemView set for the previous item, so this
-		// may load a stale base icon. SetBaseItemView runs only later, from the text callback.
+		// The base item code is looked up here for the current item, because SetBaseItemView runs
+		// only later, from the text callback.
+		m_baseItemCode = (int)ItemTbl.GetBaseItemFromCode((uint)itemCode);
 		if(m_baseItemCode != 0)
 		{
 			string baseIconPath = ItemTbl.GetItem((uint)m_baseItemCode).m_iconDataPath;
@@ -342,21 +341,14 @@ public class GlobalItemToolTipController : BasePanelController {
 			if (isExistExt == false)
 				resourcePath += ".png";
 
-			// Only one pending icon target is kept. In package mode, two loads in a row (item and
-			// base item) both land on the last sprite.
-			m_curLoadingIcon = iconBase;
-			bundleLoadSys.LoadIconData("Assets/Resources/" + resourcePath, OnIconTextureLoadEnd);
+			// Each load keeps its own target sprite, so two loads in a row (item and base item)
+			// land on their own sprites.
+			bundleLoadSys.LoadIconData("Assets/Resources/" + resourcePath, loaded => iconBase.SetTexture(loaded as Texture2D));
 		}
 		else
 		{
 			fileSys.CoInstanceLoadTexture(resourcePath, LoadBigIconCB, iconBase/* desti texture */, true);
 		}
-	}
-
-	public void OnIconTextureLoadEnd(Object obj)
-	{
-		Texture tex = obj as Texture;
-		m_curLoadingIcon.SetTexture(tex as Texture2D);
 	}
 
 	public void LoadBigIconCB(Texture returnTexture , object loadval )
