@@ -176,6 +176,11 @@ public class IconPackLoader : MonoBehaviour
 			info.m_loadDataCompleatCB(texture);
 			break;
 		case ENUM_DATA_TYPE.material:
+			if(m_materials.ContainsKey(info.m_path))
+			{
+				info.m_loadDataCompleatCB(m_materials[info.m_path]);
+				break;
+			}
 			Material material = bundle.Load(info.m_path, typeof(Material)) as Material;				
 			
 			if(material == null)
@@ -190,14 +195,19 @@ public class IconPackLoader : MonoBehaviour
 			}
 			material.shader = Shader.Find(shaderName);
 			
-			// Unlike the texture case, materials, models and prefabs are not checked again here,
-			// so two overlapping loads of one path make the second Add throw.
+			// As in the texture case, materials, models and prefabs already cached by an
+			// overlapping load are reused above.
 			m_materials.Add(info.m_path, material);
 			m_materialBundles.Add(bundle);
 			
 			info.m_loadDataCompleatCB(material);
 			break;
 		case ENUM_DATA_TYPE.fbx:
+			if(m_fbxs.ContainsKey(info.m_path))
+			{
+				info.m_loadDataCompleatCB(m_fbxs[info.m_path]);
+				break;
+			}
 			GameObject fbx = bundle.Load(info.m_path, typeof(GameObject)) as GameObject;				
 			
 			if(fbx == null)
@@ -211,6 +221,11 @@ public class IconPackLoader : MonoBehaviour
 			info.m_loadDataCompleatCB(fbx);
 			break;
 		case ENUM_DATA_TYPE.prefab:
+			if(m_prefabs.ContainsKey(info.m_path))
+			{
+				info.m_loadDataCompleatCB(m_prefabs[info.m_path]);
+				break;
+			}
 			GameObject prefab = bundle.Load(info.m_path, typeof(GameObject)) as GameObject;				
 			
 			if(prefab == null)
@@ -320,8 +335,8 @@ public class IconPackLoader : MonoBehaviour
 		case ENUM_DATA_TYPE.texture:
 			Texture texture;
 			
-			// The texture is added without checking the cache first, so a second icon sharing this
-			// texture would make the Add below throw.
+			// The texture is added to the cache only when no entry for it exists yet, so icons
+			// sharing this texture reuse one entry.
 			m_textureBundles.Add(bundle);
 			
 			texture = bundle.Load(packInfo.m_texture, typeof(Texture)) as Texture;				
@@ -331,7 +346,10 @@ public class IconPackLoader : MonoBehaviour
 				Debug.LogError("texture = null path = " + packInfo.m_texture);
 			}
 			
-			m_textures.Add(packInfo.m_texture, texture);
+			if(!m_textures.ContainsKey(packInfo.m_texture))
+			{
+				m_textures.Add(packInfo.m_texture, texture);
+			}
 			
 			m_textureList.Add(texture);
 			
@@ -347,6 +365,8 @@ public class IconPackLoader : MonoBehaviour
 			if(material == null)
 			{
 				Debug.LogError("material = null path = " + packInfo.m_material);
+				m_queLoading = false;
+				break;
 			}
 			
 			string shaderName = material.shader.name;
@@ -423,14 +443,16 @@ public class IconPackLoader : MonoBehaviour
 			return;
 		}
 		
-		// A single stored callback; an overlapping request replaces the earlier one, so both
-		// completions call the latest.
-		m_textureLoadCB = cb;
+		// Each request keeps its own callback, stored just before its completion runs.
 		
 		ENUM_DATA_TYPE dataType;
 		string bundleName = GetBundleNameByFilePath(textureName, out dataType);
 		
-		StartCoroutine(_LoadIconResource(bundleName,textureName,null, dataType, OnIconTextureLoadEnd));
+		StartCoroutine(_LoadIconResource(bundleName,textureName,null, dataType, delegate(string name, GameObject go, ENUM_DATA_TYPE type, AssetBundle bundle)
+		{
+			m_textureLoadCB = cb;
+			OnIconTextureLoadEnd(name, go, type, bundle);
+		}));
 	}
 	
 	private void OnIconTextureLoadEnd(string textureName, GameObject go, ENUM_DATA_TYPE dataType, AssetBundle bundle)
@@ -442,8 +464,12 @@ public class IconPackLoader : MonoBehaviour
 			Debug.LogError("texture = null path = " + textureName);
 		}
 		
-		m_textures.Add(textureName, texture);
+		if(!m_textures.ContainsKey(textureName))
+		{
+			m_textures.Add(textureName, texture);
+		}
 		m_textureList.Add(texture);
+		m_textureBundles.Add(bundle);
 		
 		m_textureLoadCB(texture);
 	}
