@@ -76,6 +76,7 @@ public static class ImageEffects
 			// The buffer came from the temporary pool, so it goes back to the pool rather than
 			// being destroyed.
 			RenderTexture.ReleaseTemporary(blurbuffer);
+			Object.DestroyImmediate(blurMaterial);
 			}
 		}
 	}
