@@ -323,9 +323,9 @@ public class InAppPurchaseManager : MonoBehaviour
 		// return keeps its table price.
 		foreach(ItemCode code in s_itemCodeDict.Values)
 		{
-			// ContainsKey throws if a shop code has no pId set for this platform, because the pId
-			// is then null.
-			if(s_pidInfoDict.ContainsKey(code[currentPlatform].pId))
+			// A shop code with no pId set for this platform is skipped, because ContainsKey throws
+			// on a null pId.
+			if(code[currentPlatform].pId != null && s_pidInfoDict.ContainsKey(code[currentPlatform].pId))
 			{
 				InAppPriceInfo info = s_pidInfoDict[code[currentPlatform].pId];
 				code[currentPlatform].price = info.price;
