@@ -61,9 +61,12 @@ public class InstanceResource : MonoBehaviour
 
 						// shaderの差し替え
 						Material mat = (Material) go;
-						string shaderName = mat.shader.name;
-						// Reassigns the shader by name so the platform's compiled shader is used.
-						mat.shader = Shader.Find(shaderName);
+						if (mat != null)
+						{
+							string shaderName = mat.shader.name;
+							// Reassigns the shader by name so the platform's compiled shader is used.
+							mat.shader = Shader.Find(shaderName);
+						}
 						break;
 					
 					case SceneInfoLoader.ResourceType.fbx :
