@@ -105,9 +105,10 @@ public class InventoryItemIconMananger : HeroItemIconManager
 		//착용중인 장비가 아님
 		ItemIcon icon = (ItemIcon)GetSlot(oldIndex).DetachIcon();
 
-		// If the manager refuses removal the icon stays detached and is not destroyed.
+		// If the manager refuses removal the icon is not destroyed and the inventory is refreshed.
 		if (!itemMgr.RemoveItemInven(icon.item_gu_id))
 		{
+			invenCtrler.UpdateInventory();
 			return false;
 		}
 
