@@ -288,7 +288,7 @@ public class ItemShopTooltipController : BaseNetworkPanel
 
                 case 2://ShopCashType.ShopCash_ticket:
                     {
-                        userinfo.ticket = money;
+                        userinfo.ticket -= money;
                         systemMgr.ticketRechargeTimer.StartTimer(false);
                     }
                     break;
