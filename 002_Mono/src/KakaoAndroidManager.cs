@@ -128,7 +128,10 @@ public class KakaoAndroidManager : KakaoManager
 		m_accessToken = string.Empty;
 		m_refreshToken = string.Empty;
 		
-		m_localUser.Clear();
+		if (null != m_localUser)
+		{
+			m_localUser.Clear();
+		}
 		m_appFriends.Clear();
 		m_nomalFriends.Clear();
 		m_localUser = null;
@@ -143,7 +146,10 @@ public class KakaoAndroidManager : KakaoManager
 		m_accessToken = string.Empty;
 		m_refreshToken = string.Empty;
 		
-		m_localUser.Clear();
+		if (null != m_localUser)
+		{
+			m_localUser.Clear();
+		}
 		m_appFriends.Clear();
 		m_nomalFriends.Clear();
 		m_localUser = null;
