@@ -43,6 +43,7 @@ public class Lazer : MonoBehaviour
     private Char_Identity m_ownerIdentity;
     private float m_lastUpdate = 0.0f;
     private LazerGrowEndCB m_growEndCB;
+    private float m_growUpLimit;
 
     // Use this for initialization
     void Start()
@@ -90,11 +91,12 @@ public class Lazer : MonoBehaviour
         RaycastHit hitinfo = new RaycastHit();
         int groundMask = SystemManager.Instance.navAgentMgr.Ground_layerMask;
 
-        // The beam stops at the first ground hit. Because the field itself is overwritten, a later
-        // GrowUp casts no farther than the previous hit.
+        // The beam stops at the first ground hit. Each GrowUp casts again over the full
+        // m_growUpMax.
+        m_growUpLimit = m_growUpMax;
         if (Physics.Raycast(lazerRay, out hitinfo, m_growUpMax, groundMask))
         {
-            m_growUpMax = hitinfo.distance;
+            m_growUpLimit = hitinfo.distance;
         }
         else
         {
@@ -127,7 +129,7 @@ public class Lazer : MonoBehaviour
         UpdateDealing();
 
         Vector3 localScale = transform.localScale;
-        if (localScale.z < m_growUpMax)
+        if (localScale.z < m_growUpLimit)
         {
             localScale.z += m_growUpSize;
             transform.localScale = localScale;
@@ -205,7 +207,7 @@ public class Lazer : MonoBehaviour
         {
             BaseCharInfo userInfo = SystemManager.Instance.userInfo.user;
             intersectCollider = userInfo.actorCollider.GetIntersectCollider();
-            if (collider.bounds.Intersects(intersectCollider.bounds))
+            if (userInfo.alive && intersectCollider != null && collider.bounds.Intersects(intersectCollider.bounds))
             {
                 CombatNotifyInfo info = new CombatNotifyInfo();
                 info.notifyType = CombatNotifyType.OnDamage;
