@@ -92,8 +92,7 @@ public class LazerTurret : MonoBehaviour
 	private float m_pauseStartTime;
 	private float m_pausedTime;
 	/// <summary>
-	/// Only the length of the last pause, not a running total, so a second pause during one damage
-	/// phase replaces the first.
+	/// The total of the pauses during the current damage phase.
 	/// </summary>
 	private float pausedTime
 	{
@@ -420,6 +419,7 @@ public class LazerTurret : MonoBehaviour
 		m_doorRule.OpenDoor();
 		m_doorRule.DoWaveOnOff(true);
 
+		m_pausedTime = 0f;
 		m_dillingStartTime = Time.time;
 		m_state = LazerTurretPhase.Dilling;
 	}
@@ -610,7 +610,7 @@ public class LazerTurret : MonoBehaviour
 		}
 		else
 		{
-			m_pausedTime = Time.time - m_pauseStartTime;
+			m_pausedTime += Time.time - m_pauseStartTime;
 		}
 
 		foreach (DamageArea damageArea in m_damageAreas)
