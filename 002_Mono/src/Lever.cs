@@ -12,6 +12,8 @@ public class Lever : BasicTargetable
 	
 	private bool m_Activate = true;
 	
+	private bool m_Running;
+	
 	public bool onOff
 	{
 		get {return m_onOff;}
@@ -37,8 +39,10 @@ public class Lever : BasicTargetable
 	public void Run(bool onOff)
 	{
 		// Inactive levers ignore Run, and OnAniEnd01 makes the lever inactive after use.
-		if(false == m_Activate)
+		if(false == m_Activate || m_Running)
 			return;
+		
+		m_Running = true;
 		
 		m_onOff = onOff;
 		
@@ -56,6 +60,8 @@ public class Lever : BasicTargetable
 	{
 		if(nParameter != GetInstanceID()) 
 			return;
+		
+		m_Running = false;
 		
 		// A MissionEndScenemaTrigger must be on the same object.
 		MissionEndScenemaTrigger CheckEnd = GetComponent<MissionEndScenemaTrigger>();
