@@ -5,10 +5,13 @@ public class LifeConditionBufEffect : BaseBuffEffect {
                                                 float bufValue, float sizeValue) {
         if (!target.alive) return null;
 
-        LifeConditionBufEffect result = target.GetComponent<LifeConditionBufEffect>();
+        LifeConditionBufEffect result = null;
+        foreach (LifeConditionBufEffect existing in target.GetComponents<LifeConditionBufEffect>()) {
+            if (existing.bufType == type) { result = existing; break; }
+        }
         // An existing effect is reused only when its buff type matches. A different type adds
         // another component.
-        if (result && result.bufType == type) {
+        if (result) {
             result.ResetEffect(bufValue, sizeValue);
         }
         else {
