@@ -36,8 +36,10 @@ public class ListItemBackSelector : MonoBehaviour {
 		{
 			// Normal and selected both start as the first state label until a caller sets them.
 			string defaultState = m_toggleBtn.GetStateLabel(0);
-			m_normalState = defaultState;
-			m_selectState = defaultState;
+			if(m_normalState == null)
+				m_normalState = defaultState;
+			if(m_selectState == null)
+				m_selectState = defaultState;
 			UnSelect();
 			m_init = true;
 		}
