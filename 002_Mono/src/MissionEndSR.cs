@@ -33,7 +33,7 @@ public class MissionEndSR : PacketDef {
         recvCB(result, packet.resultCode);
 
 
-        if (result[0].isPrmtRwd == 1)
+        if (result != null && result.Length > 0 && result[0].isPrmtRwd == 1)
         {
             PlayerPrefs.SetInt("ShowWebView", 1);
         }
