@@ -105,7 +105,7 @@ public class MissionFailController : BaseMissionResultController {
     }
 
     /// <summary>
-    /// The result code is not checked; the first reply entry is applied and the caramel balance is
+    /// On a successful result the first reply entry is applied and the caramel balance is
     /// taken from the server.
     /// </summary>
     public void RecvResurrecPacket(object recvData, int resultCode) {
@@ -113,7 +113,12 @@ public class MissionFailController : BaseMissionResultController {
 
         SystemManager systemMgr = SystemManager.Instance;
         
-        RecvResurrectData[] resStr = (RecvResurrectData[])recvData;
+        if (resultCode != (int)NetMessageError.NoError)
+            return;
+
+        RecvResurrectData[] resStr = recvData as RecvResurrectData[];
+        if (resStr == null || resStr.Length == 0)
+            return;
         RecvResurrectData revivalData = resStr[0];
 
         ProcessResurrect();
