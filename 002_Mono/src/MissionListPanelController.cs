@@ -381,6 +381,7 @@ public class MissionListPanelController : BaseNetworkPanel
         if (resultCode != 0)
         {
             GlobalUIManager.instance.MessageBox.PopupGlobalError(resultCode, true);
+            this.EndQueryState();
             return;
         }
 
@@ -566,9 +567,8 @@ public class MissionListPanelController : BaseNetworkPanel
         // 선택할 미션 번호 설정.
         int missionNum = localInfo.select_stage - 1; // return select mission number. if NOT set number, return -1;
         // The saved stage is 1-based, and unset means 0, which gives -1 here. A stage beyond the
-        // opened count falls back to the first item. A -1 passes this check and is used as an
-        // index.
-        if (missionNum >= openedStageCount)
+        // opened count falls back to the first item. A -1 also falls back to the first item.
+        if (missionNum < 0 || missionNum >= openedStageCount)
         {
             missionNum = 0;
         }
@@ -638,7 +638,7 @@ public class MissionListPanelController : BaseNetworkPanel
         LocalCharacterInfo localInfo = lsm.CurrentCharInfo;
         int missionNum = localInfo.select_exstage - 1; // return select mission number. if NOT set number, return -1;
 
-        if (missionNum >= openedStageCount)
+        if (missionNum < 0 || missionNum >= openedStageCount)
         {
             missionNum = 0;
         }
