@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Mono.Xml;
 using UnityEngine;
 
@@ -42,7 +43,7 @@ namespace Mono.Xml {
 
         /// <summary>
         /// Every numeric tag uses the framework Parse, so an empty or malformed value throws.
-        /// float.Parse follows the current culture, so a decimal comma or point depends on the
+        /// Floats are read in the invariant culture, so the data's decimal point holds on every
         /// device.
         /// </summary>
         public override void OnChars(string s)
@@ -100,22 +101,22 @@ namespace Mono.Xml {
                     m_itemData.m_cooltime = TimeSpan.FromSeconds(seconds);
                     break;
                 case "wea_range":
-                    m_itemData.m_wea_range = float.Parse(s);
+                    m_itemData.m_wea_range = float.Parse(s, CultureInfo.InvariantCulture);
                     break;
                 case "attackspeed":
-                    m_itemData.m_attackspeed = float.Parse(s);
+                    m_itemData.m_attackspeed = float.Parse(s, CultureInfo.InvariantCulture);
                     break;
                 case "attack":
-                    m_itemData.m_attack = float.Parse(s);
+                    m_itemData.m_attack = float.Parse(s, CultureInfo.InvariantCulture);
                     break;
                 case "defense":
-                    m_itemData.m_defense = float.Parse(s);
+                    m_itemData.m_defense = float.Parse(s, CultureInfo.InvariantCulture);
                     break;
                 case "health":
-                    m_itemData.m_health = float.Parse(s);
+                    m_itemData.m_health = float.Parse(s, CultureInfo.InvariantCulture);
                     break;
                 case "mana":
-                    m_itemData.m_mana = float.Parse(s);
+                    m_itemData.m_mana = float.Parse(s, CultureInfo.InvariantCulture);
                     break;
                 case "max_hp":
                     m_itemData.m_max_hp = Int32.Parse(s);
@@ -124,10 +125,10 @@ namespace Mono.Xml {
                     m_itemData.m_max_mp = Int32.Parse(s);
                     break;
                 case "cri_rate":
-                    m_itemData.m_cri_rate = float.Parse(s);
+                    m_itemData.m_cri_rate = float.Parse(s, CultureInfo.InvariantCulture);
                     break;
                 case "cre_dam":
-                    m_itemData.m_cre_dam = float.Parse(s);
+                    m_itemData.m_cre_dam = float.Parse(s, CultureInfo.InvariantCulture);
                     break;
                 case "fill_hp":
                     m_itemData.m_fill_hp = UInt32.Parse(s);
@@ -145,7 +146,7 @@ namespace Mono.Xml {
 					m_itemData.m_evolRate = UInt32.Parse(s);
 					break;
 				case "evolFrndBonus":
-					m_itemData.m_evolRateBonusPerFriend = float.Parse(s);
+					m_itemData.m_evolRateBonusPerFriend = float.Parse(s, CultureInfo.InvariantCulture);
 					break;
 				case "evolCoolTime":
 					m_itemData.m_evolCooltime = uint.Parse(s);
