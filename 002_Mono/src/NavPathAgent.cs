@@ -654,6 +654,7 @@ public class NavPathAgent : IPathAgent
 
     public override void SetTempSpeed(float tempSpeeed, float interval)
 	{
+		ReleaseSpeed(m_backupKey);
 		m_backupTime = Time.time;
 		m_backupInterval = interval;
         m_useBackup = true;
