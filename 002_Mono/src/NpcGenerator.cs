@@ -193,7 +193,7 @@ public class NpcGenerator : MonoBehaviour
 
 	public IEnumerator CreateNpcGroup(NpcLoadParameter loadVar)
 	{
-		if(loadVar.NpcTypeID >= m_NpcTypes.Length)
+		if(loadVar.NpcTypeID >= m_NpcGroupTypes.Length)
 		{
 			DebugUtil.Error("NpcGenerator:CreateNpcGroup Error uTypeID = " + loadVar.NpcTypeID);
 			yield return false;
@@ -311,7 +311,7 @@ public class NpcGenerator : MonoBehaviour
 			info = gameObj.GetComponent<BaseCharInfo>();
 			info.Initialize();
 			while(info.ready == false)
-				;
+				yield return new WaitForEndOfFrame();
 			
 			// 패키지 모드인 경우 Asset Bundle로부터 머테리얼을 Setting. 
 			if(bundleSys.packageMode)
