@@ -349,9 +349,10 @@ public class NpcManager : MonoBehaviour
 		{
 			AddNpcHP_UI( target );
 			int key = CalcSecterNumber(target.transform.position);
-			// The indexer throws if the target stands in a cell that was skipped for not touching
+			// No sector takes the target if it stands in a cell that was skipped for not touching
 			// the ground, or if it stands outside the managed area.
-			if(m_sector[key].CheckInside(target) == false)
+			Sector3D sector;
+			if(m_sector.TryGetValue(key, out sector) == false || sector.CheckInside(target) == false)
 			{
 				DebugUtil.Warning("Something wrong");
 			}
@@ -370,9 +371,13 @@ public class NpcManager : MonoBehaviour
 	public bool Remove(BaseCharInfo charInfo)
 	{
 		// As in Add, the key is taken from the current position, so the character must still be
-		// inside the sector the key names.
+		// inside the sector the key names; a key with no sector is skipped.
 		int key = CalcSecterNumber(charInfo.transform.position);
-		m_sector[key].Remove(charInfo);
+		Sector3D sector;
+		if(m_sector.TryGetValue(key, out sector))
+		{
+			sector.Remove(charInfo);
+		}
 		return true;
 	}
 
