@@ -204,8 +204,8 @@ public class PagedScrollList : MonoBehaviour {
 		if(m_hasPrevButton) {
 			userItemIndex--;
 		}
-		// An index at or beyond the list count gives -1.
-		if(m_hasNextButton && realItemIndex >= m_scrollList.Count) {
+		// The next-page item, the last list item, and any index beyond it give -1.
+		if(m_hasNextButton && realItemIndex >= m_scrollList.Count - 1) {
 			userItemIndex = -1;
 		}
 		return userItemIndex;
