@@ -212,6 +212,9 @@ public class PcInfo : BaseCharInfo
 				case PC_JOB.SWORDMAN:
 					_shoutSoundIndMap = new int[] {2, 2, 3, 3};
 					break;
+				default:
+					_shoutSoundIndMap = new int[] {-1};
+					break;
 			}
 		}
 		
