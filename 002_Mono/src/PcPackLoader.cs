@@ -109,9 +109,15 @@ public class PcPackLoader : MonoBehaviour
 			return;
 		}
 		
+		// A call made while the common load is running only adds its callback to that load.
+		if( m_loadCompleatCB != null )
+		{
+			m_loadCompleatCB += cb;
+			return;
+		}
+		
 		m_loadCompleatCB = cb;
-		// The queue is rebuilt from m_commonData on every call that finds shareDataLoad still
-		// false.
+		// The queue is rebuilt from m_commonData when no common load is running yet.
 		m_loadingQue.Clear();
 		
 		for(int i = 0; i < m_commonData.Length; ++i)
@@ -241,8 +247,7 @@ public class PcPackLoader : MonoBehaviour
 				
 		}
 		
-		// Continues the chain; when the download fails the callback is never called, so the chain
-		// stops there and m_loadCompleatCB never fires.
+		// Continues the chain; a failed download continues it from _LoadCommonData instead.
 		ProcessNextQue();
 	}
 	
@@ -296,8 +301,8 @@ public class PcPackLoader : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Polls the download once per frame until it leaves the loading state; on error it only logs,
-	/// and cb is not called.
+	/// Polls the download once per frame until it leaves the loading state; on error it logs,
+	/// skips cb and moves on to the next queued path.
 	/// </summary>
 	IEnumerator _LoadCommonData(string packagePath, string dataPath, ENUM_DATA_TYPE dataType, LoadPcCommonDataEndCB cb)
 	{
@@ -311,6 +316,7 @@ public class PcPackLoader : MonoBehaviour
 		if( handle.error != null )
 		{
 			DebugUtil.Log( handle.error ,false);
+			ProcessNextQue();
 		}
 		else
 		{
@@ -442,14 +448,16 @@ public class PcPackLoader : MonoBehaviour
 					if( material == null )
 						Debug.LogError("material = null path = " + info.m_path);
 					
-					// material is dereferenced even when Load returned null, so a missing material
-					// throws here.
-					string shaderName = material.shader.name;
-					
-					if( string.IsNullOrEmpty( shaderName ) )
-						shaderName = "AMO/Character/D-Light Specular";
-					
-					material.shader = Shader.Find(shaderName);
+					// The shader is reassigned only when Load returned a material.
+					if( material != null )
+					{
+						string shaderName = material.shader.name;
+						
+						if( string.IsNullOrEmpty( shaderName ) )
+							shaderName = "AMO/Character/D-Light Specular";
+						
+						material.shader = Shader.Find(shaderName);
+					}
 					
 					m_materials.Add(info.m_path, material);
 					m_materialBundles.Add(bundle);
@@ -516,6 +524,11 @@ public class PcPackLoader : MonoBehaviour
 		if( handle.error != null )
 		{
 			DebugUtil.Log( handle.error ,false);
+			// On error the callers waiting on this info get a null result.
+			if( info.m_loadDataCompleatCB != null )
+				info.m_loadDataCompleatCB(null);
+			else
+				info.m_resrouceCBInfo.PumpMessage(null);
 		}
 		else
 		{
@@ -523,9 +536,12 @@ public class PcPackLoader : MonoBehaviour
 				cb( info ,dataType, handle.www.assetBundle);
 		}
 		
-		// On error no callback runs, so any callers waiting on this info are dropped.
-		m_queLoading = false;
-		m_currentLoading = null;
+		// Only the runtime request being downloaded owns the queue-busy flags.
+		if( m_currentLoading == info )
+		{
+			m_queLoading = false;
+			m_currentLoading = null;
+		}
 	}
 	
 	//scene 이 다음것으로 넘어가면 Script 와 Texture 는 Destroy
@@ -805,12 +821,15 @@ public class PcPackLoader : MonoBehaviour
 					if( material == null )
 						Debug.LogError("material = null path = " + info.m_path);
 					
-					string shaderName = material.shader.name;
-					
-					if( string.IsNullOrEmpty( shaderName ) )
-						shaderName = "AMO/Character/D-Light Specular";
+					if( material != null )
+					{
+						string shaderName = material.shader.name;
 						
-					material.shader = Shader.Find(shaderName);
+						if( string.IsNullOrEmpty( shaderName ) )
+							shaderName = "AMO/Character/D-Light Specular";
+							
+						material.shader = Shader.Find(shaderName);
+					}
 					
 					m_materials.Add(info.m_path, material);
 					m_materialBundles.Add(bundle);
@@ -859,7 +878,7 @@ public class PcPackLoader : MonoBehaviour
 				
 		}
 		
-		// The same flags are cleared again by _LoadPcData right after this callback returns.
+		// _LoadPcData leaves the flags alone once this callback has cleared them.
 		m_queLoading = false;
 		m_currentLoading = null;
 	}
