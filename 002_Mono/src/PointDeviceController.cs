@@ -174,9 +174,9 @@ public class PointDeviceController : MonoBehaviour
             {
                 Touch touch = Input.GetTouch(index);
                 m_curPoint[index] = touch.position;
-                // Only a tap count above 2 is reported as doubleInput, and that takes the place of
-                // the phase state.
-                if (touch.tapCount > 2)
+                // As with the mouse, the press of a second or later quick tap is reported as
+                // doubleInput in place of down; its other phases keep their states.
+                if (touch.tapCount >= 2 && touch.phase == TouchPhase.Began)
                 {
                     m_InputState[index] = PointInputType.doubleInput;
                 }
