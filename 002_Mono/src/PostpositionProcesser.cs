@@ -84,6 +84,8 @@ public class PostpositionProcesser
         string subStr = szTarget.Substring(indexOfFind2, indexOfFind - indexOfFind2);
 
         haveJongSung = HaveJongSung2(subStr);
+        if (haveJongSung && iter.Current.Key == "(으로/로)" && EndsWithRieul(subStr))
+          haveJongSung = false;
 
         // The marker is replaced in place. Because the replacement is shorter than the marker,
         // searching again from the same index cannot match the text just inserted.
@@ -120,16 +122,32 @@ public class PostpositionProcesser
   {
     long a = last - HANGUL_UNICODE_DEF.UNICODE_0;
 
-    // Only the digits 0, 3 and 6 count as ending in a final consonant. Every other digit takes the
-    // second form.
+    // Only the digits 0, 1, 3, 6, 7 and 8 count as ending in a final consonant. Every other digit
+    // takes the second form.
     switch(a)
     {
     case 0:
+    case 1:
     case 3:
     case 6:
+    case 7:
+    case 8:
       return true;
     }
 
+    return false;
+  }
+
+  static private bool EndsWithRieul(string wstr)
+  {
+    for (int i = (wstr.Length - 1); i >= 0; --i)
+    {
+      long ch = wstr[i];
+      if (ch >= HANGUL_UNICODE_DEF.HANGUL_UNICODE_START && ch <= HANGUL_UNICODE_DEF.HANGUL_UNICODE_END)
+        return ((ch - HANGUL_UNICODE_DEF.HANGUL_UNICODE_START) % 28L) == 8;
+      if (ch >= HANGUL_UNICODE_DEF.UNICODE_0 && ch <= HANGUL_UNICODE_DEF.UNICODE_9)
+        return ch == '1' || ch == '7' || ch == '8';
+    }
     return false;
   }
 
