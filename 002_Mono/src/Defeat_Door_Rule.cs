@@ -169,8 +169,7 @@ public class Defeat_Door_Rule : Defeat_One_Rule
 
         NpcGenerator generator = mSceneMain.npcMgr.m_Generator;
 
-        // Unpacks the IDs packed in TimerRegistWave; they are kept in fields for LoadCompleteCB,
-        // which reads whatever values are current when the load finishes.
+        // Unpacks the IDs packed in TimerRegistWave.
         m_curmobTypeID = cEvent.m_id / 1000;
         m_curmobid = cEvent.m_id % 1000;
         MobGenXmlElementMobType r = m_mobwaves[m_curwaveID].m_mobtypeList[m_curmobTypeID];
@@ -203,6 +202,7 @@ public class Defeat_Door_Rule : Defeat_One_Rule
         loadInfo.pos = genpos.position + vertical;
         loadInfo.rot = genpos.rotation;
         loadInfo.cbFunc = LoadCompleteCB;
+        loadInfo.boxingObj = m;
         loadInfo.parent = mSceneMain.npcMgr.transform;
         loadInfo.paramID = genNpcParamIdx;
 
@@ -216,7 +216,7 @@ public class Defeat_Door_Rule : Defeat_One_Rule
     public void LoadCompleteCB(GameObject obj, object boxingObj)
     {
         NpcCombatAgent npcAgent = obj.GetComponent<NpcCombatAgent>();
-        MobGenXmlElementMob m = m_mobwaves[m_curwaveID].m_mobtypeList[m_curmobTypeID].m_mobList[m_curmobid];
+        MobGenXmlElementMob m = (MobGenXmlElementMob)boxingObj;
         CombatData cData = new CombatData(SystemManager.Instance.userInfo.user.m_combatAgent, m.m_Aggro);
         npcAgent.CheckInsertTarget(cData);
 

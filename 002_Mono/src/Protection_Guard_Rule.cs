@@ -266,6 +266,7 @@ public class Protection_Guard_Rule : BaseRule
         nlp.pos = genPos.position;
         nlp.rot = genPos.rotation;
         nlp.cbFunc = new AfterCreateCallBack(LoadCompleteCB);
+        nlp.boxingObj = curmob;
         nlp.parent = mainScene.npcMgr.transform;
         nlp.paramID = curIndex;
         npcGenerator.StartCoroutine("CreateNpc", nlp);
@@ -274,9 +275,8 @@ public class Protection_Guard_Rule : BaseRule
     public void LoadCompleteCB(GameObject obj, object boxingObj)
     {
         NpcCombatAgent combatAgent = obj.GetComponent<NpcCombatAgent>();
-        // This reads the mob IDs stored at spawn time. If another spawn event fires before this
-        // load finishes, those IDs will already refer to the newer mob.
-        MobGenXmlElementMob curmob = m_mobwaves[m_curwaveID].m_mobtypeList[m_curmobTypeID].m_mobList[m_curmobid];
+        // The mob data captured at spawn time comes back through the load parameter's boxingObj.
+        MobGenXmlElementMob curmob = (MobGenXmlElementMob)boxingObj;
         int curTargetID = 2;
 
         // A roll below target1 picks 0, below target1 + target2 picks 1, and anything else picks
