@@ -88,7 +88,7 @@ public class RangedNpcCombatAgent : NpcCombatAgent
 		Vector3 realPoint = handle.m_path.corners[handle.m_path.corners.Length-1];	
 		var curState = m_CharInfo.fsmAgent.GetCurState();
 		// The result is ignored if the state changed while the path was being calculated.
-		if( curState.ID == ActorStateID.RANGE_MOB_RUNAWAY )
+		if( curState is RangedMobCombatState )
 		{
 			RangedMobCombatState rangedMobRunaway = curState as RangedMobCombatState;
 			rangedMobRunaway.DoTransitionRunway( realPoint );
