@@ -218,9 +218,9 @@ public class RecommendItemGroup : MonoBehaviour
                     break;
 
                 default:
-                    // The ticket branch assigns the price rather than subtracting it, then
+                    // The ticket branch subtracts the price, then
                     // restarts the recharge timer.
-                    userInfo.ticket = responseData.price;
+                    userInfo.ticket -= responseData.price;
                     SystemManager.Instance.ticketRechargeTimer.StartTimer(false);
                     break;
             }
