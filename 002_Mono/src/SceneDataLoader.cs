@@ -72,8 +72,8 @@ public class SceneDataLoader : MonoBehaviour
 		if (m_sceneInfoLoader.m_dataIndexQue.Count > 0)
 		{
 			Debug.Log("file = "+packagePath);
-			// If a download reports an error, _LoadData stops without calling back, so the chain
-			// halts and the completion callback never fires.
+			// If a download reports an error, _LoadData still calls back, and that package's paths
+			// are skipped by LoadBackGroundData.
 			StartCoroutine(_LoadData(packageIndex, packagePath, LoadSceneData));
 		}
 		else
@@ -105,12 +105,12 @@ public class SceneDataLoader : MonoBehaviour
 			int packageIndex = m_chapterDataListLoader.GetPackageDataNumber(path);
 			if (packageIndex < 0)
 				Debug.Log("index = " + packageIndex);
+			if (!m_sceneDataDict.ContainsKey(packageIndex))
+				continue;
 
 			switch (BaseFileSystemUtil.GetDataTypeByExtension(path))
 			{
 				case ENUM_DATA_TYPE.EDT_TEXTURE:
-					// A path whose package number is negative is still used as the dictionary key,
-					// so the lookup throws when no bundle is stored under it.
 					curTex = m_sceneDataDict[packageIndex].Load(path, typeof(Texture)) as Texture;
 					if (curTex == null)
 						Debug.Log("EDT_TEXTURE: data = "+path+", index = "+packageIndex);
@@ -158,9 +158,8 @@ public class SceneDataLoader : MonoBehaviour
 
 		if (m_npcTexturePathQue.Count == 0)
 		{
-			// No NPC textures means no NPC chain; the caller is told at once and the scene item
-			// load is skipped.
-			m_loadCompleatCB();
+			// No NPC textures means no NPC chain; the scene item load starts at once.
+			m_sceneItemLoader.LoadData(m_curChapterNum, OnSceneItemLoadEnd);
 			return;
 		}
 
@@ -220,9 +219,10 @@ public class SceneDataLoader : MonoBehaviour
 	void OnNpcPackTextureLoaded(AssetBundle bundle, string resourcePath)
 	{
 		// Each bundle is kept until SceneLeave so it can be unloaded there.
-		m_loadedNpcAssetBundles.Add(bundle);
+		if (bundle != null)
+			m_loadedNpcAssetBundles.Add(bundle);
 
-		Texture curTex = bundle.Load(resourcePath, typeof(Texture)) as Texture;
+		Texture curTex = (bundle != null) ? bundle.Load(resourcePath, typeof(Texture)) as Texture : null;
 		if (curTex == null)
 		{
 			DebugUtil.Error("OnNpcPackTextureLoaded: error path = " + resourcePath);
@@ -233,8 +233,8 @@ public class SceneDataLoader : MonoBehaviour
 			{
 				DebugUtil.Error("OnNpcPackTextureLoaded: error key = " + resourcePath);
 			}
-			// A duplicate key is logged but Add still throws, ending the chain.
-			m_npcTextures.Add(resourcePath, curTex);
+			// A duplicate key is logged and the entry is replaced.
+			m_npcTextures[resourcePath] = curTex;
 		}
 
 		//다 받아왔는지 검사한다.
@@ -263,9 +263,10 @@ public class SceneDataLoader : MonoBehaviour
 	/// </summary>
 	void OnNpcPackMaterialLoaded(AssetBundle bundle, string resourcePath)
 	{
-		m_loadedNpcAssetBundles.Add(bundle);
+		if (bundle != null)
+			m_loadedNpcAssetBundles.Add(bundle);
 
-		Material curMat = bundle.Load(resourcePath, typeof(Material)) as Material;
+		Material curMat = (bundle != null) ? bundle.Load(resourcePath, typeof(Material)) as Material : null;
 		if (curMat == null)
 		{
 			DebugUtil.Error("OnNpcPackMaterialLoaded: error path = " + resourcePath);
@@ -290,7 +291,7 @@ public class SceneDataLoader : MonoBehaviour
 			{
 				DebugUtil.Error("OnNpcPackMaterialLoaded: error key = " + resourcePath);
 			}
-			m_npcMaterials.Add(resourcePath, curMat);
+			m_npcMaterials[resourcePath] = curMat;
 			m_npcMaterialLists.Add(curMat);
 		}
 
@@ -318,9 +319,10 @@ public class SceneDataLoader : MonoBehaviour
 	/// </summary>
 	void OnNpcPackFBXLoaded(AssetBundle bundle, string resourcePath)
 	{
-		m_loadedNpcAssetBundles.Add(bundle);
+		if (bundle != null)
+			m_loadedNpcAssetBundles.Add(bundle);
 
-		GameObject curFbx = bundle.Load(resourcePath, typeof(GameObject)) as GameObject;
+		GameObject curFbx = (bundle != null) ? bundle.Load(resourcePath, typeof(GameObject)) as GameObject : null;
 		if (curFbx == null)
 		{
 			DebugUtil.Error("OnNpcPackFBXLoaded: error path = " + resourcePath);
@@ -331,7 +333,7 @@ public class SceneDataLoader : MonoBehaviour
 			{
 				DebugUtil.Error("OnNpcPackFBXLoaded: error key = " + resourcePath);
 			}
-			m_npcFbxs.Add(resourcePath, curFbx);
+			m_npcFbxs[resourcePath] = curFbx;
 		}
 
 		if (m_npcFbxPathQue.Count != 0)
@@ -367,8 +369,8 @@ public class SceneDataLoader : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shared download coroutine for character bundles; on error it logs and returns without
-	/// calling back, which stops the chain.
+	/// Shared download coroutine for character bundles; on error it logs and calls back with a
+	/// null bundle, so the chain skips that asset.
 	/// </summary>
 	IEnumerator _LoadChar(string packagePath, string resourcePath, LoadNpcDataEndCB cb)
 	{
@@ -383,6 +385,8 @@ public class SceneDataLoader : MonoBehaviour
         if (www.error != null)
         {
             DebugUtil.Log(www.error);
+            if (cb != null)
+                cb(null, resourcePath);
             yield break;
         }
 
@@ -406,6 +410,8 @@ public class SceneDataLoader : MonoBehaviour
         if (www.error != null)
         {
             DebugUtil.Log(www.error);
+            if (cb != null)
+                cb();
             yield break;
         }
         // Package Data 저장.

@@ -167,7 +167,7 @@ public static partial class PlayerBoot
 		GameObject props = Placed(main.gameObject, "Props", Vector3.zero);
 		props.AddComponent<PlatformDependentStaticBatching>();
 		GameObject torches = Placed(main.gameObject, "Torches", Vector3.zero);
-		bool packed = name != "06_Arena" && name != "07_BossEvent";	// the trees and the banner: the scene item pack's, which the arena and the boss event (no NPCs in their scene info) don't load
+		bool packed = name != "06_Arena" && name != "07_BossEvent";	// the trees and the banner, the scene item pack's: the arena and the boss event hold none
 		for (int i = 0; i < 4; i++)
 		{
 			if (packed) Prop(Placed(props, "Tree" + i, new Vector3(i * 14f - 5f, 0f, 8f))).SetActive(true);
