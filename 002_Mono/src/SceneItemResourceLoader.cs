@@ -111,8 +111,8 @@ public class SceneItemResourceLoader : UnityEngine.MonoBehaviour
 	}
 
 	/// <summary>
-	/// Polls once per frame until the download leaves the Loading state. On error it only logs, so
-	/// m_loadCompleatCB never fires.
+	/// Polls once per frame until the download leaves the Loading state. On error it logs and
+	/// fires m_loadCompleatCB with the tables left empty.
 	/// </summary>
 	private System.Collections.IEnumerator _LoadItemData(string packagePath)
 	{
@@ -125,6 +125,7 @@ public class SceneItemResourceLoader : UnityEngine.MonoBehaviour
 		if (downLoader.error != null)
 		{
 			DebugUtil.Log(downLoader.error, false);
+			this.m_loadCompleatCB();
 		}
 		else
 		{
