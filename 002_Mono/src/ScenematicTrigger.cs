@@ -172,6 +172,7 @@ public class ScenemaActorControllInfo
     /// </summary>
     public void PrepareTalk()
     {
+        m_curIndex = 0;
         m_oldAniID = actor.actorCtrler.aniStateController.curstate;
     }
 
