@@ -36,8 +36,8 @@ public class SearchFriendInfoController : BaseFriendInfoPanel
 		m_doNotDeactive = true;
 		UIPanelManager.instance.BringIn(m_mainPanel.transform.parent.name);
 		
-		// An empty profile is passed in place of the given one.
-		SetupData(friend, new FriendProfile(), skills);
+		// The given profile is passed through to the view.
+		SetupData(friend, profile, skills);
 		
 		// The close button is rewired each time so it always calls this instance's OnCloseBtn.
 		m_closeBtn.scriptWithMethodToInvoke = this;
@@ -56,7 +56,7 @@ public class SearchFriendInfoController : BaseFriendInfoPanel
 		m_doNotDeactive = true;
 		UIPanelManager.instance.BringIn(m_mainPanel.transform.parent.name);
 		
-		SetupData(friend, new FriendProfile(), skills);
+		SetupData(friend, profile, skills);
 		
 		m_closeBtn.scriptWithMethodToInvoke = this;
 		m_closeBtn.methodToInvoke = "OnCloseBtn";
