@@ -6,7 +6,9 @@ public class ShareMeshSync : BaseMeshSync {
 		var fbxName = m_resourceName;
 		var targetFilter = GetComponent<MeshFilter>();
 		// Takes the model from shared data instead of the pc pack.
-		var fbx = GameObject.Instantiate(loader.shareDataLoader.GetFbx(fbxName)) as GameObject;
+		var source = loader.shareDataLoader.GetFbx(fbxName);
+		if (source == null) return;
+		var fbx = GameObject.Instantiate(source) as GameObject;
 		var filter = fbx.GetComponent<MeshFilter>();
 		targetFilter.sharedMesh = filter.sharedMesh;
 		GameObject.Destroy(fbx);
