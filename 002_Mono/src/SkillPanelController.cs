@@ -148,7 +148,7 @@ public class SkillPanelController : BaseNetworkPanel
 						GameObject buyButtonOfFirstRow = m_skillList.GetItem(0).transform.Find("BuyButtonC").gameObject;
 						inputBlocker.BlockAllOtherArea(buyButtonOfFirstRow, InputBlockerArrowDirection.UpLeft, true);
 
-						m_skillList.ScrollToItem(4, 0.4f);
+						m_skillList.ScrollToItem(0, 0.4f);
 						// Scrolling stays locked until the tutorial purchase is confirmed in
 						// OnResultPopupConfirmed.
 						m_skillList.scrollLock = true;
