@@ -257,7 +257,8 @@ public class SteamPsychoJump : TargetEffectedSkill
 
         ownerChar.actorCtrler.aniStateController.aniHandler.PauseAniAll(false);
         // m_traceTarget can be null here when no target was found at skill start.
-        ownerChar.transform.LookAt(m_traceTarget.transform);
+        if (m_traceTarget != null)
+            ownerChar.transform.LookAt(m_traceTarget.transform);
         m_traceTarget = null;
         m_curPhase = SteamPsychoJumpPhase.Down;
     }
