@@ -19,6 +19,7 @@ public class SteamedNpcInfo : NpcInfo {
 		
 		base.ChangeBaseModel(i);
 		
+		if (m_baseModelEffects != null)
 		foreach (GameObject e in m_baseModelEffects)
 		{
 			GameObject.Destroy(e);
