@@ -96,7 +96,8 @@ public class Stun : BaseGameEffect {
         }
 
         if (m_charInfo != SystemManager.Instance.userInfo.user) {
-            m_charInfo.fsmAgent.enabled = true;
+            if (m_charInfo.fsmAgent)
+                m_charInfo.fsmAgent.enabled = true;
         }
         else {
             // Re-enables player control right away, even if the timed disable from Init has not
