@@ -11,7 +11,7 @@ public class TempViewCamCtrler : MonoBehaviour
 	[SerializeField] QuarterViewCamCtrler	m_quaterViewCtrler = null;	// 시작할 때 null 상태
 	[SerializeField] GameObject[]			m_tempDeactives = null;
 
-	private Queue<Rect>						m_quePixelRect = new Queue<Rect>();
+	private Stack<Rect>						m_pixelRectStack = new Stack<Rect>();
 	
 
 public	void			SetPixelRect(Rect rt)
@@ -28,13 +28,12 @@ public	void			SetTempView( Vector3 screenTranslate, Vector3 pivotPoint, float pi
 
 	if( useNewView)
 	{
-		// The previous viewport is queued so ReleaseTempView can restore it; the UI panel is
+		// The previous viewport is stacked so ReleaseTempView can restore it; the UI panel is
 		// hidden and restored only with a viewport change.
-		m_quePixelRect.Enqueue(camera.pixelRect);
+		m_pixelRectStack.Push(camera.pixelRect);
 		SetPixelRect( newView );
+		SystemManager.Instance.sceneMain.GameUIMgr.SetInvisiblePanelForMenu(false, this);
 	}
-	
-	SystemManager.Instance.sceneMain.GameUIMgr.SetInvisiblePanelForMenu(false, this);
 	
 	// Prepends a screen-space translation to the projection; ReleaseTempView resets the projection
 	// to undo it.
@@ -43,9 +42,9 @@ public	void			SetTempView( Vector3 screenTranslate, Vector3 pivotPoint, float pi
 
 public	void			ReleaseTempView()
 {
-	if( m_quePixelRect.Count > 0 )
+	if( m_pixelRectStack.Count > 0 )
 	{
-		Rect oldPixelRect = m_quePixelRect.Dequeue();
+		Rect oldPixelRect = m_pixelRectStack.Pop();
 		SetPixelRect(oldPixelRect);
 		SystemManager.Instance.sceneMain.GameUIMgr.SetInvisiblePanelForMenu(true, this);
 	}	
