@@ -34,7 +34,7 @@ public class TreasureBoxInfoController : BasePanelController
     {
         string desc = result.desc;
         // The first line of the description becomes the title and the rest the body. With no
-        // newline, the body keeps its previous text.
+        // newline, the body is left empty.
         string[] descArray = desc.Split(new char[] { '\n' }, 2);
         
         m_itemName.Text = result.name;
@@ -43,6 +43,10 @@ public class TreasureBoxInfoController : BasePanelController
         if (descArray.Length >= 2)
         {
             m_description.Text = descArray[1];
+        }
+        else
+        {
+            m_description.Text = "";
         }
     }
 
