@@ -163,6 +163,7 @@ public class TreasureBoxMenuView : MonoBehaviour
 		m_boxCount = count;
 
 		//이름은 풀어서 + 색깔입히기 해야해서 좀 그렇다.
+		if (m_textBaker == null) { m_textBaker = new ItemTextBaker(); }
 		m_textBaker.simpleMode = true;
 		m_textBaker.RequestText_Code(m_boxCode, OnTextBakeComplete);
 		m_boxName.Color = boxData.nameColor;
@@ -245,7 +246,7 @@ public class TreasureBoxMenuView : MonoBehaviour
 		ui_stringTbl table = DefaultDBAccessor.Instance.UIStringTable;
 		m_timeLeftFmt = table.GetPreloadedRow(4501).text;
 		
-		m_textBaker = new ItemTextBaker();
+		if (m_textBaker == null) { m_textBaker = new ItemTextBaker(); }
 		
 		//자동 갱신
 		m_afterAwake = true;
