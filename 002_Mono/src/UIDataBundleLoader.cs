@@ -102,6 +102,10 @@ public class UIDataBundleLoader : MonoBehaviour {
 		// the empty-line check below skips.
 		string[] lineArray = textAsset.text.Split (CRLF.ToCharArray ());
 		
+		m_shareUI_textureList.Clear();
+		m_shareUI_materialList.Clear();
+		m_shareUI_prefabList.Clear();
+		
 		string keySearch = "key:";
 		foreach (string line in lineArray) {
 			if (string.IsNullOrEmpty (line)) {
@@ -118,8 +122,8 @@ public class UIDataBundleLoader : MonoBehaviour {
 			var type = BaseFileSystemUtil.GetDataTypeByExtension (line);
 			switch (type) {
 			case ENUM_DATA_TYPE.TEXTURE:
-				// The shared lists are never cleared, so a second call would add the same entries
-				// again.
+				// The shared lists are cleared above, so a second call does not add the same
+				// entries again.
 				m_shareUI_textureList.Add (line);
 				break;
 			case ENUM_DATA_TYPE.MATERIAL:
@@ -185,7 +189,7 @@ public class UIDataBundleLoader : MonoBehaviour {
 		string CRLF = "\r\n";
 		string[] lineArray = textAsset.text.Split (CRLF.ToCharArray ());
 		
-		// Only the scene lists are cleared here; the shared lists build up over time.
+		// Only the scene lists are cleared here; the shared lists are cleared in LoadShareUI_Info.
 		m_sceneUI_textureList.Clear();
 		m_sceneUI_materialList.Clear();
 		m_sceneUI_prefabList.Clear();
