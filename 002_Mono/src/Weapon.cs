@@ -291,6 +291,9 @@ public class Weapon : ItemBase {
 		if(CheckValidEffectJob(owner.Job) == false)
 			return;
 		
+		if(m_weaponSwoodEffects == null)
+			return;
+		
 		// i must be a valid slot that was filled by AttachWeaponEffect.
 		m_weaponSwoodEffects[i].PlayEffect();
 	}
