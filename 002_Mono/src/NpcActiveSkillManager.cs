@@ -25,7 +25,8 @@ public class NpcActiveSkillManager : ActiveSkillManager {
     override protected BaseSkill LoadSkill(BaseCharInfo ownerChar, int index, string skillPath)
     {
         BaseSkill output = base.LoadSkill(ownerChar, index, skillPath);
-        output.transform.parent = ownerChar.transform;
+        if (output != null)
+            output.transform.parent = ownerChar.transform;
         return output;
     }
 
