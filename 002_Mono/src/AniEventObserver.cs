@@ -42,7 +42,7 @@ public class AniEventObserver : Observer
 
     private void OnFootStep()
     {
-        StepWalkedActorController actorCtrler = (StepWalkedActorController)m_CharInfo.actorCtrler;
+        StepWalkedActorController actorCtrler = m_CharInfo.actorCtrler as StepWalkedActorController;
         if(actorCtrler)
         {
             actorCtrler.OnFootStep();
