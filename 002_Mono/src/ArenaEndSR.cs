@@ -41,8 +41,9 @@ public class ArenaEndSR : PacketDef
 		if (packet.resultCode != (int)ResultCode.SUCCESS)
 			DebugUtil.Warning("ArenaEndSR result code : " + packet.resultCode);
 
-		// Assumes the data holds at least one entry; an empty array throws here.
-		RecvArenaEnd data = m_midetorJSON.MappingToObject<RecvArenaEnd[]>(packet.data)[0];
+		// Uses the first entry when the data holds one.
+		RecvArenaEnd[] list = m_midetorJSON.MappingToObject<RecvArenaEnd[]>(packet.data);
+		RecvArenaEnd data = (list != null && list.Length > 0) ? list[0] : default(RecvArenaEnd);
 		recvCB(data, packet.resultCode);
 	}
 }
