@@ -43,9 +43,8 @@ public class EvolutionUnlockSR : PacketDef
 	protected override void Receive(RecvDataDefault packet, RecvCallBack recvCB)
 	{
 		RecvEvolUnlock[] recvData = this.m_midetorJSON.MappingToObject<RecvEvolUnlock[]>(packet.data);
-		// A null mapping gives a default object so the callback always gets an instance. An empty
-		// non-null array would throw on [0].
-		if(recvData != null)
+		// A null or empty mapping gives a default object so the callback always gets an instance.
+		if(recvData != null && recvData.Length > 0)
 		{
 			recvCB(recvData[0], packet.resultCode);
 		}
