@@ -98,17 +98,14 @@ public class MissionDescriptionController : MonoBehaviour
 				              (m_ruleMgr.rule as Protection_Escort_Rule).escortHP
 				              );
 			break;
-		// Six arguments in the order HP/max for targets one, two and three.
+		// The current HP of the three targets, one argument each.
 		case MissionType.Guard:
 			Protection_Guard_Rule ruleGuard = (m_ruleMgr.rule as Protection_Guard_Rule);
 			text =
 				string.Format(m_descText,
 				              ruleGuard.GetProtectedActorHP((int)GUARDED_MONSTER_INDEX.TARGET_ONE),
-				              ruleGuard.GetProtectedActorMaxHP((int)GUARDED_MONSTER_INDEX.TARGET_ONE),
 				              ruleGuard.GetProtectedActorHP((int)GUARDED_MONSTER_INDEX.TARGET_TWO),
-				              ruleGuard.GetProtectedActorMaxHP((int)GUARDED_MONSTER_INDEX.TARGET_TWO),
-				              ruleGuard.GetProtectedActorHP((int)GUARDED_MONSTER_INDEX.TARGET_THREE),
-				              ruleGuard.GetProtectedActorMaxHP((int)GUARDED_MONSTER_INDEX.TARGET_THREE)
+				              ruleGuard.GetProtectedActorHP((int)GUARDED_MONSTER_INDEX.TARGET_THREE)
 				              );
 			break;
 		default:
@@ -152,7 +149,7 @@ public class MissionDescriptionController : MonoBehaviour
 				              (m_ruleMgr.rule as Protection_Escort_Rule).escortHP
 				              );
 			break;
-		// Unlike the first pass, only the current HP of the three targets is passed here.
+		// As in the first pass, the current HP of the three targets, one argument each.
 		case MissionType.Guard:
 			Protection_Guard_Rule ruleGuard = (m_ruleMgr.rule as Protection_Guard_Rule);
 			text =
