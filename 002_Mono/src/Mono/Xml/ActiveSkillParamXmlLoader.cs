@@ -164,19 +164,19 @@ namespace Mono.Xml
                     break;
 
                 case "dam_param_01":
-                    m_parsedData.dmgParam1 = float.Parse(s);
+                    m_parsedData.dmgParam1 = float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
                     break;
 
                 case "dam_param_02":
-                    m_parsedData.dmgParam2 = float.Parse(s);
+                    m_parsedData.dmgParam2 = float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
                     break;
 
                 case "mp_param_01":
-                    m_parsedData.mpParam1 = float.Parse(s);
+                    m_parsedData.mpParam1 = float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
                     break;
 
                 case "mp_param_02":
-                    m_parsedData.mpParam2 = float.Parse(s);
+                    m_parsedData.mpParam2 = float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
                     break;
             }
         }

@@ -124,7 +124,7 @@ namespace Mono.Xml
                         if (string.IsNullOrEmpty(valueString))
                             continue;
 
-                        rateValue = float.Parse(valueString);
+                        rateValue = float.Parse(valueString, System.Globalization.CultureInfo.InvariantCulture);
                         // Dictionary.Add throws if the same letter appears twice in one Mob
                         // element.
                         m_typeMobInfo.m_MobTypeRates.Add((char)Alpha_a, rateValue);
@@ -181,9 +181,9 @@ namespace Mono.Xml
                     // TimeValue and PositionValue are shared by Mob and PC, so the ancestor stack
                     // decides which object receives them.
                     if (ContainTag("Mob"))
-                        m_typeMobInfo.m_TimeValue = float.Parse(s);
+                        m_typeMobInfo.m_TimeValue = float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
                     else if (ContainTag("PC"))
-                        m_typePcInfo.m_TimeValue = float.Parse(s);
+                        m_typePcInfo.m_TimeValue = float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
                     break;
 
                 case "PositionValue":
@@ -194,7 +194,7 @@ namespace Mono.Xml
                     break;
 
                 case "AddTime":
-                    m_typePcInfo.m_AddTime = float.Parse(s);
+                    m_typePcInfo.m_AddTime = float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
                     break;
 
                 case "RangeSkillRateValue":

@@ -40,7 +40,7 @@ namespace Mono.Xml
                 case "Wave":
                     m_wave = new MobGenXmlElementWave();
                     m_wave.m_id = int.Parse(attr.GetValue("ID"));
-                    m_wave.m_startTime = float.Parse(attr.GetValue("Start"));
+                    m_wave.m_startTime = float.Parse(attr.GetValue("Start"), System.Globalization.CultureInfo.InvariantCulture);
                     break;
                 case "MobType":
                     m_mobType = new MobGenXmlElementMobType();
@@ -57,15 +57,15 @@ namespace Mono.Xml
                 case "Time":
                     // Time, Position, Target and Aggro write into the current Mob, so they must
                     // sit inside a Mob element.
-                    m_mobGen.m_genTime = float.Parse(attr.GetValue("Value"));
+                    m_mobGen.m_genTime = float.Parse(attr.GetValue("Value"), System.Globalization.CultureInfo.InvariantCulture);
                     break;
                 case "Position":
                     m_mobGen.m_position = int.Parse(attr.GetValue("Value"));
                     break;
                 case "Target":
-                    m_mobGen.m_target1 = float.Parse(attr.GetValue("Tree1"));
-                    m_mobGen.m_target2 = float.Parse(attr.GetValue("Tree2"));
-                    m_mobGen.m_target3 = float.Parse(attr.GetValue("Tree3"));
+                    m_mobGen.m_target1 = float.Parse(attr.GetValue("Tree1"), System.Globalization.CultureInfo.InvariantCulture);
+                    m_mobGen.m_target2 = float.Parse(attr.GetValue("Tree2"), System.Globalization.CultureInfo.InvariantCulture);
+                    m_mobGen.m_target3 = float.Parse(attr.GetValue("Tree3"), System.Globalization.CultureInfo.InvariantCulture);
                     break;
                 case "Aggro":
                     m_mobGen.m_Aggro = int.Parse(attr.GetValue("Value"));

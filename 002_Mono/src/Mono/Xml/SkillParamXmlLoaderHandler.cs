@@ -90,7 +90,7 @@ public class SkillParamXmlLoaderHandler : BaseXmlHandler
 		{
 		// Each "data" element adds one level's value, so the Nth data child is level N-1.
 		case "data":
-			m_parsedData.AddValue(float.Parse(s));
+			m_parsedData.AddValue(float.Parse(s, System.Globalization.CultureInfo.InvariantCulture));
 			break;
 		}
 	}

@@ -125,16 +125,16 @@ namespace Mono.Xml
                     }
 
                 case "attackmin":
-                    m_paramData.m_attackmin = float.Parse(s);
+                    m_paramData.m_attackmin = float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
                     break;
 
                 case "attackmax":
-                    m_paramData.m_attackmax = float.Parse(s);
+                    m_paramData.m_attackmax = float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
                     break;
 
                 case "defense":
                     // Note that the XML tag is spelled defense while the field is m_deffense.
-                    m_paramData.m_deffense = float.Parse(s);
+                    m_paramData.m_deffense = float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
                     break;
 
                 case "maxhp":
@@ -146,7 +146,7 @@ namespace Mono.Xml
                     break;
 
                 case "aspeed":
-                    m_paramData.m_aspeed = float.Parse(s);
+                    m_paramData.m_aspeed = float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
                     break;
 
                 case "xp":
