@@ -17,7 +17,9 @@ public class BaseMeshSync : MonoBehaviour {
 		var loader = SystemManager.Instance.bundleLoadSystem;
 		var fbxName = m_resourceName;
 		var targetFilter = GetComponent<MeshFilter>();
-		var fbx = GameObject.Instantiate(loader.pcPackLoader.GetFbx(fbxName)) as GameObject;
+		var source = loader.pcPackLoader.GetFbx(fbxName);
+		if (source == null) return;
+		var fbx = GameObject.Instantiate(source) as GameObject;
 		var filter = fbx.GetComponent<MeshFilter>();
 		targetFilter.sharedMesh = filter.sharedMesh;
 		GameObject.Destroy(fbx);

@@ -5,7 +5,9 @@ public class CharMeshSync : BaseMeshSync {
 		var loader = SystemManager.Instance.bundleLoadSystem;
 		var fbxName = m_resourceName;
 		var targetRenderer = GetComponentInChildren<SkinnedMeshRenderer>();
-		var fbx = GameObject.Instantiate(loader.pcPackLoader.GetFbx(fbxName)) as GameObject;
+		var source = loader.pcPackLoader.GetFbx(fbxName);
+		if (source == null) return;
+		var fbx = GameObject.Instantiate(source) as GameObject;
 		var renderer = fbx.GetComponentInChildren<SkinnedMeshRenderer>();
 		targetRenderer.sharedMesh = renderer.sharedMesh;
 		GameObject.Destroy(fbx);

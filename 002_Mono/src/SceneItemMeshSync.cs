@@ -7,7 +7,9 @@ public class SceneItemMeshSync : BaseMeshSync {
 		var targetFilter = GetComponent<MeshFilter>();
 		// Same instantiate-read-destroy pattern as the base, but takes the model from the scene
 		// item loader.
-		var fbx = GameObject.Instantiate(loader.sceneDataLoader.sceneItemLoader.GetFbx(fbxName)) as GameObject;
+		var source = loader.sceneDataLoader.sceneItemLoader.GetFbx(fbxName);
+		if (source == null) return;
+		var fbx = GameObject.Instantiate(source) as GameObject;
 		var filter = fbx.GetComponent<MeshFilter>();
 		targetFilter.sharedMesh = filter.sharedMesh;
 		GameObject.Destroy(fbx);

@@ -4,7 +4,9 @@ public class SceneItemSkinnedMeshSync : BaseMeshSync {
 	protected override void Sync() {
 		var loader = SystemManager.Instance.bundleLoadSystem;
 		var fbxName = m_resourceName;
-		var fbx = GameObject.Instantiate(loader.sceneDataLoader.sceneItemLoader.GetFbx(fbxName)) as GameObject;
+		var source = loader.sceneDataLoader.sceneItemLoader.GetFbx(fbxName);
+		if (source == null) return;
+		var fbx = GameObject.Instantiate(source) as GameObject;
 		// The source mesh may sit on a child of the model, while the target must be on this
 		// object.
 		var newSkin = fbx.GetComponentInChildren<SkinnedMeshRenderer>();
