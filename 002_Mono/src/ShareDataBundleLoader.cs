@@ -15,7 +15,7 @@ public class ShareDataBundleLoader : UnityEngine.MonoBehaviour
 	public void LoadShareData(ShareDataBundleLoader.ShareDataLoadCompleatCB cb)
 	{
 		// Once loaded, the callback runs at once. A second call made while the first load is still
-		// running is not caught here: it replaces the callback and appends the names again.
+		// running is not caught here: it replaces the callback and reads the names again.
 		if (this.shareDataLoad)
 		{
 			cb();
@@ -29,6 +29,11 @@ public class ShareDataBundleLoader : UnityEngine.MonoBehaviour
 
 	private void LoadShareDataInfo()
 	{
+		this.m_texNames.Clear();
+		this.m_matNames.Clear();
+		this.m_fbxNames.Clear();
+		this.m_soundNames.Clear();
+		this.m_textNames.Clear();
 		string separator = "\r\n";
 		string[] array = this.m_textAsset.text.Split(separator.ToCharArray());
 		SCENE_BUNDLE_INFO_PHASE phase = SCENE_BUNDLE_INFO_PHASE.READY;
