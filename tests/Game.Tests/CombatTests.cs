@@ -462,22 +462,30 @@ public class CombatTests
 	}
 
 	// The highland (BossRush 10008) cleared by play: its rama, then its gunner, each beaten with the attack button; the gunner waits where the player sees it
-	// from the rama's fight; the clear panel follows.
+	// from the rama's fight; the clear panel follows; nothing throws (the gunner runs, its footsteps on a plain controller).
 	[Fact]
 	public void TheHighlandIsClearedByBeatingItsRamaAndItsGunner()
 	{
 		Dungeon("cmb-highland", "라마 고원", 40);
-		foreach (string name in new[] { "Mob_Rama", "Mob_Gunner" })
+		System.IO.TextWriter err = System.Console.Error;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.Console.SetError(log);
+		try
 		{
-			NpcInfo boss = Boss(name);
-			Assert.Contains(name + "(Clone)  ", Device.Screen());
-			for (int i = 0; i < 100 && boss.alive; i++) { Walk(SystemManager.Instance.userInfo.user, boss.transform.position, 1.8f); Device.Press("UIManager/RightButton"); EngineLoop.Run(10); }
-			Assert.False(boss.alive);
+			foreach (string name in new[] { "Mob_Rama", "Mob_Gunner" })
+			{
+				NpcInfo boss = Boss(name);
+				Assert.Contains(name + "(Clone)  ", Device.Screen());
+				for (int i = 0; i < 100 && boss.alive; i++) { Walk(SystemManager.Instance.userInfo.user, boss.transform.position, 1.8f); Device.Press("UIManager/RightButton"); EngineLoop.Run(10); }
+				Assert.False(boss.alive);
+			}
 		}
+		finally { System.Console.SetError(err); }
+		Assert.DoesNotContain("Exception", log.ToString());		// the gunner's run (a plain controller) steps without a throw
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "MissionClear"; }, 600));
 	}
 
-	// The psycho shoots from afar; the mine's thief, who twists (a stun), throws his bombs, each tumbling on its tracer.
+	// The psycho shoots from afar; the mine's thief, who twists (a stun), throws his bombs, each tumbling on its tracer, then bursting (its explosion clip).
 	[Fact]
 	public void TheThievesTwistAndThrowBombsAndThePsychoShoots()
 	{
@@ -486,6 +494,7 @@ public class CombatTests
 		NpcInfo thief = Boss("Mob_Thief");
 		Assert.Equal(new[] { typeof(ThiefWheelwind), typeof(ThiefTwister), typeof(Thiefbombs) }, new[] { 0, 1, 2 }.Select(i => thief.reactor.activeSkilManager.FindSkill(i).GetType()));
 		HitUntil(thief, () => Object.FindObjectsOfType<ThiefbombTracer>().Length > 0);
+		Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<DynamiteExplosion>().Any(d => d.GetComponentInChildren<Animation>().IsPlaying("explosion")), 300));	// a bomb lands, then bursts with its explosion clip
 	}
 
 	// The forest lord rushes through the PC, laying poison along his way.

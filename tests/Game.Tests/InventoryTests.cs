@@ -133,6 +133,7 @@ public class InventoryTests
 	{
 		UserInfoSystem user = TownTests.InTown("inven-expand", "Expa");
 		GameServer.Account me = ItemSession.Server(s => s.AccountByUid("inven-expand"));
+		Quaternion facing = user.user.transform.rotation;						// the hero's facing before the bag
 		InventoryCtrler inven = TownTests.Open<InventoryCtrler>("InvenQuickBtn", "InventoryPanel");
 		System.Func<string> locks = () => string.Concat(System.Linq.Enumerable.Distinct(System.Linq.Enumerable.Select(System.Text.RegularExpressions.Regex.Matches(Device.Screen(), @"m_invenLocks(\d)[/ ]"), m => m.Groups[1].Value)));
 		Assert.Equal("34", locks());											// the locks the screen lists: only the locked rows', past the bag's first three
@@ -152,6 +153,8 @@ public class InventoryTests
 		Assert.Equal((24, 0, 0), ItemSession.Server(s => (me.InvenMax, me.Leaf, me.Caramel)));
 		TownTests.Press(inven, "CloseBtn");
 		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel.name != "InventoryPanel", 60));
+		Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.characterSceneMain.quarterViewCamCtrler.enabled, 300));	// the closing slide over
+		Assert.Equal(facing, user.user.transform.rotation);						// the hero turned back as he stood
 	}
 
 	// The hero view beside the worn items: the sword put on shows its bonus by the stats (attack +10, speed +1).

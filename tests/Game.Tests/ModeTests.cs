@@ -111,6 +111,20 @@ public class ModeTests
 		MissionTests.Won(ItemSession.Server(s => s.AccountByUid("mode-door")), 202);
 	}
 
+	// The PC left to the door mission's waves falls between drillings: the fail panel's pause keeps the wave timer off (no wave behind it), the resurrect's resume too.
+	[Fact]
+	public void DoorMissionsFailPanelPausesItsWavesAsTheyWere()
+	{
+		FromList("mode-door-fall", 202);
+		Defeat_Door_Rule rule = Object.FindObjectOfType<Defeat_Door_Rule>();
+		GameTimer waves = rule.GetComponent<GameTimer>();
+		Assert.True(EngineLoop.RunUntil(() => UIPanelManager.instance.CurrentPanel != null && UIPanelManager.instance.CurrentPanel.name == "MissionFailPanel", 6000));
+		Assert.Equal((MissionState.Pause, false), (rule.missionState, waves.IsRunning));
+		Player.Press("UIManager/MissionFailPanel/MissionFailController/m_resurrectBtn");
+		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return SystemManager.Instance.userInfo.user.alive && rule.missionState == MissionState.Running; }, 300));
+		Assert.False(waves.IsRunning);
+	}
+
 	// The town's boss rush list merges the server's list into the table's dungeons; a dungeon's enter, with Mina helping, starts its boss event (level 07_BossEvent);
 	// a minion beaten goes back to its dropship, alive again, to drop later.
 	[Fact]

@@ -182,6 +182,7 @@ public class TutorialTests
 		TownTests.Npc(MENU_TYPE.SkillList);
 		Step("5-SkillLearn");
 		EngineLoop.Run(2);
+		Assert.Equal(0f, Field<UIScrollList>(Object.FindObjectOfType<SkillPanelController>(), "m_skillList").ScrollPosition);	// the framed first row in view: the list at its top
 		Player.Press(Object.FindObjectOfType<SkillPanelController>().GetComponentInChildren<SkillListItem>().transform.Find("BuyButtonC"));
 		Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(1); return GlobalUIManager.instance.MessageBox.isShown; }, 300));
 		TownTests.Press(GlobalUIManager.instance.MessageBox, "m_btns0");
