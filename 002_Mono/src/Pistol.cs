@@ -1,130 +1,82 @@
 using UnityEngine;
-using System.Collections.Generic;
 
-
-public class EnemyGun : Pistol
+public class Pistol : Weapon
 {
-    [SerializeField] 
-    string m_spawnTransformPath = string.Empty;//발사체 생성 위치
-    HashSet<BaseCombatAgent> findList_targetOne = new HashSet<BaseCombatAgent>();
+    public GameObject   bulletPrefab;
+    public Transform spawnPoint;
+    
 
-    /// <summary>
-    /// The candidates are the local player and, if present, the friend character. The owner's
-    /// current target is added to targetList only when it is not one of those.
-    /// </summary>
-    public override void GetTargetOne(Char_Identity callerIdentity, HashSet<BaseCombatAgent> targetList)
+    public float frequency = 10.0f;
+    public float coneAngle = 1.5f;
+	public float damagePerSecond = 20.0f;
+	public float forcePerSecond = 20.0f;
+
+    public bool firing = false;    
+    public GameObject   muzzleFlashFront;   
+	[SerializeField]
+	PreCalcRaycast raycast;
+	[SerializeField]
+	Transform rayTrans;
+	[SerializeField]
+	protected MuzzleFlash m_muzzleFlash;
+
+	[SerializeField]
+	internal float spawnHeight = 0;
+	public float hitSoundVolume = 0.5f;
+
+	public override void InitWeapon(BaseCharInfo owner)
+	{
+		base.InitWeapon(owner);
+
+		Animation aniHandle = owner.actorCtrler.aniStateController.aniHandler.aniHandle;
+		CalcSpawnHeight(aniHandle.transform, owner.transform);
+		
+	}
+	public virtual void CalcSpawnHeight(Transform aniTransform, Transform ownerTransform)
+	{
+		string[] bone_string = Find_char_bone_names.Bone_String;
+		
+		// Entry 8 of the bone name list is used as the right-arm bone. The Find result is used
+		// without a check.
+		Transform Rarm = aniTransform.Find(bone_string[8]);
+		
+		
+		// The height is stored relative to the owner's feet at init time.
+		spawnHeight = Rarm.position.y - ownerTransform.position.y;
+	}
+
+    public override void Fire(BaseCombatAgent caller)
     {
-        findList_targetOne.Clear();		
+        GameObject go;
+        BaseBullet shot;
 
-		UserInfoSystem us = SystemManager.Instance.userInfo;
+		// offset.y is overwritten, and then only the horizontal part is used.
+		Vector3 offset = GetSpawnPosition() - caller.transform.position;
+		offset.y = caller.transform.position.y;
+		Vector3 horizontalOffset = offset;
+		horizontalOffset.y =  0;
+		float distance = horizontalOffset.magnitude;
+		Ray ray = new Ray(caller.transform.position, caller.transform.forward);
+		// The bullet starts on the caller's forward line, at the same flat distance as the spawn
+		// point, and at the spawn point's height. This keeps the shot aligned with the facing.
+		Vector3 sPos = ray.GetPoint(distance);
+		sPos.y = GetSpawnPosition().y;
 
-        findList_targetOne.Add(us.user.m_combatAgent);
+		go = (GameObject)Instantiate(bulletPrefab, sPos, caller.transform.rotation);
+		shot = go.GetComponent<BaseBullet>();
+		// Bullets are parented under the effect manager, so they do not follow the shooter as it
+		// moves.
+		go.transform.parent = EffectManager.Instance.transform;
+		shot.Shot(caller);
+		MuzzleFlashFire();
+	}
 
-        if(us.charInfoSystem.friendsManager.friendPcInfo != null)
-            findList_targetOne.Add(us.charInfoSystem.friendsManager.friendPcInfo.m_combatAgent);
-
-        if (owner.m_combatAgent.target != null)
-        {
-            if (!findList_targetOne.Contains(owner.m_combatAgent.target))
-                targetList.Add(owner.m_combatAgent.target);
-        }
-
-        // minDist is read only after nearestTarget has been set, so its starting value of 0 never
-        // wins a comparison.
-        float curDist = 0.0f;
-        float minDist = 0.0f;
-        BaseCombatAgent nearestTarget = null;
-
-        BaseCharInfo charInfo = null;
-
-        // startIntersect is called once before the loop, before any Intersect call.
-        m_damageBound.startIntersect();
-
-        foreach (BaseCombatAgent target in findList_targetOne)
-        {
-            charInfo = target.m_CharInfo;
-            if (!charInfo.alive)
-                continue;
-
-            if (!owner.CanAttackable(charInfo.charIdentity))
-                continue;
-
-            // A candidate counts only if it is alive, attackable by the owner and inside the
-            // damage bound. Among those, the smallest curDist wins, and on a tie the earlier one
-            // stays.
-            if (m_damageBound.Intersect(charInfo, out curDist))
-            {
-                if (nearestTarget == null || curDist < minDist)
-                {
-                    nearestTarget = target;
-                    minDist = curDist;
-                }
-            }
-        }
-
-        if (nearestTarget != null)
-            targetList.Add(nearestTarget);
-
-        // Also cleared to null when nothing qualifies, so the gun stops looking at an old target.
-        m_lookTarget = nearestTarget;
-    }
-
-    public override void CalcSpawnHeight(Transform aniTransform, Transform ownerTransform)
-    {
-		Transform findTransform;
-        // With no configured path, the spawn point comes from the shared bone table instead.
-        if (string.IsNullOrEmpty(m_spawnTransformPath))
-        {
-            //DuckHunt 1-7monster gun, spawnFirePos을 monster 머리위치 몸쪽에서 내보내기 위함.
-            string bone = Find_char_bone_names.Bone_String[8];
-            findTransform = aniTransform.Find(bone);
-        }
-        else
-            findTransform = aniTransform.Find(m_spawnTransformPath);
-
-        // Stores only the vertical offset of the spawn point above the owner. A Find that returns
-        // null would throw here.
-        spawnHeight = findTransform.position.y - ownerTransform.position.y;
-    }
-}
-
-
-public class EnemyGunExt : EnemyGun
-{
-    float m_initTime = 0;
-    Material m_weaponMat = null;
-    float m_matSetDelay = 1.0f;
-    [SerializeField]
-    string m_weaponMatName = "MuzzleFlash_001-01 - Default";
-
-    /// <summary>
-    /// Starts the delay before the muzzle material is applied.
-    /// </summary>
-    protected override void ProcessEnable()
-    {
-        base.ProcessEnable();
-        m_initTime = Time.realtimeSinceStartup;
-    }
-
-    void Update()
-    {
-        if(!enabled)
-        return;
-
-        // Only in package mode. The loaded material is retried every frame once 1 second has
-        // passed, until it is found, and m_initTime set to 0 then stops the retries.
-        if (SystemManager.Instance.bundleLoadSystem.packageMode == true && m_modelRenderer && m_initTime != 0)
-        {
-            float dTime = Time.realtimeSinceStartup - m_initTime;
-            if (dTime > m_matSetDelay)
-            {
-                SystemManager.Instance.bundleSceneManager.GetLoadedMaterial(m_weaponMatName, ref m_weaponMat);
-                if (m_weaponMat != null)
-                {
-                    m_modelRenderer.sharedMaterial = m_weaponMat;
-                    m_initTime = 0;
-                }
-            }
-        }
-    }
+	protected virtual Vector3 GetSpawnPosition()
+	{
+		return spawnPoint.position;
+	}
+	protected virtual void MuzzleFlashFire ()
+	{
+		m_muzzleFlash.Fire();
+	}
 }
