@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-// Job 9: arena — the town's arena list (ranking), its start (enemy PC, ticket), the fight's end, rewards, tickets.
+// Arena — the town's arena list (ranking), its start (enemy PC, ticket), the fight's end, rewards, tickets.
 public class ArenaTests
 {
 	// A character in town (level 5 unless given), the arena list the town's arena button opens (the player's row, then the friends'), its Start: the fight's

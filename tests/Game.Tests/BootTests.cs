@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 1: the start's boot objects set the system up; the intro shows its logo and moves on to login.
+// The start's boot objects set the system up; the intro shows its logo and moves on to login.
 public class BootTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 4: characters — name input, create, list, select (town join), delete.
+// Characters — name input, create, list, select (town join), delete.
 public class CharacterTests
 {
 	static T Field<T>(object target, string name)

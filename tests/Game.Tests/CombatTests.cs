@@ -3,7 +3,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 7: combat — a mission fought by touches (joystick, attack button, a skill, the friend, mobs that hit back); each job's own skills learned and used; the mobs' skills, the burn's ticks; the helper's and the enemy PC's own skills.
+// Combat — a mission fought by touches (joystick, attack button, a skill, the friend, mobs that hit back); each job's own skills learned and used; the mobs' skills, the burn's ticks; the helper's and the enemy PC's own skills.
 public class CombatTests
 {
 	// The joystick dragged from the lower left of the screen toward a place, a stretch at a time, until the PC stands that near it.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 23: data tables: sqlite tables copied from their CSV, XML tables parsed into the loaders' objects.
+// Data tables: sqlite tables copied from their CSV, XML tables parsed into the loaders' objects.
 public class DataTableTests
 {
 	static bool Loaded(SystemManager m)

@@ -2,7 +2,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Job 22: story dialogue and cinematics: a dialogue sequence loaded from its XML, shown line by line by the story panel as a state of the tutorial
+// Story dialogue and cinematics: a dialogue sequence loaded from its XML, shown line by line by the story panel as a state of the tutorial
 // starts it; the camera's slide as a menu opens and closes.
 public class DialogueTests
 {

@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Job 3: download and load game data — from the start in package mode (as shipped): the download prompt, the packs from the packs' host, the bundles opened through their loaders, an icon read from its pack.
+// Download and load game data — from the start in package mode (as shipped): the download prompt, the packs from the packs' host, the bundles opened through their loaders, an icon read from its pack.
 public class DownloadTests
 {
 	const string Prompt = "GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_btns";

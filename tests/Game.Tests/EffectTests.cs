@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 25: effects and camera — the quarter-view camera's place computed from the main PC, a game effect's life on a mob hit.
+// Effects and camera — the quarter-view camera's place computed from the main PC, a game effect's life on a mob hit.
 public class EffectTests
 {
 	// A new character's first mission level, started from the town's mission list; its main PC comes from CharFactory.

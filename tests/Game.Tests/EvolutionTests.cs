@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 12: evolution, with friends' help — the evolution panel's list (EvolutionPanel), start, ask a Kakao friend, a caramel helper, finish for caramel.
+// Evolution, with friends' help — the evolution panel's list (EvolutionPanel), start, ask a Kakao friend, a caramel helper, finish for caramel.
 public class EvolutionTests
 {
 	internal const string Ingredients = "m_pageManager/IngredientsPage/", Waiting = "m_pageManager/WaitingPage/";	// the panel's pages: an item on the anvil, its evolution under way

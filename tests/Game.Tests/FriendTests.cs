@@ -3,7 +3,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 16: friends — list, search, add / delete, detail and profile, bonus, invitations, random list, Kakao friends.
+// Friends — list, search, add / delete, detail and profile, bonus, invitations, random list, Kakao friends.
 public class FriendTests
 {
 	static FriendsManager Friends { get { return SystemManager.Instance.userInfo.charInfoSystem.friendsManager; } }

@@ -2,7 +2,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 10: inventory — items, equip / unequip, sell, lock, expand, tooltips.
+// Inventory — items, equip / unequip, sell, lock, expand, tooltips.
 public class InventoryTests
 {
 	// Taps the bag's icon of the item, then the tooltip's button.

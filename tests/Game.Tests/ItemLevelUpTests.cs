@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 11: item level-up — an enchant through the inventory tooltip and ItemLvUpCtrler, for the price its table gives, and a purse too short.
+// Item level-up — an enchant through the inventory tooltip and ItemLvUpCtrler, for the price its table gives, and a purse too short.
 public class ItemLevelUpTests
 {
 	[Fact]

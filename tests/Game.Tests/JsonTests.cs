@@ -1,7 +1,7 @@
 using midetorJson;
 using Xunit;
 
-// Job 24: the JSON mapping library (midetorJSON over LitJson) and the Kakao reply parser (the Kakao sign-in's reply, mapped, is in LoginTests).
+// The JSON mapping library (midetorJSON over LitJson) and the Kakao reply parser (the Kakao sign-in's reply, mapped, is in LoginTests).
 public class JsonTests
 {
 	// The library's own calls: a request to JSON and back; a friend list reply into its two lists; a reply that does not map is null.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 2: log in — agreement, logo touch, login select, guest and developer sign-in at the game server, Kakao sign-in kept across launches, Facebook sign-in.
+// Log in — agreement, logo touch, login select, guest and developer sign-in at the game server, Kakao sign-in kept across launches, Facebook sign-in.
 public class LoginTests
 {
 	const string Agreement = "UIManager/AgreementPanel/AgreementPanelController/", Select = "UIManager/LoginSelectPanel/LoginSelectPanel/";

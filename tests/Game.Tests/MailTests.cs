@@ -3,7 +3,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 17: mail — the mailbox opened by a tap on the town's mail notice: its list, receive an item / a ticket, delete.
+// Mail — the mailbox opened by a tap on the town's mail notice: its list, receive an item / a ticket, delete.
 public class MailTests
 {
 	// In town, the mail notice tapped: the mailbox's rows, each a mail the server holds.

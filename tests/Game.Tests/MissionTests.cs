@@ -3,7 +3,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 6: mission — started from the town's mission list with a helper; each ordinary mission's rule won by play (defeat every monster, collect, defeat one
+// Mission — started from the town's mission list with a helper; each ordinary mission's rule won by play (defeat every monster, collect, defeat one
 // with its end cutscene, defeat a kind, escort, search a region past a cutscene; the rescue's win is CombatTests'), a rescue lost by its own rule, its fail panel's buttons.
 public class MissionTests
 {

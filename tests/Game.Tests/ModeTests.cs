@@ -4,7 +4,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 8: other modes — each entered from its town menu (the mission list's guard, door and infinite dungeon stages, the boss rush list's dungeon) and played
+// Other modes — each entered from its town menu (the mission list's guard, door and infinite dungeon stages, the boss rush list's dungeon) and played
 // by the joystick and attack button, the expedition (search) of a cleared stage.
 public class ModeTests
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 2 (issue 5, network): a request through PacketDef → WWW → the game server's stand-in → Receive (every panel's, the guest login's first), and the connect-failed branch.
+// Network: a request through PacketDef → WWW → the game server's stand-in → Receive (every panel's, the guest login's first), and the connect-failed branch.
 public class NetworkTests
 {
 	// The character create's request with the server down: its connect-failed answer reaches the create panel, which shows the no-connection popup; nothing is made.

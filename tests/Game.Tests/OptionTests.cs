@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 20: options and language — the profile message saved at the server (user settings), unsubscribe, language select.
+// Options and language — the profile message saved at the server (user settings), unsubscribe, language select.
 public class OptionTests
 {
 	[Fact]

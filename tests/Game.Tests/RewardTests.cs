@@ -3,7 +3,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 18: rewards and events — daily event table and visits, review reward, Kakao message reward.
+// Rewards and events — daily event table and visits, review reward, Kakao message reward.
 public class RewardTests
 {
 	// The login's Where answer fills the daily reward table. A new account's first login is day 1 of its visits: its reward shows at character select

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 14: shops — item shop (through its panel and tooltip), the arena's recommended items, cash shop and charging (store purchase; the billing stand-in answers unpaid).
+// Shops — item shop (through its panel and tooltip), the arena's recommended items, cash shop and charging (store purchase; the billing stand-in answers unpaid).
 public class ShopTests
 {
 	const string Notice = "GlobalUIManager(Clone)/MessageControllerPanel/MessageController/m_btns0";

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 13: skills — the skill NPC's panel (SkillPanelController) lists the skills and learns one by its leaf button.
+// Skills — the skill NPC's panel (SkillPanelController) lists the skills and learns one by its leaf button.
 public class SkillTests
 {
 	// A level 3 character whose active skill the server holds at level 3: the skill NPC's panel learns the passive one for its leaf and keeps the active one's buy locked (it is at its limit).

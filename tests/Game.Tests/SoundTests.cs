@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 26: sound — the scene's BGM fades in through SoundManager, or plays silent when off; a character's sounds reach a playing AudioSource.
+// Sound — the scene's BGM fades in through SoundManager, or plays silent when off; a character's sounds reach a playing AudioSource.
 public class SoundTests
 {
 	// The scene's sound object, as the start reaches it: the intro's logos over, 01_LogoAndLogin loaded with its SoundManager.

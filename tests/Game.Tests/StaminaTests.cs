@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 21: stamina, tickets and server time — starts short of stamina or tickets show their charge prompts; the recharge timers, synced to the server's last checks on its clock, give them back.
+// Stamina, tickets and server time — starts short of stamina or tickets show their charge prompts; the recharge timers, synced to the server's last checks on its clock, give them back.
 public class StaminaTests
 {
 	// A character with 4 stamina and no ticket, each counted by the server 10 s before its next recharge (spending them takes six missions and five fights),

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 5: town — join (the selected character's town data), change town for caramel, once.
+// Town — join (the selected character's town data), change town for caramel, once.
 public class TownTests
 {
 	// The start as far as the town: a first character, the tutorial prompt skipped, the town's main PC ready.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 15: treasure boxes — the town menu (bag and notice through TreasureBoxMenuController), open (with a key), wing open for caramel.
+// Treasure boxes — the town menu (bag and notice through TreasureBoxMenuController), open (with a key), wing open for caramel.
 public class TreasureTests
 {
 	// A tap on the box view's open button, until what the opening shows (the result panel, or the key charge prompt); the menu's answer.

@@ -4,7 +4,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Job 19: tutorial: sequences and bubble texts from their XML, input blocking, status to the server: the tutorial level, the first town states, then each
+// Tutorial: sequences and bubble texts from their XML, input blocking, status to the server: the tutorial level, the first town states, then each
 // town stage from the state its earlier play left (equip, friend missions, skill learn, expedition, item level-up, evolution to the end state).
 public class TutorialTests
 {
