@@ -743,17 +743,17 @@ public class ItemManager
 		return true;
 	}
 
-	public	bool	IsLevelMax(int item_gu_id)
+	public	bool	IsBelowLevelMax(int item_gu_id)
 	{
 		ClientItemData data	= GetItemFromGUID(item_gu_id);
 		if(data == null)
 		{
 			return false;
 		}
-		return IsLevelMax(data);
+		return IsBelowLevelMax(data);
 	}
 
-	private	bool	IsLevelMax(ClientItemData item)
+	private	bool	IsBelowLevelMax(ClientItemData item)
 	{
 		// Returns false once levelup_count has reached m_itemLvMax, and true below it.
 		if(item.levelup_count >= m_itemLvMax)

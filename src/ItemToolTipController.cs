@@ -708,7 +708,7 @@ public class ItemToolTipController : BaseNetworkPanel, ITextLoadable
     {
         if (Locked) return;
 
-        if (m_itemMgr.CanLevelUp(m_itemData.iid) == false || m_itemMgr.IsLevelMax(m_itemData.iid) == false)
+        if (m_itemMgr.CanLevelUp(m_itemData.iid) == false || m_itemMgr.IsBelowLevelMax(m_itemData.iid) == false)
         {
             DebugUtil.Log("can't Level Up ");
             return;
