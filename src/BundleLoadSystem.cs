@@ -810,7 +810,7 @@ public class BundleLoadSystem : MonoBehaviour
     }
     IEnumerator OnBundleDownload_co( WWW d )
     {
-        if ( d != null ) {
+        if ( d != null && d.error == null ) {
             yield return StartCoroutine( WriteBundle( d.bytes ) );
             d.Dispose();
         }
@@ -824,7 +824,7 @@ public class BundleLoadSystem : MonoBehaviour
     }
     IEnumerator OnBundleDownloadLast_co( WWW d )
     {
-        if ( d != null ) {
+        if ( d != null && d.error == null ) {
             yield return StartCoroutine( WriteBundle( d.bytes ) );
             d.Dispose();
         }

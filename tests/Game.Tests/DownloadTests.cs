@@ -163,4 +163,19 @@ public class DownloadTests
 			Assert.Equal(long.Parse(file.Split(':')[0]), new FileInfo(BundleLoadSystem.bundleRoot + file.Split(':')[1]).Length);
 	}
 
+	// A download while the packs' host is down: every pack is tried and counted, and no failed answer is written as a bundle file.
+	[Fact]
+	public void AFailedDownloadWritesNoBundleFile()
+	{
+		Prompted();
+		GameServer.LocalGameServer.EnsureStarted().Stop();
+		try
+		{
+			Assert.Null(Device.Press(Prompt + "0"));
+			Assert.True(EngineLoop.RunUntil(() => GlobalUIManager.instance.DownloadProgress.fileDownloaded == 6, 3000));
+		}
+		finally { GameServer.LocalGameServer.EnsureStarted(); }
+		Assert.Empty(Directory.GetFiles(BundleLoadSystem.bundleRoot, "*", SearchOption.AllDirectories));
+	}
+
 }
