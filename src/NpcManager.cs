@@ -378,6 +378,7 @@ public class NpcManager : MonoBehaviour
 		{
 			sector.Remove(charInfo);
 		}
+		m_targetList.Remove(charInfo);
 		return true;
 	}
 
