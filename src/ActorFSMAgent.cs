@@ -81,7 +81,7 @@ public class ActorFSMAgent : MonoBehaviour
 
 		ActionMoveState actionMoveState = new ActionMoveState(this);
 		actionMoveState.AddTransition(ActorTransition.GoMoveState,		ActorStateID.MoveState);
-		actionMoveState.AddTransition(ActorTransition.GoIdleState,		ActorStateID.CombatState);
+		actionMoveState.AddTransition(ActorTransition.GoIdleState,		ActorStateID.IdleState);
 		actionMoveState.AddTransition(ActorTransition.GoCombatState,	ActorStateID.CombatState);
 		actionMoveState.AddTransition(ActorTransition.GoMoveSkillState,	ActorStateID.MoveSkillState);
 		actionMoveState.AddTransition(ActorTransition.GoDeadState,		ActorStateID.Dead);
