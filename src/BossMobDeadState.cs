@@ -7,6 +7,13 @@ public class BossMobDeadState : DeadState
 
 	public BossMobDeadState( ActorFSMAgent ownerAgent ) : base( ownerAgent ){}
 
+	// A respawned boss that dies again swaps its model again.
+	public override void DoBeforeEntering( ActorTransition trans )
+	{
+		base.DoBeforeEntering( trans );
+		m_modelChagged		= false;
+	}
+
 	/// <summary>
 	/// 状態処理を実行する
 	/// </summary>
