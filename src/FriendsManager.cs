@@ -739,9 +739,9 @@ public class FriendsManager
             ((NpcFSMAgent)(m_friendPcInfo.fsmAgent)).insideSkillPercent = 100;
             ((NpcFSMAgent)(m_friendPcInfo.fsmAgent)).outsideSkillPercent = 100;
         }
-        // Uses m_selectFriend directly. When only the cIdx was set, GetSelectedFriend returned a
-        // dictionary friend, and this field is null here.
-        Friend rData = m_selectFriend;
+        // The same friend CheckAndLoadSelectedFriend found: m_selectFriend, or the dictionary
+        // friend when only the cIdx was set.
+        Friend rData = GetSelectedFriend();
         m_friendPcInfo.name = rData.nick;
         m_friendPcInfo.charName = rData.nick;
         m_friendPcInfo.Level = rData.level;
