@@ -98,6 +98,7 @@ public class TreasureBoxMenuController : BaseNetworkPanel, IItemToolTipCaller
 		}
 		else
 		{
+			m_actionAfterUpdate = ActionAfterUpdate.Popup;
 			ReadyForBoxInfoRequest();
 		}		
 	}
