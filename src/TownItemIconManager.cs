@@ -144,7 +144,7 @@ public class TownItemIconManager : ItemIconManager
 	protected void Resort(UIIcon lastIcon, int oldIndex)
 	{
 		UIIcon shiftingIcon = null;	//자리를 옮겨야 하는 아이콘
-		int emptySlot = 0;
+		int emptySlot = SlotCount - 1;	// freed by the shift when no slot after oldIndex is empty
 
 		int maxIndex = SlotCount;
 
