@@ -436,7 +436,7 @@ public class PcPackLoader : MonoBehaviour
 					if( texture == null )
 						Debug.LogError("texture = null path = " + info.m_path);
 						
-					m_textures.Add(info.m_path, texture);
+					m_textures[info.m_path] = texture;
 					m_textureBundles.Add(bundle);
 				
 					info.m_loadDataCompleatCB(texture);
@@ -459,7 +459,7 @@ public class PcPackLoader : MonoBehaviour
 						material.shader = Shader.Find(shaderName);
 					}
 					
-					m_materials.Add(info.m_path, material);
+					m_materials[info.m_path] = material;
 					m_materialBundles.Add(bundle);
 				
 					info.m_loadDataCompleatCB(material);
@@ -471,7 +471,7 @@ public class PcPackLoader : MonoBehaviour
 					if( fbx == null )
 						Debug.LogError("fbx = null path = " + info.m_path);
 					
-					m_fbxs.Add(info.m_path, fbx);
+					m_fbxs[info.m_path] = fbx;
 					m_fbxBundles.Add(bundle);
 				
 					info.m_loadDataCompleatCB(fbx);
@@ -498,7 +498,7 @@ public class PcPackLoader : MonoBehaviour
 					}
 				}
 				
-				m_prefabs.Add(info.m_path, prefab);
+				m_prefabs[info.m_path] = prefab;
 				m_PrefabBundles.Add(bundle);
 				
 				info.m_loadDataCompleatCB(prefab);
