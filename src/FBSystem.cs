@@ -430,6 +430,7 @@ public class FBSystem : MonoBehaviour {
 
 		
 		m_message = MessageType.FriendPicture;
+		m_imgLoaderQue.Enqueue( new FB_PhotoRequest_Info { reqID = fbID } );
 
 		string query = fbID + "/picture";
 
@@ -439,8 +440,8 @@ public class FBSystem : MonoBehaviour {
 	void OnResponseFriendPicture( Hashtable table ) {
 		var data = (Hashtable)table ["data"];
 
-		// The URL goes to the id at the head of the queue, in FIFO order, not to the id passed to
-		// RequestFriendPicture. With an empty queue the URL is discarded.
+		// The URL goes to the id at the head of the queue, in the order RequestFriendPicture queued
+		// them. With an empty queue the URL is discarded.
 		if (m_imgLoaderQue.Count > 0) {
 			var req = m_imgLoaderQue.Dequeue ();
 			 
