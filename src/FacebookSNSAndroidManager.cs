@@ -256,7 +256,7 @@ public class FacebookSNSAndroidManager : FacebookSNSManager
 	{
 		DebugUtil.Log( "FacebookSNSAndroidManager:dialogCompletedEvent: " + url );
 
-        // 0 is reported as success. Dialog failures report 999 with the error text.
+        // 0 is reported as success. Dialog failures report -999 with the error text.
         SystemManager.Instance.socialNetworkSystem.ProcMessageSendCompleteCB(0, string.Empty);
     }
 
@@ -265,7 +265,7 @@ public class FacebookSNSAndroidManager : FacebookSNSManager
 	{
 		DebugUtil.Log( "FacebookSNSAndroidManager:dialogFailedEvent: " + error );
 
-        SystemManager.Instance.socialNetworkSystem.ProcMessageSendCompleteCB(999, error);
+        SystemManager.Instance.socialNetworkSystem.ProcMessageSendCompleteCB(-999, error);
     }
 
 	// facebokDialogCompleted
@@ -325,7 +325,7 @@ public class FacebookSNSAndroidManager : FacebookSNSManager
 	{
 		DebugUtil.Log ("FacebookSNSAndroidManager:reauthorizationFailedEvent: " + error);
 
-		SystemManager.Instance.socialNetworkSystem.ProcMessageSendCompleteCB(999, error);
+		SystemManager.Instance.socialNetworkSystem.ProcMessageSendCompleteCB(-999, error);
 	}
 
 	// 결과를 받는다.
@@ -337,7 +337,7 @@ public class FacebookSNSAndroidManager : FacebookSNSManager
 			if (m_message == FB_MessageType.UserPicture || m_message == FB_MessageType.FriendPicture) {
 				m_curImgaeRequestInfo = null;
 			} else if (m_message == FB_MessageType.PostFeed || m_message == FB_MessageType.PostImage) {
-				SystemManager.Instance.socialNetworkSystem.ProcMessageSendCompleteCB(999, error);
+				SystemManager.Instance.socialNetworkSystem.ProcMessageSendCompleteCB(-999, error);
 			}
 		} else {
 			Hashtable returned = (Hashtable)result;

@@ -243,7 +243,7 @@ public class FacebookSNSiOSManager : FacebookSNSManager
 		}
 		else
 		{
-			SystemManager.Instance.socialNetworkSystem.ProcMessageSendCompleteCB(999, response.Error);
+			SystemManager.Instance.socialNetworkSystem.ProcMessageSendCompleteCB(-999, response.Error);
 		}
 	}
 
@@ -498,7 +498,7 @@ public class FacebookSNSiOSManager : FacebookSNSManager
 		if (response.Error != null)
 		{
 			DebugUtil.Warning("OnCheckPublishPermissions_forMessage failed " + response.Error, false);
-			SystemManager.Instance.socialNetworkSystem.ProcMessageSendCompleteCB(999, response.Error);
+			SystemManager.Instance.socialNetworkSystem.ProcMessageSendCompleteCB(-999, response.Error);
 			return;
 		}		
 
@@ -642,7 +642,7 @@ public class FacebookSNSiOSManager : FacebookSNSManager
 		{
 			DebugUtil.Log("FacebookSNSiOSManager:dialogFailedEvent: " + response.Error, false);
 
-			SystemManager.Instance.socialNetworkSystem.ProcMessageSendCompleteCB(999, response.Error);
+			SystemManager.Instance.socialNetworkSystem.ProcMessageSendCompleteCB(-999, response.Error);
 		}			
 	}
 	

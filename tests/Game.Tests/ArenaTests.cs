@@ -38,13 +38,20 @@ public class ArenaTests
 		Assert.Single(ItemSession.Server(s => me.ArenaRewardsTaken.ToArray()));
 	}
 
-	// A Kakao player whose Kakao friend plays too: the friend's row in the arena list sends a ticket (the popup's yes), which the friend
-	// gets as mail; the row then shows it sent.
-	[Fact]
-	public void TicketGoesOnceADayToAFriendAsMail()
+	// A player whose SNS friend plays too: the friend's row in the arena list sends a ticket (the popup's yes), which the friend gets as mail; the row
+	// then shows it sent. Its message goes out through the Kakao bridge, which tells so; a GameForge build's is a Facebook post, whose publish permission
+	// the player refuses (the plug-in's stand-in cancels): no notice says that it went out.
+	[Theory]
+	[InlineData("KakaoTalk", 720000000, true)]
+	[InlineData("GameForge", 730000000, false)]
+	public void TicketGoesOnceADayToAFriendAsMail(string service, long me, bool told)
 	{
-		long me = 720000000 + System.Environment.TickCount % 10000000;
-		GameServer.Account friend = FriendTests.KakaoPlayer(me, "Ticketer", 5), mine = ItemSession.Server(s => s.AccountByUid(me.ToString()));
+		me += System.Environment.TickCount % 10000000;
+		FB.Logout(); FacebookAndroid.logout();		// a device of its own: no Facebook session of another test's device kept
+		System.Environment.SetEnvironmentVariable("GAME_SERVICE", service);
+		GameServer.Account friend;
+		try { friend = FriendTests.KakaoPlayer(me, "Ticketer", 5); } finally { System.Environment.SetEnvironmentVariable("GAME_SERVICE", null); }
+		GameServer.Account mine = ItemSession.Server(s => s.AccountByUid(me.ToString()));
 		TownTests.Open<ArenaPanelController>("ArenaBtn", "ArenaPanel");
 		ArenaRankingItem row = null;
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => (row = UnityEngine.Object.FindObjectsOfType<ArenaRankingItem>().FirstOrDefault(r => r.uIdx == friend.UIdx)) != null, 300));
@@ -54,6 +61,8 @@ public class ArenaTests
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return ItemSession.Server(s => friend.Mails.Any(m => m.FromIdx == mine.UIdx && m.Type == RecvMailType.Ticket)); }, 300));
 		Assert.True(UnityEngine.EngineLoop.RunUntil(() => row.Account.ArenaTicketSent, 60));
 		Assert.Equal(new[] { friend.UIdx }, ItemSession.Server(s => mine.TicketsSentTo.ToArray()));
+		UnityEngine.EngineLoop.Run(60);
+		Assert.Equal(told, Device.Screen().Contains("\"메시지를 보냈습니다.\""));
 	}
 
 	// The player stands still: the foes' hits take his HP, and the fight is lost (he dies, or an arena fight's minute runs out first).

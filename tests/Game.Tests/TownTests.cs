@@ -37,15 +37,17 @@ public class TownTests
 		return SystemManager.Instance.userInfo;
 	}
 
-	// The Kakao button's login of the Kakao bridge's user given (a number), on a device of its own, as far as character select with its Kakao friends listed.
+	// The Kakao button's login of the Kakao bridge's user given (a number), on a device of its own, as far as character select with its Kakao friends listed;
+	// in a GameForge build (no agreement), the Facebook button's of the same user.
 	internal static void KakaoLogin(string uid)
 	{
 		AndroidMessageLayer.KakaoUserId = long.Parse(uid);
 		AndroidMessageLayer.DeviceId = "kakao-" + uid;
 		SystemManager manager = PlayerBoot.Boot();
-		Player.Agrees();
+		bool facebook = manager.serviceMgr.currentService == ServiceType.GameForge;
+		if (!facebook) Player.Agrees();
 		Player.Press("UIManager/LogoPanel/TouchBtn");
-		Player.Press("UIManager/LoginSelectPanel/LoginSelectPanel/m_buttonGroupNormal/SNSLoginBtn");
+		Player.Press("UIManager/LoginSelectPanel/LoginSelectPanel/" + (facebook ? "m_buttonGroupGameForge" : "m_buttonGroupNormal") + "/SNSLoginBtn");
 		Assert.True(EngineLoop.RunUntil(() => manager.sceneMain is CharSelectAndCreateSceneMain && manager.socialNetworkSystem.updateSNSFrndIsReady, 600));
 	}
 
